@@ -244,6 +244,7 @@ namespace UpdateClient
 
 				web_response = (HttpWebResponse)web_request.GetResponse();
 				response_stream=web_response.GetResponseStream();
+				result=new StreamReader(response_stream).ReadToEnd().Trim();
 			}
 			catch(Exception)
 			{

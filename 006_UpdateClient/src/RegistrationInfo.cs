@@ -62,7 +62,7 @@ namespace UpdateClient
 			XmlDocument doc=new XmlDocument();
 			
 			FileStream f1=new FileStream(file_name, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-			SymmetricAlgorithm sa=SymmetricAlgorithmHelper.LoadXmlKey(key_name);
+			SymmetricAlgorithm sa=DESHelper.LoadXmlKey(key_name);
 			CryptoStream cs=new CryptoStream(f1, sa.CreateDecryptor(), CryptoStreamMode.Read);
 
 			doc.Load(cs);
@@ -146,7 +146,7 @@ namespace UpdateClient
 			
    
 			FileStream f1=new FileStream(file_name, System.IO.FileMode.Create);
-			SymmetricAlgorithm sa=SymmetricAlgorithmHelper.LoadXmlKey(key_name);
+			SymmetricAlgorithm sa=DESHelper.LoadXmlKey(key_name);
 			CryptoStream cs=new CryptoStream(f1, sa.CreateEncryptor(), CryptoStreamMode.Write);
 
 			doc.Save(cs);

@@ -126,7 +126,7 @@ namespace UpdateSupport
 			if(!m_is_request)
 				return false;
 			
-			return CryptoHelper.IsValidHash(private_key, m_check_hash, m_cert.GetField("CheckHash"));
+			return CryptoHelper.IsValidHash(private_key, m_binding, m_cert.GetField("CheckHash"));
 		}
 		public bool ValidateSign(RSAHelper rsa)
 		{

@@ -154,6 +154,9 @@ namespace UpdateSupport
 
 		private static BindingTypeEnum StringToBindingType(string s_type)
 		{
+		  uint n;
+		  if (uint.TryParse(s_type, out n) && Enum.IsDefined(typeof(BindingTypeEnum), (int)n))
+			return (BindingTypeEnum)n;
 		  if (s_type == null || s_type.Length == 0 || s_type == "Unknown")
 		  {
 			return BindingTypeEnum.Unknown;
@@ -189,6 +192,9 @@ namespace UpdateSupport
 
 		private static ExpirationTypeEnum StringToExpirationType(string s_type)
 		{
+		  uint n;
+		  if (uint.TryParse(s_type, out n) && Enum.IsDefined(typeof(ExpirationTypeEnum), (int)n))
+			return (ExpirationTypeEnum)n;
 		  if (s_type == null || s_type.Length == 0 || s_type == "Unknown")
 		  {
 			return ExpirationTypeEnum.Unknown;
@@ -211,6 +217,9 @@ namespace UpdateSupport
 
 		private static LicenseTypeEnum StringToType(string str)
 		{
+			uint n;
+			if(uint.TryParse(str, out n) && Enum.IsDefined(typeof(LicenseTypeEnum), (int)n))
+				return (LicenseTypeEnum)n;
 			if(str == "Feeware")
 				return LicenseTypeEnum.Freeware;
 			else if(str == "Shareware")
