@@ -43,14 +43,14 @@ namespace UpdateSupport
 		{
 			string scmd = "select count(*) from "+table_name;
 			OdbcCommand cmd = new OdbcCommand(scmd, connection);
-			return (uint)cmd.ExecuteScalar();
+			return System.Convert.ToUInt32(cmd.ExecuteScalar());
 		}
 
 		public uint GetMinID()
 		{
 			string cmd_string = "select min(id) from "+table_name;
 			OdbcCommand cmd = new OdbcCommand(cmd_string, connection);
-			return (uint)cmd.ExecuteScalar();		
+			return System.Convert.ToUInt32(cmd.ExecuteScalar());		
 		}
 		
 		public void Enumerate()
@@ -160,7 +160,7 @@ namespace UpdateSupport
 		{
 			string sql = "select max(id) from "+table_name;
 			OdbcCommand cmd = new OdbcCommand(sql, connection);
-			return (uint)(long)cmd.ExecuteScalar();
+			return System.Convert.ToUInt32(cmd.ExecuteScalar());
 		}
 
 		public bool Delete(uint id)
