@@ -65,6 +65,8 @@ namespace WorkTracer.Tests
 				string type = "text/plain", reply;
 				if (request.Contains("CheckUpdate.asp"))
 					reply = "http://127.0.0.1:" + Port + "/UpdateHost/UpdateService.asmx\r\n";
+				else if (request.StartsWith("GET "))
+					reply = "part of " + request.Substring(4, request.IndexOf(' ', 4) - 4);
 				else
 				{
 					string method = request.Substring(request.IndexOf("http://tempuri.org/") + 19);
@@ -129,6 +131,23 @@ namespace WorkTracer.Tests
 				Assert.Equal("<updates />", client.GetUpdateList("en"));
 				Assert.Contains("<build>2.1.300</build>", host.Requests[4]);
 				Assert.Contains("<activationID>42</activationID>", host.Requests[4]);
+			}
+		}
+
+		[Fact]
+		public void DownloadAsksForTheRestOfTheFileAndAppendsIt()
+		{
+			using (FakeUpdateHost host = new FakeUpdateHost())
+			{
+				string file = Path.GetTempFileName();
+				File.WriteAllText(file, "start|");
+				long size;
+				int read = new Client().Download("http://127.0.0.1/UpdateHost/update.zip", file, 6, out size);
+				string text = File.ReadAllText(file);
+				File.Delete(file);
+				Assert.Equal("start|part of /UpdateHost/update.zip?range=6", text);
+				Assert.Equal(text.Length - 6, read);
+				Assert.Equal(read, size);
 			}
 		}
 
