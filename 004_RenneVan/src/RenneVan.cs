@@ -114,8 +114,8 @@ namespace RenneVan
 
         public void Dispose()
         {
-            Finalize();
-            // Finalize already ran the cleanup, so suppressing finalization keeps the collector
+            Release();
+            // Release already ran the cleanup, so suppressing finalization keeps the collector
             // from running it a second time.
             GC.SuppressFinalize(this);
         }
@@ -222,7 +222,7 @@ namespace RenneVan
 
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 
@@ -323,7 +323,7 @@ namespace RenneVan
 
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 
@@ -424,7 +424,7 @@ namespace RenneVan
 
         public void Dispose()
         {
-            Finalize();
+            Release();
             GC.SuppressFinalize(this);
         }
 
