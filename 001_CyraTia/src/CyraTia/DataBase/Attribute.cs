@@ -1,6 +1,7 @@
 namespace CyraTia.DataBase
 {
     using System;
+using WorkTracer;
     using System.Data.Common;
     using System.IO;
 
@@ -74,7 +75,7 @@ namespace CyraTia.DataBase
                 }
                 else
                 {
-                    this._Column = collumn;
+                    this._Column = (Column)collumn;
                     this._Column.QueryAlias = this.QueryAlias;
                     this._AttributeAlias = collumn;
                 }
@@ -103,7 +104,7 @@ namespace CyraTia.DataBase
                 }
                 else
                 {
-                    this._Column = collumn;
+                    this._Column = (Column)collumn;
                     this._Column.QueryAlias = this.QueryAlias;
                 }
             }
@@ -131,7 +132,7 @@ namespace CyraTia.DataBase
                 }
                 else
                 {
-                    this._Column = collumn;
+                    this._Column = (Column)collumn;
                     this._Column.QueryAlias = this.QueryAlias;
                     this._Attribute = this._Column.NameForSql;
                     this._AttributeAlias = collumn;
@@ -169,7 +170,7 @@ namespace CyraTia.DataBase
                 }
                 else
                 {
-                    this._Column = collumn;
+                    this._Column = (Column)collumn;
                     this._Column.QueryAlias = this.QueryAlias;
                     this._Attribute = this._Column.NameForSql;
                     this._AttributeAlias = collumn;

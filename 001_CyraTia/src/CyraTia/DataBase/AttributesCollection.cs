@@ -17,7 +17,7 @@ public AttributesCollection(string[] attributes){AddRange(attributes);}/// <summ
 public AttributesCollection(Attribute[] attributes){base.AddRange(attributes);}/// <summary>
 /// 建立一个属性列表
 /// </summary>
-public static AttributesCollection Create(string[] attributes){AttributesCollection _Attributes=new AttributesCollection();_Attributes.AddRange(attributes);return _Attributes;}/// <summary>
+public static AttributesCollection Create(params string[] attributes){AttributesCollection _Attributes=new AttributesCollection();_Attributes.AddRange(attributes);return _Attributes;}/// <summary>
 /// 格式化查询的必须属性
 /// 保证查询的属性列中包含主键列
 /// </summary>

@@ -6,7 +6,6 @@ namespace CyraTia.DataBase
     using System.Data.Common;
     using System.IO;
     using System.Runtime.Serialization;
-    using ZipLib;
     using ZipLib.Zip;
 
     [Serializable]

@@ -1,4 +1,6 @@
 using System;
+using WorkTracer;
+using Torbetra;
 using System.Collections.Generic;
 using System.Data;
 using System.Runtime.Serialization;
@@ -503,7 +505,7 @@ namespace CyraTia.DataBase
 		/// </summary>
 		/// <param name="obj"></param>
 		/// <returns></returns>
-		public object Run(object obj)
+		public object Run(params object[] obj)
 		{
 			if (string.IsNullOrEmpty(this.UserAuthenticatedID))
 			{

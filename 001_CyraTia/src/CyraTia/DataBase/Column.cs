@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Data.SqlClient;
 using System.Data.Common;
-using Torbetra.WorkTracer;
 
 
 namespace CyraTia.DataBase

@@ -71,6 +71,17 @@ namespace CyraTia.DataBase
         }
 
         public Criteria() { }
+
+        /// <summary>
+        /// Both criteria
+        /// </summary>
+        public static Criteria operator &(Criteria criteria1, Criteria criteria2)
+        {
+            CriteriaCollection both = new CriteriaCollection(CriterionMode.AND);
+            both.Add(criteria1);
+            both.Add(criteria2);
+            return new Criteria(both);
+        }
         /// <summary>
         /// 创建一个比较
         /// </summary>

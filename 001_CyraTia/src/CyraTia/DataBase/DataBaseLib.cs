@@ -1,6 +1,7 @@
 namespace CyraTia.DataBase
 {
     using System;
+using Torbetra;
     using System.Collections.Generic;
     using System.Data;
     using System.Data.Common;
@@ -155,7 +156,7 @@ namespace CyraTia.DataBase
             // SELECT [Attributes] FROM [Table] WHERE  [Criterion] ORDER BY [OrderBy] LIMIT [Top]
             try
             {
-                string attr = AttributesCollection.ToString(this.Attributes);
+                string attr = AttributesCollection.GetFormatSql(this.Attributes);
                 string groupby = GroupByCollection.ToString(this.GroupBy);
                 string orderby = OrderByCollection.ToString(this.OrderBy);
                 string where = (_Condition != null && _Condition.Count > 0) ? _Condition.ToString(this) : this.Criterion;
@@ -368,6 +369,12 @@ namespace CyraTia.DataBase
         /// <summary>
         /// Create a Language
         /// </summary>
+        /// <summary>
+        /// Texts of the current language; a text with no translation is its key
+        /// </summary>
+        public static readonly Language Default = new Language();
+        public string GuestName { get { return "GuestName"; } }
+
         public Language() : base()
         {
         }

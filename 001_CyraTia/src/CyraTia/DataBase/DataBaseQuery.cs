@@ -1,4 +1,5 @@
 using System;
+using Torbetra;
 using System.Data.Common;
 using System.Collections.Generic;
 using System.Text;

@@ -1,4 +1,5 @@
 using System;
+using Torbetra;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Runtime.Serialization;

@@ -1,15 +1,13 @@
 using System;
+using WorkTracer;
 using System.Data;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-using Torbetra.Utils;
-using Torbetra.Attributes;
 using Torbetra.Web;
 
 using WorkTracer.Data;
-using WorkTracer.Packets;
 
 namespace CyraTia.DataBase
 {
@@ -45,6 +43,7 @@ namespace CyraTia.DataBase
 		public const String aLocation = "Location";
 		public const String aPhoto = "Photo";
 		public const String aEmployeeValue = "EmployeeValue";
+		public const String aParentID = aEmployeeGroup + "=";
 
 		// Для списка заполняемых полей при старте
 		public static AttributesCollection _NameAttributes = AttributesCollection.Create(
@@ -802,7 +801,7 @@ namespace CyraTia.DataBase
 						{
 							Query query = new Query(EmployeeValue.TypeObject);
 							query.Attributes.Add(EmployeeValue._NameAttributes);
-							query.Condition.Add(new Criteria(EmployeeValue.aEmployeeID, ID));
+							query.Condition.Add(new Criteria(EmployeeValue.aEmployee, ID));
 
 							BaseObjectList list = query.Run();
 							foreach (BaseObject o in list)
@@ -850,7 +849,7 @@ namespace CyraTia.DataBase
 
 			_EmployeeValues = null;
 			DeleteQuery query = new DeleteQuery(EmployeeValue.TypeObject);
-			query.Condition.Add(new Criteria(EmployeeValue.aEmployeeID, ID));
+			query.Condition.Add(new Criteria(EmployeeValue.aEmployee, ID));
 			query.Delete();
 		}
 
@@ -1004,6 +1003,11 @@ namespace CyraTia.DataBase
 			{
 				return ObjectType + this.ObjectTableNameSuffix;
 			}
+		}
+
+		string ObjectTableNameSuffix
+		{
+			get { return "s"; }
 		}
 
 		#endregion

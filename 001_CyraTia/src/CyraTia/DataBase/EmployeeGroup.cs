@@ -233,10 +233,10 @@ namespace CyraTia.DataBase
             {
                 if (_Emp == null)
                 {
-                    if (this[Employee.aParentGroup] != null)
+                    if (this[Employee.aEmployeeGroup] != null)
                     {
-                        var lst = this[Employee.aParentGroup] as BaseObjectList;
-                        this.RemoveField(Employee.aParentGroup);
+                        var lst = this[Employee.aEmployeeGroup] as BaseObjectList;
+                        this.RemoveField(Employee.aEmployeeGroup);
                         _Emp = new System.Collections.Generic.List<Employee>();
                         if (lst != null)
                         {

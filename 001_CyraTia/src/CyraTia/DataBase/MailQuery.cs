@@ -1,4 +1,5 @@
 using System;
+using Torbetra;
 using System.Net.Mail;
 using System.Runtime.Serialization;
 

@@ -1,5 +1,4 @@
 using CyraTia.DataBase;
-using CyraTia.Forms;
 // Class: CyraTia.DataBase.EmployeeValue
 // Table: EmployeeValue30
 // Primary Key Type: Int32

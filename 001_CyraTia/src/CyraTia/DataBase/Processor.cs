@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.UI;
 using Torbetra.Web;
-using Torbetra.TorbetraObject;
 
 namespace CyraTia.DataBase
 {

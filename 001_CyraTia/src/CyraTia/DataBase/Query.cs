@@ -1,4 +1,6 @@
 using System;
+using Torbetra;
+using Windows = Torbetra.Windows;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -437,8 +439,8 @@ namespace CyraTia.DataBase
         /// <returns></returns>
         public override string RunToSqlCommandText()
         {
-            string groupBy = GroupByCollection.城(this.GroupBy);
-            string orderBy = OrderByCollection.埌(this.OrderBy);
+            string groupBy = GroupByCollection.ToString(this.GroupBy);
+            string orderBy = OrderByCollection.ToString(this.OrderBy);
 
             string columns_sql = null;
 
@@ -454,13 +456,13 @@ namespace CyraTia.DataBase
 
             if (!string.IsNullOrEmpty(groupBy) || (!EnableGetPrimaryKeyField) || (tmp_count == 0 && this.Attributes.Count > 0))
             {
-                columns_sql = AttributesCollection.埋(this.Attributes);
+                columns_sql = AttributesCollection.GetFormatSql(this.Attributes);
             }
             else if (this.ObjectType != null)
             {
                 BaseObject tmpO = (BaseObject)Activator.CreateInstance(this.ObjectType);
 
-                columns_sql = AttributesCollection.埉(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
+                columns_sql = AttributesCollection.GetOrCreateFormatSql(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
             }
 
             string _Criterion = (_Condition != null && _Condition.Count > 0 ? _Condition.ToString(this) : this.Criterion);
@@ -693,8 +695,8 @@ namespace CyraTia.DataBase
             try
             {
 
-                string flds = AttributesCollection.埉(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
-                string orderBy = OrderByCollection.埌(this.OrderBy);
+                string flds = AttributesCollection.GetOrCreateFormatSql(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
+                string orderBy = OrderByCollection.ToString(this.OrderBy);
 
                 string _Criterion = (_Condition != null && _Condition.Count > 0 ? _Condition.ToString(this) : this.Criterion);
 
@@ -855,8 +857,8 @@ namespace CyraTia.DataBase
                     }
                 }
 
-                string flds = AttributesCollection.埉(new Column(tmpO.PrimaryKeyName, this), tmp_Attributes);
-                string orderBy = OrderByCollection.埌(this.OrderBy);
+                string flds = AttributesCollection.GetOrCreateFormatSql(new Column(tmpO.PrimaryKeyName, this), tmp_Attributes);
+                string orderBy = OrderByCollection.ToString(this.OrderBy);
 
                 string _Criterion = (_Condition != null && _Condition.Count > 0 ? _Condition.ToString(this) : this.Criterion);
 
@@ -983,8 +985,8 @@ namespace CyraTia.DataBase
             try
             {
 
-                string flds = AttributesCollection.埉(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
-                string orderBy = OrderByCollection.埌(this.OrderBy);
+                string flds = AttributesCollection.GetOrCreateFormatSql(new Column(tmpO.PrimaryKeyName, this), this.Attributes);
+                string orderBy = OrderByCollection.ToString(this.OrderBy);
 
                 string _Criterion = (_Condition != null && _Condition.Count > 0 ? _Condition.ToString(this) : this.Criterion);
 

@@ -1,4 +1,5 @@
 using System;
+using Torbetra;
 using System.Web;
 
 namespace CyraTia.DataBase
@@ -83,7 +84,7 @@ namespace CyraTia.DataBase
 				DeleteQuery del = query as DeleteQuery;
 				Type type_for_check = del.ObjectType;
 		
-				if (user.IsAdmin || user.IsInRole((int)Roles.ID.Master)) // разрешено все
+				if (user.IsAdmin || user.IsInRole(Role.iАдминистратор)) // разрешено все
 				{	
 					can_delete = true;
 				}

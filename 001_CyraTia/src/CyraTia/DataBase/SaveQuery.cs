@@ -1,4 +1,5 @@
 using System;
+using Torbetra;
 using System.Data.Common;
 using System.Web;
 using System.Web.Caching;

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Data;
 using System.Runtime.Serialization;
 using WorkTracer.Data;
-using CyraTia.Logging;
 using RenneVan;
 using System.Threading;
 using WorkTracer.Network;
@@ -313,7 +312,7 @@ namespace CyraTia.DataBase
                 if (Fields.ContainsKey("SnmpDeviceType"))
                     return (SnmpDeviceTypeEnum)Fields["SnmpDeviceType"];
                 else
-                    return SnmpDeviceTypeEnum.Unknow;
+                    return SnmpDeviceTypeEnum.Unknown;
             }
             set
             {
@@ -379,7 +378,7 @@ namespace CyraTia.DataBase
                 if (Fields.ContainsKey("SnmpDeviceState"))
                     return (SnmpDeviceStateEnum)Fields["SnmpDeviceState"];
                 else
-                    return SnmpDeviceStateEnum.Undefined;
+                    return SnmpDeviceStateEnum.Unknown;
             }
             set
             {

@@ -1,9 +1,9 @@
 using System;
+using WorkTracer;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.IO;
 using System.Windows.Forms;
-using Torbetra.Security;
 using System.Security.Principal;
 using System.Web;
 using System.Data;
@@ -27,6 +27,7 @@ namespace CyraTia.DataBase
 
         public const string aID = "ID";
         public const string aName = "Name";
+        public const string FieldName = aName;
         public const string aFullName = "FullName";
         public const string aCompany = "Company";
         public const string aPost = "Post";

@@ -1,0 +1,22 @@
+namespace CyraTia.Properties
+{
+	/// <summary>
+	/// Names of the WorkstationGroup table. The resource file is not in the first commit: the column names are the values of
+	/// WorkstationGroup's own constants (aID, aParent, ...), the table is named as its sibling groups are (ObjectType, table ObjectType + "s");
+	/// the texts that nothing else holds stay empty.
+	/// </summary>
+	internal static class Resources
+	{
+		internal const string TABLE_WorkstationGroup = "WorkstationGroup";
+		internal const string SUFFIX_TableName = "s";
+		internal const string COLUMN_WorkstationGroup_ID = "ID";
+		internal const string COLUMN_WorkstationGroup_Parent = "Parent";
+		internal const string COLUMN_WorkstationGroup_Name = "Name";
+		internal const string COLUMN_WorkstationGroup_Description = "Description";
+		internal const string COLUMN_WorkstationGroup_GroupType = "GroupType";
+		internal const string COLUMN_WorkstationGroup_Workstation = "Workstation";
+		internal const string COLUMN_WorkstationGroup_WorkstationGroup = "WorkstationGroup";
+		internal const string COLUMN_Workstation_Name = "";
+		internal const string COLUMN_Workstation_WorkstationGroup = "";
+	}
+}
