@@ -135,7 +135,7 @@ namespace Torbetra
         {
             get
             {
-                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains(""))
+                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains("") && !IsSQLite)
                 {
                     return true;
                 }
@@ -147,7 +147,7 @@ namespace Torbetra
         {
             get
             {
-                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains(""))
+                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains("") && !IsSQLite)
                 {
                     return true;
                 }
@@ -159,7 +159,7 @@ namespace Torbetra
         {
             get
             {
-                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains(""))
+                if (!string.IsNullOrEmpty(ConnectionString) && ConnectionString.Contains("Version=3"))
                 {
                     return true;
                 }
