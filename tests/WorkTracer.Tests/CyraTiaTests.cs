@@ -82,5 +82,35 @@ namespace WorkTracer.Tests
 			Assert.Equal("Russian", ((Language)page[0]).Name);
 			Assert.Equal(new[] { "English", "German" }, new[] { ((Language)q.Run(0, 2)[0]).Name, ((Language)q.Run(0, 2)[1]).Name });
 		}
+
+		[Theory]
+		[InlineData(CriterionOperator.Equal, "de", "German")]
+		[InlineData(CriterionOperator.NotEqual, "de", "English,Russian")]
+		[InlineData(CriterionOperator.Less, "en", "German")]
+		[InlineData(CriterionOperator.LessOrEqual, "en", "English,German")]
+		[InlineData(CriterionOperator.More, "en", "Russian")]
+		[InlineData(CriterionOperator.MoreOrEqual, "en", "English,Russian")]
+		[InlineData(CriterionOperator.Like, "%e%", "English,German")]
+		[InlineData(CriterionOperator.NotLike, "%e%", "Latin,Russian")]
+		[InlineData(CriterionOperator.In, "'de', 'ru'", "German,Russian")]
+		[InlineData(CriterionOperator.NotIn, "'de', 'ru'", "English")]
+		[InlineData(CriterionOperator.Null, null, "Latin")]
+		[InlineData(CriterionOperator.NotNull, null, "English,German,Russian")]
+		public void CriteriaSelectByEachOperator(CriterionOperator op, string value, string expected)
+		{
+			Add("Russian", "ru");
+			Add("English", "en");
+			Add("German", "de");
+			Language latin = new Language();
+			latin.Name = "Latin";
+			latin.Save();
+			string column = op == CriterionOperator.Like || op == CriterionOperator.NotLike ? Language.aName : Language.aShortName;
+			Criteria criteria = value == null ? Criteria.Operator((Column)column, op) : Criteria.Operator((Column)column, op, new ParameterValue(value));
+			BaseObjectList rows = Select(criteria);
+			string[] names = new string[rows.Count];
+			for (int i = 0; i < rows.Count; i++)
+				names[i] = ((Language)rows[i]).Name;
+			Assert.Equal(expected, string.Join(",", names));
+		}
 	}
 }
