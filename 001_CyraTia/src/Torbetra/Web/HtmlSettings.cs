@@ -391,7 +391,7 @@ namespace Torbetra.Web
             try
             {
                 RSDoc.LoadXml(str);
-                XmlNode TableNode = RSDoc.SelectSingleNode("//HtmlSettings");
+                XmlNode TableNode = RSDoc.SelectSingleNode("//Table");
                 if (TableNode == null) return ;
                 #region Table
                 try 

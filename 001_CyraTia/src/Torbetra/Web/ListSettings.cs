@@ -163,7 +163,7 @@ namespace Torbetra.Web
 
 		public string Save()
 		{
-			string out_="";
+			string out_="<SearchNews/>";
 			XmlDocument xd1 = new XmlDocument();
 
 			XmlNode s0,s10,s1,s3,s4;
@@ -171,14 +171,14 @@ namespace Torbetra.Web
 			//Загружаем необходимый шаблон XML
 			xd1.LoadXml(out_); 
 			s0 = xd1.ChildNodes[0];
-			s10 = s0.AppendChild(xd1.CreateNode(XmlNodeType.Element,"",""));
+			s10 = s0;
 
 			s10.Attributes.Append(xd1.CreateAttribute("ShowAs")).Value = ((uint)this.ShowAs).ToString();
 			s10.Attributes.Append(xd1.CreateAttribute("ShowTypeName")).Value = this.ShowTypeName.ToString();
 			if (CustomTable!=null)
 			{
 				s1 = s10.AppendChild(xd1.CreateNode(XmlNodeType.Element,"CustomTable",""));
-				s1.Attributes.Append(xd1.CreateAttribute("CustomTable_ShowHeader")).Value = this.CustomTable.ShowHeader.ToString();
+				s10.Attributes.Append(xd1.CreateAttribute("CustomTable_ShowHeader")).Value = this.CustomTable.ShowHeader.ToString();
 				s1.Attributes.Append(xd1.CreateAttribute("ID")).Value = CustomTable.Columns.ID.ToString();
 				s1.Attributes.Append(xd1.CreateAttribute("Name")).Value = CustomTable.Columns.Name.ToString();
 				s1.Attributes.Append(xd1.CreateAttribute("Comment")).Value = CustomTable.Columns.Comment.ToString();
@@ -298,7 +298,7 @@ namespace Torbetra.Web
 				if (mainNode.Attributes["ShowTypeName"]!=null) ShowTypeName = bool.Parse(mainNode.Attributes["ShowTypeName"].Value);
 				if (mainNode.Attributes["CustomTable_ShowHeader"]!=null && this.CustomTable!=null) 
 					this.CustomTable.ShowHeader = bool.Parse(mainNode.Attributes["CustomTable_ShowHeader"].Value);
-				XmlNode tableNode = xd.SelectSingleNode("/SearchNews/CustomTable/Columns");
+				XmlNode tableNode = xd.SelectSingleNode("/SearchNews/CustomTable");
 				if (tableNode!=null && this.CustomTable != null)
 				{
 					try
@@ -314,7 +314,7 @@ namespace Torbetra.Web
 					{
 					}
 				}
-				XmlNode attrNode = xd.SelectSingleNode("/SearchNews/PagerSettings/Attributes");
+				XmlNode attrNode = xd.SelectSingleNode("/SearchNews/PagerSettings");
 				if (attrNode!=null)
 				{
 					try
@@ -340,7 +340,7 @@ namespace Torbetra.Web
 					{
 					}
 				}
-				XmlNode itemNode = xd.SelectSingleNode("/SearchNews/ItemsSettings/Attributes");
+				XmlNode itemNode = xd.SelectSingleNode("/SearchNews/ItemsSettings");
 				if (itemNode!=null)
 				{
 					try

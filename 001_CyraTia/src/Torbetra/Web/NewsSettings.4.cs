@@ -64,14 +64,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowHeader"];
                     if (o == null)
                         return true;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowHeader"] = value;
                 }
             }
 

@@ -63,14 +63,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowHeader"];
                     if (o == null)
                         return true;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowHeader"] = value;
                 }
             }
 
@@ -82,14 +82,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowComment"];
                     if (o == null)
                         return false;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowComment"] = value;
                 }
             }
             [Category("Содержимое")]
@@ -99,14 +99,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowBody"];
                     if (o == null)
                         return true;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowBody"] = value;
                 }
             }
             [Category("Дата")]
@@ -116,14 +116,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowDate"];
                     if (o == null)
                         return true;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowDate"] = value;
                 }
 
             }
@@ -134,14 +134,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"DateAlign"];
                     if (o == null)
                         return HorizontalAlign.Right;
                     return (HorizontalAlign)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"DateAlign"] = value;
                 }
             }
             [Category("Ссылка")]
@@ -151,14 +151,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"ShowLink"];
                     if (o == null)
                         return true;
                     return (bool)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"ShowLink"] = value;
                 }
             }
             [Category("Ссылка")]
@@ -168,14 +168,14 @@ namespace Torbetra.Web
             {
                 get
                 {
-                    object o = this[@""];
+                    object o = this[@"LinkAlign"];
                     if (o == null)
                         return HorizontalAlign.Right;
                     return (HorizontalAlign)o;
                 }
                 set
                 {
-                    this[@""] = value;
+                    this[@"LinkAlign"] = value;
                 }
             }
             public override string ToString()

@@ -64,14 +64,14 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"ShowAs"];
                 if (o == null)
                     return ListType.NamePreviewDate;
                 return (ListType)o;
             }
             set
             {
-                this[@""] = value;
+                this[@"ShowAs"] = value;
             }
         }
         TableItemStyle rowStyle = new TableItemStyle();
@@ -123,7 +123,7 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"PageSize"];
                 if (o == null)
                     return 20;
                 return (int)o;
@@ -132,7 +132,7 @@ namespace Torbetra.Web
             {
                 if (value <= 0)
                     value = 1;
-                this[@""] = value;
+                this[@"PageSize"] = value;
             }
         }
 
@@ -143,14 +143,14 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"PagerAlign"];
                 if (o == null)
                     return HorizontalAlign.Center;
                 return (HorizontalAlign)o;
             }
             set
             {
-                this[@""] = value;
+                this[@"PagerAlign"] = value;
             }
         }
         Style style = new Style();
@@ -172,14 +172,14 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"BackImageUrl"];
                 if (o == null)
                     return "";
                 return (string)o;
             }
             set
             {
-                this[@""] = value;
+                this[@"BackImageUrl"] = value;
             }
         }
 
@@ -190,14 +190,14 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"GridLines"];
                 if (o == null)
                     return GridLines.Both;
                 return (GridLines)o;
             }
             set
             {
-                this[@""] = value;
+                this[@"GridLines"] = value;
             }
         }
         
@@ -207,12 +207,12 @@ namespace Torbetra.Web
         {
             get
             {
-                object o = this[@""];
+                object o = this[@"SkinID"];
                 return (string)o;
             }
             set
             {
-                this[@""] = value;
+                this[@"SkinID"] = value;
             }
         }
         [Browsable(false)]
