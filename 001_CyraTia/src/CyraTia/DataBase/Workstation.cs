@@ -2535,6 +2535,16 @@ namespace CyraTia.DataBase
 
         #region Indexer
 
+        object IWorkstation.get_Item(string PropertyName)
+        {
+            return this[PropertyName];
+        }
+
+        void IWorkstation.set_Item(string PropertyName, object Value)
+        {
+            this[PropertyName] = Value;
+        }
+
         /// <summary>
         /// 对象属性
         /// </summary>
