@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Torbetra.Components.Utilities;
 
 namespace Torbetra.Web.Controls
 {

@@ -1,0 +1,9 @@
+using System;
+
+namespace Torbetra.Web.Controls
+{
+    [Serializable()]
+    public class WebChartItem
+    {
+    }
+}
