@@ -20,18 +20,18 @@ namespace Torbetra.Web
                 strParameter = strParameter.Replace(StringDecoder.Decode("ᙽ"), StringDecoder.Decode("ᚈ"));
                 try
                 {
-                    string encrypt_flag_string = StringDecoder.Decode("");
+                    string encrypt_flag_string = StringDecoder.Decode("刎刏刑刌冎刑");
                     try
                     {
-                        if (HttpContext.Current.Application[StringDecoder.Decode("")] != null)
+                        if (HttpContext.Current.Application[StringDecoder.Decode("刎刏")] != null)
                         {
-                            encrypt_flag_string = (string)(HttpContext.Current.Application[StringDecoder.Decode("")]);
+                            encrypt_flag_string = (string)(HttpContext.Current.Application[StringDecoder.Decode("刎刏")]);
                         }
                     }
                     catch
                     {
                     }
-                    drawString = TextCipher.Decrypt(strParameter, encrypt_flag_string, System.Text.Encoding.Unicode.GetBytes(System.DateTime.Now.ToString(StringDecoder.Decode("ፋᑁᑂᑃᐯᑁᑁᑂᑃᐱ"))));
+                    drawString = TextCipher.Decrypt(strParameter, encrypt_flag_string, System.Text.Encoding.Unicode.GetBytes(System.DateTime.Now.ToString(StringDecoder.Decode("刋刍刍刍刋刍刏"))));
                 }
                 catch { }
             }

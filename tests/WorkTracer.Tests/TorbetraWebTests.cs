@@ -1,5 +1,10 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Web;
+using System.Web.Hosting;
+using Torbetra.Web;
 using Torbetra.Web.Controls;
 using Xunit;
 
@@ -7,6 +12,91 @@ namespace WorkTracer.Tests
 {
 	public class TorbetraWebTests
 	{
+		// A request of the web server that keeps the response body.
+		class Request : SimpleWorkerRequest
+		{
+			public MemoryStream Body = new MemoryStream();
+			public Request(string query) : base("/", Path.GetTempPath(), "", query, TextWriter.Null) { }
+			public override void SendResponseFromMemory(byte[] data, int length) { Body.Write(data, 0, length); }
+		}
+
+		// Runs a request with the query through ImageSecurity as the web server would.
+		static Bitmap Serve(string query)
+		{
+			Request request = new Request(query);
+			HttpContext.Current = new HttpContext(request);
+			try
+			{
+				new ImageSecurity().ProcessRequest(HttpContext.Current);
+				HttpContext.Current.Response.Flush();
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
+			return new Bitmap(new MemoryStream(request.Body.ToArray()));
+		}
+
+		// Pixels that are not background: the noise, which is the same for any text, and the drawn text.
+		// Noise, colours and fonts are random; the four letters of a code give clearly more ink than
+		// the one letter that the handler draws when it has no code.
+		static int Ink(Bitmap image)
+		{
+			int ink = 0;
+			for (int x = 0; x < image.Width; x++)
+				for (int y = 0; y < image.Height; y++)
+				{
+					Color c = image.GetPixel(x, y);
+					if (255 - Math.Min(c.R, Math.Min(c.G, c.B)) > 12)
+						ink++;
+				}
+			image.Dispose();
+			return ink;
+		}
+
+		// The generator's URL as query: name=value pairs of height and code. Its first piece (which holds the
+		// width) and its last character are hidden strings that hold no URL text, so the width does not reach
+		// the handler and the last character is left off (README).
+		static string Generate(out string text)
+		{
+			HttpContext.Current = new HttpContext(new Request(""));
+			string url;
+			AntiSpamImage.Generate(160, 40, out text, out url);
+			HttpContext.Current = null;
+			return url.Substring(0, url.Length - 1);
+		}
+
+		[Fact]
+		public void HandlerDrawsTheCodeTheGeneratorStoredInTheRequestedHeight()
+		{
+			int code = 0, none = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				string text;
+				string query = Generate(out text);
+				Assert.Equal(4, text.Length);
+				Bitmap image = Serve(query);
+				Assert.Equal(40, image.Height);
+				code += Ink(image);
+				none += Ink(Serve(query.Substring(0, query.LastIndexOf('&'))));
+			}
+			Assert.True(code > none * 1.25, code + " " + none);
+		}
+
+		[Fact]
+		public void WrongCodeIsRefused()
+		{
+			int code = 0, wrong = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				string text;
+				string query = Generate(out text);
+				code += Ink(Serve(query));
+				wrong += Ink(Serve(query.Substring(0, query.Length - 3)));
+			}
+			Assert.True(code > wrong * 1.25, code + " " + wrong);
+		}
+
 		[Fact]
 		public void ChartItemsAreAddedFoundAndRemoved()
 		{
