@@ -4,6 +4,8 @@ using System.Drawing;
 using System.IO;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.SessionState;
+using CyraTia.DataBase;
 using Torbetra.Web;
 using Torbetra.Web.Controls;
 using Xunit;
@@ -95,6 +97,58 @@ namespace WorkTracer.Tests
 				wrong += Ink(Serve(query.Substring(0, query.Length - 3)));
 			}
 			Assert.True(code > wrong * 1.25, code + " " + wrong);
+		}
+
+		// A request context as the web server makes it, with a session when one is given.
+		static HttpContext Context(string cookie, bool session)
+		{
+			AppDomain.CurrentDomain.SetData(".appVPath", "/");
+			AppDomain.CurrentDomain.SetData(".appPath", Path.GetTempPath());
+			Request request = new Request("");
+			HttpContext context = new HttpContext(request);
+			if (cookie != null)
+				context.Request.Cookies.Add(new HttpCookie(cookie.Split('=')[0], cookie.Split('=')[1]));
+			if (session)
+				SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("1", new SessionStateItemCollection(),
+					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			return context;
+		}
+
+		[Fact]
+		public void CurrentUserIsKeptInTheSessionUntilCleared()
+		{
+			HttpContext.Current = Context(null, true);
+			User user = new User();
+			WebTools.SetCurrentUserToSession(user);
+			Assert.Same(user, WebTools.GetCurrentUserFromSession());
+			WebTools.ClearCurrentUserFromSession();
+			Assert.Null(WebTools.GetCurrentUserFromSession());
+			HttpContext.Current = Context(null, false);
+			WebTools.SetCurrentUserToSession(user);
+			Assert.Null(WebTools.GetCurrentUserFromSession());
+			HttpContext.Current = null;
+		}
+
+		[Fact]
+		public void CultureCodeIsKeptInTheSessionAndInACookieForTheNextVisit()
+		{
+			HttpContext.Current = Context(null, true);
+			WebTools.SetCurrentCultureToSession(9);
+			Assert.Equal(9, WebTools.GetCurrentCultureFromSession());
+			HttpCookie cookie = HttpContext.Current.Response.Cookies[0];
+			Assert.Equal("9", cookie.Value);
+			Assert.True(cookie.Expires > DateTime.Now.AddDays(6));
+			WebTools.ClearCurrentCultureFromSession();
+			Assert.Equal(0, HttpContext.Current.Response.Cookies.Count);
+			Assert.Equal(25, WebTools.GetCurrentCultureFromSession());
+			HttpContext.Current = Context(cookie.Name + "=" + cookie.Value, false);
+			Assert.Equal(9, WebTools.GetCurrentCultureFromSession());
+			HttpContext.Current = Context(cookie.Name + "=7", true);
+			WebTools.InitCultureToSession("unknown");
+			Assert.Equal(7, WebTools.GetCurrentCultureFromSession());
+			HttpContext.Current = Context(cookie.Name + "=3", false);
+			Assert.Equal(25, WebTools.GetCurrentCultureFromSession());
+			HttpContext.Current = null;
 		}
 
 		[Fact]
