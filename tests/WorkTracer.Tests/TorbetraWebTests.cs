@@ -56,9 +56,9 @@ namespace WorkTracer.Tests
 			return ink;
 		}
 
-		// The generator's URL as query: name=value pairs of height and code. Its first piece (which holds the
-		// width) and its last character are hidden strings that hold no URL text, so the width does not reach
-		// the handler and the last character is left off (README).
+		// The generator's URL as query: name=value pairs of height and code. Its first piece, before the width,
+		// and its last character are hidden strings that give no URL text: the width does not reach the handler,
+		// and the last character, which would spoil the code, is left off (README).
 		static string Generate(out string text)
 		{
 			HttpContext.Current = new HttpContext(new Request(""));
