@@ -48,7 +48,7 @@ namespace Torbetra.Windows.Forms
 						Interval = int.Parse(key.Substring(key.IndexOf('=')+1).ToLower());
 						break;
 					case "until":
-						Until = DateTimeParser.Parse(key.Substring(key.IndexOf('=')+1));
+						Until = DateParser.ParseDate(key.Substring(key.IndexOf('=')+1));
 						break;
 					default:
 						Console.WriteLine("Type of rule is undefined: {0}",key);

@@ -169,22 +169,25 @@ namespace Torbetra.Windows.Forms
 			if (rRule == null)
 				return false;
 
-			if (start < date && date < rRule.Until)
+			if (start < date && (rRule.Until == DateTime.MinValue || date < rRule.Until))
 			{
+				int interval = Math.Max(1, rRule.Interval);
+				int days = (date.Date - start.Date).Days;
+				int months = (date.Year - start.Year) * 12 + date.Month - start.Month;
 				switch (rRule.Type)
 				{
 					case FrequenceOfTask.Daily:
-						return true;
+						return days % interval == 0;
 					case FrequenceOfTask.Weekly:
-						if (start.DayOfWeek == date.DayOfWeek)
+						if (start.DayOfWeek == date.DayOfWeek && days / 7 % interval == 0)
 							return true;
 						break;
 					case FrequenceOfTask.Monthly:
-						if (start.Day == date.Day)
+						if (start.Day == date.Day && months % interval == 0)
 							return true;
 						break;
 					case FrequenceOfTask.Yearly:
-						if (start.Month == date.Month && start.Day == date.Day)
+						if (start.Month == date.Month && start.Day == date.Day && months / 12 % interval == 0)
 							return true;
 						break;
 				}

@@ -14,12 +14,12 @@ namespace Torbetra.Windows.Forms
 			if (tmpDate.EndsWith("Z")) // has a utc time so the date has to be converted to local time
 			{
 				// need to have a datetime in local time.
-				newDate = DateTime.ParseExact(tmpDate.Remove(tmpDate.Length - 1, 1),"yyyyMMdd::HHmmss", null);
+				newDate = DateTime.ParseExact(tmpDate.Remove(tmpDate.Length - 1, 1),"yyyyMMddHHmmss", null);
 				newDate = DateTime.SpecifyKind(newDate, DateTimeKind.Utc).ToLocalTime(); // uses the utc offset valid at that date
 			}
 			else // if it isn't, then it is a local time so no need to convert it.
 			{
-				newDate = DateTime.ParseExact(tmpDate, "yyyyMMdd::HHmmss", null);
+				newDate = DateTime.ParseExact(tmpDate, "yyyyMMddHHmmss", null);
 			}
 			return newDate;
 		}
