@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using mshtml;
 
 namespace Torbetra.Windows
 {
@@ -60,7 +59,7 @@ namespace Torbetra.Windows
 
             if (strItem == "-")
             {
-                e.Graphics.DrawLine(_linePen, e.Bounds.X + CONST.PIC_AREA_SIZE + 3, e.Bounds.Y + 2, e.Bounds.Width, e.Bounds.Y + 2);
+                e.Graphics.DrawLine(_linePen, e.Bounds.X + ColorHelper.GradientAreaWidth + 3, e.Bounds.Y + 2, e.Bounds.Width, e.Bounds.Y + 2);
             }
             else
             {
@@ -72,7 +71,7 @@ namespace Torbetra.Windows
                 }
                 else
                 {
-                    rect = new Rectangle(e.Bounds.X + CONST.PIC_AREA_SIZE + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+                    rect = new Rectangle(e.Bounds.X + ColorHelper.GradientAreaWidth + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                 }
 
                 string textToDraw = strItem;
@@ -90,7 +89,7 @@ namespace Torbetra.Windows
                 e.Graphics.DrawString
                 (
                     textToDraw,
-                    CONST.menuFont,
+                    ColorHelper.menuFont,
                     b,
                     rect,
                     _stringFormat
@@ -100,8 +99,8 @@ namespace Torbetra.Windows
 
         static void DrawGradient(DrawItemEventArgs e, ComboBox combo)
         {
-            Rectangle gradientRect = new Rectangle(e.Bounds.X - 1, e.Bounds.Y, CONST.PIC_AREA_SIZE, e.Bounds.Height);
-            Brush b = new LinearGradientBrush(gradientRect, CONST.MenuDarkColor2, CONST.MenuLightColor2, 180);
+            Rectangle gradientRect = new Rectangle(e.Bounds.X - 1, e.Bounds.Y, ColorHelper.GradientAreaWidth, e.Bounds.Height);
+            Brush b = new LinearGradientBrush(gradientRect, ColorHelper.MenuDarkColor2, ColorHelper.MenuLightColor2, 180);
             e.Graphics.FillRectangle(b, gradientRect);
             b.Dispose();
         }
@@ -158,7 +157,7 @@ namespace Torbetra.Windows
         static void DrawSelection(DrawItemEventArgs e, ComboBox combo)
         {
             Rectangle selectionRect = new Rectangle(e.Bounds.X - 10, e.Bounds.Y, e.Bounds.Width + 10, e.Bounds.Height - 1);
-            Brush b = new LinearGradientBrush(selectionRect, CONST.MenuBgColor, CONST.MenuDarkColor2, 180);
+            Brush b = new LinearGradientBrush(selectionRect, ColorHelper.MenuBgColor, ColorHelper.MenuDarkColor2, 180);
             e.Graphics.FillRectangle(b, selectionRect);
             e.Graphics.DrawRectangle(_selectionPen, selectionRect);
             b.Dispose();
@@ -167,7 +166,7 @@ namespace Torbetra.Windows
         static void DrawComboEdit(DrawItemEventArgs e, ComboBox combo)
         {
             Rectangle selectionRect = new Rectangle(e.Bounds.X - 10, e.Bounds.Y, e.Bounds.Width + 10, e.Bounds.Height);
-            Brush b = new LinearGradientBrush(selectionRect, CONST.MenuBgColor, CONST.MenuDarkColor2, 180);
+            Brush b = new LinearGradientBrush(selectionRect, ColorHelper.MenuBgColor, ColorHelper.MenuDarkColor2, 180);
             e.Graphics.FillRectangle(b, selectionRect);
             b.Dispose();
         }
@@ -175,7 +174,7 @@ namespace Torbetra.Windows
         static void DrawDisabledEdit(DrawItemEventArgs e, ComboBox combo)
         {
             Rectangle selectionRect = new Rectangle(e.Bounds.X - 50, e.Bounds.Y, e.Bounds.Width + 50, e.Bounds.Height + 15);
-            Brush b = new LinearGradientBrush(selectionRect, CONST.MenuBgColor, CONST.MenuDarkColor3, 180);
+            Brush b = new LinearGradientBrush(selectionRect, ColorHelper.MenuBgColor, ColorHelper.MenuDarkColor3, 180);
             e.Graphics.FillRectangle(b, selectionRect);
             b.Dispose();
         }
@@ -183,7 +182,7 @@ namespace Torbetra.Windows
         static void DrawCheckSelection(DrawItemEventArgs e, ComboBox combo)
         {
             // the rectangle that will contain the check
-            int zDiam = CONST.PIC_AREA_SIZE - 5;
+            int zDiam = ColorHelper.GradientAreaWidth - 5;
             int left = e.Bounds.X + 1;
             int top = e.Bounds.Y + (e.Bounds.Height - zDiam) / 2;
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
@@ -204,20 +203,20 @@ namespace Torbetra.Windows
             e.Graphics.DrawLine(_checkmarkPen, e.Bounds.X + 10, e.Bounds.Y + 14, e.Bounds.X + 15, e.Bounds.Y + 9);
         }
 
-        static Brush _controlBrush = new SolidBrush(CONST.MenuBgColor);
-        static Pen _linePen = new Pen(CONST.MenuLightColor);
-        static Brush _iconBrush = new SolidBrush(CONST.TextColor);
-        static Brush _disabledicnBrush = new SolidBrush(CONST.TextDisabledColor);
+        static Brush _controlBrush = new SolidBrush(ColorHelper.MenuBgColor);
+        static Pen _linePen = new Pen(ColorHelper.MenuLightColor);
+        static Brush _iconBrush = new SolidBrush(ColorHelper.TextColor);
+        static Brush _disabledicnBrush = new SolidBrush(ColorHelper.TextDisabledColor);
         static StringFormat _stringFormat = new StringFormat();
 
         static Hashtable _resa = null;
         static Image _fontShadowed = GetImageResource(Resources3.fontShadowed.Name);
 
-        static Brush _selectionBrush = new SolidBrush(CONST.SelectionColor);
-        static Pen _outlinePen = new Pen(CONST.MenuDarkColor);
+        static Brush _selectionBrush = new SolidBrush(ColorHelper.SelectionColor);
+        static Pen _outlinePen = new Pen(ColorHelper.MenuDarkColor);
         static Pen _selectionPen = new Pen(Color.Black);
         static Pen _checkmarkPen = new Pen(Color.Black, 1.7f);
-        static Brush _checkSelectBrush = new SolidBrush(CONST.DarkCheckBoxColor);
-        static Brush _checkDeselectBrush = new SolidBrush(CONST.CheckBoxColor);
+        static Brush _checkSelectBrush = new SolidBrush(ColorHelper.DarkCheckBoxColor);
+        static Brush _checkDeselectBrush = new SolidBrush(ColorHelper.CheckBoxColor);
     }
 }

@@ -14,6 +14,16 @@ namespace Torbetra.Windows
         public static Color FirstColor = Color.FromArgb(144, 160, 192);
         public static Color SecondColor = Color.LightGray;
 
+        public static Color MenuBgColor = Color.White;
+        public static Color MenuLightColor = Color.LightGray;
+        public static Color MenuLightColor2 = GetDeltaColor(FirstColor, 80);
+        public static Color MenuDarkColor = GetDeltaColor(FirstColor, -140);
+        public static Color MenuDarkColor2 = FirstColor;
+        public static Color MenuDarkColor3 = GetDeltaColor2(SecondColor);
+        public static Color SelectionColor = GetDeltaColor(FirstColor, 50);
+        public static Color CheckBoxColor = GetDeltaColor(FirstColor, 50);
+        public static Color DarkCheckBoxColor = GetDeltaColor(FirstColor, -60);
+
         public static Color GetDeltaColor(Color c)
         {
             return GetDeltaColor(c, 25);

@@ -36,11 +36,11 @@ namespace Torbetra.Windows
                     switch (_theme)
                     {
                         case ControlThemes.XP:
-                            Common.ApplyTheme(this, FirstColor, SecondColor);
+                            MenuAdapter.ApplyMenuStyleXP(this, FirstColor, SecondColor);
                             break;
 
                         default:
-                            Common.RedrawMenu(this);
+                            MenuAdapter.RemoveMenuStyleXP(this);
                             break;
                     }
 
@@ -143,7 +143,7 @@ namespace Torbetra.Windows
 
         protected override void OnPopup(EventArgs e)
         {
-            Common.ApplyTheme(this, FirstColor, SecondColor);
+            MenuAdapter.ApplyMenuStyleXP(this, FirstColor, SecondColor);
             base.OnPopup(e);
         }
     }

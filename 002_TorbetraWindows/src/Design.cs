@@ -12,7 +12,7 @@ namespace Torbetra.Windows
         private static System.Collections.Hashtable resourceCache = null;
 
         public static bool ApplyMenuStyle(Menu menu) {
-            return 兗.嘤(menu);
+            return MenuAdapter.ApplyMenuStyleXP(menu);
         }
 
         /// <summary>

@@ -242,7 +242,7 @@ namespace Torbetra.Windows
 
         static void OnMyContextMenuDrawItem(object sender, DrawItemEventArgs e)
         {
-            ConMenuDrawer.DrawContext(e, (System.Windows.Forms.MenuItem)sender);
+            MenuItemDrawer.DrawItem(e, (System.Windows.Forms.MenuItem)sender);
         }
 
         static void PerformMenuCount(Menu mi, Color FirstColor, Color SecondColor)

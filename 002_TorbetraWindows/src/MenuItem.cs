@@ -46,12 +46,12 @@ namespace Torbetra.Windows
         /// <summary>
         /// Первый цвет элемента
         /// </summary>
-        public Color FirstColor = ThemeColors.FirstColor;
+        public Color FirstColor = ColorHelper.FirstColor;
         
         /// <summary>
         /// Второй цвет элемента
         /// </summary>
-        public Color SecondColor = ThemeColors.SecondColor;
+        public Color SecondColor = ColorHelper.SecondColor;
 
         public MenuItem()
             : base()
@@ -107,8 +107,8 @@ namespace Torbetra.Windows
         /// <param name="SecondColor">Второй цвет объекта</param>
         public static void GetColors(System.Windows.Forms.MenuItem item, out Color FirstColor, out Color SecondColor)
         {
-            FirstColor = ThemeColors.FirstColor;
-            SecondColor = ThemeColors.SecondColor;
+            FirstColor = ColorHelper.FirstColor;
+            SecondColor = ColorHelper.SecondColor;
             
             MenuItem tp = item as MenuItem;
             if (tp == null)
@@ -126,7 +126,7 @@ namespace Torbetra.Windows
         {
             var tp = (item as MenuItem);
             if (tp == null)
-                return ThemeColors.FirstColor;
+                return ColorHelper.FirstColor;
             
             return tp.FirstColor;
         }
@@ -139,7 +139,7 @@ namespace Torbetra.Windows
         {
             MenuItem tp = (item as MenuItem);
             if (tp == null)
-                return ThemeColors.SecondColor;
+                return ColorHelper.SecondColor;
             return tp.SecondColor;
         }
 

@@ -35,20 +35,20 @@ namespace Torbetra.Windows
             if (mi.Text == 儸.兢.嚛("ᚊ")) {
                 using (Pen pen = new Pen(Color.Gray))
                 {
-                    e.Graphics.DrawLine(pen, e.Bounds.X + 兘.GradientAreaWidth + 1, e.Bounds.Y + e.Bounds.Height / 2, e.Bounds.Width, e.Bounds.Y + e.Bounds.Height / 2);
+                    e.Graphics.DrawLine(pen, e.Bounds.X + ColorHelper.GradientAreaWidth + 1, e.Bounds.Y + e.Bounds.Height / 2, e.Bounds.Width, e.Bounds.Y + e.Bounds.Height / 2);
                 }
             }
             else {
-                using (Brush brush = new SolidBrush(mi.Enabled ? 兘.TextColor : 兘.TextDisabledColor)) {
+                using (Brush brush = new SolidBrush(mi.Enabled ? ColorHelper.TextColor : ColorHelper.TextDisabledColor)) {
                     using (StringFormat format = new StringFormat()) {
                         format.LineAlignment = StringAlignment.Center;
-                        RectangleF rectText = new Rectangle(兘.GradientAreaWidth + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+                        RectangleF rectText = new Rectangle(ColorHelper.GradientAreaWidth + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         string  normalText = mi.Text.Replace(儸.兢.嚛("ᚃ"), "");
-                        e.Graphics.DrawString(normalText, 兘.menuFont, brush, rectText, format);
+                        e.Graphics.DrawString(normalText, ColorHelper.menuFont, brush, rectText, format);
 
                         if (mi.Text.IndexOf(儸.兢.嚛("ᚃ")) >= 0) {
                             string s = mi.Text.Substring(0, mi.Text.IndexOf(儸.兢.嚛("ᚃ"))) + 儸.兢.嚛("ᚼ");
-                            e.Graphics.DrawString(s, 兘.menuFont, brush, rectText, format);
+                            e.Graphics.DrawString(s, ColorHelper.menuFont, brush, rectText, format);
                         }
                         //绘制快捷键
                         DrawShortcut(e, mi);
@@ -61,15 +61,15 @@ namespace Torbetra.Windows
 
 		private static void DrawShortcut(System.Windows.Forms.DrawItemEventArgs e, System.Windows.Forms.MenuItem mi) {
 			if ((int)mi.Shortcut != 0 && mi.ShowShortcut) {
-				SizeF size = e.Graphics.MeasureString(mi.Shortcut.ToString(), 兘.menuFont);
+				SizeF size = e.Graphics.MeasureString(mi.Shortcut.ToString(), ColorHelper.menuFont);
 
-			    Rectangle rectf = new Rectangle(e.Bounds.Width - Convert.ToInt32(size.Width) - 兘.GradientAreaWidth, e.Bounds.Y, (Convert.ToInt32(size.Width) + 5), e.Bounds.Height);
+			    Rectangle rectf = new Rectangle(e.Bounds.Width - Convert.ToInt32(size.Width) - ColorHelper.GradientAreaWidth, e.Bounds.Y, (Convert.ToInt32(size.Width) + 5), e.Bounds.Height);
 
-				using (Brush brush = new SolidBrush(mi.Enabled? 兘.TextColor : 兘.TextDisabledColor)) {
+				using (Brush brush = new SolidBrush(mi.Enabled? ColorHelper.TextColor : ColorHelper.TextDisabledColor)) {
 					using (StringFormat shortcutFormat = new StringFormat()) {
 						shortcutFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
 						shortcutFormat.LineAlignment = StringAlignment.Center;
-						e.Graphics.DrawString(mi.Shortcut.ToString(), 兘.menuFont, brush, rectf, shortcutFormat);
+						e.Graphics.DrawString(mi.Shortcut.ToString(), ColorHelper.menuFont, brush, rectf, shortcutFormat);
 					}
 				}
 			}
@@ -77,11 +77,11 @@ namespace Torbetra.Windows
 		}
 
 		private static void DrawGradientArea(System.Windows.Forms.DrawItemEventArgs e, System.Windows.Forms.MenuItem mi) {
-			Rectangle gradientRect = new Rectangle(e.Bounds.X, e.Bounds.Y, 兘.GradientAreaWidth, e.Bounds.Height);
+			Rectangle gradientRect = new Rectangle(e.Bounds.X, e.Bounds.Y, ColorHelper.GradientAreaWidth, e.Bounds.Height);
 
 			Color firstColor = MenuItem.GetFirstColor(mi);
 
-			using (Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, 兘.GradientAreaWidth, 1), 兘.嘰(firstColor, 80), firstColor, LinearGradientMode.Horizontal)) {
+			using (Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(new Rectangle(0, 0, ColorHelper.GradientAreaWidth, 1), ColorHelper.GetDeltaColor(firstColor, 80), firstColor, LinearGradientMode.Horizontal)) {
 				e.Graphics.FillRectangle(brush, gradientRect);
 			}
 
@@ -92,7 +92,7 @@ namespace Torbetra.Windows
 			if (img != null) {
 				int imgWidth = (img.Width > 16) ? 16 : img.Width;
 				int imgHeight = (img.Height > 16) ? 16 : img.Height;
-				int iImageLeft = e.Bounds.X + (兘.GradientAreaWidth / 2 - imgWidth / 2);
+				int iImageLeft = e.Bounds.X + (ColorHelper.GradientAreaWidth / 2 - imgWidth / 2);
 				int iImageTop = e.Bounds.Y + (e.Bounds.Height - imgHeight) / 2;
 				if (mi.Enabled) {
 					e.Graphics.DrawImage(img, iImageLeft, iImageTop, imgWidth, imgHeight);
@@ -118,8 +118,8 @@ namespace Torbetra.Windows
 			if (mi.Enabled) {
 				Color firstColor = MenuItem.GetFirstColor(mi);
 				Pen selectPen = new Pen(Color.Gray);
-				Pen selectPen2 = new Pen(兘.嘰(firstColor, -140), 1.0F);
-				Brush brush = new SolidBrush(兘.嘰(firstColor, 50));
+				Pen selectPen2 = new Pen(ColorHelper.GetDeltaColor(firstColor, -140), 1.0F);
+				Brush brush = new SolidBrush(ColorHelper.GetDeltaColor(firstColor, 50));
 
 				try {
 					e.Graphics.FillRectangle(brush, e.Bounds);
@@ -136,11 +136,11 @@ namespace Torbetra.Windows
 
 
 		private static void DrawCheck(System.Windows.Forms.DrawItemEventArgs e, System.Windows.Forms.MenuItem mi) {
-			int iBoxWidth = 兘.GradientAreaWidth - 1;//方框的宽度
-			int iBoxHeight = 兘.GradientAreaWidth - 1;//方框的高度
+			int iBoxWidth = ColorHelper.GradientAreaWidth - 1;//方框的宽度
+			int iBoxHeight = ColorHelper.GradientAreaWidth - 1;//方框的高度
 
             if ((e.State & System.Windows.Forms.DrawItemState.Selected) == System.Windows.Forms.DrawItemState.Selected) {
-				iBoxWidth = 兘.GradientAreaWidth - 1;
+				iBoxWidth = ColorHelper.GradientAreaWidth - 1;
 			}
 
             if (iBoxHeight >= e.Bounds.Height) {
@@ -173,12 +173,12 @@ namespace Torbetra.Windows
 
 #region 填充
 
-			Brush brushBox = new SolidBrush(兘.嘰(firstColor, 50));
+			Brush brushBox = new SolidBrush(ColorHelper.GetDeltaColor(firstColor, 50));
 
 			try {
 				
 				Pen borderPen = new Pen(Color.Black, 1.0F);//边框线
-				Pen outPen = new Pen(兘.嘰(firstColor, -60), 1.0F);	
+				Pen outPen = new Pen(ColorHelper.GetDeltaColor(firstColor, -60), 1.0F);	
 
 				try {
 					e.Graphics.FillRectangle(brushBox, rcBox);

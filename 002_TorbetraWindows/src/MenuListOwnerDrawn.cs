@@ -30,7 +30,7 @@ namespace Torbetra.Windows
 				}
 				else
 				{
-					SolidBrush brush = new SolidBrush(CustomColors.MenuBgColor);
+					SolidBrush brush = new SolidBrush(ColorHelper.MenuBgColor);
 					e.Graphics.FillRectangle(brush, e.Bounds);
 					brush.Dispose();
 				}
@@ -51,23 +51,23 @@ namespace Torbetra.Windows
 			string txt = list_box.Items[e.Index].ToString();
 			if(txt == "〷")
 			{
-				e.Graphics.DrawLine(new Pen(CustomColors.MenuLightColor), e.Bounds.X + CustomColors.PIC_AREA_SIZE + 3, e.Bounds.Y + 2, e.Bounds.Width, e.Bounds.Y + 2);
+				e.Graphics.DrawLine(new Pen(ColorHelper.MenuLightColor), e.Bounds.X + ColorHelper.GradientAreaWidth + 3, e.Bounds.Y + 2, e.Bounds.Width, e.Bounds.Y + 2);
 				return;
 			}
 
 			StringFormat format = new StringFormat();
 			format.LineAlignment = StringAlignment.Center;
 			// Draw the text
-			RectangleF layoutRectangle = new Rectangle(CustomColors.PIC_AREA_SIZE + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+			RectangleF layoutRectangle = new Rectangle(ColorHelper.GradientAreaWidth + 2, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
     
 			String tempText = txt;
 			Brush tempBrush;
 			if(list_box.Enabled)
-				tempBrush = new SolidBrush(CustomColors.TextColor);
+				tempBrush = new SolidBrush(ColorHelper.TextColor);
 			else
-				tempBrush = new SolidBrush(CustomColors.TextDisabledColor);
+				tempBrush = new SolidBrush(ColorHelper.TextDisabledColor);
 
-			e.Graphics.DrawString(tempText, CustomColors.menuFont, tempBrush, layoutRectangle, format);
+			e.Graphics.DrawString(tempText, ColorHelper.menuFont, tempBrush, layoutRectangle, format);
 			tempBrush.Dispose();
 			format.Dispose();
 		}
@@ -75,10 +75,10 @@ namespace Torbetra.Windows
 		private static void WinListBox_FillSelectedItemBackground(DrawItemEventArgs e, ListBox list_box)
 		{
 			Rectangle rect2 = e.Bounds;
-			Rectangle gradient_rect = new Rectangle(rect2.X - 1, rect2.Y, CustomColors.PIC_AREA_SIZE, rect2.Height);
+			Rectangle gradient_rect = new Rectangle(rect2.X - 1, rect2.Y, ColorHelper.GradientAreaWidth, rect2.Height);
 
 			Brush brush;
-			brush = new LinearGradientBrush(gradient_rect, CustomColors.MenuDarkColor2, CustomColors.MenuLightColor2, 180f, false);
+			brush = new LinearGradientBrush(gradient_rect, ColorHelper.MenuDarkColor2, ColorHelper.MenuLightColor2, 180f, false);
 			e.Graphics.FillRectangle(brush, gradient_rect);
 			brush.Dispose();
 		}
@@ -133,10 +133,10 @@ namespace Torbetra.Windows
 			if(list_box.Enabled == true)
 			{
 				// fill the full area that is being selected.
-				Brush brush1 = new SolidBrush(CustomColors.SelectionColor);
+				Brush brush1 = new SolidBrush(ColorHelper.SelectionColor);
 				e.Graphics.FillRectangle(brush1, e.Bounds);
 				brush1.Dispose();
-				Pen pen2 = new Pen(CustomColors.MenuDarkColor);
+				Pen pen2 = new Pen(ColorHelper.MenuDarkColor);
 				e.Graphics.DrawRectangle(pen2, e.Bounds.X, e.Bounds.Y, e.Bounds.Width - 1, e.Bounds.Height - 1);
 				pen2.Dispose();
 			}
@@ -146,7 +146,7 @@ namespace Torbetra.Windows
 		{
 			Rectangle rect = new Rectangle(e.Bounds.X - 10, e.Bounds.Y, e.Bounds.Width + 10, e.Bounds.Height - 1);
 
-			Brush brush2 = new LinearGradientBrush(rect, MenuColors.MenuBgColor, MenuColors.MenuDarkColor2, 180f, false);
+			Brush brush2 = new LinearGradientBrush(rect, ColorHelper.MenuBgColor, ColorHelper.MenuDarkColor2, 180f, false);
 			e.Graphics.FillRectangle(brush2, rect);
 
 			// draw border
@@ -162,14 +162,14 @@ namespace Torbetra.Windows
 			Rectangle rect2 = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height - 1);
 			Rectangle gradient_rect = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height - 1);
 
-			Brush brush2 = new LinearGradientBrush(rect2, MenuColors.MenuBgColor, MenuColors.MenuDarkColor2, 180f, false);
+			Brush brush2 = new LinearGradientBrush(rect2, ColorHelper.MenuBgColor, ColorHelper.MenuDarkColor2, 180f, false);
 			e.Graphics.FillRectangle(brush2, rect2);
 			brush2.Dispose();
 		}
 
 		private static void WinListBox_PaintM_checkedIcon(DrawItemEventArgs e, ListBox list_box)
 		{
-			int mark_size = CustomColors.PIC_AREA_SIZE - 5;
+			int mark_size = ColorHelper.GradientAreaWidth - 5;
 			e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
 
 
@@ -178,13 +178,13 @@ namespace Torbetra.Windows
 
 			Brush brush;
 			if((e.State & DrawItemState.Selected) == DrawItemState.Selected)
-				brush =new SolidBrush(CustomColors.DarkCheckBoxColor);
+				brush =new SolidBrush(ColorHelper.DarkCheckBoxColor);
 			else
-				brush =new SolidBrush(CustomColors.CheckBoxColor);
+				brush =new SolidBrush(ColorHelper.CheckBoxColor);
 			e.Graphics.FillRectangle(brush, rect);
 			brush.Dispose();
 
-			Pen borderPen = new Pen(CustomColors.MenuDarkColor);
+			Pen borderPen = new Pen(ColorHelper.MenuDarkColor);
 			e.Graphics.DrawRectangle(borderPen, rect);
 			Image m_image=null;
 			if(m_image==null)

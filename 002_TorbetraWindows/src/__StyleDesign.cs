@@ -16,7 +16,7 @@ namespace Torbetra.Windows
                 if (control is Form) {
                     Form f = control as Form;
                     if (f.Menu != null) {
-                        兗.嘤(f.Menu);
+                        MenuAdapter.ApplyMenuStyleXP(f.Menu);
                     }
                 }
             }
@@ -24,7 +24,7 @@ namespace Torbetra.Windows
 
             try {
                 if (control.ContextMenu != null) {
-                    兗.嘤(control.ContextMenu);
+                    MenuAdapter.ApplyMenuStyleXP(control.ContextMenu);
                 }
             }
             catch { }
@@ -56,7 +56,7 @@ namespace Torbetra.Windows
 
     class ComboBoxStyle
     {
-        private static DrawItemEventHandler drawItemHandler = new DrawItemEventHandler(兖.嘄);
+        private static DrawItemEventHandler drawItemHandler = new DrawItemEventHandler(CBStyler.DrawCombo);
 
         /// <summary>
         /// 绘制下拉列表
@@ -85,7 +85,7 @@ namespace Torbetra.Windows
 
     class ListBoxStyle
     {
-        private static DrawItemEventHandler drawItemHandler = new System.Windows.Forms.DrawItemEventHandler(兔.嗬);
+        private static DrawItemEventHandler drawItemHandler = new System.Windows.Forms.DrawItemEventHandler(MenuListOwnerDrawn.WinListBox_DrawItem);
 
         public static bool Apply(ListBox combo_box) {
             if (combo_box == null) {

@@ -8,13 +8,13 @@ namespace Torbetra.Windows.Forms
 	{
 		private CalendarListViewList m_list;
 		private VScrollBar m_scrollbar;
-		private CalendarListViewTitle m_titleLabel;
+		private CaptionBar m_titleLabel;
 
 		public CalendarListView()
 		{
 			SuspendLayout();
 			m_list = new CalendarListViewList();
-			m_titleLabel = new CalendarListViewTitle();
+			m_titleLabel = new CaptionBar();
 			m_scrollbar = new VScrollBar();
 
 			Controls.Add(m_scrollbar);
@@ -22,9 +22,9 @@ namespace Torbetra.Windows.Forms
 			Controls.Add(m_titleLabel);
 
 			ResumeLayout(false);
-			m_list.OnCheckedChanged += new ItemHandler(m_list_OnCheckedChanged);
-			m_list.AfterLabelEdit += new ItemHandler(m_list_AfterLabelEdit);
-			m_list.OnSelectedChanged += new System.EventHandler(m_list_OnSelectedChanged);
+			m_list.ItemCheckedChanged += new ItemHandler(m_list_OnCheckedChanged);
+			m_list.ItemRenamed += new ItemHandler(m_list_AfterLabelEdit);
+			m_list.SelectedItemChanged += new System.EventHandler(m_list_OnSelectedChanged);
 			m_list.KeyDown += new KeyEventHandler(CalendarListView_KeyDown);
 			Enter += new System.EventHandler(CalendarListView_Enter);
 			Leave += new System.EventHandler(CalendarListView_Leave);
@@ -34,12 +34,12 @@ namespace Torbetra.Windows.Forms
 
 		private void CalendarListView_Leave(object sender, System.EventArgs e)
 		{
-			m_list.m_focused = false;
+			m_list.Active = false;
 		}
 
 		private void CalendarListView_Enter(object sender, System.EventArgs e)
 		{
-			m_list.m_focused = true;
+			m_list.Active = true;
 		}
 
 		private void CalendarListView_KeyDown(object sender, KeyEventArgs e)
@@ -94,28 +94,28 @@ namespace Torbetra.Windows.Forms
 
 		private void m_scrollbar_ValueChanged(object sender, System.EventArgs e)
 		{
-			m_list.Index = m_scrollbar.Value;
+			m_list.TopIndex = m_scrollbar.Value;
 		}
 
 		public void UpdateList()
 		{
-			m_list.UpdateList();
+			m_list.RefreshItems();
 			SizeChanged();
 		}
 
 		public void EditLabel()
 		{
-			m_list.EditLabel();
+			m_list.BeginEdit();
 		}
 
 		public CalendarListViewItem Selected
 		{
-			get{return m_list.Selected;}
+			get{return m_list.SelectedItem;}
 			set
 			{
-				if(m_list.Selected != value)
+				if(m_list.SelectedItem != value)
 				{
-					m_list.Selected = value;
+					m_list.SelectedItem = value;
 					UpdateList();
 					m_list_OnSelectedChanged(this, null);
 				}

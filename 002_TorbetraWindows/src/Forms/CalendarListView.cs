@@ -9,11 +9,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
-using Torbetra.Enviro;
 
 namespace Torbetra.Windows.Forms
 {
-    internal class CalendarListView : Control
+    internal class CalendarListViewList : Control
     {
         private Bitmap buffer;
         private Pen pen;
@@ -32,7 +31,7 @@ namespace Torbetra.Windows.Forms
         private ItemHandler itemCheckedChanged;
         private Keys lastKey;
 
-        internal CalendarListView()
+        internal CalendarListViewList()
         {
             SetStyle(ControlStyles.DoubleBuffer, true);
             SetStyle(ControlStyles.UserPaint, true);
@@ -237,6 +236,11 @@ namespace Torbetra.Windows.Forms
         {
             get { return position; }
             set { position = value; }
+        }
+
+        public int ListHeight
+        {
+            get { return items.Count * itemHeight; }
         }
 
         public int ItemHeight

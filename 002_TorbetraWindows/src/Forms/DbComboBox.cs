@@ -79,7 +79,7 @@ namespace Torbetra.Windows.Forms
                             this.obj[AttributeName].ToString() : null;
                     }
 
-                    if (this.DropDownStyle == ComboBoxStyle.DropDownList)
+                    if (this.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDownList)
                     {
                         SelectedIndex = FindString((string)val);
                     }

@@ -34,7 +34,7 @@ namespace Torbetra.Windows.Forms
 
         private void Init()
         {
-            this.Name = Protection.StringDecoder.Decode("");
+            this.Name = Torbetra.Web.StringDecoder.Decode("");
             this.MouseUp += new MouseEventHandler(this.TglButton_MouseUp);
             this.MouseMove += new MouseEventHandler(this.TglButton_MouseMove);
             this.MouseDown += new MouseEventHandler(this.TglButton_MouseDown);

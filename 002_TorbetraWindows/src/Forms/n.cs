@@ -121,9 +121,9 @@ namespace Torbetra.Windows.Forms
         private void DrawBorder(Graphics gr, RectangleF rectd)
         {
             Rectangle rectangle = new Rectangle(((int) rectd.X) + 1, ((int) rectd.Y) + 1, ((int) rectd.Width) - 2, ((int) rectd.Height) - 2);
-            using (Pen pen = new Pen(Torbetra.Tools.ColorModif(SystemColors.ControlDark, -10)))
+            using (Pen pen = new Pen(Torbetra.Windows.ColorHelper.GetDeltaColor(SystemColors.ControlDark, -10)))
             {
-                using (Pen pen2 = new Pen(Torbetra.Tools.ColorModif(SystemColors.ControlDarkDark, 20)))
+                using (Pen pen2 = new Pen(Torbetra.Windows.ColorHelper.GetDeltaColor(SystemColors.ControlDarkDark, 20)))
                 {
                     using (Pen pen3 = new Pen(SystemColors.Control, 3f))
                     {

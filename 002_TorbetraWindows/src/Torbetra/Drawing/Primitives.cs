@@ -325,7 +325,7 @@ namespace Torbetra.Drawing
       Rectangle rect = new Rectangle(rectd.X + 1, rectd.Y + 1, rectd.Width - 2, rectd.Height - 2);
       using (Pen penm = new Pen(Color.FromArgb(179, 176, 172)))
       using (Pen penl = new Pen(Color.FromArgb(229, 226, 222)))
-      using (Pen penp = new Pen(Tools.ColorModif(SystemColors.ControlDarkDark, 35)))
+      using (Pen penp = new Pen(Torbetra.Windows.ColorHelper.GetDeltaColor(SystemColors.ControlDarkDark, 35)))
       {
         gr.DrawLine(penl, rect.X - 1, rect.Y - 1, rect.Right + 1, rect.Y - 1);
         gr.DrawLine(penl, rect.X - 1, rect.Y - 1, rect.X - 1, rect.Bottom + 1);
@@ -347,7 +347,7 @@ namespace Torbetra.Drawing
     public static void DrawRectXPBest(Graphics gr, Rectangle rectd)
     {
       Rectangle rect = new Rectangle(rectd.X + 1, rectd.Y + 1, rectd.Width - 2, rectd.Height - 2);
-      using (Pen penp = new Pen(Tools.ColorModif(SystemColors.ControlDarkDark, 35)))
+      using (Pen penp = new Pen(Torbetra.Windows.ColorHelper.GetDeltaColor(SystemColors.ControlDarkDark, 35)))
       using (Pen penpb = new Pen(SystemColors.Control, 3))
       using (Pen penW = new Pen(Color.FromArgb(100, SystemColors.ControlDark)))
       using (Pen penL = new Pen(Color.FromArgb(100, SystemColors.ControlLightLight)))
