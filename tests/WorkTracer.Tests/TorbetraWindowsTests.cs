@@ -1,4 +1,5 @@
 using System;
+using CyraTia.DataBase;
 using Torbetra.Windows.Forms;
 using Xunit;
 
@@ -34,6 +35,28 @@ namespace WorkTracer.Tests
 			task.RRule.Parse("FREQ=WEEKLY;INTERVAL=2;UNTIL=20240210T000000");
 			Assert.True(task.IsInDate(new DateTime(2024, 1, 29, 9, 0, 0)));
 			Assert.False(task.IsInDate(new DateTime(2024, 2, 12, 9, 0, 0)));
+		}
+
+		[Fact]
+		public void DbEditorsWriteTheirFieldIntoTheObjectAndReadItBack()
+		{
+			var obj = new BaseObject();
+			var text = new DbTextBox { AttributeName = "Name" };
+			text.Object = obj;
+			Assert.False(text.WasModified);
+			text.Text = "PC-01";
+			Assert.True(text.WasModified);
+			text.SaveState();
+			Assert.Equal("PC-01", obj["Name"]);
+			Assert.Equal("PC-01", new DbTextBox { AttributeName = "Name", Object = obj }.Text);
+
+			obj["Active"] = 1L; // as SQLite hands back an integer column
+			var check = new DbCheckBox { AttributeName = "Active" };
+			check.Object = obj;
+			Assert.True(check.Checked);
+			check.CheckState = System.Windows.Forms.CheckState.Unchecked;
+			check.SaveState();
+			Assert.Equal(false, obj["Active"]);
 		}
 	}
 }

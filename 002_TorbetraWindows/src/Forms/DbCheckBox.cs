@@ -111,7 +111,7 @@ namespace Torbetra.Windows.Forms
 					if(m_current == null)
 						this.Checked = false;
 					else
-						this.Checked = (m_current[AttributeName] != null) ? (bool) m_current[AttributeName] : false;
+						this.Checked = (m_current[AttributeName] != null) ? Convert.ToBoolean(m_current[AttributeName]) : false;
 
 				} finally {
 					m_updatingCheckbox = false;

@@ -44,7 +44,7 @@ namespace Torbetra.Windows.Forms
 
         bool isLoading;
         string attributeName;
-        Common.DataBase.BaseObject obj = null;
+        CyraTia.DataBase.BaseObject obj = null;
         bool wasModified = false;
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Torbetra.Windows.Forms
         /// </summary>
         [System.ComponentModel.ReadOnly(true)]
         [System.ComponentModel.Browsable(false)]
-        public Common.DataBase.BaseObject Object
+        public CyraTia.DataBase.BaseObject Object
         {
             get { return this.obj; }
             set

@@ -20,7 +20,7 @@ namespace Torbetra.Windows.Forms
         }
         bool isLoading;
         string attributeName;
-        Common.DataBase.BaseObject obj = null;
+        CyraTia.DataBase.BaseObject obj = null;
         bool isNumber;
         bool isDecimal;
         bool wasModified;
@@ -41,7 +41,7 @@ namespace Torbetra.Windows.Forms
         /// </summary>
         [Browsable(false)]
         [ReadOnly(true)]
-        public Common.DataBase.BaseObject Object
+        public CyraTia.DataBase.BaseObject Object
         {
             get { return this.obj; }
             set
