@@ -26,3 +26,21 @@ namespace Torbetra.Windows
         }
     }
 }
+
+namespace CyviRix.Properties
+{
+    internal class Resources
+    {
+        internal static Image Task16 { get { return new Bitmap(16, 16); } }
+        internal static Image TaskExecuted16 { get { return new Bitmap(16, 16); } }
+        internal static Image Note16 { get { return new Bitmap(16, 16); } }
+        internal static Image Important16 { get { return new Bitmap(16, 16); } }
+        internal static Image ContractView16 { get { return new Bitmap(16, 16); } }
+        internal static Image Property16 { get { return new Bitmap(16, 16); } }
+        internal static Image ColorFill16 { get { return new Bitmap(16, 16); } }
+        internal static Image Check16 { get { return new Bitmap(16, 16); } }
+        internal static Image Wrong16 { get { return new Bitmap(16, 16); } }
+        internal static Image ExpandLeft16 { get { return new Bitmap(16, 16); } }
+        internal static Image ExpandRight16 { get { return new Bitmap(16, 16); } }
+    }
+}

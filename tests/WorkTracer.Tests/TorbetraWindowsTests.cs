@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using CyraTia.DataBase;
 using Torbetra.Windows.Forms;
 using Xunit;
@@ -7,6 +11,11 @@ namespace WorkTracer.Tests
 {
 	public class TorbetraWindowsTests
 	{
+		static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+		}
+
 		[Fact]
 		public void RuleReadsFrequenceIntervalAndIcalUntilDate()
 		{
@@ -54,9 +63,34 @@ namespace WorkTracer.Tests
 			var check = new DbCheckBox { AttributeName = "Active" };
 			check.Object = obj;
 			Assert.True(check.Checked);
-			check.CheckState = System.Windows.Forms.CheckState.Unchecked;
+			check.CheckState = CheckState.Unchecked;
 			check.SaveState();
 			Assert.Equal(false, obj["Active"]);
+		}
+
+		[Fact(Skip = "needs the 002 placeholder images embedded: EmbeddedResource lines of 002_TorbetraWindows/src/Forms/Resources in WorkTracerConsole.csproj")]
+		public void PlannerLaysOutTwoTasksOnTheirDays()
+		{
+			var work = new CalendarData();
+			var monday = new CalendarTask { Title = "backup", DateStart = new DateTime(2024, 1, 1, 9, 0, 0), DateEnd = new DateTime(2024, 1, 1, 11, 0, 0) };
+			var wednesday = new CalendarTask { Title = "audit", DateStart = new DateTime(2024, 1, 3, 14, 0, 0), DateEnd = new DateTime(2024, 1, 3, 15, 0, 0) };
+			work.DataList.Add(monday);
+			work.DataList.Add(wednesday);
+			Calendar.cd.Clear();
+			Calendar.cd.Add(work);
+
+			var calendar = new Calendar { Size = new System.Drawing.Size(740, 500) };
+			calendar.Style = CalendarStyle.Week;
+			calendar.Date = new DateTime(2024, 1, 2);
+			calendar.UpdateCalendar();
+
+			// what the panel drew: each task block with its day column and its top (9:00 and 14:00 of a 100-px day)
+			var panel = calendar.Controls.Cast<Control>().Single(c => c.GetType().Name == "PanelCalendar");
+			var blocks = ((IEnumerable)Field(panel, "isc")).Cast<object>()
+				.ToDictionary(b => ((CalendarTask)Field(Field(b, "et"), "calTask")).Title, b => new[] { (int)Field(b, "day"), (int)Field(b, "y") });
+			Assert.Equal(2, blocks.Count);
+			Assert.Equal(new[] { 1, 37 }, blocks["backup"]); // the week starts on Sunday 31 December
+			Assert.Equal(new[] { 3, 58 }, blocks["audit"]);
 		}
 	}
 }

@@ -146,9 +146,9 @@ namespace Torbetra.Windows.Forms
 			ct.Type = CalendarTask.CalendarTaskType.Task;
 			ct.Title = "";
 			
-			frmCalendar c = new frmCalendar();
+			NoteAddForm c = new NoteAddForm();
 			c.Calendar = Calendar;
-			c._calendarTask = ct;
+			c.Task = ct;
 
 			if (c.ShowDialog() != DialogResult.OK)
 				return;
@@ -183,9 +183,9 @@ namespace Torbetra.Windows.Forms
 			ct.Type = CalendarTask.CalendarTaskType.Note;
 			ct.Title = "";
 			
-			frmCalendar c = new frmCalendar();
+			NoteAddForm c = new NoteAddForm();
 			c.Calendar = Calendar;
-			c._calendarTask = ct;
+			c.Task = ct;
 
 			if (c.ShowDialog() != DialogResult.OK)
 				return;
@@ -202,9 +202,9 @@ namespace Torbetra.Windows.Forms
 				return;
 
 			CalendarTask ct = Selected.calTask;
-			frmCalendar c = new frmCalendar();
+			NoteAddForm c = new NoteAddForm();
 			c.Calendar = Calendar;
-			c._calendarTask = ct;
+			c.Task = ct;
 
 			if (c.ShowDialog() != DialogResult.OK)
 			{
@@ -1547,6 +1547,11 @@ namespace Torbetra.Windows.Forms
 			Calendar.Style = CalendarStyle.Week;
 			if (ModernCalendar != null)
 				ModernCalendar.Date = Date;
+		}
+
+		void OnMouseDoubleClickW(MouseEventArgs e)
+		{
+			EditCalendarTask(false);
 		}
 
 		void OnMouseMoveM(MouseEventArgs e)
