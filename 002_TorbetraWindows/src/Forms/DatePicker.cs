@@ -13,7 +13,7 @@ namespace Torbetra.Windows.Forms
 	[ToolboxBitmap(typeof(DateTimePicker))]
 	public class DatePicker : UserControl
 	{
-        private DateTime SelectedDate { get; set; } = DateTime.Now;
+        public DateTime SelectedDate { get; private set; } = DateTime.Now;
         
         private Image img_Normal = Resources.CalendarNormal;
         private Image img_Hover = Resources.CalendarHover;
@@ -233,16 +233,18 @@ namespace Torbetra.Windows.Forms
             Point p = this.PointToScreen(new Point(this.ClientRectangle.Left, this.ClientRectangle.Bottom - 2));
             
             if (msMonthCalendar == null)
+            {
                 msMonthCalendar = new MonthCalender(p.X, p.Y);
+                // Выбор дня в календаре
+                msMonthCalendar.monthCalendar.OpenDay += monthCalendar_OpenDay;
+                // Событие закрывания календаря
+                msMonthCalendar.VisibleChanged += msMonthCalendar_VisibleChanged;
+            }
 
             msMonthCalendar.Location = p;
             
             // Вывод текущей даты на календарь
             msMonthCalendar.monthCalendar.SelectedDate = SelectedDate;
-            // Выбор дня в календаре
-            msMonthCalendar.monthCalendar.OpenDay += monthCalendar_OpenDay;
-            // Событие закрывания календаря
-            msMonthCalendar.VisibleChanged += msMonthCalendar_VisibleChanged;
             
             msMonthCalendar.Show();
         }
