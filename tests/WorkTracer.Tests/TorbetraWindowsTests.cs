@@ -68,7 +68,7 @@ namespace WorkTracer.Tests
 			Assert.Equal(false, obj["Active"]);
 		}
 
-		[Fact(Skip = "needs the 002 placeholder images embedded: EmbeddedResource lines of 002_TorbetraWindows/src/Forms/Resources in WorkTracerConsole.csproj")]
+		[Fact]
 		public void PlannerLaysOutTwoTasksOnTheirDays()
 		{
 			var work = new CalendarData();
