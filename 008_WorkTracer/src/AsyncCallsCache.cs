@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
-using Logistics;
 namespace WorkTracer
 {
 	public class  AsyncCallsCache

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace WorkTracer
+{
+	/// <summary>
+	/// Windows API entries the code calls. Where .NET offers the same, the body is managed.
+	/// </summary>
+	public class Win32
+	{
+		public const int WM_DESTROY = 0x0002;
+		public const int WM_PAINT = 0x000F;
+		public const int WM_CLOSE = 0x0010;
+		public const int WM_ERASEBKGND = 0x0014;
+		public const uint GW_HWNDNEXT = 2;
+		public const uint GW_CHILD = 5;
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct RECT
+		{
+			public int left;
+			public int top;
+			public int right;
+			public int bottom;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct PAINTSTRUCT
+		{
+			public IntPtr hdc;
+			public int fErase;
+			public RECT rcPaint;
+			public int fRestore;
+			public int fIncUpdate;
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+			public byte[] rgbReserved;
+		}
+
+		public static uint GetTickCount()
+		{
+			return unchecked((uint)Environment.TickCount);
+		}
+
+		public static bool IsDebuggerPresent()
+		{
+			return Debugger.IsAttached;
+		}
+
+		public static bool IsRemoteSession()
+		{
+			return System.Windows.Forms.SystemInformation.TerminalServerSession;
+		}
+
+		[DllImport("user32.dll")]
+		public static extern bool IsWindow(IntPtr hWnd);
+		[DllImport("user32.dll")]
+		public static extern bool IsWindowVisible(IntPtr hWnd);
+		[DllImport("user32.dll")]
+		public static extern short GetAsyncKeyState(int vKey);
+		[DllImport("user32.dll")]
+		public static extern IntPtr BeginPaint(IntPtr hWnd, ref PAINTSTRUCT ps);
+		[DllImport("user32.dll")]
+		public static extern bool EndPaint(IntPtr hWnd, ref PAINTSTRUCT ps);
+		[DllImport("user32.dll")]
+		public static extern int GetUpdateRect(IntPtr hWnd, ref RECT rect, bool erase);
+		[DllImport("user32.dll")]
+		public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
+		[DllImport("user32.dll")]
+		public static extern bool ValidateRect(IntPtr hWnd, ref RECT rect);
+		[DllImport("user32.dll")]
+		public static extern bool GetClientRect(IntPtr hWnd, ref RECT rect);
+		[DllImport("user32.dll")]
+		public static extern bool GetWindowRect(IntPtr hWnd, ref RECT rect);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetWindowDC(IntPtr hWnd);
+		[DllImport("user32.dll")]
+		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetWindow(IntPtr hWnd, uint cmd);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetParent(IntPtr hWnd);
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern int GetClassName(IntPtr hWnd, StringBuilder className, int maxCount);
+		[DllImport("user32.dll")]
+		public static extern IntPtr GetForegroundWindow();
+		[DllImport("user32.dll")]
+		public static extern bool SetForegroundWindow(IntPtr hWnd);
+		[DllImport("user32.dll")]
+		public static extern IntPtr SetFocus(IntPtr hWnd);
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr FindWindow(string className, string windowName);
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
+	}
+}

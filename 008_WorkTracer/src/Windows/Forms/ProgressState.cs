@@ -1,0 +1,61 @@
+using System;
+
+namespace WorkTracer.Windows.Forms
+{
+	/// <summary>
+	/// The state of an item that a progress dialog or a plugin reports.
+	/// </summary>
+	public enum ProgressState
+	{
+		Unknown,
+		Completed,
+		Completion,
+		Connect,
+		Connecting,
+		End,
+		Ended,
+		Error,
+		Excite,
+		ExecuteProp,
+		Fail,
+		Failed,
+		Finished,
+		InProgress,
+		InfoLevel2,
+		Init,
+		Install,
+		Normal,
+		Ok,
+		PROGRESS_STATE_ACTIVE,
+		PROGRESS_STATE_COMPLETED_SUCCESS,
+		PROGRESS_STATE_ERROR,
+		PROGRESS_STATE_STARTED,
+		PROGRESS_STATE_SUCCESS,
+		Partially,
+		Processing,
+		Progress,
+		Reboot,
+		Refresh,
+		Refreshing,
+		RefreshingFailed,
+		ReportError,
+		Run,
+		Running,
+		Scanning,
+		Shutdown,
+		Start,
+		Started,
+		Starting,
+		Succeeded,
+		Success,
+		Success2,
+		Successfully,
+		SuccessfullyRefreshed,
+		Warning,
+		WasUpdated,
+		beginning,
+		finished,
+		ok,
+		progressEx
+	}
+}
