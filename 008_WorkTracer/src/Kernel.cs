@@ -672,12 +672,7 @@ namespace WorkTracer
     
         public static String AssemblyName
 		{
-            get { 
-				if( null != Common.PlugInfo )
-				{
-					return Common.PlugInfo.AssemblyName;
-				}
-				return null;}
+            get { return typeof(Kernel).Assembly.FullName; }
         }
 
         public static Hashtable GetQueryPlugins()

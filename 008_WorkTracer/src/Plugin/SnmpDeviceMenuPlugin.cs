@@ -17,7 +17,7 @@ namespace WorkTracer.Plugin {
         private bool disposed;
 
         public virtual string DisplayName {
-            get { return Translator.Translate("Snmp Device"); }
+            get { return Tools.Translate("Snmp Device"); }
         }
 
         public virtual Image Image {
@@ -25,7 +25,7 @@ namespace WorkTracer.Plugin {
         }
 
         public virtual string Description {
-            get { return Translator.Translate("Snmp Device Plugin."); }
+            get { return Tools.Translate("Snmp Device Plugin."); }
         }
 
         public virtual PluginCategory Category {
