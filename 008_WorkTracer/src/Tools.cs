@@ -1,10 +1,13 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
+using System.Windows.Forms;
+using WorkTracer.Reporting;
 
 namespace WorkTracer
 {
@@ -85,9 +88,32 @@ namespace WorkTracer
 			return list + entry + SprListSeparator;
 		}
 
+		public static string HtmlEncodeStringList(string[] list)
+		{
+			return Report.HtmlEncodeStringList(list);
+		}
+
+		public static string[] HtmlDecodeStringList(string s)
+		{
+			return Report.HtmlDecodeStringList(s);
+		}
+
 		#endregion
 
 		#region Texts
+
+		private static CultureInfo appCulture = CultureInfo.CurrentCulture;
+
+		/// <summary>The culture the program's texts are in.</summary>
+		public static CultureInfo AppCulture
+		{
+			get { return appCulture; }
+		}
+
+		public static void TrSetLanguage(CultureInfo culture)
+		{
+			appCulture = culture;
+		}
 
 		/// <summary>The program's one translation front-end: a text with no translation is its key.</summary>
 		public static string Translate(string key)
@@ -120,9 +146,110 @@ namespace WorkTracer
 			return Translate(key);
 		}
 
+		public static string Tr(string key)
+		{
+			return Translate(key);
+		}
+
+		public static string LoadStringResource(string key)
+		{
+			return Translate(key);
+		}
+
+		public static string mlsDefaultToken(string key)
+		{
+			return Translate(key);
+		}
+
+		public static string multilanguage(string key)
+		{
+			return Translate(key);
+		}
+
+		public static string getNameSpaceOfClass(string className)
+		{
+			return Translate(className);
+		}
+
+		/// <summary>A number the program keeps among its texts; 0 where it has none.</summary>
+		public static int LoadInt(string key)
+		{
+			int value;
+			return int.TryParse(LoadString(key), out value) ? value : 0;
+		}
+
+		/// <summary>The text without its '&amp;' shortcut marks ("&amp;&amp;" stays a single '&amp;').</summary>
+		public static string GetHideShortcutText(string text)
+		{
+			if (text == null)
+				return null;
+			return text.Replace("&&", "\0").Replace("&", "").Replace("\0", "&");
+		}
+
+		/// <summary>The width in pixels of the text, shortcut marks left out, in the default font.</summary>
+		public static int GetShortcutTextWidth(string text)
+		{
+			return TextRenderer.MeasureText(GetHideShortcutText(text) ?? "", Control.DefaultFont).Width;
+		}
+
+		public static string CrLfToBreak(string text)
+		{
+			if (text == null)
+				return null;
+			return text.Replace("\r\n", "<br/>").Replace("\n", "<br/>");
+		}
+
 		public static string XmlEncode(string text)
 		{
 			return text == null ? null : System.Security.SecurityElement.Escape(text);
+		}
+
+		/// <summary>The texts and images of the pages, through the same translation.</summary>
+		public class Language
+		{
+			public static string Translate(string key)
+			{
+				return Tools.Translate(key);
+			}
+
+			public static string GetString(string key)
+			{
+				return Tools.Translate(key);
+			}
+
+			public static Image GetImage(string name)
+			{
+				return Tools.GetImage(name);
+			}
+
+			/// <summary>Translates the text a control or menu item shows.</summary>
+			public static void DoControl(System.ComponentModel.Component item)
+			{
+				Control control = item as Control;
+				if (control != null)
+					control.Text = Tools.Translate(control.Text);
+				System.Windows.Forms.MenuItem menuItem = item as System.Windows.Forms.MenuItem;
+				if (menuItem != null)
+					menuItem.Text = Tools.Translate(menuItem.Text);
+			}
+
+			/// <summary>The text written for a rich text document: backslash and braces escaped, other than ASCII as \uN?.</summary>
+			public static string LanguageRtf(string text)
+			{
+				if (text == null)
+					return null;
+				StringBuilder rtf = new StringBuilder();
+				foreach (char c in text)
+				{
+					if (c == '\\' || c == '{' || c == '}')
+						rtf.Append('\\').Append(c);
+					else if (c > 127)
+						rtf.Append("\\u").Append((int)(short)c).Append('?');
+					else
+						rtf.Append(c);
+				}
+				return rtf.ToString();
+			}
 		}
 
 		#endregion
@@ -134,21 +261,26 @@ namespace WorkTracer
 		/// </summary>
 		public static Image GetImage(string name)
 		{
-			Assembly assembly = typeof(Tools).Assembly;
-			if (!FastString.IsEmpty(name))
+			Stream stream = FindResource(name);
+			if (stream == null)
+				return new Bitmap(16, 16);
+			using (stream)
 			{
-				foreach (string resource in assembly.GetManifestResourceNames())
-				{
-					if (resource == name || resource.EndsWith("." + name, StringComparison.OrdinalIgnoreCase))
-					{
-						using (Stream stream = assembly.GetManifestResourceStream(resource))
-						{
-							return new Bitmap(Image.FromStream(stream));
-						}
-					}
-				}
+				return new Bitmap(Image.FromStream(stream));
 			}
-			return new Bitmap(16, 16);
+		}
+
+		private static Stream FindResource(string name)
+		{
+			if (FastString.IsEmpty(name))
+				return null;
+			Assembly assembly = typeof(Tools).Assembly;
+			foreach (string resource in assembly.GetManifestResourceNames())
+			{
+				if (resource == name || resource.EndsWith("." + name, StringComparison.OrdinalIgnoreCase))
+					return assembly.GetManifestResourceStream(resource);
+			}
+			return null;
 		}
 
 		public static Image getImage(string name)
@@ -159,6 +291,76 @@ namespace WorkTracer
 		public static Image 毫(string name)
 		{
 			return GetImage(name);
+		}
+
+		public static Image GetIconImage(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image ImageFromResource(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image LoadBitmap(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image LoadImage(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image LoadIcon(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image LoadIconFromResource(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image LargeImageEx(string name)
+		{
+			return GetImage(name);
+		}
+
+		public static Image mayaku(string name)
+		{
+			return GetImage(name);
+		}
+
+		/// <summary>An image from its text form (Base64); a blank placeholder where the text holds none.</summary>
+		public static Image FromString(string text)
+		{
+			try
+			{
+				using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(text)))
+				{
+					return new Bitmap(Image.FromStream(stream));
+				}
+			}
+			catch (Exception)
+			{
+				return new Bitmap(16, 16);
+			}
+		}
+
+		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+		public static byte[] BytesEx(string name)
+		{
+			Stream stream = FindResource(name);
+			if (stream == null)
+				return null;
+			using (stream)
+			using (MemoryStream memory = new MemoryStream())
+			{
+				stream.CopyTo(memory);
+				return memory.ToArray();
+			}
 		}
 
 		/// <summary>The colour made lighter (amount &gt; 0) or darker (amount &lt; 0).</summary>
@@ -183,6 +385,25 @@ namespace WorkTracer
 		}
 
 		#endregion
+
+		private static System.Random random = new System.Random();
+
+		public static int Random()
+		{
+			lock (random) { return random.Next(); }
+		}
+
+		/// <summary>Milliseconds since the system started, never negative.</summary>
+		public static int GetTickCount()
+		{
+			return Environment.TickCount & int.MaxValue;
+		}
+
+		/// <summary>Today's date, the date the program's sessions run on.</summary>
+		public static DateTime GetDateFromSessions()
+		{
+			return DateTime.Now;
+		}
 
 		/// <summary>The time stamp that begins the file name of a saved report.</summary>
 		public static string GetTimeForReport()

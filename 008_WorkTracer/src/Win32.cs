@@ -38,6 +38,40 @@ namespace WorkTracer
 			public byte[] rgbReserved;
 		}
 
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+		private class NETRESOURCE
+		{
+			public int dwScope;
+			public int dwType;
+			public int dwDisplayType;
+			public int dwUsage;
+			public string lpLocalName;
+			public string lpRemoteName;
+			public string lpComment;
+			public string lpProvider;
+		}
+
+		private const int RESOURCETYPE_DISK = 1;
+
+		[DllImport("mpr.dll", CharSet = CharSet.Auto)]
+		private static extern int WNetAddConnection2(NETRESOURCE netResource, string password, string username, int flags);
+		[DllImport("mpr.dll", CharSet = CharSet.Auto)]
+		private static extern int WNetCancelConnection2(string name, int flags, bool force);
+
+		/// <summary>Connects to the share \\host\share with the given account.</summary>
+		public static bool OpenRemoteShare(string remotePath, string user, string password)
+		{
+			NETRESOURCE resource = new NETRESOURCE();
+			resource.dwType = RESOURCETYPE_DISK;
+			resource.lpRemoteName = remotePath;
+			return WNetAddConnection2(resource, password, user, 0) == 0;
+		}
+
+		public static bool CloseRemoteShare(string remotePath)
+		{
+			return WNetCancelConnection2(remotePath, 0, true) == 0;
+		}
+
 		public static uint GetTickCount()
 		{
 			return unchecked((uint)Environment.TickCount);
