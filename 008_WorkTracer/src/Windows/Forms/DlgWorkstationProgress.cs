@@ -7,7 +7,7 @@ using System.Xml;
 
 using WorkTracer.Data;
 using WorkTracer.Reporting;
-using LocalUpdate.Windows.Forms;
+using WorkTracer.Localization;
 
 namespace WorkTracer.Windows.Forms
 {
