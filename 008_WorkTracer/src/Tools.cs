@@ -366,8 +366,7 @@ namespace WorkTracer
 		/// <summary>The colour made lighter (amount &gt; 0) or darker (amount &lt; 0).</summary>
 		public static Color ColorModif(Color color, int amount)
 		{
-			return Color.FromArgb(color.A, Math.Max(0, Math.Min(255, color.R + amount)),
-				Math.Max(0, Math.Min(255, color.G + amount)), Math.Max(0, Math.Min(255, color.B + amount)));
+			return Torbetra.Windows.ColorHelper.GetDeltaColor(color, amount);
 		}
 
 		/// <summary>A new bitmap of the given size holding the image.</summary>
