@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using WorkTracer.Reporting;
@@ -412,33 +411,12 @@ namespace WorkTracer
 
 		#region Passwords
 
-		private static byte[] PasswordKey(string key)
-		{
-			using (SHA256 sha = SHA256.Create())
-			{
-				return sha.ComputeHash(Encoding.UTF8.GetBytes(key ?? ""));
-			}
-		}
-
-		/// <summary>Encrypts text with key (AES); the result is printable text.</summary>
+		/// <summary>Encrypts text with key; the result is printable text.</summary>
 		public static string EncryptPassword(string text, string key)
 		{
 			if (text == null)
 				return null;
-			using (Aes aes = Aes.Create())
-			{
-				aes.Key = PasswordKey(key);
-				aes.GenerateIV();
-				using (ICryptoTransform encryptor = aes.CreateEncryptor())
-				{
-					byte[] plain = Encoding.UTF8.GetBytes(text);
-					byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
-					byte[] result = new byte[aes.IV.Length + cipher.Length];
-					aes.IV.CopyTo(result, 0);
-					cipher.CopyTo(result, aes.IV.Length);
-					return Convert.ToBase64String(result);
-				}
-			}
+			return Torbetra.Web.TextCipher.Encrypt(text, key ?? "", null);
 		}
 
 		/// <summary>Decrypts what EncryptPassword made with the same key; "" if it can't.</summary>
@@ -448,18 +426,7 @@ namespace WorkTracer
 				return null;
 			try
 			{
-				byte[] data = Convert.FromBase64String(text);
-				using (Aes aes = Aes.Create())
-				{
-					aes.Key = PasswordKey(key);
-					byte[] iv = new byte[aes.BlockSize / 8];
-					Array.Copy(data, iv, iv.Length);
-					aes.IV = iv;
-					using (ICryptoTransform decryptor = aes.CreateDecryptor())
-					{
-						return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
-					}
-				}
+				return Torbetra.Web.TextCipher.Decrypt(text, key ?? "", null);
 			}
 			catch (Exception)
 			{
