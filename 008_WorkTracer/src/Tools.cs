@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using WorkTracer.Reporting;
@@ -200,7 +199,7 @@ namespace WorkTracer
 
 		public static string XmlEncode(string text)
 		{
-			return text == null ? null : System.Security.SecurityElement.Escape(text);
+			return XmlTools.XmlEncode(text);
 		}
 
 		/// <summary>The texts and images of the pages, through the same translation.</summary>
@@ -260,26 +259,8 @@ namespace WorkTracer
 		/// </summary>
 		public static Image GetImage(string name)
 		{
-			Stream stream = FindResource(name);
-			if (stream == null)
-				return new Bitmap(16, 16);
-			using (stream)
-			{
-				return new Bitmap(Image.FromStream(stream));
-			}
-		}
-
-		private static Stream FindResource(string name)
-		{
-			if (FastString.IsEmpty(name))
-				return null;
-			Assembly assembly = typeof(Tools).Assembly;
-			foreach (string resource in assembly.GetManifestResourceNames())
-			{
-				if (resource == name || resource.EndsWith("." + name, StringComparison.OrdinalIgnoreCase))
-					return assembly.GetManifestResourceStream(resource);
-			}
-			return null;
+			Image image = FastString.IsEmpty(name) ? null : ResourceLoader.GetImage(name);
+			return image ?? new Bitmap(16, 16);
 		}
 
 		public static Image getImage(string name)
@@ -351,15 +332,18 @@ namespace WorkTracer
 		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
 		public static byte[] BytesEx(string name)
 		{
-			Stream stream = FindResource(name);
-			if (stream == null)
-				return null;
-			using (stream)
-			using (MemoryStream memory = new MemoryStream())
-			{
-				stream.CopyTo(memory);
-				return memory.ToArray();
-			}
+			return ResourceLoader.GetBytes(name);
+		}
+
+		public static byte[] ReadBytes(string name)
+		{
+			return ResourceLoader.GetBytes(name);
+		}
+
+		/// <summary>The text of the resource embedded under the name; null where the program holds none.</summary>
+		public static string ReadString(string name)
+		{
+			return ResourceLoader.GetString(name);
 		}
 
 		/// <summary>The colour made lighter (amount &gt; 0) or darker (amount &lt; 0).</summary>
