@@ -30,7 +30,7 @@ namespace WorkTracer
 
 		/// <summary>
 		/// Finds the entry that starts with name and returns the rest of it, up to the separator.
-		/// A '=' or tab between name and value is skipped; a name that ends in its own delimiter
+		/// A '=', tab, ':' or space between name and value is skipped; a name that ends in its own delimiter
 		/// (such as "Id0=" or " SID: ") is taken as it is.
 		/// </summary>
 		public static string GetValueFromSprList(string list, string name, string separator)
@@ -43,7 +43,7 @@ namespace WorkTracer
 			int index = -1;
 			while ((index = list.IndexOf(name, index + 1, StringComparison.Ordinal)) >= 0)
 			{
-				if (index > 0 && !nameHasDelimiter && string.CompareOrdinal(list, index - separator.Length, separator, 0, separator.Length) != 0)
+				if (index > 0 && !nameHasDelimiter && (index < separator.Length || string.CompareOrdinal(list, index - separator.Length, separator, 0, separator.Length) != 0))
 					continue;
 				int start = index + name.Length;
 				if (!nameHasDelimiter && start < list.Length)
