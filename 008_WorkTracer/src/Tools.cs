@@ -169,11 +169,11 @@ namespace WorkTracer
 			return Translate(className);
 		}
 
-		/// <summary>A number the program keeps among its texts; 0 where it has none.</summary>
+		/// <summary>A number the program keeps among its texts; -1 where it has none.</summary>
 		public static int LoadInt(string key)
 		{
 			int value;
-			return int.TryParse(LoadString(key), out value) ? value : 0;
+			return int.TryParse(LoadString(key), out value) ? value : -1;
 		}
 
 		/// <summary>The text without its '&amp;' shortcut marks ("&amp;&amp;" stays a single '&amp;').</summary>
