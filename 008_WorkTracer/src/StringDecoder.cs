@@ -13,3 +13,17 @@ namespace WorkTracer
 		}
 	}
 }
+
+namespace 儼
+{
+	/// <summary>
+	/// String helper of the code's string hiding: hands its argument back unchanged.
+	/// </summary>
+	public class 刉
+	{
+		public static string 漢(string s)
+		{
+			return s;
+		}
+	}
+}
