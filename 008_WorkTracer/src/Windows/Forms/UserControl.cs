@@ -1,0 +1,11 @@
+using System;
+
+namespace WorkTracer.Windows.Forms
+{
+    /// <summary>
+    /// The base of the console's settings pages.
+    /// </summary>
+    public class UserControl : System.Windows.Forms.UserControl
+    {
+    }
+}
