@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -20,10 +21,10 @@ namespace WorkTracer
 		[StructLayout(LayoutKind.Sequential)]
 		public struct RECT
 		{
-			public int left;
-			public int top;
-			public int right;
-			public int bottom;
+			public int Left;
+			public int Top;
+			public int Right;
+			public int Bottom;
 		}
 
 		[StructLayout(LayoutKind.Sequential)]
@@ -107,6 +108,15 @@ namespace WorkTracer
 		public static extern bool GetClientRect(IntPtr hWnd, ref RECT rect);
 		[DllImport("user32.dll")]
 		public static extern bool GetWindowRect(IntPtr hWnd, ref RECT rect);
+		// The same calls for callers that hand a Rectangle in: its X, Y, Width and Height receive left, top, right and bottom.
+		[DllImport("user32.dll")]
+		public static extern bool InvalidateRect(IntPtr hWnd, ref Rectangle rect, bool erase);
+		[DllImport("user32.dll")]
+		public static extern bool ValidateRect(IntPtr hWnd, ref Rectangle rect);
+		[DllImport("user32.dll")]
+		public static extern bool GetClientRect(IntPtr hWnd, ref Rectangle rect);
+		[DllImport("user32.dll")]
+		public static extern bool GetWindowRect(IntPtr hWnd, ref Rectangle rect);
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetWindowDC(IntPtr hWnd);
 		[DllImport("user32.dll")]
