@@ -9,5 +9,7 @@ namespace WorkTracer
 	{
 		public const string ExpansionExecution = ".exe";
 		public const string ApplicationArgList = "\"";
+		/// <summary>The separator of the lines of a "name=value" record.</summary>
+		public const string ApplicationSpace = "\n";
 	}
 }
