@@ -286,7 +286,7 @@ namespace WorkTracer.Windows.WMI
 										string line = vre[i];
 										FastString.Replace(line, '\n', ' ');
 										FastString.Replace(line, '\r', ' ');
-										re += line + @"\n";
+										re += line + "\n";
 									}
 								}
 							}
@@ -790,6 +790,81 @@ namespace WorkTracer.Windows.WMI
 				{
 					root.Dispose();
 				}
+			}
+			catch (Exception e)
+			{
+				if (e.InnerException != null)
+				{
+					error_message = e.InnerException.Message;
+				}
+				else
+				{
+					error_message = e.Message;
+				}
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// ローカルユーザとローカルグループの一覧を取得(1件ごとに「プロパティ名=値」の行)
+		/// </summary>
+		public static bool GetLocalUserAndGroups(ManagementScopeEx scope, out string[] users, out string[] groups, out string error_message, WMICommon.ProgressHandle progress, object obj, WorkTracer.Data.IWorkstation workstation)
+		{
+			users = null;
+			groups = null;
+			error_message = null;
+			if (scope == null)
+			{
+				return false;
+			}
+			try
+			{
+				DirectoryEntry root = null;
+				if (FastString.IsEmpty(scope.Username))
+				{
+					root = new DirectoryEntry("WinNT://" + scope.DnsName);
+				}
+				else
+				{
+					root = new DirectoryEntry("WinNT://" + scope.DnsName, scope.Username, scope.Password);
+				}
+				ArrayList userList = new ArrayList();
+				ArrayList groupList = new ArrayList();
+				foreach (DirectoryEntry child in root.Children)
+				{
+					if (Process.IsRequiredExit)
+					{
+						return false;
+					}
+					bool isUser = FastString.IsEqualCaseUnsensitive(child.SchemaClassName, "user");
+					if (!isUser && !FastString.IsEqualCaseUnsensitive(child.SchemaClassName, "group"))
+					{
+						continue;
+					}
+					string record = "name=" + child.Name + "\n";
+					foreach (string propertyName in child.Properties.PropertyNames)
+					{
+						object value = child.Properties[propertyName].Value;
+						if (value != null && !(value is Array) && value.ToString().Length > 0)
+						{
+							record += propertyName + "=" + value.ToString().Replace('\n', ' ').Replace('\r', ' ') + "\n";
+						}
+					}
+					(isUser ? userList : groupList).Add(record);
+					if (progress != null)
+					{
+						bool next = true;
+						progress(scope, -1.0f, out next, obj);
+						if (!next)
+						{
+							break;
+						}
+					}
+				}
+				root.Dispose();
+				users = (string[])userList.ToArray(typeof(string));
+				groups = (string[])groupList.ToArray(typeof(string));
+				return true;
 			}
 			catch (Exception e)
 			{

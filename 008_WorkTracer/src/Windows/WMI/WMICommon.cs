@@ -361,6 +361,76 @@ namespace WorkTracer.Windows.WMI
 		}
 		}
 		/// <summary>
+		/// WQLの結果を、オブジェクトごとに「プロパティ名=値」の行からなるレコードにして返します。
+		/// 配列の値は「,」で結合します(バイト配列は除く)。
+		/// </summary>
+		/// <param name="scope">現在のスコープ</param>
+		/// <param name="query">WQL</param>
+		/// <param name="list">レコードの一覧</param>
+		/// <param name="error">失敗したときのエラー原因</param>
+		/// <param name="progress">進捗の通知先(nullも可)</param>
+		/// <param name="obj">進捗の通知先に渡すオブジェクト</param>
+		/// <returns>取得できた場合はtrue</returns>
+		public static bool GetObjectList(ManagementScope scope, string query, out string[] list, out string error, ProgressHandle progress, object obj)
+		{
+			list = null;
+			error = null;
+			if (scope == null) {
+				return false;
+			}
+			try {
+				using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, new ObjectQuery(query))) {
+					ManagementObjectCollection objects = searcher.Get();
+					int count = objects.Count;
+					int index = 0;
+					ArrayList records = new ArrayList();
+					foreach (ManagementObject mo in objects) {
+						string record = "";
+						foreach (PropertyData property in mo.Properties) {
+							object value = property.Value;
+							if (value == null || value is byte[]) {
+								continue;
+							}
+							string text;
+							if (value is Array) {
+								ArrayList items = new ArrayList();
+								foreach (object item in (Array)value) {
+									items.Add(Convert.ToString(item));
+								}
+								text = string.Join(",", (string[])items.ToArray(typeof(string)));
+							}else{
+								text = value.ToString();
+							}
+							if (text.Length > 0) {
+								record += property.Name + "=" + text.Replace('\n', ' ').Replace('\r', ' ') + "\n";
+							}
+						}
+						records.Add(record);
+						index++;
+						if (progress != null) {
+							bool next = true;
+							progress(scope, (float)index / Math.Max(count, 1), out next, obj);
+							if (!next) {
+								break;
+							}
+						}
+						if (Process.IsRequiredExit) {
+							return false;
+						}
+					}
+					list = (string[])records.ToArray(typeof(string));
+					return true;
+				}
+			}catch (Exception ex) {
+				if (ex.InnerException != null) {
+					error = ex.InnerException.Message;
+				}else{
+					error = ex.Message;
+				}
+				return false;
+			}
+		}
+		/// <summary>
 		/// ２つの配列を結合して一つの重複した無い配列を作る
 		/// </summary>
 		/// <param name="RequirementKeyDatas">Measurementsに被りを判断するキー群[nullの場合は項目全体で比較されます]</param>

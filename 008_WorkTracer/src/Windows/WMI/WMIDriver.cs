@@ -6,7 +6,7 @@ namespace WorkTracer.Windows.WMI
     using System.Threading;
     public class WMIDriver
     {
-        private static string getStartModeString(StartMode o)
+        internal static string getStartModeString(StartMode o)
         {
             switch (o)
             {
@@ -28,7 +28,7 @@ namespace WorkTracer.Windows.WMI
             return null;
         }
 
-        private static string getStringOfCommand(ServiceCommands o)
+        internal static string getStringOfCommand(ServiceCommands o)
         {
             switch (o)
             {
@@ -710,6 +710,11 @@ namespace WorkTracer.Windows.WMI
                 }
                 return false;
             }
+        }
+
+        public static bool GetDrivers(ManagementScopeEx context, out string[] list, out string StringOfError, WMICommon.ProgressHandle progress, object obj)
+        {
+            return WMICommon.GetObjectList(context, "SELECT * FROM Win32_SystemDriver", out list, out StringOfError, progress, obj);
         }
 
         public static string[] MergeList(string[] src, string[] merg, bool isCaseSe)
