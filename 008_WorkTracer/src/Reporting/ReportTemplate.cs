@@ -7,10 +7,8 @@ using System.Xml;
 using System.Windows.Forms;
 
 using WorkTracer.Data;
-using WorkTracer.Controls;
 using WorkTracer.Windows;
 using WorkTracer.Windows.Forms;
-using WorkTracer.Windows.Forms.Barcodes.QRcode;
 using WorkTracer.Windows.WMI;
 using WorkTracer.Plugin;
 
@@ -190,8 +188,7 @@ namespace WorkTracer.Reporting
             {
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(GetReportTemplate(templateName));
-                XmlNode head = XmlTools.GetXmlNode(doc, "Head");
-                XmlNode report = XmlTools.GetXmlNode(head, "Report");
+                XmlNode report = XmlTools.GetXmlNode(doc, "Report");
                 string type = XmlTools.GetAttirbuteString(report, "type");
                 return type;
             }
@@ -274,8 +271,7 @@ namespace WorkTracer.Reporting
                 {
                     return null;
                 }
-                XmlNode head = XmlTools.GetXmlNode(doc, "Head");
-                XmlNode reportNode = XmlTools.GetXmlNode(head, "Report");
+                XmlNode reportNode = XmlTools.GetXmlNode(doc, "Report");
                 string type = XmlTools.GetAttirbuteString(reportNode, "type");
                 bool add_qr_code = XmlTools.GetAttirbuteBool(reportNode, "addQRcode");
 

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using RenneVan;
 using WorkTracer.Network;
-using WorkTracer.UpdateClient;
 
 namespace WorkTracer.Windows.Forms.AD
 {
