@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
-using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
 using WorkTracer.Reporting;
@@ -32,7 +30,7 @@ namespace WorkTracer
 
 		/// <summary>
 		/// Finds the entry that starts with name and returns the rest of it, up to the separator.
-		/// A '=' or tab between name and value is skipped; a name that ends in its own delimiter
+		/// A '=', tab, ':' or space between name and value is skipped; a name that ends in its own delimiter
 		/// (such as "Id0=" or " SID: ") is taken as it is.
 		/// </summary>
 		public static string GetValueFromSprList(string list, string name, string separator)
@@ -45,7 +43,7 @@ namespace WorkTracer
 			int index = -1;
 			while ((index = list.IndexOf(name, index + 1, StringComparison.Ordinal)) >= 0)
 			{
-				if (index > 0 && !nameHasDelimiter && string.CompareOrdinal(list, index - separator.Length, separator, 0, separator.Length) != 0)
+				if (index > 0 && !nameHasDelimiter && (index < separator.Length || string.CompareOrdinal(list, index - separator.Length, separator, 0, separator.Length) != 0))
 					continue;
 				int start = index + name.Length;
 				if (!nameHasDelimiter && start < list.Length)
@@ -171,11 +169,11 @@ namespace WorkTracer
 			return Translate(className);
 		}
 
-		/// <summary>A number the program keeps among its texts; 0 where it has none.</summary>
+		/// <summary>A number the program keeps among its texts; -1 where it has none.</summary>
 		public static int LoadInt(string key)
 		{
 			int value;
-			return int.TryParse(LoadString(key), out value) ? value : 0;
+			return int.TryParse(LoadString(key), out value) ? value : -1;
 		}
 
 		/// <summary>The text without its '&amp;' shortcut marks ("&amp;&amp;" stays a single '&amp;').</summary>
@@ -201,7 +199,7 @@ namespace WorkTracer
 
 		public static string XmlEncode(string text)
 		{
-			return text == null ? null : System.Security.SecurityElement.Escape(text);
+			return XmlTools.XmlEncode(text);
 		}
 
 		/// <summary>The texts and images of the pages, through the same translation.</summary>
@@ -261,26 +259,8 @@ namespace WorkTracer
 		/// </summary>
 		public static Image GetImage(string name)
 		{
-			Stream stream = FindResource(name);
-			if (stream == null)
-				return new Bitmap(16, 16);
-			using (stream)
-			{
-				return new Bitmap(Image.FromStream(stream));
-			}
-		}
-
-		private static Stream FindResource(string name)
-		{
-			if (FastString.IsEmpty(name))
-				return null;
-			Assembly assembly = typeof(Tools).Assembly;
-			foreach (string resource in assembly.GetManifestResourceNames())
-			{
-				if (resource == name || resource.EndsWith("." + name, StringComparison.OrdinalIgnoreCase))
-					return assembly.GetManifestResourceStream(resource);
-			}
-			return null;
+			Image image = FastString.IsEmpty(name) ? null : ResourceLoader.GetImage(name);
+			return image ?? new Bitmap(16, 16);
 		}
 
 		public static Image getImage(string name)
@@ -352,15 +332,18 @@ namespace WorkTracer
 		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
 		public static byte[] BytesEx(string name)
 		{
-			Stream stream = FindResource(name);
-			if (stream == null)
-				return null;
-			using (stream)
-			using (MemoryStream memory = new MemoryStream())
-			{
-				stream.CopyTo(memory);
-				return memory.ToArray();
-			}
+			return ResourceLoader.GetBytes(name);
+		}
+
+		public static byte[] ReadBytes(string name)
+		{
+			return ResourceLoader.GetBytes(name);
+		}
+
+		/// <summary>The text of the resource embedded under the name; null where the program holds none.</summary>
+		public static string ReadString(string name)
+		{
+			return ResourceLoader.GetString(name);
 		}
 
 		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
@@ -379,8 +362,7 @@ namespace WorkTracer
 		/// <summary>The colour made lighter (amount &gt; 0) or darker (amount &lt; 0).</summary>
 		public static Color ColorModif(Color color, int amount)
 		{
-			return Color.FromArgb(color.A, Math.Max(0, Math.Min(255, color.R + amount)),
-				Math.Max(0, Math.Min(255, color.G + amount)), Math.Max(0, Math.Min(255, color.B + amount)));
+			return Torbetra.Windows.ColorHelper.GetDeltaColor(color, amount);
 		}
 
 		/// <summary>A new bitmap of the given size holding the image.</summary>
@@ -426,33 +408,12 @@ namespace WorkTracer
 
 		#region Passwords
 
-		private static byte[] PasswordKey(string key)
-		{
-			using (SHA256 sha = SHA256.Create())
-			{
-				return sha.ComputeHash(Encoding.UTF8.GetBytes(key ?? ""));
-			}
-		}
-
-		/// <summary>Encrypts text with key (AES); the result is printable text.</summary>
+		/// <summary>Encrypts text with key; the result is printable text.</summary>
 		public static string EncryptPassword(string text, string key)
 		{
 			if (text == null)
 				return null;
-			using (Aes aes = Aes.Create())
-			{
-				aes.Key = PasswordKey(key);
-				aes.GenerateIV();
-				using (ICryptoTransform encryptor = aes.CreateEncryptor())
-				{
-					byte[] plain = Encoding.UTF8.GetBytes(text);
-					byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
-					byte[] result = new byte[aes.IV.Length + cipher.Length];
-					aes.IV.CopyTo(result, 0);
-					cipher.CopyTo(result, aes.IV.Length);
-					return Convert.ToBase64String(result);
-				}
-			}
+			return Torbetra.Web.TextCipher.Encrypt(text, key ?? "", null);
 		}
 
 		/// <summary>Decrypts what EncryptPassword made with the same key; "" if it can't.</summary>
@@ -462,18 +423,7 @@ namespace WorkTracer
 				return null;
 			try
 			{
-				byte[] data = Convert.FromBase64String(text);
-				using (Aes aes = Aes.Create())
-				{
-					aes.Key = PasswordKey(key);
-					byte[] iv = new byte[aes.BlockSize / 8];
-					Array.Copy(data, iv, iv.Length);
-					aes.IV = iv;
-					using (ICryptoTransform decryptor = aes.CreateDecryptor())
-					{
-						return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
-					}
-				}
+				return Torbetra.Web.TextCipher.Decrypt(text, key ?? "", null);
 			}
 			catch (Exception)
 			{
