@@ -346,19 +346,6 @@ namespace WorkTracer
 			return ResourceLoader.GetString(name);
 		}
 
-		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
-		public static byte[] ReadBytes(string name)
-		{
-			return BytesEx(name);
-		}
-
-		/// <summary>The text (UTF-8) of the resource embedded under the name; null where the program holds none.</summary>
-		public static string ReadString(string name)
-		{
-			byte[] bytes = BytesEx(name);
-			return bytes == null ? null : new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true).ReadToEnd();
-		}
-
 		/// <summary>The colour made lighter (amount &gt; 0) or darker (amount &lt; 0).</summary>
 		public static Color ColorModif(Color color, int amount)
 		{
