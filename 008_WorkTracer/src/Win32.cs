@@ -78,9 +78,9 @@ namespace WorkTracer
 			return unchecked((uint)Environment.TickCount);
 		}
 
-		public static bool IsDebuggerPresent()
+		public static int IsDebuggerPresent()
 		{
-			return Debugger.IsAttached;
+			return Debugger.IsAttached ? 1 : 0;
 		}
 
 		public static bool IsRemoteSession()

@@ -7,7 +7,6 @@ namespace WorkTracerConsole
 	using System.Windows.Forms;
 	using Microsoft.Win32;
 	using CyraTia;
-	using TorbetraWinCommon;
 	using WorkTracer;
 
 internal class TrialPeriod

@@ -210,6 +210,26 @@ namespace WorkTracerConsole
    
     
     
+    internal static String 掎(string s)
+    {
+      return Translate(s);
+    }
+
+    internal static void 掎(Control ctrl)
+    {
+      Translate(ctrl);
+    }
+
+    internal static Image 掊(string name)
+    {
+      return GetCachedImage(name);
+    }
+
+    internal static void 掖(string s_to, string s_subject, string s_message)
+    {
+      SendMail(s_to, s_subject, s_message);
+    }
+
     internal static String Translate(String path, string s)
     {
       return Translate(s);

@@ -343,5 +343,368 @@ namespace c
 				return (System.Drawing.Bitmap)obj;
 			}
 		}
+
+		internal static System.Drawing.Bitmap WT
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("WT", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap PageWhiteCopy
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("PageWhiteCopy", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_ascending
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_ascending", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_attribute
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_attribute", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_contact
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_contact", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_copy
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_copy", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_descending
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_descending", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_remove
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_remove", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_contextmenu_rename
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_contextmenu_rename", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_copy_device
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_copy_device", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_copy_fax
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_copy_fax", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_copy_import
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_copy_import", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_copy_item
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_copy_item", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_copy_select
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_copy_select", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_fax_album
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_fax_album", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_fax_excel_import
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_fax_excel_import", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_config
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_config", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_exit
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_exit", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_new
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_new", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_open_folder
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_open_folder", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_output_setup
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_output_setup", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_file_save
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_file_save", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_output_csv_export
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_output_csv_export", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_output_database_output
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_output_database_output", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_output_filtering_save
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_output_filtering_save", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_output_preview_backup_filter
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_output_preview_backup_filter", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_output_print
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_output_print", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_menu_search_stop
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_menu_search_stop", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_print_preview
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_print_preview", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static System.Drawing.Bitmap image_print_setup
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("image_print_setup", resourceCulture);
+				return (System.Drawing.Bitmap)obj;
+			}
+		}
+
+		internal static string docent
+		{
+			get
+			{
+				return ResourceManager.GetString("docent", resourceCulture);
+			}
+		}
+
+		internal static string kochegar
+		{
+			get
+			{
+				return ResourceManager.GetString("kochegar", resourceCulture);
+			}
+		}
+
+		internal static string receptor
+		{
+			get
+			{
+				return ResourceManager.GetString("receptor", resourceCulture);
+			}
+		}
+
+		internal static string paralelniy
+		{
+			get
+			{
+				return ResourceManager.GetString("paralelniy", resourceCulture);
+			}
+		}
+
+		internal static string tarratahi
+		{
+			get
+			{
+				return ResourceManager.GetString("tarratahi", resourceCulture);
+			}
+		}
+
+		internal static string silhouette
+		{
+			get
+			{
+				return ResourceManager.GetString("silhouette", resourceCulture);
+			}
+		}
+
+		internal static string taxonomy
+		{
+			get
+			{
+				return ResourceManager.GetString("taxonomy", resourceCulture);
+			}
+		}
+
+		internal static string extracranial
+		{
+			get
+			{
+				return ResourceManager.GetString("extracranial", resourceCulture);
+			}
+		}
+
+		internal static string perseverance
+		{
+			get
+			{
+				return ResourceManager.GetString("perseverance", resourceCulture);
+			}
+		}
+
+		/// <summary>
+		/// The place of the named image among the images of this table, or -1.
+		/// </summary>
+		internal static int GetImageIndex(string name, int size)
+		{
+			int index = 0;
+			foreach (System.Collections.DictionaryEntry entry in ResourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, true))
+			{
+				if (!(entry.Value is System.Drawing.Image))
+				{
+					continue;
+				}
+				if ((string)entry.Key == name)
+				{
+					return index;
+				}
+				index++;
+			}
+			return -1;
+		}
 	}
 }
