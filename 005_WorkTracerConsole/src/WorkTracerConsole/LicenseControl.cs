@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Protection;
+using Globals = WorkTracerConsole.凅;
 
 namespace WorkTracerConsole
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using UpdateSupport;
 using UpdateClient;
 using System.Resources;
+using AppState = WorkTracerConsole.凅;
 
 namespace WorkTracerConsole
 {
