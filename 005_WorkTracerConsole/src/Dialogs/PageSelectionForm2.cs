@@ -128,7 +128,7 @@ namespace Dialogs
 			string[] RowText = null;
 			Image[] RowImage = null;
 			bool[] RowValue = null;
-			emp_page.攲(out RowFilter,out RowText,out RowImage,out RowValue);
+			emp_page.GetPluginsInfo(out RowFilter,out RowText,out RowImage,out RowValue);
 
 			if (RowFilter == null)
 			{
@@ -150,7 +150,7 @@ namespace Dialogs
 
 		private void listView_ItemCheckChanged(WorkTracer.Windows.Forms.ListView.Item item,int ItemIndex,int ColumnIndex)
 		{
-			employeePage.攳(item.Text,(bool)item.Value);
+			employeePage.setPluginState(item.Text,(bool)item.Value);
 		}
 
 		private void ok_btn_Click(object sender, System.EventArgs e)

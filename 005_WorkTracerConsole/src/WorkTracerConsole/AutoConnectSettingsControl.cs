@@ -27,7 +27,7 @@ namespace WorkTracerConsole
 
 		[System.ComponentModel.Browsable(false)]
 		[System.ComponentModel.ReadOnly(true)]
-		public string ParamState
+		public string ViewState
 		{
 			get
 			{
@@ -58,7 +58,7 @@ namespace WorkTracerConsole
 			System.Drawing.Image[] hosts_images = null;
 			bool[] hosts_state = null;
 
-			ws_page.GetHostsInfo(out hosts, out dbname, out hosts_images, out hosts_state);
+			ws_page.GetPluginsInfo(out hosts, out dbname, out hosts_images, out hosts_state);
 
 			if(hosts == null)
 				return false;
@@ -154,13 +154,13 @@ namespace WorkTracerConsole
 
 		protected void InitializeData()
 		{
-			lvwHosts.Columns.Add(res.GetString("TITLE_HOSTNAME"), 170);		// Title for registed Database Handler.
-			lvwHosts.Columns.Add(res.GetString("TITLE_DBINFO"), 250);			// Title for database information.
+			lvwHosts.Columns.Add(凃.GetString("TITLE_HOSTNAME"), 170);		// Title for registed Database Handler.
+			lvwHosts.Columns.Add(凃.GetString("TITLE_DBINFO"), 250);			// Title for database information.
 			
 			// Translate text message to user defined language.
-			lvwHosts.Text = res.GetString(lvwHosts.Text);
-			chkEnaleAutoConnect.Text = res.GetString(chkEnaleAutoConnect.Text);
-			chkEnableAutoLoad.Text = res.GetString(chkEnableAutoLoad.Text);
+			lvwHosts.Text = 凃.GetString(lvwHosts.Text);
+			chkEnaleAutoConnect.Text = 凃.GetString(chkEnaleAutoConnect.Text);
+			chkEnableAutoLoad.Text = 凃.GetString(chkEnableAutoLoad.Text);
 		}
 
 		new void OnItemCheckChanged(
@@ -170,7 +170,7 @@ namespace WorkTracerConsole
 		{
 			if(fEmpPage != null)
 			{
-				fEmpPage.SetHosts(item.Text, (bool)item.Value);
+				fEmpPage.setPluginState(item.Text, (bool)item.Value);
 			}
 		}
 

@@ -83,11 +83,11 @@ namespace WorkTracerConsole
 
 		protected void InitializeData()
 		{
-			lvwEmps.Columns.Add(res.GetString("TITLE_EMPLOYEENAME"), 170);		// Title for employee name.
-			lvwEmps.Columns.Add(res.GetString("TITLE_DBINFO"), 250);			// Title for database information.
+			lvwEmps.Columns.Add(凃.GetString("TITLE_EMPLOYEENAME"), 170);		// Title for employee name.
+			lvwEmps.Columns.Add(凃.GetString("TITLE_DBINFO"), 250);			// Title for database information.
 			
 			// Translate text message to user defined language.
-			lvwEmps.Text = res.GetString(lvwEmps.Text);
+			lvwEmps.Text = 凃.GetString(lvwEmps.Text);
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace WorkTracerConsole
 			string[] Flags = null;
 			System.Drawing.Image[] EMPs_images = null;
 			bool[] EMPs_state = null;
-			emp_page.GetEMPsInfo(out EMPs, out Flags, out EMPs_images, out EMPs_state);
+			emp_page.GetPluginsInfo(out EMPs, out Flags, out EMPs_images, out EMPs_state);
 
 			if(EMPs == null)
 				return false;
@@ -133,7 +133,7 @@ namespace WorkTracerConsole
 		{
 			if(fEmpPage != null)
 			{
-				fEmpPage.SetEMPs(item.Text, (bool)item.Value);
+				fEmpPage.setPluginState(item.Text, (bool)item.Value);
 			} 
 		}
 	}

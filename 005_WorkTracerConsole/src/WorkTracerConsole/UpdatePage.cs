@@ -246,7 +246,7 @@ namespace WorkTracerConsole
             bool[] states = null;
 
 
-            emp_page.GetItems(out titles, out vals, out images, out states);
+            emp_page.GetPluginsInfo(out titles, out vals, out images, out states);
 
 			if(titles == null)
 			{
@@ -273,7 +273,7 @@ namespace WorkTracerConsole
 		{
             if (editorPage != null)
             {
-                editorPage.SetItemState((string)item.Text, (bool)item.Value);
+                editorPage.setPluginState((string)item.Text, (bool)item.Value);
             }
 		}
 
