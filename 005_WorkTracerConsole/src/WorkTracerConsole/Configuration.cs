@@ -55,6 +55,22 @@ namespace WorkTracerConsole
             }
         }
 
+        /// <summary>
+        /// The folder of the console's own files (language, window state), created when missing.
+        /// </summary>
+        public static string ConfigureDirectory
+        {
+            get
+            {
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WorkTracer") + Path.DirectorySeparatorChar;
+                if (!Directory.Exists(path))
+                {
+                    Directory.CreateDirectory(path);
+                }
+                return path;
+            }
+        }
+
         public static bool InitializeProcessor()
         {
             if (Settings.UseLocalDateBaseConnection)
