@@ -127,6 +127,8 @@ namespace WorkTracer
 		public static extern IntPtr GetParent(IntPtr hWnd);
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern int GetClassName(IntPtr hWnd, StringBuilder className, int maxCount);
+		[DllImport("user32.dll", CharSet = CharSet.Unicode)]
+		public static extern int GetClassName(IntPtr hWnd, [Out] char[] className, int maxCount);
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetForegroundWindow();
 		[DllImport("user32.dll")]
