@@ -1,0 +1,24 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace WorkTracer
+{
+	/// <summary>
+	/// Image conversions.
+	/// </summary>
+	public class ImageTools
+	{
+		/// <summary>A 32-bit copy of the image drawn over the background colour, so that no pixel is transparent.</summary>
+		public static Image GetImageWithOutAplha(Image image, Color background)
+		{
+			Bitmap bitmap = new Bitmap(image.Width, image.Height, PixelFormat.Format32bppArgb);
+			using (Graphics g = Graphics.FromImage(bitmap))
+			{
+				g.Clear(Color.FromArgb(255, background));
+				g.DrawImage(image, 0, 0, image.Width, image.Height);
+			}
+			return bitmap;
+		}
+	}
+}
