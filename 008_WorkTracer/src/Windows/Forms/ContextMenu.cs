@@ -26,10 +26,10 @@ namespace WorkTracer.Windows.Forms
 				switch (theme)
 				{
 				case ControlThemes.XP:
-					WorkTracer.Windows.Forms.WinXPStyle.SetStyle(this, FirstColor, SecondColor);
+					MenuThemeHelper.ApplyXpTheme(this, FirstColor, SecondColor);
 					break;
 				default:
-					WorkTracer.Windows.Forms.WinXPStyle.FreeStyle(this);
+					MenuThemeHelper.RemoveTheme(this);
 					break;
 				}
 
@@ -69,7 +69,7 @@ namespace WorkTracer.Windows.Forms
 
 		protected override void OnPopup(EventArgs e)
 		{
-			WorkTracer.Windows.Forms.WinXPStyle.SetStyle(this, FirstColor, SecondColor);
+			MenuThemeHelper.ApplyXpTheme(this, FirstColor, SecondColor);
 			base.OnPopup (e);
 		}
 	}

@@ -7,7 +7,6 @@ using System.Xml;
 
 using WorkTracer.Data;
 using WorkTracer.Reporting;
-using LocalUpdate.Windows.Forms;
 
 namespace WorkTracer.Windows.Forms
 {

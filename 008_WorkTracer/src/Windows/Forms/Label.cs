@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace WorkTracer.Windows.Forms
 {
     /// <summary>
-    /// A label with an optional image at its left, a text shadow, and, in every theme but Standart,
+    /// A label with an optional text shadow and, in every theme but Standart,
     /// a background gradient from FirstColor to SecondColor.
     /// </summary>
     public class Label : System.Windows.Forms.Label
@@ -62,31 +62,20 @@ namespace WorkTracer.Windows.Forms
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Rectangle bounds = ClientRectangle;
-            if (Image != null)
-            {
-                e.Graphics.DrawImage(Image, bounds.Left + 2, bounds.Top + (bounds.Height - Image.Height) / 2, Image.Width, Image.Height);
-                bounds = new Rectangle(bounds.Left + Image.Width + 4, bounds.Top, Math.Max(0, bounds.Width - Image.Width - 4), bounds.Height);
-            }
-            TextFormatFlags flags = TextFormatFlags.WordBreak;
-            switch (TextAlign)
-            {
-                case ContentAlignment.TopCenter: flags |= TextFormatFlags.HorizontalCenter; break;
-                case ContentAlignment.TopRight: flags |= TextFormatFlags.Right; break;
-                case ContentAlignment.MiddleLeft: flags |= TextFormatFlags.VerticalCenter; break;
-                case ContentAlignment.MiddleCenter: flags |= TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter; break;
-                case ContentAlignment.MiddleRight: flags |= TextFormatFlags.VerticalCenter | TextFormatFlags.Right; break;
-                case ContentAlignment.BottomLeft: flags |= TextFormatFlags.Bottom; break;
-                case ContentAlignment.BottomCenter: flags |= TextFormatFlags.Bottom | TextFormatFlags.HorizontalCenter; break;
-                case ContentAlignment.BottomRight: flags |= TextFormatFlags.Bottom | TextFormatFlags.Right; break;
-            }
             if (enableShadow)
             {
-                Rectangle shadow = bounds;
+                Rectangle shadow = ClientRectangle;
                 shadow.Offset(1, 1);
+                TextFormatFlags flags = TextFormatFlags.WordBreak;
+                if (TextAlign == ContentAlignment.MiddleLeft || TextAlign == ContentAlignment.MiddleCenter || TextAlign == ContentAlignment.MiddleRight)
+                    flags |= TextFormatFlags.VerticalCenter;
+                if (TextAlign == ContentAlignment.TopCenter || TextAlign == ContentAlignment.MiddleCenter || TextAlign == ContentAlignment.BottomCenter)
+                    flags |= TextFormatFlags.HorizontalCenter;
+                if (TextAlign == ContentAlignment.TopRight || TextAlign == ContentAlignment.MiddleRight || TextAlign == ContentAlignment.BottomRight)
+                    flags |= TextFormatFlags.Right;
                 TextRenderer.DrawText(e.Graphics, Text, Font, shadow, shadowColor, flags);
             }
-            TextRenderer.DrawText(e.Graphics, Text, Font, bounds, Enabled ? ForeColor : SystemColors.GrayText, flags);
+            base.OnPaint(e);
         }
     }
 }

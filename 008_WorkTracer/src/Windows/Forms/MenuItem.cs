@@ -15,8 +15,8 @@ namespace WorkTracer.Windows.Forms
 		private object value;
 		public object Value { get { return this.value; } set { this.value = value; } }
 
-		public Color FirstColor = MenuColors.FirstColor;
-		public Color SecondColor = MenuColors.SecondColor;
+		public Color FirstColor = MenuDefaults.FirstColor;
+		public Color SecondColor = MenuDefaults.SecondColor;
 
 		public MenuItem() : base() {}
 		public MenuItem(string Text) : base() 
@@ -51,8 +51,8 @@ namespace WorkTracer.Windows.Forms
 
 		public static void GetColors(System.Windows.Forms.MenuItem mi, out Color fcl, out Color scl)
 		{
-			fcl = MenuColors.FirstColor;
-			scl = MenuColors.SecondColor;
+			fcl = MenuDefaults.FirstColor;
+			scl = MenuDefaults.SecondColor;
 			MenuItem lmi = mi as MenuItem;
 			if(lmi == null) return;
 			fcl = lmi.FirstColor;
@@ -62,14 +62,14 @@ namespace WorkTracer.Windows.Forms
 		public static Color GetFirstColor(System.Windows.Forms.MenuItem mi)
 		{
 			MenuItem lmi = mi as MenuItem;
-			if(lmi == null) return MenuColors.FirstColor;
+			if(lmi == null) return MenuDefaults.FirstColor;
 			return lmi.FirstColor;
 		}
 
 		public static Color GetSecondColor(System.Windows.Forms.MenuItem mi)
 		{
 			MenuItem lmi = mi as MenuItem;
-			if(lmi == null) return MenuColors.SecondColor;
+			if(lmi == null) return MenuDefaults.SecondColor;
 			return lmi.SecondColor;
 		}
 

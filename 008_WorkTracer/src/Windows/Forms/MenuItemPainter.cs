@@ -40,21 +40,21 @@ namespace WorkTracer.Windows.Forms
         {
             if(k.Text=="-")	{
                 using(Pen p=new Pen(Color.Gray)){
-                    o.Graphics.DrawLine(p,o.Bounds.X+処.GradientAreaWidth+1,o.Bounds.Y+o.Bounds.Height/2,o.Bounds.Width,o.Bounds.Y+o.Bounds.Height/2);
+                    o.Graphics.DrawLine(p,o.Bounds.X+MenuDefaults.GradientAreaWidth+1,o.Bounds.Y+o.Bounds.Height/2,o.Bounds.Width,o.Bounds.Y+o.Bounds.Height/2);
                 }
                 return;
             }
             
-            using(Brush textBrush=new SolidBrush((k.Enabled)?処.TextColor:処.TextDisabledColor))
+            using(Brush textBrush=new SolidBrush((k.Enabled)?MenuDefaults.TextColor:MenuDefaults.TextDisabledColor))
             using (StringFormat sFormat = new StringFormat()) {
                 sFormat.LineAlignment = StringAlignment.Center;
-                RectangleF rectStr = new Rectangle(処.GradientAreaWidth + 2, o.Bounds.Y, o.Bounds.Width, o.Bounds.Height);
+                RectangleF rectStr = new Rectangle(MenuDefaults.GradientAreaWidth + 2, o.Bounds.Y, o.Bounds.Width, o.Bounds.Height);
 
                 string normalText = k.Text.Replace("\t", "");
-                o.Graphics.DrawString(normalText, 処.menuFont, textBrush, rectStr,sFormat);
+                o.Graphics.DrawString(normalText, MenuDefaults.menuFont, textBrush, rectStr,sFormat);
                 if (k.Text.IndexOf("\t") >= 0) {
                     string todrawt=k.Text.Substring(0,k.Text.IndexOf("\t"))+"9";
-                    o.Graphics.DrawString(todrawt,処.menuFont,textBrush,rectStr,sFormat);
+                    o.Graphics.DrawString(todrawt,MenuDefaults.menuFont,textBrush,rectStr,sFormat);
                 }
                 DrawShortcut(o, k);
             }
@@ -63,18 +63,18 @@ namespace WorkTracer.Windows.Forms
         private static void DrawShortcut(DrawItemEventArgs o, MenuItem k)
         {
             if((int) k.Shortcut!=0 && k.ShowShortcut) {
-                SizeF size = o.Graphics.MeasureString(k.Shortcut.ToString(), 処.menuFont);
+                SizeF size = o.Graphics.MeasureString(k.Shortcut.ToString(), MenuDefaults.menuFont);
                 Rectangle rectangle = new Rectangle(
-                    o.Bounds.Width - System.Convert.ToInt32(size.Width) - 処.GradientAreaWidth,
+                    o.Bounds.Width - System.Convert.ToInt32(size.Width) - MenuDefaults.GradientAreaWidth,
                     o.Bounds.Y,
                     Convert.ToInt32(size.Width) + 5,
                     o.Bounds.Height);
-                using (Brush sBrush = new SolidBrush((k.Enabled) ? 処.TextColor : 処.TextDisabledColor))
+                using (Brush sBrush = new SolidBrush((k.Enabled) ? MenuDefaults.TextColor : MenuDefaults.TextDisabledColor))
                 using (StringFormat sFormat = new StringFormat()) {
                     sFormat.FormatFlags = StringFormatFlags.DirectionRightToLeft;
                     sFormat.LineAlignment = StringAlignment.Center;
 
-                    o.Graphics.DrawString(k.Shortcut.ToString(), 処.menuFont, sBrush, rectangle,sFormat);
+                    o.Graphics.DrawString(k.Shortcut.ToString(), MenuDefaults.menuFont, sBrush, rectangle,sFormat);
                 }
             }
         } 
@@ -85,11 +85,11 @@ namespace WorkTracer.Windows.Forms
             Rectangle leftRect = new Rectangle(
                 o.Bounds.X,
                 o.Bounds.Y,
-                処.GradientAreaWidth,
+                MenuDefaults.GradientAreaWidth,
                 o.Bounds.Height);
 
             Color c=MenuItem.GetFirstColor(k);
-            using (Brush brush = new LinearGradientBrush(new Rectangle(0, 0, 処.GradientAreaWidth, 1),処.棱(c,80),c, LinearGradientMode.Horizontal)) {
+            using (Brush brush = new LinearGradientBrush(new Rectangle(0, 0, MenuDefaults.GradientAreaWidth, 1),MenuDefaults.ShiftBrightness(c,80),c, LinearGradientMode.Horizontal)) {
                 o.Graphics.FillRectangle(brush, leftRect);  
             }
         }
@@ -100,7 +100,7 @@ namespace WorkTracer.Windows.Forms
             if(icon!=null)	{
                 int width =(icon.Width>16)?16:icon.Width;
                 int height=(icon.Height>16)?16:icon.Height;
-                int x=o.Bounds.X+(処.GradientAreaWidth/2-width/2);
+                int x=o.Bounds.X+(MenuDefaults.GradientAreaWidth/2-width/2);
                 int y=o.Bounds.Y+(o.Bounds.Height-height)/2;
                 if(k.Enabled) {
                     o.Graphics.DrawImage(icon,x,y,width,height);  
@@ -135,8 +135,8 @@ namespace WorkTracer.Windows.Forms
             if(k.Enabled) {
                 Color c=MenuItem.GetFirstColor(k);
                 using(Pen pen=new Pen(Color.Gray)){
-                    using(Pen p=new Pen(処.棱(c,-140),1))	{
-                        using(Brush b=new SolidBrush(処.棱(c,50))){
+                    using(Pen p=new Pen(MenuDefaults.ShiftBrightness(c,-140),1))	{
+                        using(Brush b=new SolidBrush(MenuDefaults.ShiftBrightness(c,50))){
                             o.Graphics.FillRectangle(b,o.Bounds);
                             o.Graphics.DrawRectangle(p,o.Bounds.X,o.Bounds.Y,o.Bounds.Width-1,o.Bounds.Height-1);
                         }
@@ -147,10 +147,10 @@ namespace WorkTracer.Windows.Forms
 
         private static void DrawCheck(DrawItemEventArgs o, MenuItem k)
         {
-            int halfWidth=処.GradientAreaWidth-1;
-            int halfHeight=処.GradientAreaWidth-1;
+            int halfWidth=MenuDefaults.GradientAreaWidth-1;
+            int halfHeight=MenuDefaults.GradientAreaWidth-1;
             if((o.State & DrawItemState.Selected)==DrawItemState.Selected)	{
-                halfWidth=処.GradientAreaWidth-1;
+                halfWidth=MenuDefaults.GradientAreaWidth-1;
             }
             if(halfHeight>=o.Bounds.Height) {
                 halfHeight=o.Bounds.Height-1;
@@ -190,9 +190,9 @@ namespace WorkTracer.Windows.Forms
             }
 
             Color c=MenuItem.GetFirstColor(k);
-            using(Brush brush=new SolidBrush(処.棱(c,50)))
+            using(Brush brush=new SolidBrush(MenuDefaults.ShiftBrightness(c,50)))
             using (Pen blackPen = new Pen(Color.Black, 1)) 
-            using(Pen p=new Pen(処.棱(c,-60),1)) {
+            using(Pen p=new Pen(MenuDefaults.ShiftBrightness(c,-60),1)) {
                 o.Graphics.FillRectangle(brush,halfRect);
                 o.Graphics.DrawRectangle(p,halfRect);
                 if (icon == null) {

@@ -222,7 +222,7 @@ namespace WorkTracer.Windows.Forms
 			this._menu = new ContextMenu();
 			foreach (string Itr in months)
 			{
-				this._menu.MenuItems.Add(new MenuItem(Itr, new EventHandler(_OnMonthSelected )));
+				this._menu.MenuItems.Add(new MenuItem(Itr, null, new EventHandler(_OnMonthSelected )));
 			}
 		}
 		#endregion
@@ -382,6 +382,41 @@ namespace WorkTracer.Windows.Forms
 						}
 						break;
 					}
+		}
+		// Lights the month and year buttons under the mouse and marks the day cell under it.
+		private void OnMouseMove(object sender, MouseEventArgs e)
+		{
+			bool pl = this._bPreviousRect.Contains(e.X, e.Y);
+			bool nl = this._bNextRect.Contains(e.X, e.Y);
+			bool pyl = this._bPreviousYearRect.Contains(e.X, e.Y);
+			bool nyl = this._bNextYearRect.Contains(e.X, e.Y);
+			if (pl != this._bpl) { this._bpl = pl; this.Invalidate(this._bPreviousRect); }
+			if (nl != this._bnl) { this._bnl = nl; this.Invalidate(this._bNextRect); }
+			if (pyl != this._bpyl) { this._bpyl = pyl; this.Invalidate(this._bPreviousYearRect); }
+			if (nyl != this._bnyl) { this._bnyl = nyl; this.Invalidate(this._bNextYearRect); }
+			for (int y = 0; y < 6; y++)
+				for (int x = 0; x < 8; x++)
+					if (this._rctDates[y, x].Contains(e.X, e.Y))
+					{
+						if (this._KDbY != y || this._KDbM != x)
+						{
+							this._blMouseDown = (e.Button & MouseButtons.Left) != 0;
+							int by = this._KDbY, bx = this._KDbM;
+							this._KDbY = y;
+							this._KDbM = x;
+							if (by >= 0 && bx >= 0)
+								this.Invalidate(this._rctDates[by, bx]);
+							this.Invalidate(this._rctDates[y, x]);
+						}
+						return;
+					}
+			if (this._KDbY >= 0)
+			{
+				int by = this._KDbY, bx = this._KDbM;
+				this._KDbY = -1;
+				this._KDbM = -1;
+				this.Invalidate(this._rctDates[by, bx]);
+			}
 		}
 		private void OnMouseLeaveE(object sender, EventArgs e)
 		{

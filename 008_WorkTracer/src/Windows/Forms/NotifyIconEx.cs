@@ -6,17 +6,6 @@ using System.Windows.Forms;
 namespace WorkTracer.Windows.Forms
 {
     /// <summary>
-    /// The kind of a balloon message that NotifyIconEx shows.
-    /// </summary>
-    public enum BalloonToolTipType
-    {
-        None,
-        Info,
-        Warning,
-        Error,
-    }
-
-    /// <summary>
     /// The console's icon in the notification area: balloon messages, and a notice box (its tooltip text)
     /// that can be put up and taken down again.
     /// </summary>

@@ -42,7 +42,7 @@ namespace WorkTracer.Windows.Forms
 		/// <see cref="System.Windows.Forms.TabControl"/> の基底となっている
 		/// コモンコントロールのウインドウプロセスのサブクラス化をするためのクラス
 		/// </summary>
-		private WindowSubClasser wScroller;
+		private Controls.SubEditClass wScroller;
 
 		/// <summary>
 		/// サブクラス化がされているかを示す変数
@@ -908,8 +908,8 @@ namespace WorkTracer.Windows.Forms
 						break;
 
 					// サブクラス化
-					this.wScroller = new WindowSubClasser(hwnd, true);
-					this.wScroller.SubClassedWndProc += new WindowSubClasser.SubClassWndProcEventHandler(OnSubClassWndProc);
+					this.wScroller = new Controls.SubEditClass(hwnd, true);
+					this.wScroller.SubEditClassWndProc += new Controls.SubEditClass.SubEditClassWndProcEventHandler(OnSubClassWndProc);
 					this.wHasSubClass = true;
 					break;
 				}

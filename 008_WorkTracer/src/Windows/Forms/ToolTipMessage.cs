@@ -93,7 +93,7 @@ namespace WorkTracer.Windows.Forms
         #endregion
         #region data
 
-        private TextWindow m_toolTipWindow;
+        private NativeWindow m_toolTipWindow;
         private Control m_Parent;
         private TOOLINFO m_ToolInfo;
         private TooltipIcon m_TitleIcon;
@@ -115,8 +115,8 @@ namespace WorkTracer.Windows.Forms
         /// </summary>
         public ToolTipMessage()
         {
-            m_toolTipWindow = new TextWindow();
-            m_toolTipWindow.SetDelegate( Hide );
+            m_toolTipWindow = new NativeWindow();
+            m_toolTipWindow.DeActivated += Hide;
         }
         /// <summary>
         /// 親を指定
@@ -124,8 +124,8 @@ namespace WorkTracer.Windows.Forms
         public ToolTipMessage( Control o )
         {
             m_Parent = o;
-            m_toolTipWindow = new TextWindow();
-            m_toolTipWindow.SetDelegate( Hide );
+            m_toolTipWindow = new NativeWindow();
+            m_toolTipWindow.DeActivated += Hide;
         }
         /// <summary>
         /// デストラクタ

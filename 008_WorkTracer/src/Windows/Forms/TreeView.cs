@@ -549,11 +549,11 @@ namespace WorkTracer.Windows.Forms
 
                     if (target.Nodes.Count == 0)
                     {
-                        target.Nodes.Add(Language.Value(""));
+                        target.Nodes.Add(Tools.Translate(""));
                     }
                     else // это для того чтобы плюсик от поиска не уходил
                     {
-                        target.Nodes[0] = new TreeNodeEx(Language.Value("")); ;
+                        target.Nodes[0] = new TreeNodeEx(Tools.Translate("")); ;
                         for (int i = j - 1; i > 0; i--)
                         {
                             target.Nodes.RemoveAt(i);
@@ -641,9 +641,9 @@ namespace WorkTracer.Windows.Forms
 
             this.SetStyle(ControlStyles.DoubleBuffer, false);
             InitializeLayout();
-            plusMinusCollapse = Tools.GetImage(Language.Value(""));
-            plusMinusExpand = Tools.GetImage(Language.Value(""));
-            plusMinusUnknown = Tools.GetImage(Language.Value(""));
+            plusMinusCollapse = Tools.GetImage(Tools.Translate(""));
+            plusMinusExpand = Tools.GetImage(Tools.Translate(""));
+            plusMinusUnknown = Tools.GetImage(Tools.Translate(""));
             this.SetStyle(ControlStyles.DoubleBuffer, false);
 
         }

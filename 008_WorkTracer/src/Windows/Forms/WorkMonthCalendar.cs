@@ -580,7 +580,7 @@ namespace WorkTracer.Windows.Forms
     private System.Drawing.Image mouseMonthMinusAlive = Tools.FromString( Localization.Text.Get(kFilesI.MouseMonthMinusAlive));
     private System.Drawing.Image mouseMonthMinusSelected = Tools.FromString( Localization.Text.Get(kFilesI.MouseMonthMinusSelected));
 
-    private ContextMenu menu;
+    private System.Windows.Forms.ContextMenu menu;
     private int shineCounter;
     private int _Direct = 1;
 
@@ -778,6 +778,87 @@ namespace WorkTracer.Windows.Forms
         if( prevform >= 0 && prevcol >= 0 )
         {
           Invalidate( dayCells[prevform, prevcol] );
+        }
+      }
+    }
+
+    /// <summary>
+    /// Month and year arrows; a day or week cell is marked, and a right click opens its menu
+    /// </summary>
+    private void WCMouseDown1( object sender, System.Windows.Forms.MouseEventArgs e )
+    {
+      int year = Year;
+      int month = Month;
+      if( leftArrowRectangle.Contains( e.X, e.Y ) )
+      {
+        if( --month < 1 )
+        {
+          month = 12;
+          year--;
+        }
+      }
+      else if( rightArrowRectangle.Contains( e.X, e.Y ) )
+      {
+        if( ++month > 12 )
+        {
+          month = 1;
+          year++;
+        }
+      }
+      else if( plusArrowRectangle.Contains( e.X, e.Y ) )
+      {
+        if( --year < 1970 )
+          return;
+      }
+      else if( minusArrowRectangle.Contains( e.X, e.Y ) )
+      {
+        year++;
+      }
+      if( year != Year || month != Month )
+      {
+        bool cancel = false;
+        InvokeDateModify( year, month, out cancel );
+        if( cancel )
+          return;
+        Month = month;
+        Year = year;
+        Refresh();
+        return;
+      }
+
+      for( int iRow = 0; iRow < 6; iRow++ )
+      {
+        for( int iCol = 0; iCol < 8; iCol++ )
+        {
+          if( dayCells[iRow, iCol].Contains( e.X, e.Y ) )
+          {
+            mouseDown = ( e.Button & MouseButtons.Left ) != 0;
+            int prevform = selectedRow;
+            int prevcol = selectedCol;
+            selectedRow = iRow;
+            selectedCol = iCol;
+            if( prevform >= 0 && prevcol >= 0 )
+            {
+              Invalidate( dayCells[prevform, prevcol] );
+            }
+            Invalidate( dayCells[iRow, iCol] );
+            if( ( e.Button & MouseButtons.Right ) != 0 )
+            {
+              int rYear, rMonth, rDay;
+              if( iCol < 7 )
+              {
+                if( CBCalc( Year, Month, (iRow * 8 + iCol) - iRow + 1, out rYear, out rMonth, out rDay ) )
+                {
+                  InvokeDayMenu( rYear, rMonth, rDay );
+                }
+              }
+              else
+              {
+                InvokeWeekMenu( Year, Month, iRow + 1 );
+              }
+            }
+            return;
+          }
         }
       }
     }

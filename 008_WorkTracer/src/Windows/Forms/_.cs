@@ -383,7 +383,7 @@ internal class MenuThemeHelper
 
     private static void OnItemDraw(Object o, DrawItemEventArgs k)
     {
-        凨.棸(k, (MenuItem)o);
+        MenuItemPainter.DrawItem(k, (MenuItem)o);
     }
 
     /// <summary>

@@ -10,14 +10,14 @@ namespace WorkTracer.Windows.Forms.Controls
 {
 
   // 内部クラス：パスワードボックス表示中の管理用
-  class SubEditControl : NativeWindow
+  class SubEditClass : NativeWindow
   {
     public delegate int SubEditClassWndProcEventHandler(ref Message m);
     bool _PasswordChar;
 
-    public event SubEditClassWndProcEventHandler EventProc;
+    public event SubEditClassWndProcEventHandler SubEditClassWndProc;
 
-    public SubEditControl(IntPtr Handle, bool PasswordChar)
+    public SubEditClass(IntPtr Handle, bool PasswordChar)
     {
       AssignHandle(Handle);
       _PasswordChar = PasswordChar;
@@ -76,8 +76,8 @@ namespace WorkTracer.Windows.Forms.Controls
     }
     private int FireSubEdifClassWndProc(ref Message m)
     {
-      if (EventProc != null)
-        return EventProc(ref m);
+      if (SubEditClassWndProc != null)
+        return SubEditClassWndProc(ref m);
       else
         return 0;
     }
@@ -91,7 +91,7 @@ namespace WorkTracer.Windows.Forms.Controls
     public delegate void ValueChangedEvent(object sender, double value);
 
     private System.Windows.Forms.TextBox textBox1;
-    private CalculatorPopupControl mControl;
+    private NumericCalculator mControl;
     private ValueChangedEvent ValueChangedHandler;
     private System.ComponentModel.IContainer components;
     private ErrorEvent ErrEvent;
@@ -126,10 +126,10 @@ namespace WorkTracer.Windows.Forms.Controls
       InitializeComponent();
 
       /* InitializeComponent 状態では子コンポーネントの初期化を行う */
-      mControl = new CalculatorPopupControl();
-      mControl.add_OnChangedValue(new CalculatorPopupControl.ValueChangedEvent(Calculator_OnChangedValue));
-      mControl.add_OnKeyPress(new KeyPressEventHandler(CalcPopup_KeyPress));
-      mControl.add_OnMessage(new CalculatorPopupControl.ErrorEvent(ConstCalcPopup_OnError));
+      mControl = new NumericCalculator();
+      mControl.ValueChanged += new NumericCalculator.ValueChangedEvent(Calculator_OnChangedValue);
+      mControl.KeyPressed += new KeyPressEventHandler(CalcPopup_KeyPress);
+      mControl.Error += new NumericCalculator.ErrorEvent(ConstCalcPopup_OnError);
       mControl.VisibleChanged += new System.EventHandler(ConstCalcPopup_VisibleChanged);
 
       textBox1.SelectionStart = 1;
@@ -237,7 +237,7 @@ namespace WorkTracer.Windows.Forms.Controls
         set_Value(0);
       }
       ShowWindowPos();
-      mControl.Init(FirstText);
+      mControl.ShowWithKey(FirstText);
     }
     private void ShowCalcPopup()
     {
@@ -454,7 +454,7 @@ namespace WorkTracer.Windows.Forms.Controls
 
     public void set_Value(double value)
     {
-      mControl.SetValue(value);
+      mControl.Value = value;
     }
 
     protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)

@@ -1,0 +1,53 @@
+namespace WorkTracer.Localization
+{
+    /// <summary>
+    /// The keys of the calendar's texts (font names, month and day names, hour labels).
+    /// </summary>
+    public enum kUString
+    {
+        S0000,
+        S0001,
+        S0002,
+        S0003,
+        S0004,
+        S0005,
+        S0006,
+        S0007,
+        S0008,
+        S0009,
+        S0010,
+        S0011,
+        S0012,
+        S0013,
+        S0014,
+        S0015,
+        S0016,
+        S0017,
+        S0018,
+        S0019,
+        S0020,
+        S0021,
+        S0022,
+        S0023,
+        S0024,
+        S0025,
+        S0026,
+        S0027,
+        S0028,
+        S0029,
+        S0030,
+        S0031,
+        S0032,
+        S0033,
+        S0034,
+        S0035,
+        S0036,
+        S0037,
+        S0038,
+        S0039,
+        S0040,
+        S0041,
+        S0042,
+        S0043,
+    }
+}
