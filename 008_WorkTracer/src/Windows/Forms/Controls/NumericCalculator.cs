@@ -769,7 +769,7 @@ namespace WorkTracer.Windows.Forms.Controls
         
 		public void ShowWithKey(string key)
 		{
-            if("0123456789".IndexOf(key)>=0 && key.Length==1)
+            if("+-*/".IndexOf(key)>=0 && key.Length==1)
             {
                 newEntry=true;
                 storedValue=Value;
