@@ -7,6 +7,7 @@ using System.Xml;
 
 using WorkTracer.Data;
 using WorkTracer.Reporting;
+using WorkTracer.Localization;
 
 namespace WorkTracer.Windows.Forms
 {
