@@ -88,7 +88,13 @@ namespace WorkTracer.Windows.Forms
         {
             BackColor = 0,
             GradientBackColorToFirstColor = 1,
-            GradientBackColorToSecondColor = 2
+            GradientBackColorToSecondColor = 2,
+            // The values the console's and the plugins' trees set: the background is left as it is.
+            None,
+            Empty,
+            Clear,
+            Top,
+            BinaryTransparency
         }
 
         private TreeNodeList selectedNodes;
