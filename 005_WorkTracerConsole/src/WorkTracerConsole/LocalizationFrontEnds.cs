@@ -55,6 +55,11 @@ namespace WorkTracerConsole
 			return 凃.Translate(key);
 		}
 
+		internal static void Translate(Control ctrl)
+		{
+			凃.Translate(ctrl);
+		}
+
 		internal static Image GetImage(string name)
 		{
 			return 凃.GetCachedImage(name);

@@ -53,6 +53,23 @@ namespace WorkTracer.Windows.Forms
             return node;
         }
 
+        /// <summary>Adds a child node with the given text and value and returns it.</summary>
+        public TreeNodeEx AddToNodes(string text, object value)
+        {
+            TreeNodeEx node = AddToNodes(text);
+            node.Value = value;
+            return node;
+        }
+
+        /// <summary>Adds a child node for each text.</summary>
+        public void AddToNodes(string[] texts)
+        {
+            foreach (string text in texts)
+            {
+                AddToNodes(text);
+            }
+        }
+
         /// <summary>Adds a child node with the given text and type and returns it.</summary>
         public TreeNodeEx AddToNodes(string text, int type)
         {
