@@ -290,6 +290,22 @@ namespace Dialogs
 				}
 			}
 
+		public String Comments
+			{
+			get
+				{
+				return(textBoxDescription.Text);
+				}
+			}
+
+		public String Email
+			{
+			get
+				{
+				return(textBoxName.Text);
+				}
+			}
+
 		public UserRegistrationDialog()
 			{
 			//

@@ -1087,5 +1087,48 @@ namespace Dialogs
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// Removes the row of the given column from the list.
+		/// </summary>
+		private bool RemoveItem(string name)
+		{
+			int i = listViewEx1.FindByText(name, 0);
+			if (i >= 0)
+			{
+				((System.Collections.ArrayList)listViewEx1.Items).RemoveAt(i);
+				listViewEx1.Refresh();
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Finds the tree node of a column path (node values or texts joined by '.'), as TemplateFindForm does.
+		/// </summary>
+		private TreeNode FindNode(string Value)
+		{
+			if (Value == null)
+				return null;
+			string[] Parents = Value.Split(new char[] {'.'});
+			TreeNodeCollection nodes = treeViewEx1.Nodes;
+			TreeNode found = null;
+			for (int level = 0; level < Parents.Length && level < 3; level++)
+			{
+				found = null;
+				foreach (TreeNode node in nodes)
+				{
+					TreeNodeEx ex = node as TreeNodeEx;
+					if ((ex != null && ex.Value is string && (string)ex.Value == Parents[level]) || node.Text == Parents[level])
+					{
+						found = node;
+						break;
+					}
+				}
+				if (found == null)
+					return null;
+				nodes = found.Nodes;
+			}
+			return Parents.Length > 1 ? found : null;
+		}
 	}
 }

@@ -1273,6 +1273,30 @@ namespace Dialogs
 		}
 
 		/// <summary>
+		/// Selecting a field of the tree selects its row in the list, as in ReportSelectionForm.
+		/// </summary>
+		private void TreeView_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)
+		{
+			if (e.Node.Nodes.Count > 0)
+				return;
+			string path = null;
+			for (TreeNode node = e.Node; node != null; node = node.Parent)
+			{
+				WorkTracer.Windows.Forms.TreeNodeEx ex = node as WorkTracer.Windows.Forms.TreeNodeEx;
+				string part = (ex == null || ex.Value == null) ? node.Text : (string)ex.Value;
+				path = path == null ? part : part + "." + path;
+			}
+			int index = columnsListView.FindByText(path, 0);
+			if (index >= 0)
+			{
+				columnsListView.Selection.ItemIndex = index;
+				columnsListView.Selection.ColumnIndex = 0;
+				columnsListView.ShowItem(index, 0, true);
+				columnsListView.Refresh();
+			}
+		}
+
+		/// <summary>
 		/// Рекурсивный поиск TreeViewItem с заданным Value.
 		/// </summary>
 		/// <param name="Value">Значение колонки в Xml шаблоне.</param>

@@ -60,6 +60,11 @@ namespace WorkTracerConsole
 			凃.Translate(ctrl);
 		}
 
+		internal static void Translate(Menu menu)
+		{
+			凃.Translate(menu);
+		}
+
 		internal static Image GetImage(string name)
 		{
 			return 凃.GetCachedImage(name);

@@ -220,6 +220,11 @@ namespace WorkTracerConsole
       Translate(ctrl);
     }
 
+    internal static void 掎(Menu menu)
+    {
+      Translate(menu);
+    }
+
     internal static Image 掊(string name)
     {
       return GetCachedImage(name);
