@@ -13,7 +13,7 @@ using WorkTracerConsole.I18N;
 
 namespace App.Scanning
 {
-    internal class EmployeeEditorControl : UserControl, IViewStateSerialize
+    internal class EmployeeEditorControl : WorkTracer.Windows.Forms.UserControl, IViewStateSerialize
     {
         private Employee employee;
         private TreeNode node;

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
 
-using Torbetra.WinCommon;
 using Torbetra.Windows.Forms;
 using CyraTia.DataBase;
 
@@ -18,7 +17,7 @@ using WorkTracer.Windows.Forms;
 
 namespace WorkTracerConsole.SNMP
 {
-    public partial class SnmpDevicePage : UserControl
+    public partial class SnmpDevicePage : WorkTracer.Windows.Forms.UserControl
     {
         private SnmpDevice m_SnmpDeviceInfo;
         private System.Drawing.Image m_Mem_NoPhoto;
