@@ -694,7 +694,7 @@ namespace Dialogs
 						}
 						else
 						{
-							path = part + "" + path;
+							path = part + "." + path;
 							if (!path.StartsWith(""))
 							{
 								name = node.Text + "" + name;
@@ -716,7 +716,7 @@ namespace Dialogs
 					}
 					else
 					{
-						path = part + "" + path;
+						path = part + "." + path;
 					}
 				}
 				RemoveItem(path);
@@ -805,7 +805,7 @@ namespace Dialogs
 				}
 				else
 				{
-					path = part + "" + path;
+					path = part + "." + path;
 				}
 			}
 
@@ -989,19 +989,19 @@ namespace Dialogs
 				doc.XmlResolver = null;
 				doc.LoadXml(WorkTracer.Reporting.FindTemplate.GetFindTemplate(Report));
 
-				XmlNode root = WorkTracer.XmlTools.GetXmlNode(doc, "");
-				XmlNode fields = WorkTracer.XmlTools.GetXmlNode(root, "");
+				XmlNode root = WorkTracer.XmlTools.GetXmlNode(doc, "WTForm.name");
+				XmlNode fields = WorkTracer.XmlTools.GetXmlNode(root, "LastFilter.name");
 
 				if (fields != null)
 				{
 					for (int i = 0; i < fields.ChildNodes.Count; i++)
 					{
-						string value = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "");
+						string value = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Name");
 						if (value != null && value.Length != 0)
 						{
-							string name = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "");
-							string value1 = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "");
-							string value2 = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "");
+							string name = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Comment");
+							string value1 = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Value");
+							string value2 = WorkTracer.XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Color");
 							if (name == null || name.Length == 0)
 							{
 								name = value;
@@ -1051,8 +1051,8 @@ namespace Dialogs
 				doc.XmlResolver = null;
 				doc.LoadXml(WorkTracer.Reporting.FindTemplate.GetFindTemplate(Report));
 
-				XmlNode root = WorkTracer.XmlTools.GetXmlNode(doc, "");
-				XmlNode fields = WorkTracer.XmlTools.GetXmlNode(root, "");
+				XmlNode root = WorkTracer.XmlTools.GetXmlNode(doc, "WTForm.name");
+				XmlNode fields = WorkTracer.XmlTools.GetXmlNode(root, "LastFilter.name");
 
 				if (fields != null)
 				{
@@ -1069,13 +1069,13 @@ namespace Dialogs
 							value = name;
 						}
 
-						XmlNode field = fields.AppendChild(doc.CreateElement(""));
+						XmlNode field = fields.AppendChild(doc.CreateElement("Filter.name"));
 						order++;
-						field.Attributes.Append(doc.CreateAttribute("")).Value = name;
-						field.Attributes.Append(doc.CreateAttribute("")).Value = value;
-						field.Attributes.Append(doc.CreateAttribute("")).Value = order.ToString();
-						field.Attributes.Append(doc.CreateAttribute("")).Value = value1;
-						field.Attributes.Append(doc.CreateAttribute("")).Value = value2;
+						field.Attributes.Append(doc.CreateAttribute("Comment")).Value = name;
+						field.Attributes.Append(doc.CreateAttribute("Name")).Value = value;
+						field.Attributes.Append(doc.CreateAttribute("Number")).Value = order.ToString();
+						field.Attributes.Append(doc.CreateAttribute("Value")).Value = value1;
+						field.Attributes.Append(doc.CreateAttribute("Color")).Value = value2;
 					}
 				}
 
