@@ -935,7 +935,7 @@ namespace App.Scanning
             {
                 Image image = Image.FromFile(pfile);
                 employee.Image = image;
-                pictureBox1.Image = image;
+                pictureBox1.Image = employee.Image;
                 employee.Save();
                 button_picture.Text = KiwiI18NManager.GetString(I18NKeyKiwi.DownLoad);
                 image.Dispose();
