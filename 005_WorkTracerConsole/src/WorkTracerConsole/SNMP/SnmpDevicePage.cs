@@ -1016,7 +1016,7 @@ namespace WorkTracerConsole.SNMP
                 SetProgress(0);
             }
 
-            snmp_device_info.UpdateInfo();
+            snmp_device_info.UpdateInfo2();
             snmp_device_info.Save();
 
             if (snmp_device_info == SnmpDeviceInfo)
