@@ -176,7 +176,12 @@ namespace WorkTracer
 		}
 
 		/// <summary>
-		/// The number of licences in force: none unless the licence is enabled.
+		/// The number of computers the free version manages, as the console's licence constants count it.
+		/// </summary>
+		public const int FreeAmountOfLicenses = 10;
+
+		/// <summary>
+		/// The number of licences in force: the free number unless the licence is enabled.
 		/// </summary>
 		public int ActualAmountOfLicenses
 		{
@@ -184,7 +189,7 @@ namespace WorkTracer
 			{
 				if (!IsEnable)
 				{
-					return 0;
+					return FreeAmountOfLicenses;
 				}
 				return AmountOfLicenses < 0 ? int.MaxValue : AmountOfLicenses;
 			}

@@ -14,7 +14,7 @@ namespace WorkTracer.Tests
 			Assert.False(license.IsLicenseExist);
 			Assert.False(license.IsActivated);
 			Assert.False(license.IsEnable);
-			Assert.Equal(0, license.ActualAmountOfLicenses);
+			Assert.Equal(License.FreeAmountOfLicenses, license.ActualAmountOfLicenses);
 		}
 
 		[Fact]
@@ -29,6 +29,25 @@ namespace WorkTracer.Tests
 				Assert.True(license.IsLicenseExist);
 				Assert.Equal("user", license.UserName);
 				Assert.False(license.IsActivated);
+				Assert.False(license.IsEnable);
+				Assert.Equal(License.FreeAmountOfLicenses, license.ActualAmountOfLicenses);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void AnUnreadableLicenceFileCountsAsNoLicence()
+		{
+			string project = "ConsoleTests.Broken." + Guid.NewGuid().ToString("N");
+			string file = License.GetLicenseFileName(project);
+			File.WriteAllText(file, "not a licence");
+			try
+			{
+				License license = new License(project);
+				Assert.False(license.IsLicenseExist);
 				Assert.False(license.IsEnable);
 			}
 			finally
