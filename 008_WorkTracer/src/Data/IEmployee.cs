@@ -1,0 +1,10 @@
+namespace WorkTracer.Data
+{
+    public interface IEmployee
+    {
+        int ID { get; }
+        string DisplayName { get; }
+        string[] Accounts { get; }
+        string Mail { get; }
+    }
+}
