@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms;
 using Torbetra.Windows;
+using ControlThemes = WorkTracer.Windows.Forms.ControlThemes;
 
 namespace Torbetra.Windows
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CyraTia;
+using ControlThemes = WorkTracer.Windows.Forms.ControlThemes;
 
 namespace Torbetra.Windows
 {

@@ -134,7 +134,7 @@ namespace Torbetra.Windows
         }
 
 
-        private static Image backgroundImage = LoadImage(儸.兢.嚛(""));
+        private static Image backgroundImage = Design.GetResourceImage(儸.兢.嚛(""));
 
         private static Image LoadImage(string name) {
             if (imageCache == null) {
