@@ -434,7 +434,7 @@ namespace Torbetra.Windows.Forms
             {
                 return;
             }
-            this._fb = new FastBitmap((Bitmap)ImageTools.GetImageWithOutAplha(image, this.BackColor), this.heightCorrectCoefficient);
+            this._fb = new FastBitmap((Bitmap)WorkTracer.ImageTools.GetImageWithOutAplha(image, this.BackColor), this.heightCorrectCoefficient);
             this._pixels = new int[this._fb.Width() * this._fb.Height()];
             this._pixelsBuffer = new int[this._fb.Width() * this._fb.Height()];
             this._fb.LockBits();
@@ -675,8 +675,8 @@ namespace Torbetra.Windows.Forms
 
         protected override void WndProc(ref Message message)
         {
-            Win32.RECT r;
-            Win32.PAINTSTRUCT ps;
+            WorkTracer.Win32.RECT r;
+            WorkTracer.Win32.PAINTSTRUCT ps;
             IntPtr hdc;
             System.Drawing.Graphics g;
             int dx, dy;
@@ -685,7 +685,7 @@ namespace Torbetra.Windows.Forms
                 case WM_CREATE:
                     if (this.EnableWaves)
                     {
-                        if (Win32.IsRemoteSession())
+                        if (WorkTracer.Win32.IsRemoteSession())
                         {
                             this.EnableWaves = false;
                         }
@@ -710,12 +710,12 @@ namespace Torbetra.Windows.Forms
                     {
                         break;
                     }
-                    r = new Win32.RECT();
-                    if (Win32.GetUpdateRect(message.HWnd, ref r, false) == 0)
+                    r = new WorkTracer.Win32.RECT();
+                    if (WorkTracer.Win32.GetUpdateRect(message.HWnd, ref r, false) == 0)
                     {
                         break;
                     }
-                    ps = new Win32.PAINTSTRUCT();
+                    ps = new WorkTracer.Win32.PAINTSTRUCT();
                     // BeginPaint will return the DC which we can use to create a Graphics object. The
                     // Graphics object we can work with as we want, and EndPaint will make the changes
                     // appear on screen. BeginPaint also validates the invalid area, so windows won't
@@ -723,7 +723,7 @@ namespace Torbetra.Windows.Forms
                     try
                     {
                         _paintRect = new Rectangle(r.Left, r.Top, r.Right - r.Left, r.Bottom - r.Top);
-                        hdc = Win32.BeginPaint(message.HWnd, ref ps);
+                        hdc = WorkTracer.Win32.BeginPaint(message.HWnd, ref ps);
                         g = System.Drawing.Graphics.FromHdc(hdc);
                         try
                         {
@@ -776,7 +776,7 @@ namespace Torbetra.Windows.Forms
                     catch
                     {
                     }
-                    Win32.EndPaint(message.HWnd, ref ps);
+                    WorkTracer.Win32.EndPaint(message.HWnd, ref ps);
                     return;
                 case WM_ERASEBKGND:
                     if (this.Image != null)
