@@ -44,3 +44,12 @@ namespace CyviRix.Properties
         internal static Image ExpandRight16 { get { return new Bitmap(16, 16); } }
     }
 }
+
+namespace TorbetraWinCommon.Properties
+{
+    /// <summary>The same blank placeholders as CyviRix.Properties.Resources, and Forward16.</summary>
+    internal class Resources : CyviRix.Properties.Resources
+    {
+        internal static Image Forward16 { get { return new Bitmap(16, 16); } }
+    }
+}

@@ -84,6 +84,19 @@ namespace Torbetra.Windows.Forms
                 AddonClick(task);
         }
 
+        /// <summary>Задачи, выбранные в списке всех задач (CalendarAllTasks).</summary>
+        public List<CalendarTask> CurrentSelect = new List<CalendarTask>();
+
+        /// <summary>Задачи показываемых календарей, которые идут в промежутке от from до to.</summary>
+        public List<CalendarTask> GetTasks(DateTime from, DateTime to)
+        {
+            List<CalendarTask> tasks = new List<CalendarTask>();
+            foreach (CalendarData data in cd)
+                if (data.Visible)
+                    tasks.AddRange(data.DataList.FindAll(task => task.DateStart <= to && task.DateEnd >= from));
+            return tasks;
+        }
+
         public void DeleteTask(CalendarTask task)
         {
             foreach (CalendarData data in cd)

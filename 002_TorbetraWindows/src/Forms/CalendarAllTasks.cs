@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Torbetra;
-using Torbetra.DbObject;
 
 namespace Torbetra.Windows.Forms
 {
@@ -48,6 +47,14 @@ namespace Torbetra.Windows.Forms
         public CalendarAllTasks()
         {
             InitializeComponent ();
+            listView.SelectedIndexChanged += new EventHandler(OnSelectTask);
+        }
+
+        private void OnSelectTask(object sender, EventArgs e)
+        {
+            Calendar.CurrentSelect.Clear();
+            foreach (ListViewItem Item in listView.SelectedItems)
+                Calendar.CurrentSelect.Add((CalendarTask)Item.Tag);
         }
 
         protected override void OnVisibleChanged(EventArgs e)
@@ -101,7 +108,7 @@ namespace Torbetra.Windows.Forms
                 T.Executed = true;
 
             Calendar.UpdateCalendar();
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         private void OnRemoveTask(object sender, EventArgs e)
@@ -123,7 +130,7 @@ namespace Torbetra.Windows.Forms
                 Calendar.UpdateCalendar();
             }
 
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         public void AddTask(string name, string link_value)
@@ -149,7 +156,7 @@ namespace Torbetra.Windows.Forms
             Calendar.CalendarData[0].DataList.Add(T);
             Calendar.UpdateCalendar();
 
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         private void OnOpenTask(object sender, EventArgs e)
@@ -163,10 +170,10 @@ namespace Torbetra.Windows.Forms
                     continue;
 
                 if (F.GoLink)
-                    Calendar.GotoTask(T);
+                    Calendar.SetAddon(T);
             }
 
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         private void OnAddTask(object sender, EventArgs e)
@@ -190,7 +197,7 @@ namespace Torbetra.Windows.Forms
             Calendar.CalendarData[0].DataList.Add(T);
             Calendar.UpdateCalendar();
 
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         private void OnAddNote(object sender, EventArgs e)
@@ -215,7 +222,7 @@ namespace Torbetra.Windows.Forms
             Calendar.CalendarData[0].DataList.Add(T);
             Calendar.UpdateCalendar();
 
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
         private void OnMarkTask(object sender, EventArgs e)
@@ -226,7 +233,7 @@ namespace Torbetra.Windows.Forms
                 T.Important = !T.Important;
 
             Calendar.UpdateCalendar();
-            Calendar.UpdateCalendarView();
+            Calendar.NotifyEvent();
         }
 
 
