@@ -8,9 +8,9 @@ namespace WorkTracer.Tests
 {
 	public class TorbetraMenusTests
 	{
-		static object Raise(System.Windows.Forms.MenuItem item, string name, object args)
+		static object Raise(object target, string name, object args)
 		{
-			typeof(System.Windows.Forms.MenuItem).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new[] { args });
+			target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new[] { args });
 			return args;
 		}
 
@@ -25,7 +25,8 @@ namespace WorkTracer.Tests
 			var copy = new Torbetra.Windows.MenuItem("Copy");
 			var context = new Torbetra.Windows.ContextMenu { ItemHeight = 30 };
 			context.MenuItems.Add(copy);
-			var combo = new ComboBox();
+			var combo = new ComboBox { Items = { "Tahoma" } };
+			var list = new ListBox { Items = { "Tahoma" } };
 			using (var form = new Form { Menu = menu, ContextMenu = context })
 			using (var bitmap = new Bitmap(200, 30))
 			using (var g = Graphics.FromImage(bitmap))
@@ -33,9 +34,11 @@ namespace WorkTracer.Tests
 				var button = new Button { Text = "OK" };
 				form.Controls.Add(button);
 				form.Controls.Add(combo);
+				form.Controls.Add(list);
 				Assert.True(Design.ApplyControlStyle(form));
 				Assert.True(file.OwnerDraw && open.OwnerDraw && copy.OwnerDraw);
 				Assert.Equal(DrawMode.OwnerDrawFixed, combo.DrawMode);
+				Assert.Equal(DrawMode.OwnerDrawFixed, list.DrawMode);
 				Assert.Equal(FlatStyle.Popup, button.FlatStyle);
 
 				Assert.Equal(20, ((MeasureItemEventArgs)Raise(file, "OnMeasureItem", new MeasureItemEventArgs(g, 0))).ItemHeight);
@@ -56,6 +59,13 @@ namespace WorkTracer.Tests
 				Raise(open, "OnDrawItem", new DrawItemEventArgs(g, SystemInformation.MenuFont, new Rectangle(0, 0, 200, 30), 0, DrawItemState.None));
 				Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(190, 2).ToArgb());
 				Raise(file, "OnDrawItem", new DrawItemEventArgs(g, SystemInformation.MenuFont, new Rectangle(0, 0, 60, 20), 0, DrawItemState.None));
+				foreach (Control control in new Control[] { combo, list })
+				{
+					g.Clear(Color.Black);
+					Raise(control, "OnDrawItem", new DrawItemEventArgs(g, SystemInformation.MenuFont, new Rectangle(0, 0, 200, 20), 0, DrawItemState.None));
+					Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(190, 2).ToArgb()); // the menu background behind an item
+				}
+
 				menu.Theme = WorkTracer.Windows.Forms.ControlThemes.Standalone;
 				Assert.False(file.OwnerDraw || open.OwnerDraw);
 			}
