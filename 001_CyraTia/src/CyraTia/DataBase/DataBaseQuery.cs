@@ -282,7 +282,7 @@ namespace CyraTia.DataBase
                     string str_result = cmd1.ExecuteScalar().ToString();
 
                     if (str_result != null)
-                        if (str_result == "NULL" || str_result.ToLower() == "") return true;
+                        if (str_result == "NULL" || str_result.ToLower() == "") return false;
                     #endregion
                 }
                 if (Configuration.IsSQLite)
@@ -620,7 +620,7 @@ namespace CyraTia.DataBase
                                     continue;
                                 //修改
                                 str_command = str_command.Replace(@";go", "");
-                                str_command = str_command.Replace(@"go", "");
+                                str_command = Regex.Replace(str_command, @"\bgo\b", "", RegexOptions.IgnoreCase);
                                 reg_go = new Regex(@"(\s|^);+\s*DROP\s+view\s+([^;$]+);+", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                                 str_command = reg_go.Replace(str_command, "");
                                 reg_go = new Regex(@"(\s|^);+\s*drop\s+VIEW\s+([^;$]+);+", RegexOptions.IgnoreCase | RegexOptions.Compiled);
@@ -630,9 +630,6 @@ namespace CyraTia.DataBase
                                 reg_go = new Regex(@"(\s|^);+\s*create\s+function([^;$]+);+", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                                 str_command = reg_go.Replace(str_command, "");
                                 reg_go = new Regex(@"(\s|^);+\s*drop\s+function([^;$]+);+", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-                                str_command = reg_go.Replace(str_command, "");
-
-                                reg_go = new Regex(@"(\s|^);+\s*create\s+trigger([^脤([^脤})]*脤)+);+", RegexOptions.IgnoreCase | RegexOptions.Compiled);
                                 str_command = reg_go.Replace(str_command, "");
 
                                 str_command = str_command.Trim();

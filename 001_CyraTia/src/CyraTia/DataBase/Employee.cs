@@ -801,7 +801,7 @@ namespace CyraTia.DataBase
 						{
 							Query query = new Query(EmployeeValue.TypeObject);
 							query.Attributes.Add(EmployeeValue._NameAttributes);
-							query.Condition.Add(new Criteria(EmployeeValue.aEmployee, ID));
+							query.Condition.Add(new Criteria(EmployeeValue.aEmployeeID, ID));
 
 							BaseObjectList list = query.Run();
 							foreach (BaseObject o in list)
@@ -849,7 +849,7 @@ namespace CyraTia.DataBase
 
 			_EmployeeValues = null;
 			DeleteQuery query = new DeleteQuery(EmployeeValue.TypeObject);
-			query.Condition.Add(new Criteria(EmployeeValue.aEmployee, ID));
+			query.Condition.Add(new Criteria(EmployeeValue.aEmployeeID, ID));
 			query.Delete();
 		}
 

@@ -233,10 +233,10 @@ namespace CyraTia.DataBase
             {
                 if (_Emp == null)
                 {
-                    if (this[Employee.aEmployeeGroup] != null)
+                    if (this[EmployeeGroup.aEmployee] != null)
                     {
-                        var lst = this[Employee.aEmployeeGroup] as BaseObjectList;
-                        this.RemoveField(Employee.aEmployeeGroup);
+                        var lst = this[EmployeeGroup.aEmployee] as BaseObjectList;
+                        this.RemoveField(EmployeeGroup.aEmployee);
                         _Emp = new System.Collections.Generic.List<Employee>();
                         if (lst != null)
                         {
@@ -333,10 +333,10 @@ namespace CyraTia.DataBase
             {
                 if (_Group == null)
                 {
-                    if (this[EmployeeGroup.aParent] != null)
+                    if (this[EmployeeGroup.aEmployeeGroup] != null)
                     {
-                        var lst = this[EmployeeGroup.aParent] as BaseObjectList;
-                        this.RemoveField(EmployeeGroup.aParent);
+                        var lst = this[EmployeeGroup.aEmployeeGroup] as BaseObjectList;
+                        this.RemoveField(EmployeeGroup.aEmployeeGroup);
                         _Group = new System.Collections.Generic.List<EmployeeGroup>();
                         if (lst != null)
                         {

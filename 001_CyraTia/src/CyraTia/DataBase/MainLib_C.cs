@@ -15,6 +15,7 @@ namespace CyraTia.DataBase
 		public const string aValue = "Value";
 		public const string aDateTime = "DateTime";
 		public const string aEmployee = "Employee";
+		public const string aEmployeeID = "EmployeeID";
 
 		// Advanced attributes collection
 		static private AttributesCollection _AllAttributesCache = null;

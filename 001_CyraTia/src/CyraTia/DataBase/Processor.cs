@@ -54,7 +54,7 @@ namespace CyraTia.DataBase
 				Query query = new Query(User.TypeObject);
 				query.Attributes.Add(User._AllAuthAttributes);
 				query.Top = 1;
-				query.AddCriterion(User.FieldName, Operator.Like + user_name.Replace("'", "''") + DataBase.ParameterSymbol);
+				query.AddCriterion("AND", User.FieldName, CriterionOperator.Like, user_name);
 				BaseObjectList list = query.Run();
 				if (list != null && list.Count > 0)
 				{

@@ -469,7 +469,7 @@ namespace CyraTia.DataBase
             string topSql = null;
             if (this.Top > 0)
             {
-                topSql = "" + this.Top.ToString() + " ";
+                topSql = "TOP " + this.Top.ToString() + " ";
             }
 
             if (string.IsNullOrEmpty(columns_sql.Trim()))
@@ -518,9 +518,9 @@ namespace CyraTia.DataBase
                 sqlString = sqlString + " ORDER BY " + orderBy + " ";
             }
 
-            if (Top > 0)
+            if (Top > 0 && Configuration.IsSQLite)
             {
-                sqlString = sqlString + " " + Top.ToString() + " ";
+                sqlString = sqlString + " limit " + Top.ToString() + " ";
             }
 
             return sqlString;

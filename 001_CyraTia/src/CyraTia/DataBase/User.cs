@@ -48,7 +48,7 @@ namespace CyraTia.DataBase
 
         public override string ObjectType
         {
-            get { return 兰.壠(""); }
+            get { return UserRole.aUser; }
         }
 
         public override string TableName
@@ -59,7 +59,7 @@ namespace CyraTia.DataBase
         // Объявить поля содержимого и их тип
         public override System.Data.SqlDbType GetFiledType(string name)
         {
-            if (name == 兰.壠(""))
+            if (name == aID)
                 return System.Data.SqlDbType.Int;
 
             if (name == 兰.壠(""))
@@ -77,16 +77,16 @@ namespace CyraTia.DataBase
             if (name == 兰.壠(""))
                 return System.Data.SqlDbType.VarChar;
 
-            if (name == 兰.壠(""))
+            if (name == aPhoto)
                 return System.Data.SqlDbType.Image;
 
-            if (name == 兰.壠(""))
+            if (name == aEnable)
                 return System.Data.SqlDbType.Bit;
 
-            if (name == 兰.壠(""))
+            if (name == aIsAdmin)
                 return System.Data.SqlDbType.Bit;
 
-            if (name == 兰.壠(""))
+            if (name == aIsExportClient)
                 return System.Data.SqlDbType.Bit;
 
             if (name == 兰.壠(""))
@@ -95,10 +95,10 @@ namespace CyraTia.DataBase
             if (name == 兰.壠(""))
                 return System.Data.SqlDbType.VarChar;
 
-            if (name == 兰.壠(""))
+            if (name == aUserGroup)
                 return System.Data.SqlDbType.Int;
 
-            if (name == 兰.壠(""))
+            if (name == aIsAuthenticated)
                 return System.Data.SqlDbType.Bit;
 
             if (name == 兰.壠(""))
@@ -404,8 +404,7 @@ namespace CyraTia.DataBase
                             {
                                 Query ug_query=new Query(UserRole.TypeObject);
                                 ug_query.Attributes.Add(UserRole._AllAttributes);
-                                ug_query.AddCriterion(UserRole.aUser, 
-                                    兰.壠("")+ID);
+                                ug_query.AddCriterion("AND", UserRole.aUser, CriterionOperator.Equal, ID);
 
                                 BaseObjectList li=ug_query.Run();
                                 if (li != null)

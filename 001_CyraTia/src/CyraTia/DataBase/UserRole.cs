@@ -166,10 +166,10 @@ namespace CyraTia.DataBase
 			{
 				if( _Udmin == null )
 				{
-					if( this[ "Role" ] != null )
+					if( this[ "@Role" ] != null )
 					{
-						_Udmin = this[ "Role" ] as Role;
-						RemoveField( "Role" );
+						_Udmin = this[ "@Role" ] as Role;
+						RemoveField( "@Role" );
 					}
 					else
 					{

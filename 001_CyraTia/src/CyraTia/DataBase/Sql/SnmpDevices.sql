@@ -1,0 +1,1 @@
+CREATE TABLE IF NOT EXISTS SnmpDevices (ID INTEGER PRIMARY KEY AUTOINCREMENT, OwnerID INT, DnsName NVARCHAR, DisplayName NVARCHAR, Community NVARCHAR, Description NVARCHAR, IP NVARCHAR, XmlContent NTEXT, SnmpDeviceType INT, SnmpDeviceState INT, Location NVARCHAR, View3DStyles NVARCHAR, SnmpDeviceGroup INT)

@@ -1,0 +1,1 @@
+CREATE TABLE IF NOT EXISTS "Values" (ID INT PRIMARY KEY, ValueName VARCHAR, UpdatedTime DATETIME, ValueInt INT, ValueText TEXT, ValueBit BIT, ValueDateTime DATETIME, ValueMoney MONEY, ValueImage IMAGE)

@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using CyraTia.DataBase;
+using Xunit;
+
+namespace WorkTracer.Tests
+{
+	/// <summary>
+	/// The local database as the console makes it: its SQLite connection string, a new Processor, and the tables
+	/// CreateAllObjects builds from the shipped schema in a file made here.
+	/// </summary>
+	public class CyraTiaDatabaseTests : IDisposable
+	{
+		readonly string file = Path.Combine(Path.GetTempPath(), "cyratia-db-" + Guid.NewGuid().ToString("N") + ".db");
+
+		public CyraTiaDatabaseTests()
+		{
+			Torbetra.Configuration.FreeAllConnections();
+			Torbetra.Configuration.ConnectionString = "Data Source=" + file + ";Version=3;FailIfMissing=False;UseUTF16Encoding=True;";
+			Processor.Default = new Processor();
+		}
+
+		public void Dispose()
+		{
+			Processor.Default = Processor.Base;
+			Torbetra.Configuration.FreeAllConnections();
+			SQLiteConnection.ClearAllPools();
+			File.Delete(file);
+		}
+
+		static void Reopen()
+		{
+			Torbetra.Configuration.FreeAllConnections();
+			BaseObject.FetchCacheClear();
+		}
+
+		static User AddUser(string name, string password)
+		{
+			User user = User.CreateInstance();
+			user.Name = name;
+			user.Password = password;
+			user.Save();
+			return user;
+		}
+
+		[Fact]
+		public void CreateAllObjectsMakesTheTablesFromTheSchema()
+		{
+			Assert.False(User.CreateInstance().IsTableExist);
+			BaseObject.CreateAllObjects();
+			Assert.True(User.CreateInstance().IsTableExist);
+			Assert.True(EmployeeGroup.CreateInstance().IsTableExist);
+			Assert.True(Employee.CreateInstance().IsTableExist);
+			Assert.True(UserRole.CreateInstance().IsTableExist);
+		}
+
+		[Fact]
+		public void GroupsAndEmployeesAreAddedRenamedDeletedAndReadBackAfterReopening()
+		{
+			BaseObject.CreateAllObjects();
+			EmployeeGroup staff = EmployeeGroup.CreateInstance();
+			staff.Name = "Staff";
+			staff.Parent = 0;
+			staff.Save();
+			EmployeeGroup office = EmployeeGroup.CreateInstance();
+			office.Name = "Office";
+			office.Parent = staff.ID;
+			office.Save();
+			Employee ann = Employee.CreateInstance();
+			ann.DisplayName = "Ann";
+			Employee bob = Employee.CreateInstance();
+			bob.DisplayName = "Bob";
+			office.Employees.Add(ann);
+			office.Employees.Add(bob);
+			office.Save();
+			Assert.True(ann.ID > 0 && bob.ID > ann.ID);
+
+			office.Name = "Back office";
+			office.Save();
+			ann.DisplayName = "Anna";
+			ann.Save();
+			bob.Delete();
+
+			Reopen();
+			EmployeeGroup root = EmployeeGroup.FetchByName("Staff", 0);
+			Assert.Equal(staff.ID, root.ID);
+			EmployeeGroup child = Assert.Single(root.ChildEmployeeGroups);
+			Assert.Equal("Back office", child.Name);
+			Employee read = Assert.Single(child.Employees);
+			Assert.Equal("Anna", read.DisplayName);
+			Assert.Equal(child.ID, read.EmployeeGroupID);
+		}
+
+		[Fact]
+		public void LogonChecksTheUsersPassword()
+		{
+			BaseObject.CreateAllObjects();
+			AddUser("anna", "secret");
+			AddUser("bob", "other");
+
+			User user = Processor.Default.Logon("anna", "secret", "");
+			Assert.Equal("anna", user.Name);
+			Assert.True(user.IsAuthenticated);
+			Assert.Equal("guest", Processor.Default.Logon("anna", "other", "").Name);
+			Assert.Equal("guest", Processor.Default.Logon("nobody", "secret", "").Name);
+		}
+
+		[Fact]
+		public void UserRolesAreSavedAndCheckedAtLogon()
+		{
+			BaseObject.CreateAllObjects();
+			Role admin = Role.CreateInstance();
+			admin.Name = "Administrator";
+			admin.Save();
+			Role guest = Role.CreateInstance();
+			guest.Name = "Guest";
+			guest.Save();
+			User anna = AddUser("anna", "secret");
+			anna.AddRole(admin);
+			anna.Save();
+			User bob = AddUser("bob", "other");
+			bob.AddRole(guest.ID);
+			bob.Save();
+
+			Reopen();
+			User user = Processor.Default.Logon("anna", "secret", "");
+			Assert.True(user.IsInRole(admin));
+			Assert.True(user.IsInRole("Administrator"));
+			Assert.False(user.IsInRole(guest.ID));
+			Assert.False(Processor.Default.Logon("bob", "other", "").IsInRole(admin.ID));
+		}
+	}
+}
