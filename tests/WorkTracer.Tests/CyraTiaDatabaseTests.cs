@@ -54,6 +54,7 @@ namespace WorkTracer.Tests
 			Assert.True(EmployeeGroup.CreateInstance().IsTableExist);
 			Assert.True(Employee.CreateInstance().IsTableExist);
 			Assert.True(UserRole.CreateInstance().IsTableExist);
+			Assert.True(LogonHistory.CreateInstance().IsTableExist);
 		}
 
 		[Fact]
@@ -63,6 +64,7 @@ namespace WorkTracer.Tests
 			EmployeeGroup staff = EmployeeGroup.CreateInstance();
 			staff.Name = "Staff";
 			staff.Parent = 0;
+			staff.Description = null;
 			staff.Save();
 			EmployeeGroup office = EmployeeGroup.CreateInstance();
 			office.Name = "Office";

@@ -1000,7 +1000,7 @@ namespace CyraTia.DataBase
                             valuesStr += ", ";
                         if (val == null)
                         {
-                            valuesStr += "have_to_update";
+                            valuesStr += "null";
                         }
                         else valuesStr += "@" + sKey + param_suffix;
 
@@ -1047,13 +1047,13 @@ namespace CyraTia.DataBase
                 if (IsNew)
                 {
 
-                    if (this.PrimaryKey != null)
-                        sql += "if not exists(select * from [" + this.TableName + "] where [" + this.PrimaryKeyName + "] = " + this.PrimaryKey + ") begin ";
+                    if (this.PrimaryKey != null && !Configuration.IsSQLite)
+                        sql += "if not exists(select * from [" + this.TableName + "] where [" + this.PrimaryKeyName + "] = @" + this.PrimaryKeyName + param_suffix + ") begin ";
 
                     if (Configuration.IsSqlServer && this.PrimaryKey != null)
                         sql += "set IDENTITY_INSERT [" + this.TableName + "] on ";
 
-                    sql += "insert into [" + this.TableName + "] (" + insertStr + ") values (" + valuesStr + ") ";
+                    sql += (this.PrimaryKey != null && Configuration.IsSQLite ? "insert or ignore into [" : "insert into [") + this.TableName + "] (" + insertStr + ") values (" + valuesStr + ") ";
 
                     if (this.PrimaryKeyIsIdentity)
                     {
@@ -1065,6 +1065,9 @@ namespace CyraTia.DataBase
 
                     if (Configuration.IsSqlServer && this.PrimaryKey != null)
                         sql += "set IDENTITY_INSERT [" + this.TableName + "] off ";
+
+                    if (this.PrimaryKey != null && !Configuration.IsSQLite)
+                        sql += "end ";
 
 
                     connection = Configuration.OpenConnection();
@@ -1198,7 +1201,7 @@ namespace CyraTia.DataBase
                                     valuesStr += ", ";
                                 if (val == null)
                                 {
-                                    valuesStr += "have_to_update";
+                                    valuesStr += "null";
                                 }
                                 else valuesStr += "@" + sKey + param_suffix;
 
@@ -1242,17 +1245,20 @@ namespace CyraTia.DataBase
                         string updatePart = null;
                         if (obj.IsNew)
                         {
-                            if (obj.PrimaryKey != null)
-                                updatePart += "if not exists(select * from [" + obj.TableName + "] where [" + obj.PrimaryKeyName + "] = " + obj.PrimaryKey + ") begin ";
+                            if (obj.PrimaryKey != null && !Configuration.IsSQLite)
+                                updatePart += "if not exists(select * from [" + obj.TableName + "] where [" + obj.PrimaryKeyName + "] = @" + obj.PrimaryKeyName + param_suffix + ") begin ";
 
                             if (Configuration.IsSqlServer && obj.PrimaryKey != null)
                                 updatePart += "set IDENTITY_INSERT [" + obj.TableName + "] on ";
 
-                            updatePart += "insert into [" + obj.TableName + "] (" + insertStr + ") values (" + valuesStr + ") ";
+                            updatePart += (obj.PrimaryKey != null && Configuration.IsSQLite ? "insert or ignore into [" : "insert into [") + obj.TableName + "] (" + insertStr + ") values (" + valuesStr + ") ";
 
 
                             if (Configuration.IsSqlServer && obj.PrimaryKey != null)
                                 updatePart += "set IDENTITY_INSERT [" + obj.TableName + "] off ";
+
+                            if (obj.PrimaryKey != null && !Configuration.IsSQLite)
+                                updatePart += "end ";
                         }
                         else
                         {

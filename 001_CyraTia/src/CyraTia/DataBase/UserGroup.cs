@@ -64,7 +64,7 @@ namespace CyraTia.DataBase
 		/// <param name="name">The name of the field to be checked.</param>
 		/// <returns>An <code>SqlDbType</code> corresponding to the column of the field.</returns>
 		public override SqlDbType GetFiledType(string name) {
-			if (name ==  "用戶組ＩＤ") return SqlDbType.Int;
+			if (name ==  aID) return SqlDbType.Int;
 			if (name ==  "上層用戶組") return SqlDbType.Int;
 			if (name ==  "用戶組名稱") return SqlDbType.VarChar;
 			if (name ==  "註釋") return SqlDbType.VarChar;
@@ -77,7 +77,7 @@ namespace CyraTia.DataBase
 		/// The primary key is used for finding records.
 		/// </summary>
 		public override string PrimaryKeyName { 
-			get { return "用戶組ＩＤ"; }
+			get { return aID; }
 		}
 		
 		/// <summary>
@@ -157,9 +157,9 @@ namespace CyraTia.DataBase
 		/// </summary>
 		public int ID { 
 			get {
-				if(!this.Fields.ContainsKey( "用戶組ＩＤ" ))
+				if(!this.Fields.ContainsKey( aID ))
 					return -1;
-				return (int)Fields[ "用戶組ＩＤ" ]; }
+				return (int)Fields[ aID ]; }
 		}
 
 		/// <summary>
