@@ -96,6 +96,21 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void CriteriaCompareWithTheTextValueNotWithAColumnOfThatName()
+		{
+			BaseObject.CreateAllObjects();
+			EmployeeGroup staff = EmployeeGroup.CreateInstance();
+			staff.Name = "Staff";
+			staff.Parent = 0;
+			staff.Save();
+			EmployeeGroup named = EmployeeGroup.CreateInstance();
+			named.Name = "Name";
+			named.Parent = 0;
+			named.Save();
+			Assert.Equal(named.ID, EmployeeGroup.FetchByName("Name", 0).ID);
+		}
+
+		[Fact]
 		public void LogonChecksTheUsersPassword()
 		{
 			BaseObject.CreateAllObjects();

@@ -589,7 +589,7 @@ namespace CyraTia.DataBase
                 }
                 else
                 {
-                    the_sql = the_sql + " " + GetOperator(_Operator) + " " + _Parameter.ToSqlString();
+                    the_sql = the_sql + " " + GetOperator(_Operator) + " " + (ParameterName ?? _Parameter.ToSqlString());
                 }
                 return the_sql;
             }
@@ -630,7 +630,28 @@ namespace CyraTia.DataBase
             }
 
             List<DbParameter> list = new List<DbParameter>();
+            if (ParameterName != null)
+            {
+                DbParameter parameter = Torbetra.Configuration.CreateParameter();
+                parameter.ParameterName = ParameterName;
+                parameter.Value = _Parameter.Value;
+                list.Add(parameter);
+            }
             return list;
+        }
+
+        /// <summary>
+        /// On SQLite a text value is passed as a parameter (named after the value, so the same value has the same name)
+        /// </summary>
+        private string ParameterName
+        {
+            get
+            {
+                if (!Torbetra.Configuration.IsSQLite || _Colname == null || _Parameter == null || !(_Parameter.Value is string) || _Parameter.ToSqlString() == (string)_Parameter.Value
+                    || _Operator == CriterionOperator.In || _Operator == CriterionOperator.NotIn)
+                    return null;
+                return "@v" + BitConverter.ToString(System.Text.Encoding.UTF8.GetBytes((string)_Parameter.Value)).Replace("-", "");
+            }
         }
         #endregion 
 
