@@ -46,9 +46,13 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
-		public void CreateAllObjectsMakesTheTablesFromTheSchema()
+		public void ANewDatabaseIsMadeFromTheSchema()
 		{
+			File.WriteAllText(file, "not a database");
 			Assert.False(User.CreateInstance().IsTableExist);
+			DataBaseQuery query = new DataBaseQuery();
+			query.DropDataBase("WorkTracer");
+			query.CreateDataBase("WorkTracer");
 			BaseObject.CreateAllObjects();
 			Assert.True(User.CreateInstance().IsTableExist);
 			Assert.True(EmployeeGroup.CreateInstance().IsTableExist);

@@ -245,6 +245,10 @@ using Torbetra;
                 {
                     adapter = new OdbcDataAdapter(com as OdbcCommand);
                 }
+                if (com is System.Data.SQLite.SQLiteCommand)
+                {
+                    adapter = new System.Data.SQLite.SQLiteDataAdapter(com as System.Data.SQLite.SQLiteCommand);
+                }
                 DataTable tab = new DataTable();
                 adapter.Fill(tab);
                 adapter.Dispose();

@@ -515,7 +515,7 @@ namespace CyraTia.DataBase
                 else if (Configuration.IsSQLite)
                 {
                     #region
-                    File.Delete(Configuration.ConnectionString.Substring(Configuration.ConnectionString.IndexOf('=') + 1));
+                    File.Delete(Configuration.ConnectionString.Substring(Configuration.ConnectionString.IndexOf('=') + 1).Split(';')[0]);
                     return true;
                     #endregion
                 }
