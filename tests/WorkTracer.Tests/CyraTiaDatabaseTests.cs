@@ -139,6 +139,7 @@ namespace WorkTracer.Tests
 			guest.Name = "Guest";
 			guest.Save();
 			User anna = AddUser("anna", "secret");
+			anna.IsAdmin = true;
 			anna.AddRole(admin);
 			anna.Save();
 			User bob = AddUser("bob", "other");
@@ -147,10 +148,12 @@ namespace WorkTracer.Tests
 
 			Reopen();
 			User user = Processor.Default.Logon("anna", "secret", "");
+			Assert.True(user.IsAdmin);
 			Assert.True(user.IsInRole(admin));
 			Assert.True(user.IsInRole("Administrator"));
 			Assert.False(user.IsInRole(guest.ID));
-			Assert.False(Processor.Default.Logon("bob", "other", "").IsInRole(admin.ID));
+			User other = Processor.Default.Logon("bob", "other", "");
+			Assert.False(other.IsAdmin || other.IsInRole(admin.ID));
 		}
 	}
 }
