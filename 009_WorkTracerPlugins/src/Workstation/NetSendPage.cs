@@ -7,7 +7,6 @@ using System.Drawing;
 using WorkTracer;
 using WorkTracer.Data;
 using WorkTracer.Plugin;
-using WorkTracer.Subscribers;
 using WorkTracerPlugins.Workstation.Dialogs;
 
 namespace WorkTracerPlugins.Workstation
@@ -65,7 +64,7 @@ namespace WorkTracerPlugins.Workstation
 			//
 			// NetSendPage
 			//
-			this.VisibleChanged += new EventHandler(NetSendPage_SizeChanged);
+			this.VisibleChanged += new EventHandler(NetSendPage_VisibleChanged);
 		}
 
 		void NetSendPage_SizeChanged(object sender, EventArgs e)

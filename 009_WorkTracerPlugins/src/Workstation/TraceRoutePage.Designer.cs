@@ -9,13 +9,7 @@ using System.Windows.Forms;
 using WorkTracer;
 using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
-using WorkTracerInterfaces;
-using WorkTracer.WorkSession;
-using WorkTracer.Melnefen.ConfigManager;
-using WorkTracer.Melnefen.DataStore;
-using WorkTracer.Constants;
-using WorkTracer.Constants.WindowsAPI;
-using WorkTracer.Melnefen.MelnefenApp;
+using PluginResource = WorkTracer.Localization.Resources;
 
 namespace WorkTracerPlugins.Workstation
 {

@@ -6,13 +6,6 @@ using System.Windows.Forms;
 using WorkTracer;
 using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
-using WorkTracerInterfaces;
-using WorkTracer.WorkSession;
-using WorkTracer.Melnefen.ConfigManager;
-using WorkTracer.Melnefen.DataStore;
-using WorkTracer.Constants;
-using WorkTracer.Constants.WindowsAPI;
-using WorkTracer.Melnefen.MelnefenApp;
 
 namespace WorkTracerPlugins.Workstation
 {

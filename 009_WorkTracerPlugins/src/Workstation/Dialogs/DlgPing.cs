@@ -529,6 +529,13 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 		}
 
 
+		private void InitPingClass()
+		{
+			m_PingClass						= new PingClass();
+			m_PingInfoEnumFuncHandler		= new RenneVan._IPingEvents_PingInfoEnumFuncEventHandler(this.Ping_EnumFunc);
+			m_PingClass.PingInfoEnumFunc	+= m_PingInfoEnumFuncHandler;
+		}
+
 		private void DlgPing_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if(m_PingInProgress)

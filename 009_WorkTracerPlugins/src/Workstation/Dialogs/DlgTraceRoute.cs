@@ -262,6 +262,12 @@ namespace WorkTracerPlugins.Workstation.Dialogs {
 			} catch { this.Enabled = false; }
         }
 
+        private void InitTraceRouteClass() {
+            obj = new RenneVan.TraceRouteClass();
+            ev2Function = new RenneVan._IPingEvents_PingInfoEnumFuncEventHandler(this.PingInfoEnumFunc);
+            obj.PingInfoEnumFunc += ev2Function;
+        }
+
         private void DlgClosing(object sender, CancelEventArgs e) {
             if (_bTest == true) {
                 OnStartClick(this, EventArgs.Empty);
@@ -281,7 +287,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs {
                 richTextBox_Result.SetSelectionBoldOff();
 
                 try {
-                    StartTest(textBox_Host.Text, flags, 0, 0);
+                    StartTest(textBox_Host.Text, 0, 0, flags);
                     textBox_Host.Enabled = false;
                     groupBox_Settings.Enabled = false;
                     button_StartStop.Image = LanguagePack.ToMessageIcon("Icons.msg_Restore.ico");

@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using WorkTracerPlugins.Workstation;
+using WorkTracerPlugins.Workstation.Dialogs;
+using Xunit;
+
+namespace WorkTracer.Tests
+{
+	public class PluginsTests
+	{
+		static object Field(object owner, string name)
+		{
+			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+		}
+
+		/// <summary>Shows the tree page in a window, as the main window does on its selection, and hands back the dialog it hosts.</summary>
+		static TDialog ShowPage<TDialog>(Control page, Form host) where TDialog : Form
+		{
+			page.Dock = DockStyle.Fill;
+			host.Controls.Add(page);
+			host.Show();
+			page.Visible = true;
+			return page.Controls.OfType<TDialog>().Single();
+		}
+
+		static bool WaitFor(Func<bool> condition, int milliseconds)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+			while (!condition() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			return condition();
+		}
+
+		[Fact]
+		public void PingPageShowsTheRepliesOfLoopback()
+		{
+			using (Form host = new Form())
+			{
+				DlgPing dlg = ShowPage<DlgPing>(new PingPage(), host);
+				((TextBox)Field(dlg, "txt_HostName")).Text = "127.0.0.1";
+				((Button)Field(dlg, "bt_Go")).PerformClick();
+
+				RichTextBox output = (RichTextBox)Field(dlg, "txt_Output");
+				Assert.True(WaitFor(() => output.Text.Contains("127.0.0.1"), 10000), output.Text);
+			}
+		}
+
+		[Fact]
+		public void TraceRoutePageListsTheHopToLoopbackAndItsEnd()
+		{
+			using (Form host = new Form())
+			{
+				DlgTraceRoute dlg = ShowPage<DlgTraceRoute>(new TraceRoutePage(), host);
+				((TextBox)Field(dlg, "textBox_Host")).Text = "127.0.0.1";
+				((Button)Field(dlg, "button_StartStop")).PerformClick();
+
+				RichTextBox result = (RichTextBox)Field(dlg, "richTextBox_Result");
+				Assert.True(WaitFor(() => result.Text.Contains("[127.0.0.1]") && result.Text.Contains("정상수신"), 15000), result.Text);
+			}
+		}
+	}
+}
