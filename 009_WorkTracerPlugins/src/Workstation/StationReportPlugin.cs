@@ -17,7 +17,7 @@ namespace WorkTracerPlugins.Workstation
 	/// <summary>
 	/// Сгенерировать отчет о работе рабочей станции.
 	/// </summary>
-	internal class StationReportPlugin : WorkTracer.Plugin.WorkstationMenuPlugin
+	public class StationReportPlugin : WorkTracer.Plugin.WorkstationMenuPlugin
 	{
 		private const uint PrinterAttributeQueued = 1u;
 		private const uint PrinterAttributeDirect = 2u;

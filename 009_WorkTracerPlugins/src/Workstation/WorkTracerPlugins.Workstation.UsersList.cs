@@ -12,7 +12,7 @@ namespace WorkTracerPlugins.Workstation
   using System.Xml;
   using MenuItem = WorkTracer.Windows.Forms.MenuItem;
 
-  internal class UsersListPlugin : WorkstationMenuPlugin
+  public class UsersListPlugin : WorkstationMenuPlugin
 	{
 		private MenuItem mMenuItem;
 		private float mProgress;
