@@ -42,11 +42,14 @@ namespace WorkTracer.Tests
 			using (Form host = new Form())
 			{
 				DlgPing dlg = ShowPage<DlgPing>(new PingPage(), host);
+				Button go = (Button)Field(dlg, "bt_Go");
 				((TextBox)Field(dlg, "txt_HostName")).Text = "127.0.0.1";
-				((Button)Field(dlg, "bt_Go")).PerformClick();
+				go.PerformClick();
 
 				RichTextBox output = (RichTextBox)Field(dlg, "txt_Output");
-				Assert.True(WaitFor(() => output.Text.Contains("127.0.0.1"), 10000), output.Text);
+				bool replied = WaitFor(() => output.Text.Contains("127.0.0.1"), 10000);
+				go.PerformClick();
+				Assert.True(replied, output.Text);
 			}
 		}
 
