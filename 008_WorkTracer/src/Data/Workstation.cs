@@ -6,7 +6,32 @@ namespace WorkTracer.Data
         Server = 1,
         PC = 2,
         Notebook = 3,
-        PDA = 4
+        PDA = 4,
+
+        // the names the plugins compare with: the same kinds under other names, then the other kinds
+        None = Unknown,
+        server = Server,
+        Computer = PC,
+        Workstation = PC,
+        laptop = Notebook,
+        client = 5,
+        userDefined = 6,
+        WebBrowser = 7,
+        Terminal = 8,
+        ThinClient = 9,
+        Windows = 10,
+        MacOS = 11,
+        Unix = 12,
+        Others = 13,
+        Scaner = 14,
+        Slave = 15,
+        UserStation = 16,
+        WorkTracer = 17,
+        Cluster = 18,
+        SQLServer = 19,
+        LinuxMac = 20,
+        iPhone = 21,
+        Android = 22
     }
 
     /// <summary>
