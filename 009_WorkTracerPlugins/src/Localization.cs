@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using WorkTracer;
 
 // The localisation front-ends that the plugin files call under their own names, each handing on
@@ -19,6 +20,170 @@ namespace WorkTracerPlugins
 			return Tools.GetImage(name);
 		}
 	}
+	public class LanguageManager
+	{
+		public static string G(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static string Get(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static string GetMessage(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Image GetImage(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		public static Image GetImgFromRes(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+		public static byte[] GetFileFromRes(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public static byte[] GetFile(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public static byte[] GetScript(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		/// <summary>The bytes of the file of that name beside the program; null where there is none.</summary>
+		public static byte[] GetFileFromAppDir(string name)
+		{
+			string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+			return File.Exists(path) ? File.ReadAllBytes(path) : null;
+		}
+	}
+
+	public class Resource
+	{
+		public const string ResWorkstationUsersReportImg = "WorkstationUsersReport";
+
+		public static string GetString(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static string GetValue(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Image Get(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		public static Image GetImage(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+		public static byte[] Read(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public static byte[] ReadBinary(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public static byte[] LoadResource(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public static byte[] LoadScript(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+	}
+
+	public class PluginResources
+	{
+		public static readonly PluginResources Instance = new PluginResources();
+
+		public string GetString(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public Image GetImage(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+		public byte[] GetBinary(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+
+		public byte[] GetEmbeddedBinary(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+	}
+
+	public class Util
+	{
+		public class FS
+		{
+			public static string Lookup(string key)
+			{
+				return Tools.Translate(key);
+			}
+
+			public static Image LookupImage(string name)
+			{
+				return Tools.GetImage(name);
+			}
+
+			/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+			public static byte[] LookupByte(string name)
+			{
+				return Tools.ReadBytes(name);
+			}
+		}
+	}
+
+	public class T
+	{
+		public static string _(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Image GetImageFromCurrentAssembly(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		/// <summary>The bytes of the resource embedded under the name; null where the program holds none.</summary>
+		public static byte[] GetResource(string name)
+		{
+			return Tools.ReadBytes(name);
+		}
+	}
+
 	public class i18n
 	{
 		public static string _T(int id)
@@ -57,5 +222,66 @@ namespace WorkTracerPlugins.Workstation
 		{
 			return Tools.GetImage(name);
 		}
+	}
+}
+
+namespace WorkTracerPlugins.Resources
+{
+	/// <summary>The text keys of the local users report.</summary>
+	public class Strings
+	{
+		public const string WorkstationUsersReport_DisplayName = "WorkstationUsersReport_DisplayName";
+		public const string Connecting = "Connecting";
+		public const string FailedConnectToWS = "FailedConnectToWS";
+		public const string Unchanged = "Unchanged";
+		public const string Skipped = "Skipped";
+		public const string UserName = "UserName";
+		public const string Workstation = "Workstation";
+		public const string Domains = "Domains";
+		public const string Comment = "Comment";
+		public const string NoLocalUsers = "NoLocalUsers";
+		public const string UserNotLogged = "UserNotLogged";
+		public const string BuiltinComment = "BuiltinComment";
+		public const string GetUserAndGroups = "GetUserAndGroups";
+		public const string NotConnectedToLocalUser = "NotConnectedToLocalUser";
+		public const string QueriedLocalUserAndGroups = "QueriedLocalUserAndGroups";
+	}
+
+	/// <summary>
+	/// The pieces of the local users report: per workstation a table whose header row holds the title,
+	/// the workstation and the column names, then a row per user; the images, style and script follow
+	/// as the other workstation reports add them.
+	/// </summary>
+	public class HTML
+	{
+		public const string WorkstationUserSprList = "<!--users-->";
+		public const string BodyUser = "<table class='InfoTable Users'><tr><th>";
+		public const string EmbededValue = "</th><th>";
+		public const string BodyUserEnd = "</th></tr>" + WorkstationUserSprList + "</table>\n";
+		public const string BodyUserAlter2 = "<tr><td colspan='6'>";
+		public const string BodyUserAlter2End = "</td></tr>";
+		public const string UserRow = "<tr";
+		public const string Null = "";
+		public const string UserEnabled = " class='Enabled'";
+		public const string UserName = "><td colspan='2'>";
+		public const string AccountName = "</td><td>";
+		public const string SID = "</td><td>";
+		public const string Domain = "</td><td>";
+		public const string ShowReLogin = "</td><td>";
+		public const string Comment = "</td></tr>";
+		public const string BodyEnd = "";
+		public const string Logo = "logo";
+		public const string Header = "header";
+		public const string ImageType = ".png";
+		public const string ImageBase64 = "<img class='Resource' src='";
+		public const string ImageName = "' data='";
+		public const string Base64ImageValue = "' />";
+		public const string Css = "wsusers.css";
+		public const string CSSStylesheet = "<style class='Resource'>";
+		public const string CssValue = "</style>";
+		public const string Javascript = "wsusers.js";
+		public const string JavascriptSrc = "<script class='Resource'>";
+		public const string JavascriptValue = "</script>";
+		public const string HTMLEnd = "";
 	}
 }

@@ -139,21 +139,21 @@ namespace WorkTracerPlugins.Employee
 							string group = temps[j];
 							if (!FastString.IsEmpty(group))
 							{
-								string nameOfGroup = Tools.GetValueFromSprList(group, AD.a13, '\n');
+								string nameOfGroup = Tools.GetValueFromSprList(group, AD.a13, '|');
 								string adUserAccountStateCurrent = null;
-								string adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a4, '\n');
+								string adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a4, '|');
 								if (FastString.IsEmpty(adUserPasswordStateCurrent))
 								{
-									adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a9, '\n');
+									adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a9, '|');
 								}
 								if (FastString.IsEmpty(adUserPasswordStateCurrent))
 								{
-									adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a12, '\n');
+									adUserPasswordStateCurrent = Tools.GetValueFromSprList(group, AD.a12, '|');
 								}
-								string sfl = Tools.GetValueFromSprList(group, AutoDetection.s25, '\n');
+								string sfl = Tools.GetValueFromSprList(group, AutoDetection.s25, '|');
 								if (FastString.IsEmpty(sfl))
 								{
-									sfl = Tools.GetValueFromSprList(group, AD.a2, '\n');
+									sfl = Tools.GetValueFromSprList(group, AD.a2, '|');
 								}
 								UInt32 flg = 0;
 								if (!FastString.IsEmpty(sfl))

@@ -449,7 +449,7 @@ namespace WorkTracerPlugins.Workstation
 							this.ListView.Items[Index, 3].Text = Tools.GetValueFromSprList(Lists[i], "UsedSpace", (char)10);
 							try
 							{
-								TotalSpace = Tools.GetValueFromSprList(Lists[i], "TotalSpace", (char)10);
+								TotalSpace = Tools.GetValueFromSprList(Lists[i], "Size", (char)10);
 								FreeSpace = Tools.GetValueFromSprList(Lists[i], "FreeSpace", (char)10);
 
 								if (TotalSpace != null && FreeSpace != null)

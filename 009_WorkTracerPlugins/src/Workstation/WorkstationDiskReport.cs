@@ -10,6 +10,7 @@ namespace WorkTracerPlugins.Workstation {
     using WorkTracer.Reporting;
     using WorkTracer.Windows.Forms;
     using WorkTracer.Windows.WMI;
+    using L = WorkTracerPlugins.LanguageManager;
 
     public class WorkstationDiskReport : WSReportPlugin {
         private float progressValue;
@@ -103,16 +104,16 @@ namespace WorkTracerPlugins.Workstation {
                     } else {
                         for (int j = 0; j < ws.Disks.Length; j++) {
                             if (ws.Disks[j] != null && ws.Disks[j].Length > 0) {
-                                string partitionType = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "partitionType", '\n');
-                                if (String.IsNullOrEmpty(partitionType) || partitionType.ToLower() != "removable") {
-                                    string p1 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "partition", " ");
-                                    string p2 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "label", " ");
-                                    string p7 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "type", " ");
-                                    string p8 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "description", " ");
-                                    string p3 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "totalspace", " ");
-                                    string p4 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "freespace", " ");
-                                    string p5 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "filesystem", " ");
-                                    string p6 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "status", " ");
+                                string partitionType = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "DriveType", '\n');
+                                if (String.IsNullOrEmpty(partitionType) || partitionType != "2") {
+                                    string p1 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "DeviceID", '\n');
+                                    string p2 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "VolumeName", '\n');
+                                    string p7 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "DriveType", '\n');
+                                    string p8 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "Description", '\n');
+                                    string p3 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "Size", '\n');
+                                    string p4 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "FreeSpace", '\n');
+                                    string p5 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "FileSystem", '\n');
+                                    string p6 = WorkTracer.Tools.GetValueFromSprList(ws.Disks[j], "Status", '\n');
 
                                     string strIcon = "";
                                     if (p1 != null && p1.Length > 0) {

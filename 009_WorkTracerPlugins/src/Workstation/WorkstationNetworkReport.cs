@@ -7,12 +7,10 @@ using WorkTracer.Windows.WMI;
 using WT = WorkTracer;
 using System.Windows.Forms;
 using System.Management;
-using WorkTracer.WorkstationReports;
 using System.Collections;
 using WorkTracer.Windows.Forms;
 using System.Drawing;
-using WorkTracer.Helpers;
-using LN = WorkTracer.Language.LanguageManager;
+using LN = WorkTracerPlugins.LanguageManager;
 
 namespace WorkTracerPlugins.Workstation
 {
@@ -161,15 +159,15 @@ $WSNetwork
                                 continue;
 
                             string index = Tools.GetValueFromSprList(WS.Network[i2],
-                                "Index", "Index");
+                                "Index", '\n');
                             string net = Tools.GetValueFromSprList(WS.Network[i2],
-                                "LinkName", "LinkName");
+                                "Description", '\n');
                             string mac = Tools.GetValueFromSprList(WS.Network[i2],
-                                "Mac", "MACAddress");
+                                "MACAddress", '\n');
                             string ip = Tools.GetValueFromSprList(WS.Network[i2],
-                                "IP Address", "IPAddress");
+                                "IPAddress", '\n');
                             string mask = Tools.GetValueFromSprList(WS.Network[i2],
-                                "Net Mask", "NetMask");
+                                "IPSubnet", '\n');
                             string data = Report.HtmlEncode(WS.Network[i2]);
 
                             string image = "&nbsp;";

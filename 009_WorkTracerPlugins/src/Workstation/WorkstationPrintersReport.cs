@@ -5,14 +5,12 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 using WorkTracer;
-using WorkTracer.Common;
 using WorkTracer.Plugin;
 using WorkTracer.Reporting;
 using WorkTracer.Windows.WMI;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Data;
 using WorkTracer.Windows;
-using WorkTracer.Data.Reports;
 
 namespace WorkTracerPlugins.Workstation
 {

@@ -17,17 +17,17 @@ namespace WorkTracerPlugins.Workstation
 	{
 		public override string DisplayName
 		{
-			get {return WorkTracer.Language.GetString("EDB5C3C3D8CF");}
+			get {return WorkTracer.Tools.Language.GetString("EDB5C3C3D8CF");}
 		}
 
 		public override Image Image
 		{
-			get {return (WorkTracer.Language.GetImage("EB9BA3DCD9D3"));}
+			get {return (WorkTracer.Tools.Language.GetImage("EB9BA3DCD9D3"));}
 		}
 
 		public override string Description
 		{
-			get {return WorkTracer.Language.GetString("EF87B6F5ADA0");}
+			get {return WorkTracer.Tools.Language.GetString("EF87B6F5ADA0");}
 		}
 
 		public override PluginCategory Category
@@ -53,7 +53,7 @@ namespace WorkTracerPlugins.Workstation
 				string[] SPRs = null;
 
 				if (eventHandler != null)
-					eventHandler(this, Workstation, ProgressState.Init, 0, WorkTracer.Language.GetString("EDB5C3C3D8CF"), out UserBreak);
+					eventHandler(this, Workstation, ProgressState.Init, 0, WorkTracer.Tools.Language.GetString("EDB5C3C3D8CF"), out UserBreak);
 
 				if (UserBreak) break;
 
@@ -66,28 +66,28 @@ namespace WorkTracerPlugins.Workstation
 					if (eventHandler != null) 
 						eventHandler(this, Workstation, ProgressState.Fail, 1,
 							(Err == null) ?
-								WorkTracer.Language.GetString("EF9FEFBEA7CF") : Err,
+								WorkTracer.Tools.Language.GetString("EF9FEFBEA7CF") : Err,
 							out UserBreak);
 				}
 				else
 					SPRs = getWorkstationSessionsReport(Workstation, eventHandler);
 
-				string Downloaded = WorkTracer.Language.GetString("EE96F4B3A5B6");
+				string Downloaded = WorkTracer.Tools.Language.GetString("EE96F4B3A5B6");
 				if (Workstation.WorkstationType == WorkstationTypeEnum.Server)
-					Downloaded = WorkTracer.Language.GetString("EDB5C3C3D8CF");
+					Downloaded = WorkTracer.Tools.Language.GetString("EDB5C3C3D8CF");
 				else if (Workstation.WorkstationType == WorkstationTypeEnum.Workstation)
-					Downloaded = WorkTracer.Language.GetString("EFA49EB9FEC4");
+					Downloaded = WorkTracer.Tools.Language.GetString("EFA49EB9FEC4");
 				else if (Workstation.WorkstationType == WorkstationTypeEnum.Cluster)
-					Downloaded = WorkTracer.Language.GetString("C9A7CCBAD3BB");
+					Downloaded = WorkTracer.Tools.Language.GetString("C9A7CCBAD3BB");
 				else if (Workstation.WorkstationType == WorkstationTypeEnum.SQLServer)
-					Downloaded = WorkTracer.Language.GetString("C0AE8E929DB1D9CA");
+					Downloaded = WorkTracer.Tools.Language.GetString("C0AE8E929DB1D9CA");
 
 				String Report = "<table width=100% border=0 cellPading=0 cellSpacing=0>" +
 					"<tr><td align=\"right\" width=\"50%\">" +
-					WorkTracer.Language.GetString("D9E4DDC9BDCA") + "</td><td>" + Workstation.ToString() + "</td></tr>" +
-					"<tr><td align=\"right\">" + WorkTracer.Language.GetString("EDD1A6C3D8C9") + "</td><td>" + 
+					WorkTracer.Tools.Language.GetString("D9E4DDC9BDCA") + "</td><td>" + Workstation.ToString() + "</td></tr>" +
+					"<tr><td align=\"right\">" + WorkTracer.Tools.Language.GetString("EDD1A6C3D8C9") + "</td><td>" + 
 					Downloaded + "</td></tr>" +
-					"<tr><td align=\"right\">" + WorkTracer.Language.GetString("F6AAA7EAA7C9DDC8") + "</td><td>---</td></tr>" +
+					"<tr><td align=\"right\">" + WorkTracer.Tools.Language.GetString("F6AAA7EAA7C9DDC8") + "</td><td>---</td></tr>" +
 					"<tr><td colspan=\"2\">&nbsp;</td></tr></table>" +
 					"<table width=100% border=1 cellPading=0 cellSpacing=0>%SESSIONS%</table>";
 
@@ -96,7 +96,7 @@ namespace WorkTracerPlugins.Workstation
 				if ((SPRs == null) || (SPRs.Length == 0))
 				{
 					SPRsString += "<tr><td nowrap colspan=\"4\" align=\"center\">" +
-						WorkTracer.Language.GetString("F79CE39BB98E") + "</td></tr>";
+						WorkTracer.Tools.Language.GetString("F79CE39BB98E") + "</td></tr>";
 				}
 				else
 				{
@@ -105,11 +105,11 @@ namespace WorkTracerPlugins.Workstation
 						if (SPRs[SprIndex] == null) continue;
 						if (SPRs[SprIndex].Length == 0) continue;
 
-						string HealthStatus = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "STATUS", '\n');
+						string HealthStatus = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "Status", '\n');
 						if (!string.IsNullOrEmpty(HealthStatus) && (HealthStatus.ToLower() == "ok"))
 							continue;
 
-						string SPRName = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "NAME", "\n");
+						string SPRName = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "Name", "\n");
 						string State = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "STATE", "\n");
 						string Name = WorkTracer.Tools.GetValueFromSprList(SPRs[SprIndex], "USER", "\n");
 						string ImageName = "SessionUnknown";
@@ -166,7 +166,7 @@ namespace WorkTracerPlugins.Workstation
 				try
 				{
 					MemoryStream ms = new MemoryStream();
-					Image Img = WorkTracer.Language.GetImage(ImageNames[ImageIndex] + "Icon");
+					Image Img = WorkTracer.Tools.Language.GetImage(ImageNames[ImageIndex] + "Icon");
 					Image NewImg = WorkTracer.Tools.ScaleImage(Img.Width, Img.Height, Img);
 					NewImg.Save(ms, ImageFormat.Bmp);
 					ImageArr = new byte[ms.Length];
@@ -186,7 +186,7 @@ namespace WorkTracerPlugins.Workstation
 			string LogoFile = null;
 			try
 			{
-				byte[] LogoArray = WorkTracer.Language.GetResource("ReportLogo");
+				byte[] LogoArray = WorkTracer.Tools.ReadBytes("ReportLogo");
 				if (LogoArray != null)
 					LogoFile = Convert.ToBase64String(LogoArray);
 			}
@@ -198,7 +198,7 @@ namespace WorkTracerPlugins.Workstation
 			string CommentsLogo = null;
 			try
 			{
-				byte[] CommentsLogoArray = WorkTracer.Language.GetResource("CommentsLogo");
+				byte[] CommentsLogoArray = WorkTracer.Tools.ReadBytes("CommentsLogo");
 				if (CommentsLogoArray != null)
 					CommentsLogo = Convert.ToBase64String(CommentsLogoArray);
 			}
@@ -209,6 +209,17 @@ namespace WorkTracerPlugins.Workstation
 
 			ReportHTML += "</body></html>";
 			return ReportHTML;
+		}
+
+		/// <summary>Reads the workstation's sessions into it; hands back the sessions it holds.</summary>
+		private string[] getWorkstationSessionsReport(IWorkstation workstation, ProgressHandle eventHandler)
+		{
+			ManagementScopeEx scope = WMICommon.ConnectToWMI(null, workstation.DnsName);
+			string[] sessions;
+			string error;
+			if (scope != null && WMISession.GetSessions(scope, out sessions, out error, null, null, workstation))
+				workstation.Sessions = WMISession.MergeList(workstation.Sessions, sessions, false);
+			return workstation.Sessions;
 		}
 	}
 }

@@ -5,15 +5,14 @@ using System.Windows.Forms;
 
 using WorkTracer;
 using WorkTracer.Data;
-using WorkTracer.Setting;
 using WorkTracer.Plugin;
-using WorkTracer.MenuGroup;
-using WorkTracer.Data.OleDb;
 using WorkTracer.Windows.Forms;
 using CyraTia.DataBase;
 
 namespace WorkTracerPlugins.Workstation
 {
+	using Employee = CyraTia.DataBase.Employee;
+
 	public class WorkstationsInfoReport : WSReportPlugin
 	{
 		// 下面3个方法实现插件的必要功能
@@ -158,9 +157,9 @@ namespace WorkTracerPlugins.Workstation
 					string[] typeList = new string[]
                         {
 							Util.FS.Lookup("NoSuch"), 
+                            Util.FS.Lookup("WS_Type_Server"), 
                             Util.FS.Lookup("WS_Type_Desktop"), 
                             Util.FS.Lookup("WS_Type_Laptop"), 
-                            Util.FS.Lookup("WS_Type_Server"), 
                             Util.FS.Lookup("WS_Type_HandHeld")
                         };
 					satiProp += "<Prop>" +
