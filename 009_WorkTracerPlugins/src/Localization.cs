@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Text;
+using System.Windows.Forms;
 using WorkTracer;
 
 // The localisation front-ends that the plugin files call under their own names, each handing on
@@ -184,6 +186,102 @@ namespace WorkTracerPlugins
 		}
 	}
 
+	/// <summary>
+	/// The pages' texts and images; inside the plugins it stands before the database's Language
+	/// table class, which the pages never mean.
+	/// </summary>
+	public class Language
+	{
+		private static readonly Random random = new Random();
+
+		public static string Get(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static string T(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Image GetImage(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		/// <summary>Translates the text the control shows.</summary>
+		public static void TL(Control control)
+		{
+			Tools.Language.DoControl(control);
+		}
+
+		public static int GetRandomInteger()
+		{
+			lock (random)
+			{
+				return random.Next();
+			}
+		}
+
+		/// <summary>The text as RTF text: backslashes and braces escaped, other than ASCII as \uN?.</summary>
+		public static string EscapeRtf(string text)
+		{
+			if (text == null)
+				return null;
+			StringBuilder rtf = new StringBuilder();
+			foreach (char c in text)
+			{
+				if (c == '\\' || c == '{' || c == '}')
+					rtf.Append('\\').Append(c);
+				else if (c > 127)
+					rtf.Append("\\u").Append((int)(short)c).Append('?');
+				else
+					rtf.Append(c);
+			}
+			return rtf.ToString();
+		}
+
+		public class Strings
+		{
+			public static string GetString(string key)
+			{
+				return Tools.Translate(key);
+			}
+
+			public static Image GetImage(string name)
+			{
+				return Tools.GetImage(name);
+			}
+
+			public static int GetRandomValue()
+			{
+				return GetRandomInteger();
+			}
+
+			/// <summary>Translates the texts of the menu's items.</summary>
+			public static void TranslateContextMenu(Menu menu)
+			{
+				foreach (System.Windows.Forms.MenuItem item in menu.MenuItems)
+				{
+					item.Text = Tools.Translate(item.Text);
+					TranslateContextMenu(item);
+				}
+			}
+		}
+
+		public class LanguageManager : WorkTracerPlugins.LanguageManager
+		{
+		}
+	}
+
+	/// <summary>The text keys of the employee messages menu.</summary>
+	public class LNG
+	{
+		public const string EMPLOYEE_MESSAGES_MENU = "EMPLOYEE_MESSAGES_MENU";
+		public const string EMPLOYEE_MESSAGES_MENU_SEND_UP = "EMPLOYEE_MESSAGES_MENU_SEND_UP";
+		public const string PLUGIN_EMPLOYEE_MESSAGES_DESCRIPTION = "PLUGIN_EMPLOYEE_MESSAGES_DESCRIPTION";
+	}
+
 	public class i18n
 	{
 		public static string _T(int id)
@@ -206,6 +304,17 @@ namespace WorkTracerPlugins
 			MenuWorkstationPushSoftware,
 			WorkstationPushSoftware
 		}
+	}
+}
+
+namespace WorkTracerPlugins.Localization
+{
+	public class Resources : WorkTracer.Localization.Resources
+	{
+	}
+
+	public class Localizer : WorkTracer.Localization.Resources
+	{
 	}
 }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using WorkTracer;
 using WorkTracer.Plugin;
-using WorkTracer.Net;
 using WorkTracer.Windows.Forms;
 using CyraTia;
 

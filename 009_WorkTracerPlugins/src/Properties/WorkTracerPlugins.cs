@@ -53,9 +53,29 @@ namespace WorkTracerPlugins.Properties
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        internal static System.Drawing.Bitmap dns {
+            get {
+                object obj = ResourceManager.GetObject("dns", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         internal static System.Drawing.Bitmap Find16 {
             get {
                 object obj = ResourceManager.GetObject("Find16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap folder16 {
+            get {
+                object obj = ResourceManager.GetObject("folder16", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -224,12 +244,12 @@ namespace WorkTracerPlugins.SnmpDevice
                     item3 = new ToolStripMenuItem();
                     item3.Text = Localization.Localizer.GetString("CoworkerMenu_Network_PortScanItem");
                     item3.Image = Localization.Localizer.GetImage("Users16");
-                    item3.Click += new EventHandler(item4_Click);
+                    item3.Click += new EventHandler(item3_Click);
 
                     item4 = new ToolStripMenuItem();
                     item4.Text = Localization.Localizer.GetString("CoworkerMenu_Network_DnsLookupItem");
                     item4.Image = Localization.Localizer.GetImage("Property16");
-                    item4.Click += new EventHandler(item3_Click);
+                    item4.Click += new EventHandler(item4_Click);
 
                     item5 = new ToolStripMenuItem();
                     item5.Text = Localization.Localizer.GetString("CoworkerMenu_Network_BrowseHTTPItem");
@@ -372,7 +392,7 @@ namespace WorkTracerPlugins.SnmpDevice
             {
                 string url = (base.SnmpDeviceList[0] as ISnmpDevice).IP;
 
-                Process.Start("http://", url);
+                Process.Start("http://" + url);
             }
             catch
             {
@@ -391,7 +411,7 @@ namespace WorkTracerPlugins.SnmpDevice
             {
                 string url = (base.SnmpDeviceList[0] as ISnmpDevice).IP;
 
-                Process.Start("https://", url);
+                Process.Start("https://" + url);
             }
             catch
             {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
-using Localization = WorkTracer.Localization;
 
 namespace WorkTracerPlugins.Workstation
 {

@@ -4,11 +4,8 @@ using System.Windows.Forms;
 using System.Net.Sockets;
 
 using WorkTracer.Data;
-using WorkTracer.Data.Organization;
-using WorkTracer.Utility;
 using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
-using WorkTracer.Language;
 
 using WorkTracerPlugins.Workstation.Dialogs;
 

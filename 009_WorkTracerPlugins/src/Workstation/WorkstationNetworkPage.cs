@@ -11,7 +11,6 @@ using WorkTracer;
 using WorkTracer.Plugin;
 using WorkTracer.Data;
 using WorkTracer.Reporting;
-using WorkTracer.Serializing;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.WMI;
 

@@ -9,14 +9,12 @@ using System.Xml;
 using Microsoft.Win32;
 
 using Torbetra;
-using Torbetra.Data.Objects;
 using CyraTia.DataBase;
 
 using WorkTracer;
 using WorkTracer.Data;
 using WorkTracer.Plugin;
 using WorkTracer.Reporting;
-using WorkTracer.Windows.Print;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.WMI;
 

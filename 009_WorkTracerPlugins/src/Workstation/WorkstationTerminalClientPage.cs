@@ -9,9 +9,6 @@ using WorkTracer.Data;
 using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.Forms.Controls;
-using WorkTracer.Windows.Forms.Dialogs;
-using WorkTracer.Windows.Data;
-using WorkTracer.Utility;
 using WorkTracer.Localization;
 using 冾 = 儺.冾;
 

@@ -5,10 +5,6 @@ using System.Windows.Forms;
 using WorkTracer;
 using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
-using WorkTracerInterfaces;
-using WorkTracer.WorkSession;
-using WorkTracer.Constants;
-using WorkTracer.Constants.WindowsAPI;
 
 namespace WorkTracerPlugins.Workstation.Dialogs
 {

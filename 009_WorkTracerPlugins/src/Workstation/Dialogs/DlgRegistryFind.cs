@@ -2,14 +2,10 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Win32 ;
 
 using WorkTracer.Windows.Forms ;
 
-using chApp = WorkTracer.Generic.AppObject;
-using chLog = WorkTracer.Generic.Logger ;
 using chRes = WorkTracer.Generic.Resource ;
-using chTBox = WorkTracer.UI.TelnetConsole ;
 
 namespace WorkTracerPlugins.Workstation.Dialogs
 {
