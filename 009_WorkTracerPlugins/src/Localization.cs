@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using WorkTracer;
@@ -34,6 +35,11 @@ namespace WorkTracerPlugins
 			return Tools.Translate(key);
 		}
 
+		public static string TranslateString(string key)
+		{
+			return Tools.Translate(key);
+		}
+
 		public static string GetMessage(string key)
 		{
 			return Tools.Translate(key);
@@ -42,6 +48,16 @@ namespace WorkTracerPlugins
 		public static Image GetImage(string name)
 		{
 			return Tools.GetImage(name);
+		}
+
+		public static Image GetImageFromResources(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		public static int GetRandom()
+		{
+			return Language.GetRandomInteger();
 		}
 
 		public static Image GetImgFromRes(string name)
@@ -280,6 +296,69 @@ namespace WorkTracerPlugins
 		public const string EMPLOYEE_MESSAGES_MENU = "EMPLOYEE_MESSAGES_MENU";
 		public const string EMPLOYEE_MESSAGES_MENU_SEND_UP = "EMPLOYEE_MESSAGES_MENU_SEND_UP";
 		public const string PLUGIN_EMPLOYEE_MESSAGES_DESCRIPTION = "PLUGIN_EMPLOYEE_MESSAGES_DESCRIPTION";
+	}
+
+	public class Loc
+	{
+		public static string Get(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Image GetImage(string name)
+		{
+			return Tools.GetImage(name);
+		}
+
+		public static Bitmap GetBitmap(string name)
+		{
+			return new Bitmap(Tools.GetImage(name));
+		}
+	}
+
+	public class Locale
+	{
+		public static string GetText(string key)
+		{
+			return Tools.Translate(key);
+		}
+	}
+
+	public class ML
+	{
+		/// <summary>The texts of the remote desktop properties dialog.</summary>
+		public class Strings
+		{
+			public static string BUTTON_CANCEL { get { return Tools.Translate("BUTTON_CANCEL"); } }
+			public static string BUTTON_OK { get { return Tools.Translate("BUTTON_OK"); } }
+			public static string CHECKED_CONNECT_TO_SERVER_CONSOLE { get { return Tools.Translate("CHECKED_CONNECT_TO_SERVER_CONSOLE"); } }
+			public static string DLG_TITLE { get { return Tools.Translate("DLG_TITLE"); } }
+			public static string DOMAIN_NAME { get { return Tools.Translate("DOMAIN_NAME"); } }
+			public static string GROUP_COLOR_DEPTH { get { return Tools.Translate("GROUP_COLOR_DEPTH"); } }
+			public static string GROUP_DESKTOP_SIZE { get { return Tools.Translate("GROUP_DESKTOP_SIZE"); } }
+			public static string LABEL_LARGER { get { return Tools.Translate("LABEL_LARGER"); } }
+			public static string LABEL_SMALLER { get { return Tools.Translate("LABEL_SMALLER"); } }
+			public static string PASSWORD { get { return Tools.Translate("PASSWORD"); } }
+			public static string SERVER { get { return Tools.Translate("SERVER"); } }
+			public static string TAB_PAGE_CONNECTION { get { return Tools.Translate("TAB_PAGE_CONNECTION"); } }
+			public static string TAB_PAGE_DISPLAY { get { return Tools.Translate("TAB_PAGE_DISPLAY"); } }
+			public static string TEXT_COLOR_DEPTH_HINT { get { return Tools.Translate("TEXT_COLOR_DEPTH_HINT"); } }
+			public static string USER_NAME { get { return Tools.Translate("USER_NAME"); } }
+			public static string VALUE_DESKTOP_SIZES_1 { get { return Tools.Translate("VALUE_DESKTOP_SIZES_1"); } }
+			public static string VALUE_DESKTOP_SIZES_2 { get { return Tools.Translate("VALUE_DESKTOP_SIZES_2"); } }
+			public static string VALUE_DESKTOP_SIZES_3 { get { return Tools.Translate("VALUE_DESKTOP_SIZES_3"); } }
+			public static string VALUE_DESKTOP_SIZES_4 { get { return Tools.Translate("VALUE_DESKTOP_SIZES_4"); } }
+			public static string VALUE_DESKTOP_SIZES_5 { get { return Tools.Translate("VALUE_DESKTOP_SIZES_5"); } }
+		}
+	}
+
+	/// <summary>The table of the code's hidden strings: their values are hidden, so every entry is empty.</summary>
+	public class ProjectData
+	{
+		public class SecStrings
+		{
+			public static readonly string[] SecStringTable = new string[67].Select(s => "").ToArray();
+		}
 	}
 
 	public class i18n

@@ -11,7 +11,7 @@ using WorkTracer.Windows.Forms;
 using WorkTracer.Reporting;
 using WorkTracer.Plugin;
 using CyraTia.DataBase;
-using lt = WorkTracer.Lang.Translations;
+using lt = WorkTracerPlugins.LanguageManager;
 namespace WorkTracerPlugins.Employee
 {
     public class EmployeeLogonSessionsPage : EmployeeControlPlugin

@@ -477,7 +477,7 @@ namespace WorkTracerPlugins.Workstation
         {
             if (InvokeRequired)
             {
-                X.VoidDelegate buf = delegate ()
+                VoidDelegate buf = delegate ()
                 {
                     this.listView1.Refresh();
                     if (progress<0)
@@ -708,7 +708,7 @@ namespace WorkTracerPlugins.Workstation
                 if ((Object)workstation==(Object)this.WorkstationInfo)
                     SetProgress (1.0f);
                 if (result)
-                    Process.Start (file);
+                    System.Diagnostics.Process.Start (file);
                 if ((Object)workstation==(Object)this.WorkstationInfo)
                     SetProgress (-1f);
            }

@@ -19,7 +19,7 @@ using Button = WorkTracer.Windows.Forms.Button;
 using ContextMenu = WorkTracer.Windows.Forms.ContextMenu;
 using MenuItem = WorkTracer.Windows.Forms.MenuItem;
 using ComboBox = WorkTracer.Windows.Forms.ComboBox;
-using Message = WorkTracer.Message;
+using Message = WorkTracerPlugins.Workstation.NetworkPageMessage;
 
 namespace WorkTracerPlugins.Workstation
 {
@@ -544,23 +544,23 @@ namespace WorkTracerPlugins.Workstation
 			if(ReportXml!=null)
 			{
 				bool bSave=false;
-				if(finename.ToLower().IndexOf(WorkTracer.Message.WorkTracerReportFileExtension)>0)
+				if(finename.ToLower().IndexOf(Message.WorkTracerReportFileExtension)>0)
 				{
 					bSave=Report.SaveReportAsXmlFile(ReportXml,finename);
 				}
-				else if(finename.ToLower().IndexOf(WorkTracer.Message.HtmlReportFileExtension)>0 || finename.ToLower().IndexOf(WorkTracer.Message.HtmReportFileExtension)>0)
+				else if(finename.ToLower().IndexOf(Message.HtmlReportFileExtension)>0 || finename.ToLower().IndexOf(Message.HtmReportFileExtension)>0)
 				{
 					bSave=Report.SaveReportAsHtmlFile(ReportXml,finename);
 				}
-				else if(finename.ToLower().IndexOf(WorkTracer.Message.MimeHtmlReportFileExtension)>0 || finename.ToLower().IndexOf(WorkTracer.Message.MhtmlReportFileExtension)>0)
+				else if(finename.ToLower().IndexOf(Message.MimeHtmlReportFileExtension)>0 || finename.ToLower().IndexOf(Message.MhtmlReportFileExtension)>0)
 				{
 					bSave=Report.SaveReportAsMHtmlFile(ReportXml,finename);
 				}
-				else if(finename.ToLower().IndexOf(WorkTracer.Message.DocReportFileExtension)>0)
+				else if(finename.ToLower().IndexOf(Message.DocReportFileExtension)>0)
 				{
 					bSave=Report.SaveReportAsDocFile(ReportXml,finename);
 				}
-				else if(finename.ToLower().IndexOf(WorkTracer.Message.XlsReportFileExtension)>0)
+				else if(finename.ToLower().IndexOf(Message.XlsReportFileExtension)>0)
 				{
 					bSave=Report.SaveReportAsExcelFile(ReportXml,finename);
 				}

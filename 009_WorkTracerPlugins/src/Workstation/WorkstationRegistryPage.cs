@@ -228,7 +228,7 @@ namespace WorkTracerPlugins.Workstation
 			// lstParams
 			// 
 			this.lstParams.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-			this.lstParams.ColumnFont = new System.Drawing.Font(WorkTracer.Languages.Resources.FontName, 10F);
+			this.lstParams.ColumnFont = new System.Drawing.Font(Control.DefaultFont.Name, 10F);
 			this.lstParams.ColumnHeight = 22;
 			this.lstParams.ColumnTextColor = System.Drawing.Color.FromArgb(0, 0, 0);
 			this.lstParams.CommentHeight = 26;
@@ -2139,7 +2139,7 @@ namespace WorkTracerPlugins.Workstation
 		{
 			if(this.InvokeRequired)
 			{
-				Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate() { DoProgressValueRefresh(progress); }));
+				Invoke(new VoidDelegate(delegate() { DoProgressValueRefresh(progress); }));
 				return;
 			}
 			DoProgressValueRefresh(progress);

@@ -160,13 +160,13 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 
 		protected void CustomInitialize()
 		{
-			button_cancel.Text		= WorkTracer.Language.LanguageManager.GetMessage("CANCEL");
-			button_ok.Text			= WorkTracer.Language.LanguageManager.GetMessage("OK");
-			label_password.Text		= WorkTracer.Language.LanguageManager.GetMessage("PASSWORD");
-			label_passwordcheck.Text= WorkTracer.Language.LanguageManager.GetMessage("NEW_PASSWORD_CONFIRM");
-			this.Text = WorkTracer.Language.LanguageManager.GetMessage("NEW_PASSWORD");
+			button_cancel.Text		= Language.LanguageManager.GetMessage("CANCEL");
+			button_ok.Text			= Language.LanguageManager.GetMessage("OK");
+			label_password.Text		= Language.LanguageManager.GetMessage("PASSWORD");
+			label_passwordcheck.Text= Language.LanguageManager.GetMessage("NEW_PASSWORD_CONFIRM");
+			this.Text = Language.LanguageManager.GetMessage("NEW_PASSWORD");
 
-			pictureBox1.Image		= WorkTracer.Language.LanguageManager.GetImage("Lock_Object.png");
+			pictureBox1.Image		= Language.LanguageManager.GetImage("Lock_Object.png");
 		}
 
 		private void button_ok_Click(object sender, System.EventArgs e)
@@ -175,8 +175,8 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 			{
 				this.DialogResult = DialogResult.Cancel;
 				WorkTracer.Windows.Forms.DlgMessage.Show(this,
-					WorkTracer.Language.LanguageManager.GetMessage("NONMATCH_PASSWORD"),
-					WorkTracer.Language.LanguageManager.GetMessage("COMMON_DIALOG_WARNING"));
+					Language.LanguageManager.GetMessage("NONMATCH_PASSWORD"),
+					Language.LanguageManager.GetMessage("COMMON_DIALOG_WARNING"));
 				return;
 			}
 			this.DialogResult = DialogResult.OK;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using WorkTracer.Windows.Forms ;
 
-using chRes = WorkTracer.Generic.Resource ;
+using chRes = WorkTracerPlugins.Resource ;
 
 namespace WorkTracerPlugins.Workstation.Dialogs
 {

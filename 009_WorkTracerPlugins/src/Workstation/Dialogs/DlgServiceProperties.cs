@@ -887,7 +887,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 			object[]	aPara = {strName, strDisplayName, uSpils, uErrorControl, strStartMode, 
 								InteractWithDesktop, strAccountName, strPassword, strLoadOrderGroup, 
 								strLoadOrderGroupDependencies, strServiceDependencies};
-			CommandToService(WMIService.ServiceCommands.ChangeProperty, aPara);
+			CommandToService(WMIService.ServiceCommands.Change, aPara);
 		}
 		
 		/// <summary>
@@ -929,7 +929,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 		
 		private void OnClickContinue(object sender, EventArgs args)
 		{
-			CommandToService(WMIService.ServiceCommands.ContinueService);
+			CommandToService(WMIService.ServiceCommands.ResumeService);
 		}
 		
 		private void OnClickPause(object sender, EventArgs args)
