@@ -66,5 +66,19 @@ namespace WorkTracer.Tests
 				Assert.True(WaitFor(() => result.Text.Contains("[127.0.0.1]") && result.Text.Contains("정상수신"), 15000), result.Text);
 			}
 		}
+
+		[Fact]
+		public void DnsLookupPageAnswersLocalhostWithLoopback()
+		{
+			using (Form host = new Form())
+			{
+				DlgDnsLookup dlg = ShowPage<DlgDnsLookup>(new DnsLookup(), host);
+				((TextBox)Field(dlg, "textBox_Host")).Text = "localhost";
+				((Button)Field(dlg, "button_Lookup")).PerformClick();
+
+				RichTextBox result = (RichTextBox)Field(dlg, "richTextBox_Result");
+				Assert.True(WaitFor(() => result.Text.Contains("Address: 127.0.0.1"), 10000), result.Text);
+			}
+		}
 	}
 }
