@@ -361,6 +361,19 @@ namespace WorkTracerPlugins
 		}
 	}
 
+	public class Res
+	{
+		public static string GetString(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		public static Bitmap GetBitmap(string name)
+		{
+			return new Bitmap(Tools.GetImage(name));
+		}
+	}
+
 	public class i18n
 	{
 		public static string _T(int id)

@@ -8,7 +8,6 @@ using WorkTracer.Plugin;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.WMI;
 using CyraTia.DataBase;
-using WorkTracerPlugins.Administration.CatalogsMenu;
 
 namespace WorkTracerPlugins.Employee
 {

@@ -194,7 +194,7 @@ namespace WorkTracerPlugins.Workstation
             }
             catch { }
             if (res)
-                Process.Start(filename);
+                System.Diagnostics.Process.Start(filename);
         }
 
         private XmlDocument BuildReport(

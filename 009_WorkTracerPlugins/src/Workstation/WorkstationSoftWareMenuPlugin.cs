@@ -10,7 +10,6 @@ using WorkTracer.Data;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.WMI;
 using WorkTracer.Plugin;
-using WorkTracer.Service.Client;
 using WorkTracerPlugins.Workstation.Dialogs;
 
 using MenuItem = WorkTracer.Windows.Forms.MenuItem;
