@@ -387,9 +387,9 @@ namespace WorkTracerPlugins.Workstation
                     listView.Items[i, 0].ValueType = WorkTracer.Windows.Forms.ListView.Item.ValueTypeEnum.XmlString;
 
                     //完整信息
-                    listView.Items[i, 0].Text = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "名称", '\n');
+                    listView.Items[i, 0].Text = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "Name", '\n');
                     int second_section = 2;
-                    listView.Items[i, second_section].Text = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "描述", '\n');
+                    listView.Items[i, second_section].Text = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "Description", '\n');
 
                     string eifo_defValue = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "确认", '\n');
                     string eifo_exValue = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "忽略", '\n');
@@ -406,7 +406,7 @@ namespace WorkTracerPlugins.Workstation
                     }
 
                     //简要信息
-                    string brief = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "类别", '\n');
+                    string brief = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "PNPClass", '\n');
                     if (!FastString.IsEmpty(brief))
                     {
                         listView.Items[i, 1].Text = brief;
@@ -482,7 +482,7 @@ namespace WorkTracerPlugins.Workstation
                     }
 
                     //图标特殊处理-异常检测
-                    string error = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "状态", '\n');
+                    string error = WorkTracer.Tools.GetValueFromSprList(HardwareData[l], "Status", '\n');
                     if (!FastString.IsEmpty(error))
                     {
                         int imageIndex = listView.Items[i, 0].ImageIndex;

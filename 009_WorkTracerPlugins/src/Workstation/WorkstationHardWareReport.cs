@@ -136,16 +136,16 @@ namespace WorkTracerPlugins.Workstation
                                 ws.Hardwares[j].Length > 0)
                             {
                                 // 获取子类型。
-                                string subType = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"SubType", '\n');
+                                string subType = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"PNPClass", '\n');
                                 if (string.IsNullOrEmpty(subType) ||
                                     subType.ToLower() != @"printer")
                                 {
                                     // 获取名称。
-                                    string name = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"Name", @"\n");
+                                    string name = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"Name", '\n');
                                     // 读取设备类型描述。
-                                    string deviceid = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"DeviceID", @"\n");
+                                    string deviceid = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"DeviceID", '\n');
                                     // 读取家族描述。
-                                    string description = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"Description", @"\n");
+                                    string description = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"Description", '\n');
                                     // 读取连接状态。
                                     string connection = WorkTracer.Tools.GetValueFromSprList(ws.Hardwares[j], @"Connection", '\n');
                                     // 读取描述。
