@@ -15,7 +15,7 @@ namespace WorkTracer.Tests
 	public class PluginReportsTests
 	{
 		/// <summary>A workstation that keeps what is stored in it, as the program's workstation objects do.</summary>
-		class StoredWorkstation : RealProxy
+		internal class StoredWorkstation : RealProxy
 		{
 			readonly Dictionary<string, object> values = new Dictionary<string, object>();
 

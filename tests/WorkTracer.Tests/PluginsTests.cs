@@ -80,5 +80,29 @@ namespace WorkTracer.Tests
 				Assert.True(WaitFor(() => result.Text.Contains("Address: 127.0.0.1"), 10000), result.Text);
 			}
 		}
+		[Fact]
+		public void TerminalClientPageConnectsTheRemoteDesktopToTheWorkstationAndDisconnectsIt()
+		{
+			string[] names;
+			System.Drawing.Image[] icons;
+			Kernel.GetWorkstationPlugins(out names, out icons);
+			using (Form host = new Form())
+			{
+				WorkTracer.Plugin.WorkstationControlPlugin page = Kernel.CreateWorkstationPlugin(names.Single(n => n.StartsWith("TERMINAL_SERVICES_PLUGIN_TITLE")));
+				page.Dock = DockStyle.Fill;
+				host.Controls.Add(page);
+				page.WorkstationInfo = PluginReportsTests.StoredWorkstation.Create("127.0.0.1");
+				host.Show();
+
+				((Button)Field(page, "consoleButton")).PerformClick();
+				AxMSTSCLib.AxMsRdpClient2 rdp = ((Control)Field(page, "panel1")).Controls.OfType<AxMSTSCLib.AxMsRdpClient2>().Single();
+				Assert.Equal(1, rdp.Connected);
+				Assert.Equal("connect 127.0.0.1 " + page.Width + "x" + (page.Height - ((Control)Field(page, "LM_Root")).Height), rdp.Requests.Single());
+
+				((Button)Field(page, "disconnectButton")).PerformClick();
+				Assert.Equal(0, rdp.Connected);
+				Assert.Equal("disconnect", rdp.Requests.Last());
+			}
+		}
 	}
 }
