@@ -159,6 +159,11 @@ namespace WorkTracer
 			return Translate(key);
 		}
 
+		public static string LangStr(string key)
+		{
+			return Translate(key);
+		}
+
 		public static string multilanguage(string key)
 		{
 			return Translate(key);
