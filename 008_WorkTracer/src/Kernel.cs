@@ -35,6 +35,24 @@ namespace WorkTracer
             }
         }
 
+        /// <summary>
+        /// Report template keys that begin with this tag read the workstation's list of installed
+        /// products (the IWorkstation property of that name).
+        /// </summary>
+        public const String ProductsTag = "Softwares";
+
+        /// <summary>
+        /// The tag of the patches in report template keys; no workstation property holds patches, so
+        /// it names none.
+        /// </summary>
+        public const String PatchesTag = "";
+
+        /// <summary>
+        /// The characters that separate the numbers of a value summed for a report's QR code; none
+        /// given, so the numbers are separated by white space.
+        /// </summary>
+        public const String QRCodeCharactersSeparator = "";
+
         private static String localAppDataDir = null;
         public static String LocalAppDataDir
         {
