@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.IO;
 
 namespace WorkTracer
 {
@@ -19,6 +20,16 @@ namespace WorkTracer
 				g.DrawImage(image, 0, 0, image.Width, image.Height);
 			}
 			return bitmap;
+		}
+
+		/// <summary>The image as the bytes of a BMP file.</summary>
+		public static byte[] GetImageBytesAsBmp(Image image)
+		{
+			using (MemoryStream stream = new MemoryStream())
+			{
+				image.Save(stream, ImageFormat.Bmp);
+				return stream.ToArray();
+			}
 		}
 	}
 }
