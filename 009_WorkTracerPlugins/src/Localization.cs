@@ -486,3 +486,37 @@ namespace WorkTracerPlugins.Resources
 		public const string HTMLEnd = "";
 	}
 }
+
+namespace Torbetra.Localization
+{
+	/// <summary>The IP scan dialog's texts, through the program's translation: a text with no translation is its key.</summary>
+	public class StringLocalizer
+	{
+		public static readonly StringLocalizer Instance = new StringLocalizer();
+
+		public string LocalizeString(string key)
+		{
+			return Tools.Translate(key);
+		}
+
+		/// <summary>Translates the text the control shows.</summary>
+		public void LocalizeString(Control control)
+		{
+			Tools.Language.DoControl(control);
+		}
+	}
+}
+
+namespace Torbetra.Data
+{
+	/// <summary>The IP scan dialog's images by name.</summary>
+	public class Configuration
+	{
+		public static readonly Configuration Instance = new Configuration();
+
+		public Image CreateImageFromStringResourceReference(string name)
+		{
+			return Tools.GetImage(name);
+		}
+	}
+}

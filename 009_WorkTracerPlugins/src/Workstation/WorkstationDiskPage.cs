@@ -388,7 +388,7 @@ namespace WorkTracerPlugins.Workstation
 							this.ComboBoxTracks.Items.Add(WValue.DateTime);
 							if (SelectedDateTime == WValue.DateTime)
 							{
-								Lists = Torbetra.Tools.HtmlDecodeStringList(WValue.Value);
+								Lists = WorkTracer.Tools.HtmlDecodeStringList(WValue.Value);
 							}
 						}
 					}

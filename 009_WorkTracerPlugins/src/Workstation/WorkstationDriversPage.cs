@@ -575,7 +575,7 @@ namespace WorkTracerPlugins.Workstation
                     {
                         this.comboBoxHistory.Items.Add(value.DateTime);
                         if (selectedDateTime == value.DateTime)
-                            list = Torbetra.Tools.HtmlDecodeStringList(value.Value);
+                            list = WorkTracer.Tools.HtmlDecodeStringList(value.Value);
                     }
                 }
                 this.updatingHistory = true;

@@ -365,7 +365,7 @@ namespace WorkTracerPlugins.Workstation
                     {
                         comboBox_WorkstationValueTime.Items.Add(v.DateTime); //填充列表
                         if (dateToGet == v.DateTime)//获取相应时间的数据
-                            HardwareData = Torbetra.Tools.HtmlDecodeStringList(v.Value);
+                            HardwareData = WorkTracer.Tools.HtmlDecodeStringList(v.Value);
                     }
                 }
                 ignoreSelectionChangeEvent = true;

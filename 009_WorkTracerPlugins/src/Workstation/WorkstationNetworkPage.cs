@@ -330,7 +330,7 @@ namespace WorkTracerPlugins.Workstation
 							this._ReportType.Items.Add(value.DateTime);
 							if(st==value.DateTime)
 							{
-								printers=Torbetra.Tools.HtmlDecodeStringList(value.Value);
+								printers=WorkTracer.Tools.HtmlDecodeStringList(value.Value);
 							}
 						}
 					}

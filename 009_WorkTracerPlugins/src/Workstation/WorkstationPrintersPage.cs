@@ -504,7 +504,7 @@ namespace WorkTracerPlugins.Workstation
                         comboBoxShowWait.Items.Add(value.DateTime);
 
                         if (datetime == value.DateTime)
-                            printers = Torbetra.Tools.HtmlDecodeStringList(value.Value);
+                            printers = WorkTracer.Tools.HtmlDecodeStringList(value.Value);
                     }
                 }
 

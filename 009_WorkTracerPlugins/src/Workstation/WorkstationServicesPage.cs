@@ -504,7 +504,7 @@ namespace WorkTracerPlugins.Workstation {
 					if( wsv.Name == "IISServices" ) {
 						comboBox_time.Items.Add(wsv.DateTime);
 						if( dt == wsv.DateTime ) {
-							serts = Torbetra.Tools.HtmlDecodeStringList(wsv.Value);
+							serts = WorkTracer.Tools.HtmlDecodeStringList(wsv.Value);
 						}
 					}
 				}
