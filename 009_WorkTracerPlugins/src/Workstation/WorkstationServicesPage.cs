@@ -9,14 +9,12 @@ using System.Xml;
 using Microsoft.Win32;
 
 using Torbetra;
-using Torbetra.Data.Objects;
 using CyraTia.DataBase;
 
 using WorkTracer;
 using WorkTracer.Data;
 using WorkTracer.Plugin;
 using WorkTracer.Reporting;
-using WorkTracer.Windows.Print;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.WMI;
 
@@ -506,7 +504,7 @@ namespace WorkTracerPlugins.Workstation {
 					if( wsv.Name == "IISServices" ) {
 						comboBox_time.Items.Add(wsv.DateTime);
 						if( dt == wsv.DateTime ) {
-							serts = Torbetra.Tools.HtmlDecodeStringList(wsv.Value);
+							serts = WorkTracer.Tools.HtmlDecodeStringList(wsv.Value);
 						}
 					}
 				}
