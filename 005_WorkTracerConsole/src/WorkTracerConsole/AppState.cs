@@ -1,3 +1,8 @@
+// Globals, AppState, AppInfo and AppSettings are the console's app state under the names its parts call it by.
+global using Globals = WorkTracerConsole.凅;
+global using AppState = WorkTracerConsole.凅;
+global using AppInfo = WorkTracerConsole.凅;
+global using AppSettings = WorkTracerConsole.凅;
 using System;
 using System.IO;
 

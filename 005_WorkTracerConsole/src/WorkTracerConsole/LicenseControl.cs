@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Globals = WorkTracerConsole.凅;
 
 namespace WorkTracerConsole
 {

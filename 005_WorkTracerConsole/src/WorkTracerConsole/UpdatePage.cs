@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using UpdateSupport;
 using UpdateClient;
 using System.Resources;
-using AppState = WorkTracerConsole.凅;
 
 namespace WorkTracerConsole
 {
