@@ -51,9 +51,17 @@ namespace WorkTracerConsole
 			get { return ConsoleApplicationLicenseConst.IsRestrictedEdition; }
 		}
 
+		// the licence; read from its files on first use when LoadLicense has not read it yet
 		internal static WorkTracer.License 冁
 		{
-			get { return ConsoleApplicationLicenseConst.CurrentLicense; }
+			get
+			{
+				if (ConsoleApplicationLicenseConst.CurrentLicense == null)
+				{
+					ConsoleApplicationLicenseConst.CurrentLicense = new WorkTracer.License(兽);
+				}
+				return ConsoleApplicationLicenseConst.CurrentLicense;
+			}
 			set { ConsoleApplicationLicenseConst.CurrentLicense = value; }
 		}
 
