@@ -88,8 +88,12 @@ namespace WorkTracer
 			return System.Windows.Forms.SystemInformation.TerminalServerSession;
 		}
 
-		[DllImport("user32.dll")]
-		public static extern bool IsWindow(IntPtr hWnd);
+		/// <summary>Whether the handle is a window of this program that still exists.</summary>
+		public static bool IsWindow(IntPtr hWnd)
+		{
+			return hWnd != IntPtr.Zero && System.Windows.Forms.Control.FromHandle(hWnd) != null;
+		}
+
 		[DllImport("user32.dll")]
 		public static extern bool IsWindowVisible(IntPtr hWnd);
 		[DllImport("user32.dll")]
