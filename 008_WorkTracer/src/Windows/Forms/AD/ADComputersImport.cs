@@ -132,7 +132,7 @@ namespace WorkTracer.Windows.Forms.AD
 			result2 = result2.Replace("&n",  ";");
 			result2 = result2.Replace("&a",  ";");
 			result2 = result2.Replace(",",  ";");
-			result2 = result2.Replace("<!!!>",  "");
+			result2 = result2.Replace("<>",  ";");
 
 			while(result2.IndexOf(";;")>=0)
 			{

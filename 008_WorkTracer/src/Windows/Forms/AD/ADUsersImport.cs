@@ -309,30 +309,30 @@ namespace WorkTracer.Windows.Forms.AD {
 			this.ImageListTree = new System.Windows.Forms.ImageList();
 			this.ImageListTree.ImageSize = new System.Drawing.Size(16, 16);
 			this.TreeADDomains.ImageList = this.ImageListTree;
-			this.TreeADDomains.Images.Add(Support.Tools.LoadImage("Domain"));
-			this.TreeADDomains.Images.Add(Support.Tools.LoadImage("Container"));
-			this.TreeADDomains.Images.Add(Support.Tools.LoadImage("User"));
+			this.TreeADDomains.Images.Add(Tools.LoadImage("Domain"));
+			this.TreeADDomains.Images.Add(Tools.LoadImage("Container"));
+			this.TreeADDomains.Images.Add(Tools.LoadImage("User"));
 			this.TreeADDomains.Nodes.Clear();
 			this.TreeADDomains.Enabled = false;
 			this.EditUsersExport.Text = @"";
 			this.ComboLoadADDomains.Items.Clear();
-			this.ComboLoadADDomains.Items.Add(Support.Tools.LangStr("Loading, please wait..."));
+			this.ComboLoadADDomains.Items.Add(Tools.LangStr("Loading, please wait..."));
 			this.ComboLoadADDomains.SelectedIndex = 0;
 			this.ComboLoadADDomains.Enabled = false;
 			this._OnInitLoadDomainList();
-			this.ToolTipMain.SetToolTip(this.ComboLoadADDomains, Support.Tools.LangStr("Select a domain"));
-			this.ExportMenuSelectItem.Text = Support.Tools.LangStr("Select");
-			this.ExportMenuCheckForSelectAll.Text = Support.Tools.LangStr("Select all users");
-			this.ExportMenuUnCheckForSelectAll.Text = Support.Tools.LangStr("Select all users including subfolders");
-			this.ButtonLoadText.Text = Support.Tools.LangStr("Load...");
-			this.ToolTipMain.SetToolTip(this.ButtonLoadText, Support.Tools.LangStr("Load users list from a text file"));
-			this.ButtonCancel.Text = Support.Tools.LangStr("Cancel");
-			this.ButtonOK.Text = Support.Tools.LangStr("OK");
-			this.GroupADDomains.Text = Support.Tools.LangStr("Active Directory");
-			this.GroupUsersExport.Text = Support.Tools.LangStr("Users");
-			this.OpenFileDialog.Title = Support.Tools.LangStr("Load users list");
-			this.ButtonCheckForSelectAll.Text = Support.Tools.LangStr("Select all");
-			this.Text = Support.Tools.LangStr("Import Active Directory users");
+			this.ToolTipMain.SetToolTip(this.ComboLoadADDomains, Tools.LangStr("Select a domain"));
+			this.ExportMenuSelectItem.Text = Tools.LangStr("Select");
+			this.ExportMenuCheckForSelectAll.Text = Tools.LangStr("Select all users");
+			this.ExportMenuUnCheckForSelectAll.Text = Tools.LangStr("Select all users including subfolders");
+			this.ButtonLoadText.Text = Tools.LangStr("Load...");
+			this.ToolTipMain.SetToolTip(this.ButtonLoadText, Tools.LangStr("Load users list from a text file"));
+			this.ButtonCancel.Text = Tools.LangStr("Cancel");
+			this.ButtonOK.Text = Tools.LangStr("OK");
+			this.GroupADDomains.Text = Tools.LangStr("Active Directory");
+			this.GroupUsersExport.Text = Tools.LangStr("Users");
+			this.OpenFileDialog.Title = Tools.LangStr("Load users list");
+			this.ButtonCheckForSelectAll.Text = Tools.LangStr("Select all");
+			this.Text = Tools.LangStr("Import Active Directory users");
 		}
 
 		//-------------------------------------------------------------------------------
@@ -345,7 +345,7 @@ namespace WorkTracer.Windows.Forms.AD {
 		private void _LoadDomainList() {
 			while (!this.Created) System.Threading.Thread.Sleep(100);
 			if (this._dlgLoadDomainList == null) this._dlgLoadDomainList = new dlgLoadDomainList(this._OnLoadDomainList);
-			try { if (this.Created && WorkTracer.Support.Win32.IsWindow(this.Handle)) this.BeginInvoke(this._dlgLoadDomainList); }
+			try { if (this.Created && Win32.IsWindow(this.Handle)) this.BeginInvoke(this._dlgLoadDomainList); }
 			catch { }
 		}
 		//-------------------------------------------------------------------------------
@@ -380,19 +380,19 @@ namespace WorkTracer.Windows.Forms.AD {
 				if (DomainName == "Windows Networking") return;
 				string UserName = null;
 				string Password = null;
-				WorkTracer.Windows.Forms.Kernel.GetUserPassword(DomainName, out UserName, out Password);
+				Kernel.GetUserPassword(DomainName, out UserName, out Password);
 				if (DomainName.ToUpper() == System.Net.Dns.GetHostName().ToUpper()) {
 					this._LoadLocalADDomain(DomainName, null, null);
 				} else {
 					try {
 						if (this._LoadADDomain(DomainName, UserName, Password) == true) return;
 					} catch (System.Exception e1) {
-						if (e1.Message.ToLower().IndexOf("access") < 0 && e1.Message.ToLower().IndexOf("denied") < 0 && e1.Message.ToLower().IndexOf(Support.Tools.LangStr("Access Denied").ToLower()) < 0) {
-							WorkTracer.Windows.Forms.MessagesStream.ShowMessageError(this, e1.Message, Support.Tools.LangStr("Logon ActiveDirectory"));
+						if (e1.Message.ToLower().IndexOf("access") < 0 && e1.Message.ToLower().IndexOf("denied") < 0 && e1.Message.ToLower().IndexOf(Tools.LangStr("Access Denied").ToLower()) < 0) {
+							MessagesStream.ShowMessageError(this, e1.Message, Tools.LangStr("Logon ActiveDirectory"));
 							return;
 						}
 					}
-					WorkTracer.Windows.Forms.AD.DlgUserPassword DlgUserPassword = new WorkTracer.Windows.Forms.AD.DlgUserPassword();
+					WorkTracer.Windows.Forms.DlgUserPassword DlgUserPassword = new WorkTracer.Windows.Forms.DlgUserPassword();
 					DlgUserPassword.StartPosition = FormStartPosition.CenterParent;
 					if (DlgUserPassword.ShowDialog() != System.Windows.Forms.DialogResult.OK) {
 						this.ComboLoadADDomains.SelectedIndex = -1;
@@ -402,14 +402,14 @@ namespace WorkTracer.Windows.Forms.AD {
 						if (this._LoadADDomain(DomainName, DlgUserPassword.UserName, DlgUserPassword.Password) == true) {
 							UserName = DlgUserPassword.UserName;
 							Password = DlgUserPassword.Password;
-							WorkTracer.Windows.Forms.Kernel.SetUserPassword(
+							Kernel.SetUserPassword(
 								DomainName,
 								UserName,
 								Password
 							);
 						}
 					} catch (System.Exception e2) {
-						WorkTracer.Windows.Forms.MessagesStream.ShowMessageError(this, e2.Message, Support.Tools.LangStr("Logon ActiveDirectory"));
+						MessagesStream.ShowMessageError(this, e2.Message, Tools.LangStr("Logon ActiveDirectory"));
 					}
 				}
 			} catch { }
@@ -528,7 +528,7 @@ namespace WorkTracer.Windows.Forms.AD {
 				this.TreeADDomains.Nodes.Clear();
 				ImageList Il = this.TreeADDomains.ImageList;
 				this.TreeADDomains.ImageList = null;
-				this.TreeADDomains.Nodes.Add(Support.Tools.LangStr("Loading, please wait..."));
+				this.TreeADDomains.Nodes.Add(Tools.LangStr("Loading, please wait..."));
 				this.TreeADDomains.Refresh();
 				this.TreeADDomains.Enabled = false;
 				this.ComboLoadADDomains.Enabled = false;
@@ -631,7 +631,7 @@ namespace WorkTracer.Windows.Forms.AD {
 				this.TreeADDomains.Nodes.Clear();
 				ImageList Il = this.TreeADDomains.ImageList;
 				this.TreeADDomains.ImageList = null;
-				this.TreeADDomains.Nodes.Add(Support.Tools.LangStr("Loading, please wait..."));
+				this.TreeADDomains.Nodes.Add(Tools.LangStr("Loading, please wait..."));
 				this.TreeADDomains.Refresh();
 				this.TreeADDomains.Enabled = false;
 				this.ComboLoadADDomains.Enabled = false;
@@ -857,6 +857,16 @@ namespace WorkTracer.Windows.Forms.AD {
 			this._SelectRecord(this.TreeADDomains.SelectedNode);
 		}
 		//-------------------------------------------------------------------------------
+		/// <summary>
+		/// Добавляет пользователя узла в список выбранных (имена через ";")
+		/// </summary>
+		private void _SelectRecord(System.Windows.Forms.TreeNode nd) {
+			if (nd == null || nd.ImageIndex != 2) return;
+			string Name = this.PathList.Contains(nd) ? this.PathList[nd].ToString() : nd.Text;
+			string Record = Name + ";";
+			if (this.EditUsersExport.Text.ToLower().IndexOf(Record.ToLower()) < 0) this.EditUsersExport.Text += Record;
+		}
+		//-------------------------------------------------------------------------------
 		private void ExportMenuCheckForSelectAll_Click(object sender, System.EventArgs e) {
 			this._CheckForSelect(this.TreeADDomains.SelectedNode, false);
 		}
@@ -911,7 +921,7 @@ namespace WorkTracer.Windows.Forms.AD {
 			this.TreeADDomains.Enabled = false;
 			this.EditUsersExport.Text = @"";
 			this.ComboLoadADDomains.Items.Clear();
-			this.ComboLoadADDomains.Items.Add(Support.Tools.LangStr("Loading, please wait..."));
+			this.ComboLoadADDomains.Items.Add(Tools.LangStr("Loading, please wait..."));
 			this.ComboLoadADDomains.SelectedIndex = 0;
 			this.ComboLoadADDomains.Enabled = false;
 			this._NewList = true;
