@@ -490,7 +490,7 @@ namespace WorkTracer.Reporting
 
                         string column = itemNameList[i] as string;
 
-                        object tagValue = ((IWorkstation)workstation)[tagName];
+                        object tagValue = ((IWorkstation)workstation).get_Item(tagName);
 
                         string singleValue = tagValue as string;
                         if (column != null)
@@ -554,7 +554,7 @@ namespace WorkTracer.Reporting
                         }
                     }
 
-                    string[] tagValues = workstation[patchOrSWs[n]] as string[];
+                    string[] tagValues = workstation.get_Item(patchOrSWs[n]) as string[];
                     if (itemList.Count > 0 && tagValues != null)
                     {
                         // タグ内の各ソフトor各パッチ
@@ -790,7 +790,7 @@ namespace WorkTracer.Reporting
                                         string tagValue = "";
                                         try
                                         {
-                                            tagValue = workstation[tagNameList[j].ToString()] as string;
+                                            tagValue = workstation.get_Item(tagNameList[j].ToString()) as string;
                                         }
                                         catch
                                         {
@@ -1166,7 +1166,7 @@ namespace WorkTracer.Reporting
                                     {
                                         try
                                         {
-                                            tagValue = workstation[tagName] as string;
+                                            tagValue = workstation.get_Item(tagName) as string;
                                         }
                                         catch
                                         {
@@ -1420,7 +1420,7 @@ namespace WorkTracer.Reporting
                                     try
                                     {
                                         tagName = tagNameList[j].ToString();
-                                        string tagValue = workstation[tagName] as string;
+                                        string tagValue = workstation.get_Item(tagName) as string;
                                         if (qrcodeDataValues != null && FastString.IsEmpty(tagValue) == false)
                                         {
                                             qrcodeDataValues[j].Add(tagValue);
