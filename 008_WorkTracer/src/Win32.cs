@@ -125,14 +125,38 @@ namespace WorkTracer
 		public static extern IntPtr GetWindowDC(IntPtr hWnd);
 		[DllImport("user32.dll")]
 		public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
-		[DllImport("user32.dll")]
-		public static extern IntPtr GetWindow(IntPtr hWnd, uint cmd);
+		/// <summary>
+		/// The first child (GW_CHILD) or the next sibling (GW_HWNDNEXT) of a window, among the program's controls.
+		/// </summary>
+		public static IntPtr GetWindow(IntPtr hWnd, uint cmd)
+		{
+			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(hWnd);
+			if (control == null)
+				return IntPtr.Zero;
+			if (cmd == GW_CHILD)
+				return control.Controls.Count > 0 ? control.Controls[0].Handle : IntPtr.Zero;
+			if (cmd == GW_HWNDNEXT && control.Parent != null)
+			{
+				int index = control.Parent.Controls.IndexOf(control);
+				return index + 1 < control.Parent.Controls.Count ? control.Parent.Controls[index + 1].Handle : IntPtr.Zero;
+			}
+			return IntPtr.Zero;
+		}
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetParent(IntPtr hWnd);
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern int GetClassName(IntPtr hWnd, StringBuilder className, int maxCount);
-		[DllImport("user32.dll", CharSet = CharSet.Unicode)]
-		public static extern int GetClassName(IntPtr hWnd, [Out] char[] className, int maxCount);
+		/// <summary>
+		/// The class of a window of the program: the type name of its control.
+		/// </summary>
+		public static int GetClassName(IntPtr hWnd, char[] className, int maxCount)
+		{
+			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(hWnd);
+			string name = control == null ? "" : control.GetType().Name;
+			int length = Math.Min(name.Length, Math.Min(maxCount, className.Length));
+			name.CopyTo(0, className, 0, length);
+			return length;
+		}
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetForegroundWindow();
 		[DllImport("user32.dll")]
