@@ -72,3 +72,43 @@ namespace WorkTracer.Tests
 		}
 	}
 }
+
+namespace WorkTracer.Tests
+{
+	using WorkTracer.Network;
+	using WorkTracer.Windows.WMI;
+
+	public class WorkTracerWMINetworkTests
+	{
+		[Fact]
+		public void RefreshedDisksReplaceTheStoredOnesAndKeepTheirClientId()
+		{
+			string[] stored = { "DeviceID=C:\nSize=100\nClientId=7\n", "DeviceID=D:\nSize=50\n" };
+			string[] read = { "DeviceID=C:\nSize=200\n", "DeviceID=E:\nSize=10\n" };
+
+			string[] merged = WMIDisk.MergeList(stored, read, false);
+
+			Assert.Equal(3, merged.Length);
+			// the disk read again takes the new values and keeps the id given to it before
+			Assert.Equal("200", Tools.GetValueFromSprList(merged[0], "Size"));
+			Assert.Equal("7", Tools.GetValueFromSprList(merged[0], "ClientId"));
+			// a disk no longer read and a new disk stay, marked as concluded
+			Assert.Equal(new[] { "D:", "E:" }, new[] { Tools.GetValueFromSprList(merged[1], "DeviceID"), Tools.GetValueFromSprList(merged[2], "DeviceID") });
+			Assert.Equal(new[] { "ok", "ok" }, new[] { Tools.GetValueFromSprList(merged[1], "Conclusion"), Tools.GetValueFromSprList(merged[2], "Conclusion") });
+			// the next refresh drops the concluded disk that is still missing
+			string[] next = WMIDisk.MergeList(merged, read, false);
+			Assert.Equal(new[] { "C:", "E:" }, new[] { Tools.GetValueFromSprList(next[0], "DeviceID"), Tools.GetValueFromSprList(next[1], "DeviceID") });
+			// nothing stored yet: the list read is kept as it is
+			Assert.Same(read, WMIDisk.MergeList(null, read, false));
+		}
+
+		[Fact]
+		public void LocalHostIsOnlineAtItsLoopbackAddress()
+		{
+			string ip;
+			Assert.True(BaseNetwork.IsHostOnline("localhost", out ip));
+			Assert.Equal("127.0.0.1", ip);
+			Assert.Equal("127.0.0.1", BaseNetwork.GetIPsByHostName("localhost")[0]);
+		}
+	}
+}
