@@ -170,6 +170,22 @@ namespace WorkTracer.Reporting
             }
         }
         
+        /// <summary>
+        /// 顯示進度視窗, 並在背景產生報表
+        /// </summary>
+        private void MakeReport(ArrayList employeeList,ArrayList pluginNumbers,string szFilePath,bool refresh,bool detail)
+        {
+            if(makeReportHandler==null)
+                makeReportHandler=new MakeReportHandler(DoMakeReport);
+
+            DlgEmployeeProgress dlg=new DlgEmployeeProgress();
+            dlg.CaptionText=DisplayName;
+            dlg.AddEmployeeList(employeeList);
+            dlg.Show();
+
+            makeReportHandler.BeginInvoke(employeeList,pluginNumbers,szFilePath,refresh,detail,dlg,null,null);
+        }
+
         delegate void MakeReportHandler(ArrayList employeeList,ArrayList pluginNumbers ,string szFilePath,bool refresh, bool detail,DlgEmployeeProgress DlgProgress);
 
         private void DoMakeReport(ArrayList employeeList,ArrayList pluginNumbers ,string szFilePath,bool refresh, bool detail,DlgEmployeeProgress DlgProgress)
@@ -242,7 +258,7 @@ namespace WorkTracer.Reporting
                         }
                     }    
                 }
-                szReportXml+=Const.ReportEndTag + Tools.TransString("人員資料報表") +Const.ReportTitleEnd+Const.ReportElementEnd;
+                szReportXml+=Const.ReportEndTag;
                 
                 try
                 {
