@@ -576,7 +576,7 @@ namespace WorkTracer.Windows.Forms
 				}
 				if( isOk )
 				{
-					Process.Start( path );
+					System.Diagnostics.Process.Start( path );
 				}
 			}
 		}
