@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using WorkTracer.Reporting;
 using Xunit;
@@ -60,6 +61,36 @@ namespace WorkTracer.Tests
 			}
 			finally
 			{
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
+		public void ReportTemplatesAreAddedListedTypedRenamedAndDeleted()
+		{
+			string old = Kernel.LocalAppDataDir;
+			string dir = Path.Combine(Path.GetTempPath(), "wt-templates-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Kernel.LocalAppDataDir = dir;
+			try
+			{
+				Assert.True(ReportTemplate.AddReportTemplate("Stations", ReportTemplate.ReportType.Tables));
+				Assert.True(ReportTemplate.AddReportTemplate("Totals", ReportTemplate.ReportType.Total));
+				Assert.True(ReportTemplate.IsReportTemplateExist("Stations"));
+				Assert.Equal(new[] { "Stations", "Totals" }, ReportTemplate.GetReportTemplates().OrderBy(n => n).ToArray());
+				// the type is read back from the template as it was written
+				Assert.Equal(ReportTemplate.ReportType.Tables, ReportTemplate.GetReportTemplateType("Stations"));
+				Assert.Equal(ReportTemplate.ReportType.Total, ReportTemplate.GetReportTemplateType("Totals"));
+
+				Assert.True(ReportTemplate.RenameReportTemplate("Stations", "Machines"));
+				Assert.False(ReportTemplate.IsReportTemplateExist("Stations"));
+				Assert.Equal(ReportTemplate.ReportType.Tables, ReportTemplate.GetReportTemplateType("Machines"));
+				Assert.True(ReportTemplate.DeleteReportTemplate("Machines"));
+				Assert.Equal(new[] { "Totals" }, ReportTemplate.GetReportTemplates());
+			}
+			finally
+			{
+				Kernel.LocalAppDataDir = old;
 				Directory.Delete(dir, true);
 			}
 		}

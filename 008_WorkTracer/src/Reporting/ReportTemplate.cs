@@ -40,7 +40,7 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     return null;
@@ -72,12 +72,12 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
-                StreamWriter sw = new StreamWriter(specialDir + @"\" + templateName + ".xml", false, Encoding.Unicode);
+                StreamWriter sw = new StreamWriter(Path.Combine(specialDir, templateName + ".xml"), false, Encoding.Unicode);
 
                 if (typeStr == ReportType.Tables)
                 {
@@ -115,13 +115,13 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                File.Delete(specialDir + @"\" + templateName + ".xml");
+                File.Delete(Path.Combine(specialDir, templateName + ".xml"));
                 return true;
             }
             catch (Exception ex)
@@ -137,13 +137,13 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                File.Move(specialDir + @"\" + oldTemplateName + ".xml", specialDir + @"\" + newTemplateName + ".xml");
+                File.Move(Path.Combine(specialDir, oldTemplateName + ".xml"), Path.Combine(specialDir, newTemplateName + ".xml"));
                 return true;
             }
             catch (Exception ex)
@@ -161,13 +161,13 @@ namespace WorkTracer.Reporting
             {
                 string ret = null;
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                StreamReader sr = File.OpenText(specialDir + @"\" + templateName + ".xml");
+                StreamReader sr = File.OpenText(Path.Combine(specialDir, templateName + ".xml"));
                 ret = sr.ReadToEnd();
                 sr.Close();
                 return ret;
@@ -205,13 +205,13 @@ namespace WorkTracer.Reporting
             try
             {
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                StreamWriter sw = new StreamWriter(specialDir + @"\" + templateName + ".xml", false, Encoding.Unicode);
+                StreamWriter sw = new StreamWriter(Path.Combine(specialDir, templateName + ".xml"), false, Encoding.Unicode);
                 sw.Write(template);
                 sw.Close();
                 return true;
@@ -230,13 +230,13 @@ namespace WorkTracer.Reporting
             try
             {
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                return File.Exists(specialDir + @"\" + templateName + ".xml");
+                return File.Exists(Path.Combine(specialDir, templateName + ".xml"));
             }
             catch (Exception ex)
             {
