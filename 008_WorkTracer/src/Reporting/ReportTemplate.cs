@@ -40,7 +40,7 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     return null;
@@ -72,12 +72,12 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
-                StreamWriter sw = new StreamWriter(specialDir + @"\" + templateName + ".xml", false, Encoding.Unicode);
+                StreamWriter sw = new StreamWriter(Path.Combine(specialDir, templateName + ".xml"), false, Encoding.Unicode);
 
                 if (typeStr == ReportType.Tables)
                 {
@@ -115,13 +115,13 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                File.Delete(specialDir + @"\" + templateName + ".xml");
+                File.Delete(Path.Combine(specialDir, templateName + ".xml"));
                 return true;
             }
             catch (Exception ex)
@@ -137,13 +137,13 @@ namespace WorkTracer.Reporting
         {
             try
             {
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                File.Move(specialDir + @"\" + oldTemplateName + ".xml", specialDir + @"\" + newTemplateName + ".xml");
+                File.Move(Path.Combine(specialDir, oldTemplateName + ".xml"), Path.Combine(specialDir, newTemplateName + ".xml"));
                 return true;
             }
             catch (Exception ex)
@@ -161,13 +161,13 @@ namespace WorkTracer.Reporting
             {
                 string ret = null;
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                StreamReader sr = File.OpenText(specialDir + @"\" + templateName + ".xml");
+                StreamReader sr = File.OpenText(Path.Combine(specialDir, templateName + ".xml"));
                 ret = sr.ReadToEnd();
                 sr.Close();
                 return ret;
@@ -205,13 +205,13 @@ namespace WorkTracer.Reporting
             try
             {
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                StreamWriter sw = new StreamWriter(specialDir + @"\" + templateName + ".xml", false, Encoding.Unicode);
+                StreamWriter sw = new StreamWriter(Path.Combine(specialDir, templateName + ".xml"), false, Encoding.Unicode);
                 sw.Write(template);
                 sw.Close();
                 return true;
@@ -230,13 +230,13 @@ namespace WorkTracer.Reporting
             try
             {
                 // テンプレート格納ディレクトリの作成
-                string specialDir = Kernel.LocalAppDataDir + @"\Reports";
+                string specialDir = Path.Combine(Kernel.LocalAppDataDir, "Reports");
                 if (!Directory.Exists(specialDir))
                 {
                     Directory.CreateDirectory(specialDir);
                 }
 
-                return File.Exists(specialDir + @"\" + templateName + ".xml");
+                return File.Exists(Path.Combine(specialDir, templateName + ".xml"));
             }
             catch (Exception ex)
             {
@@ -490,7 +490,7 @@ namespace WorkTracer.Reporting
 
                         string column = itemNameList[i] as string;
 
-                        object tagValue = ((IWorkstation)workstation)[tagName];
+                        object tagValue = ((IWorkstation)workstation).get_Item(tagName);
 
                         string singleValue = tagValue as string;
                         if (column != null)
@@ -554,7 +554,7 @@ namespace WorkTracer.Reporting
                         }
                     }
 
-                    string[] tagValues = workstation[patchOrSWs[n]] as string[];
+                    string[] tagValues = workstation.get_Item(patchOrSWs[n]) as string[];
                     if (itemList.Count > 0 && tagValues != null)
                     {
                         // タグ内の各ソフトor各パッチ
@@ -790,7 +790,7 @@ namespace WorkTracer.Reporting
                                         string tagValue = "";
                                         try
                                         {
-                                            tagValue = workstation[tagNameList[j].ToString()] as string;
+                                            tagValue = workstation.get_Item(tagNameList[j].ToString()) as string;
                                         }
                                         catch
                                         {
@@ -1166,7 +1166,7 @@ namespace WorkTracer.Reporting
                                     {
                                         try
                                         {
-                                            tagValue = workstation[tagName] as string;
+                                            tagValue = workstation.get_Item(tagName) as string;
                                         }
                                         catch
                                         {
@@ -1420,7 +1420,7 @@ namespace WorkTracer.Reporting
                                     try
                                     {
                                         tagName = tagNameList[j].ToString();
-                                        string tagValue = workstation[tagName] as string;
+                                        string tagValue = workstation.get_Item(tagName) as string;
                                         if (qrcodeDataValues != null && FastString.IsEmpty(tagValue) == false)
                                         {
                                             qrcodeDataValues[j].Add(tagValue);
