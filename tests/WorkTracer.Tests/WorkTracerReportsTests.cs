@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using WorkTracer.Reporting;
 using Xunit;
@@ -65,10 +66,80 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void ReportTemplatesAreAddedListedTypedRenamedAndDeleted()
+		{
+			string old = Kernel.LocalAppDataDir;
+			string dir = Path.Combine(Path.GetTempPath(), "wt-templates-" + System.Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Kernel.LocalAppDataDir = dir;
+			try
+			{
+				Assert.True(ReportTemplate.AddReportTemplate("Stations", ReportTemplate.ReportType.Tables));
+				Assert.True(ReportTemplate.AddReportTemplate("Totals", ReportTemplate.ReportType.Total));
+				Assert.True(ReportTemplate.IsReportTemplateExist("Stations"));
+				Assert.Equal(new[] { "Stations", "Totals" }, ReportTemplate.GetReportTemplates().OrderBy(n => n).ToArray());
+				// the type is read back from the template as it was written
+				Assert.Equal(ReportTemplate.ReportType.Tables, ReportTemplate.GetReportTemplateType("Stations"));
+				Assert.Equal(ReportTemplate.ReportType.Total, ReportTemplate.GetReportTemplateType("Totals"));
+
+				Assert.True(ReportTemplate.RenameReportTemplate("Stations", "Machines"));
+				Assert.False(ReportTemplate.IsReportTemplateExist("Stations"));
+				Assert.Equal(ReportTemplate.ReportType.Tables, ReportTemplate.GetReportTemplateType("Machines"));
+				Assert.True(ReportTemplate.DeleteReportTemplate("Machines"));
+				Assert.Equal(new[] { "Totals" }, ReportTemplate.GetReportTemplates());
+			}
+			finally
+			{
+				Kernel.LocalAppDataDir = old;
+				Directory.Delete(dir, true);
+			}
+		}
+
+		[Fact]
 		public void ListWithoutColumnsMakesNoReportAndNothingIsSaved()
 		{
 			Assert.Null(Report.MakeXmlReportFromListView(new ListView(), "Empty", ImageFormat.Png));
 			Assert.False(Report.SaveReportAsHtmlFile(null, Path.GetTempFileName()));
+		}
+	}
+}
+
+namespace WorkTracer.Tests
+{
+	using WorkTracer.Network;
+	using WorkTracer.Windows.WMI;
+
+	public class WorkTracerWMINetworkTests
+	{
+		[Fact]
+		public void RefreshedDisksReplaceTheStoredOnesAndKeepTheirClientId()
+		{
+			string[] stored = { "DeviceID=C:\nSize=100\nClientId=7\n", "DeviceID=D:\nSize=50\n" };
+			string[] read = { "DeviceID=C:\nSize=200\n", "DeviceID=E:\nSize=10\n" };
+
+			string[] merged = WMIDisk.MergeList(stored, read, false);
+
+			Assert.Equal(3, merged.Length);
+			// the disk read again takes the new values and keeps the id given to it before
+			Assert.Equal("200", Tools.GetValueFromSprList(merged[0], "Size"));
+			Assert.Equal("7", Tools.GetValueFromSprList(merged[0], "ClientId"));
+			// a disk no longer read and a new disk stay, marked as concluded
+			Assert.Equal(new[] { "D:", "E:" }, new[] { Tools.GetValueFromSprList(merged[1], "DeviceID"), Tools.GetValueFromSprList(merged[2], "DeviceID") });
+			Assert.Equal(new[] { "ok", "ok" }, new[] { Tools.GetValueFromSprList(merged[1], "Conclusion"), Tools.GetValueFromSprList(merged[2], "Conclusion") });
+			// the next refresh drops the concluded disk that is still missing
+			string[] next = WMIDisk.MergeList(merged, read, false);
+			Assert.Equal(new[] { "C:", "E:" }, new[] { Tools.GetValueFromSprList(next[0], "DeviceID"), Tools.GetValueFromSprList(next[1], "DeviceID") });
+			// nothing stored yet: the list read is kept as it is
+			Assert.Same(read, WMIDisk.MergeList(null, read, false));
+		}
+
+		[Fact]
+		public void LocalHostIsOnlineAtItsLoopbackAddress()
+		{
+			string ip;
+			Assert.True(BaseNetwork.IsHostOnline("localhost", out ip));
+			Assert.Equal("127.0.0.1", ip);
+			Assert.Equal("127.0.0.1", BaseNetwork.GetIPsByHostName("localhost")[0]);
 		}
 	}
 }
