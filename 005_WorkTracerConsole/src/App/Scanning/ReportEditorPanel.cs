@@ -1,30 +1,40 @@
 using System;
+using System.Collections;
 using System.Windows.Forms;
+using System.Xml;
+using WorkTracer;
+using WorkTracerConsole;
 
 namespace App.Scanning
 {
     /// <summary>
-    /// The report page of the main window: the report editor (ReportEditorForm) shown inside the page
-    /// for the selected report template.
+    /// The report page of the main window: the fields of the selected report template, as the report editor
+    /// (ReportEditorForm) keeps them under Report/PoNetwork (Key, ReportKey, ReportValue, ReportKind).
     /// </summary>
     internal class ReportEditorPanel : WorkTracer.Windows.Forms.UserControl
     {
-        private Dialogs.ReportEditorForm editor;
+        private System.Windows.Forms.Label headTitle;
+        private WorkTracer.Windows.Forms.ListView listView;
         private string reportName;
 
         public ReportEditorPanel()
         {
-            editor = new Dialogs.ReportEditorForm();
-            editor.TopLevel = false;
-            editor.FormBorderStyle = FormBorderStyle.None;
-            editor.Dock = DockStyle.Fill;
-            Controls.Add(editor);
-            editor.Show();
+            headTitle = new System.Windows.Forms.Label();
+            headTitle.Dock = DockStyle.Top;
+            headTitle.Height = 24;
+            headTitle.Font = new System.Drawing.Font(headTitle.Font, System.Drawing.FontStyle.Bold);
+            listView = new WorkTracer.Windows.Forms.ListView();
+            listView.Dock = DockStyle.Fill;
+            listView.Columns.Add(凃.掎("Field"), 200);
+            listView.Columns.Add(凃.掎("Title"), 200);
+            listView.Columns.Add(凃.掎("Value"), 200);
+            Controls.Add(listView);
+            Controls.Add(headTitle);
             Dock = DockStyle.Fill;
         }
 
         /// <summary>
-        /// The report template shown; setting it loads the template into the editor.
+        /// The report template shown; setting it reads the template's fields.
         /// </summary>
         public string ReportName
         {
@@ -32,7 +42,35 @@ namespace App.Scanning
             set
             {
                 reportName = value;
-                editor.SetReport(value);
+                headTitle.Text = value;
+                ((ArrayList)listView.Items).Clear();
+                string source = FastString.IsEmpty(value) ? null : WorkTracer.Reporting.ReportTemplate.GetReportTemplate(value);
+                if (!FastString.IsEmpty(source))
+                {
+                    try
+                    {
+                        XmlDocument xmlDoc = new XmlDocument();
+                        xmlDoc.XmlResolver = null;
+                        xmlDoc.LoadXml(source);
+                        XmlNode fields = XmlTools.GetXmlNode(XmlTools.GetXmlNode(xmlDoc, "Report"), "PoNetwork");
+                        for (int i = 0; fields != null && i < fields.ChildNodes.Count; i++)
+                        {
+                            string key = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Key");
+                            if (FastString.IsEmpty(key))
+                            {
+                                continue;
+                            }
+                            string title = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "ReportKey");
+                            listView.Items.Add(new string[] { key, FastString.IsEmpty(title) ? key : title,
+                                XmlTools.GetAttirbuteString(fields.ChildNodes[i], "ReportValue") });
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        MessagesStream.Exception(ex);
+                    }
+                }
+                listView.Refresh();
             }
         }
     }
