@@ -31,7 +31,11 @@ namespace WorkTracer.Data
         SQLServer = 19,
         LinuxMac = 20,
         iPhone = 21,
-        Android = 22
+        Android = 22,
+        Console = 23,
+        Virtual = 24,
+        Domain = 25,
+        RemoteExtranet = 26
     }
 
     /// <summary>
@@ -44,7 +48,11 @@ namespace WorkTracer.Data
         PowerDown = 1,
         PowerUp = 2,
         Logon = 3,
-        Lock = 4
+        Lock = 4,
+
+        // the names 001's Workstation compares with
+        Logined = Logon,
+        Using = 5
     }
 
     public enum WorkstationPowerStateEnum
