@@ -99,6 +99,78 @@ namespace WorkTracer.Tests
 			Assert.Equal(child.ID, read.EmployeeGroupID);
 		}
 
+		static WorkstationGroup AddWorkstationGroup(string name, params string[] workstations)
+		{
+			WorkstationGroup group = WorkstationGroup.CreateInstance();
+			group.Name = name;
+			group.Parent = 0;
+			foreach (string ws in workstations)
+				group.AddByDnsName(ws);
+			group.Save();
+			return group;
+		}
+
+		[Fact]
+		public void AWorkstationGroupListsOnlyItsOwnWorkstationsAfterReopening()
+		{
+			BaseObject.CreateAllObjects();
+			WorkstationGroup office = AddWorkstationGroup("Office", "Zeta", "Alpha");
+			WorkstationGroup lab = AddWorkstationGroup("Lab", "Lab1");
+
+			Reopen();
+			List<string> names = new List<string>();
+			foreach (Workstation ws in WorkstationGroup.Fetch(office.ID).Workstations)
+				names.Add(ws.DisplayName);
+			Assert.Equal(new[] { "Alpha", "Zeta" }, names);
+			Workstation lab1 = Assert.Single(WorkstationGroup.Fetch(lab.ID).Workstations);
+			Assert.Equal("lab1", lab1.DnsName);
+			Assert.Equal(lab.ID, lab1.WorkstationGroupID);
+		}
+
+		[Fact]
+		public void AnSnmpDeviceGroupListsOnlyItsOwnDevicesAfterReopening()
+		{
+			BaseObject.CreateAllObjects();
+			SnmpDeviceGroup routers = SnmpDeviceGroup.CreateInstance();
+			routers.Name = "Routers";
+			routers.Parent = 0;
+			routers.AddByDnsName("Gate");
+			routers.AddByDnsName("Core");
+			routers.Save();
+			SnmpDeviceGroup printers = SnmpDeviceGroup.CreateInstance();
+			printers.Name = "Printers";
+			printers.Parent = 0;
+			printers.AddByDnsName("Hall");
+			printers.Save();
+
+			Reopen();
+			List<string> names = new List<string>();
+			foreach (SnmpDevice d in SnmpDeviceGroup.FetchByName("Routers", 0).SnmpDevices)
+				names.Add(d.DisplayName);
+			Assert.Equal(new[] { "Core", "Gate" }, names);
+			Assert.Equal("hall", Assert.Single(SnmpDeviceGroup.Fetch(printers.ID).SnmpDevices).DnsName);
+		}
+
+		[Fact]
+		public void AnEventIsReadBackWithItsWorkstation()
+		{
+			BaseObject.CreateAllObjects();
+			Workstation ws = Workstation.CreateInstance();
+			ws.DisplayName = "PC1";
+			ws.Save();
+			Event ev = Event.CreateInstance();
+			ev.Workstation = ws;
+			ev.Message = "started";
+			ev.Save();
+
+			Reopen();
+			Query q = new Query(Event.TypeObject);
+			q.Attributes.Add(Event._AllAttributes);
+			Event read = (Event)Assert.Single(q.Run());
+			Assert.Equal("started", read.Message);
+			Assert.Equal("PC1", read.Workstation.DisplayName);
+		}
+
 		[Fact]
 		public void CriteriaCompareWithTheTextValueNotWithAColumnOfThatName()
 		{

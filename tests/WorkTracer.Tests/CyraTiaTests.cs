@@ -7,7 +7,7 @@ using Xunit;
 namespace WorkTracer.Tests
 {
 	/// <summary>
-	/// The data layer on a SQLite file made here; Workstation is not in the build yet, so Language stands for a table.
+	/// The data layer on a SQLite file made here: Workstation's own table, and Language's for the query model.
 	/// </summary>
 	public class CyraTiaTests : IDisposable
 	{
@@ -50,17 +50,26 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
-		public void SaveInsertsThenUpdatesAndDeleteRemoves()
+		public void SaveInsertsThenUpdatesAndDeleteRemovesAWorkstation()
 		{
-			Language l = Add("English", "en");
-			Assert.True(l.ID > 0);
-			l.Name = "Englisch";
-			l.Save();
-			Language read = (Language)Select(Criteria.Operator(Language.aID, l.ID))[0];
-			Assert.Equal("Englisch", read.Name);
-			Assert.Equal("en", read.ShortName);
+			BaseObject.CreateAllObjects();
+			Workstation ws = Workstation.CreateInstance();
+			ws.DnsName = "pc1";
+			ws.DisplayName = "PC1";
+			ws.IP = "127.0.0.1";
+			ws.Save();
+			Assert.True(ws.ID > 0);
+			ws.DisplayName = "Front desk";
+			ws.Save();
+			Query q = new Query(Workstation.TypeObject);
+			q.Attributes.Add(Workstation._AllAttributes);
+			q.Condition.Add(Criteria.Operator(Workstation.aID, ws.ID));
+			Workstation read = (Workstation)Assert.Single(q.Run());
+			Assert.Equal("Front desk", read.DisplayName);
+			Assert.Equal("pc1", read.DnsName);
+			Assert.Equal("127.0.0.1", read.IP);
 			read.Delete();
-			Assert.Empty(Select(Criteria.Operator(Language.aID, l.ID)));
+			Assert.Empty(q.Run());
 		}
 
 		[Fact]

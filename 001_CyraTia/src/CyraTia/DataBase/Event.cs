@@ -69,7 +69,7 @@ namespace CyraTia.DataBase
 			get{
 				if(_all_attributes == null)
 					_all_attributes = AttributesCollection.Create(new string []
-					{aID, aSources, aDateTime, aType, aMessage, aWorkstation}
+					{aID, aSources, aDateTime, aType, aMessage, "WorkstationID"}
 					);
 				return _all_attributes;
 			}

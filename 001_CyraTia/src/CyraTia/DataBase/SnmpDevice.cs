@@ -7,6 +7,7 @@ using WorkTracer.Data;
 using RenneVan;
 using System.Threading;
 using WorkTracer.Network;
+using WorkTracer;
 
 namespace CyraTia.DataBase
 {
@@ -170,7 +171,7 @@ namespace CyraTia.DataBase
             return (SnmpDevice)BaseObject.Fetch(TypeObject, primaryKey, returnAttributes);
         }
 
-        public static AttributesCollection _NameAttributes = AttributesCollection.Create(aID, aParentID, aDnsName, aDisplayName, aDescription, aIP, aCommunity);
+        public static AttributesCollection _NameAttributes = AttributesCollection.Create(aID, aSnmpDeviceGroup, aDnsName, aDisplayName, aDescription, aIP, aCommunity);
 
         static public SnmpDevice FetchByDnsName(string dns_name)
         {
@@ -434,7 +435,7 @@ namespace CyraTia.DataBase
                             {
                                 Query query = new Query(SnmpDeviceValue.TypeObject);
                                 query.Attributes.Add(SnmpDeviceValue._AllAttributes);
-                                query.Condition.Add(Criteria.Operator(SnmpDeviceValue.aSnmpDeviceID, ID));
+                                query.Condition.Add(Criteria.Operator(SnmpDeviceValue.aSnmpDevice, ID));
                                 query.OrderBy.Add(SnmpDeviceValue.aName, true);
 
                                 BaseObjectList list = query.Run();
@@ -521,7 +522,7 @@ namespace CyraTia.DataBase
             _SnmpDeviceValues = null;
             DeleteQuery query = null;
             query = new DeleteQuery(SnmpDeviceValue.TypeObject);
-            query.Condition.Add(new Criteria(SnmpDeviceValue.aSnmpDeviceID, this.ID));
+            query.Condition.Add(new Criteria(SnmpDeviceValue.aSnmpDevice, this.ID));
             query.Delete();
         }
 
@@ -1092,20 +1093,20 @@ namespace CyraTia.DataBase
                             val = SNMPAPI.SnmpGetLastError(IntPtr.Zero);
                             str = str + "Error: " + SNMPAPI.SnmpApiErrorDescriptions(val);
                         }
-                        string ss = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(value.valueB, value.valueA);
+                        string ss = System.Runtime.InteropServices.Marshal.PtrToStringAnsi((IntPtr)value.valueB, value.valueA);
                         str += ss;
                         break;
                     case SNMPAPI.SNMP_SYNTAX_NULL:
                         break;
                     case SNMPAPI.SNMP_SYNTAX_OID:
                         break;
-                    case SNMPAPI.SNMP_SYNTAX_UINT32:
+                    case SNMPAPI.SNMP_SYNTAX_INT32:
                         break;
                     case SNMPAPI.SNMP_SYNTAX_IPADDR:
                         break;
-                    case SNMPAPI.SNMP_SYNTAX_CNTR32:
+                    case SNMPAPI.SNMP_SYNTAX_CNTR:
                         break;
-                    case SNMPAPI.SNMP_SYNTAX_GAUGE32:
+                    case SNMPAPI.SNMP_SYNTAX_GAUGE:
                         break;
                     case SNMPAPI.SNMP_SYNTAX_TIMETICKS:
                         break;

@@ -127,7 +127,8 @@ namespace CyraTia.DataBase
         {
             Query q = new Query(SnmpDeviceGroup.TypeObject);
             q.Attributes.Add(SnmpDeviceGroup._AllAttributes);
-            q.Condition.Add(Criteria.Operator(SnmpDeviceGroup.aParent, CriterionOperator.Equal, new ParameterValue(parent_id)), Criteria.Operator(SnmpDeviceGroup.aName, CriterionOperator.Equal, new ParameterValue(name)));
+            q.Condition.Add(Criteria.Operator(SnmpDeviceGroup.aParent, CriterionOperator.Equal, new ParameterValue(parent_id)));
+            q.Condition.Add(Criteria.Operator(SnmpDeviceGroup.aName, CriterionOperator.Equal, new ParameterValue(name)));
             q.Top = 1;
             BaseObjectList l = q.Run();
             if (l != null && l.Count == 1)
@@ -222,8 +223,8 @@ namespace CyraTia.DataBase
                         {
                             Query q = new Query(SnmpDevice.TypeObject);
                             q.Attributes.Add(SnmpDevice._AllAttributes);
-                            q.Criterion = SnmpDevice.aSnmpDeviceGroup + "." + sID + "=" + this.ID;
-                            q.OrderBy.Add(SnmpDevice.aSnmpDeviceName);
+                            q.Criterion = SnmpDevice.aSnmpDeviceGroup + "=" + this.ID;
+                            q.OrderBy.Add(SnmpDevice.aDisplayName);
                             BaseObjectList l = q.Run();
                             foreach (BaseObject o in l)
                             {
