@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 
 namespace WorkTracer
 {
@@ -30,6 +31,22 @@ namespace WorkTracer
 				image.Save(stream, ImageFormat.Bmp);
 				return stream.ToArray();
 			}
+		}
+
+		/// <summary>The image as an RTF picture group (PNG data in hex), for the rich text a list copies to the clipboard.</summary>
+		public static string CovertToRTF(Image image)
+		{
+			byte[] png;
+			using (MemoryStream stream = new MemoryStream())
+			{
+				image.Save(stream, ImageFormat.Png);
+				png = stream.ToArray();
+			}
+			StringBuilder rtf = new StringBuilder(@"{\pict\pngblip\picw" + image.Width + @"\pich" + image.Height
+				+ @"\picwgoal" + image.Width * 15 + @"\pichgoal" + image.Height * 15 + " ");
+			foreach (byte b in png)
+				rtf.Append(b.ToString("x2"));
+			return rtf.Append('}').ToString();
 		}
 	}
 }
