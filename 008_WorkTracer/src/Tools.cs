@@ -225,6 +225,11 @@ namespace WorkTracer
 				return Tools.GetImage(name);
 			}
 
+			public static void Translate(Control control)
+			{
+				DoControl(control);
+			}
+
 			/// <summary>Translates the text a control or menu item shows.</summary>
 			public static void DoControl(System.ComponentModel.Component item)
 			{
