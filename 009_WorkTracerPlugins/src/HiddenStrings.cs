@@ -31,6 +31,11 @@ namespace l
 			return Tools.Translate(key);
 		}
 
+		public static void 徝(System.Windows.Forms.Control control)
+		{
+			Tools.Language.DoControl(control);
+		}
+
 		public static Image 徘(string name)
 		{
 			return Tools.GetImage(name);

@@ -104,5 +104,44 @@ namespace WorkTracer.Tests
 				Assert.Equal("disconnect", rdp.Requests.Last());
 			}
 		}
+
+		[Fact]
+		public void ServicesPageListsTheServicesStoredForTheWorkstation()
+		{
+			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "services-page-" + Guid.NewGuid().ToString("N") + ".db");
+			Torbetra.Configuration.FreeAllConnections();
+			Torbetra.Configuration.ConnectionString = "Data Source=" + file + ";Version=3;FailIfMissing=False;UseUTF16Encoding=True;";
+			try
+			{
+				CyraTia.DataBase.BaseObject.CreateAllObjects();
+				CyraTia.DataBase.Workstation ws = CyraTia.DataBase.Workstation.CreateInstance();
+				ws.DisplayName = "PC-05";
+				ws.Save();
+				ws.Services = new string[] { "DisplayName=Print Spooler\nName=Spooler\nState=Stopped\nStartMode=Auto\nDescription=Queues print jobs\n" };
+
+				using (Form host = new Form())
+				{
+					WorkstationServicesPage page = new WorkstationServicesPage();
+					host.Controls.Add(page);
+					host.Show();
+					page.WorkstationInfo = ws;
+
+					WorkTracer.Windows.Forms.ListView list = (WorkTracer.Windows.Forms.ListView)Field(page, "listView_services");
+					Assert.Equal(1, list.Items.Count);
+					Assert.Equal(new[] { "Print Spooler", "Spooler", "Stopped", "Auto", "Queues print jobs" }, Enumerable.Range(0, 5).Select(c => list.Items[0, c].Text));
+					Assert.Equal(1, list.Items[0].ImageIndex);
+					Assert.Equal(2, ((ComboBox)Field(page, "comboBox_time")).Items.Count);
+				}
+				CyraTia.DataBase.Query values = new CyraTia.DataBase.Query(CyraTia.DataBase.WorkstationValue.TypeObject);
+				values.Attributes.Add(CyraTia.DataBase.WorkstationValue._NameAttributes);
+				Assert.True(WaitFor(() => values.Run().Count == 1, 5000));
+			}
+			finally
+			{
+				Torbetra.Configuration.FreeAllConnections();
+				System.Data.SQLite.SQLiteConnection.ClearAllPools();
+				System.IO.File.Delete(file);
+			}
+		}
 	}
 }

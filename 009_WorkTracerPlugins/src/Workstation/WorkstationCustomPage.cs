@@ -843,7 +843,7 @@ namespace WorkTracerPlugins.Workstation
 										bConnectRegistry=true;
 										if (StringValue!=null)
 										{
-											workstationcustom[i]=ItemValue.Name +"="+name+'\n'+ItemValue.Type+"="+type+'\n'+ItemValue.ValueStr+"="+XmlTools.XmlEncode(StringValue)+'\n'+ItemValue.ValueType+"="+Type.ToString()+'\n';
+											workstationcustom[i]=ItemValue.Name+name+'\n'+ItemValue.Type+type+'\n'+ItemValue.ValueStr+XmlTools.XmlEncode(StringValue)+'\n'+ItemValue.ValueType+Type.ToString()+'\n';
 										}
 									}
 									break;

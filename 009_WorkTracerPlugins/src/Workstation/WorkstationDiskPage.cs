@@ -873,7 +873,7 @@ namespace WorkTracerPlugins.Workstation
             	
 				if (Result)
 				{
-					Process.Start(FullPathFile);
+					System.Diagnostics.Process.Start(FullPathFile);
 				}
 			}
 		}

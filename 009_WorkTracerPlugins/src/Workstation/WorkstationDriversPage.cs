@@ -1366,7 +1366,7 @@ namespace WorkTracerPlugins.Workstation
 
                 if (success)
                 {
-                    Process.Start(file);
+                    System.Diagnostics.Process.Start(file);
                 }
             }
         }

@@ -361,7 +361,7 @@ namespace WorkTracerPlugins.Workstation
                 comboBox_WorkstationValueTime.Items.Add("");
                 foreach (WorkstationValue v in ws.WorkstationValues)
                 {
-                    if (v.Name == "硬件信息")
+                    if (v.Name == CyraTia.DataBase.Workstation.sn_InstalledHardware)
                     {
                         comboBox_WorkstationValueTime.Items.Add(v.DateTime); //填充列表
                         if (dateToGet == v.DateTime)//获取相应时间的数据
@@ -738,7 +738,7 @@ namespace WorkTracerPlugins.Workstation
                     done = Report.SaveReportAsExcelFile(xmldoc, fileName);
 
                 if (done)
-                  Process.Start(fileName);              
+                  System.Diagnostics.Process.Start(fileName);              
             }
         }
 

@@ -1027,7 +1027,7 @@ namespace WorkTracerPlugins.Workstation
                         }
                     }
 
-                }));
+                }), null);
         }
 
         private void AddPrinter(IWorkstation  workstation_info, string printer_path)
@@ -1127,7 +1127,7 @@ namespace WorkTracerPlugins.Workstation
                             SetProgress(-1f);
                     }
                 }
-            }));
+            }), null);
         }
 
         #endregion Стандартные методы отображения, обработки и получения данных о станции

@@ -501,7 +501,7 @@ namespace WorkTracerPlugins.Workstation {
 				comboBox_time.Items.Clear();
 				comboBox_time.Items.Add("");
 				foreach( WorkstationValue wsv in ws.WorkstationValues ) {
-					if( wsv.Name == "IISServices" ) {
+					if( wsv.Name == CyraTia.DataBase.Workstation.sn_Services ) {
 						comboBox_time.Items.Add(wsv.DateTime);
 						if( dt == wsv.DateTime ) {
 							serts = WorkTracer.Tools.HtmlDecodeStringList(wsv.Value);
@@ -1201,7 +1201,7 @@ namespace WorkTracerPlugins.Workstation {
 					res = Report.SaveReportAsExcelFile( xdoc , filename );
 				}
 				if( res == true ) {
-					Process.Start(filename);
+					System.Diagnostics.Process.Start(filename);
 				}
 			}
 		}
