@@ -23,6 +23,19 @@ namespace WorkTracer.Data
             get;
         }
 
+        /// <summary>
+        /// The code and the network address a report shows for the workstation.
+        /// </summary>
+        string Code
+        {
+            get;
+        }
+
+        string Address
+        {
+            get;
+        }
+
         string DnsName
         {
             get;

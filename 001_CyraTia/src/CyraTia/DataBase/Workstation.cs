@@ -3159,6 +3159,25 @@ namespace CyraTia.DataBase
             return this.DisplayName;
         }
 
+        /// <summary>
+        /// 报表显示的编号(终端ID)和地址(IP地址)
+        /// </summary>
+        string IWorkstation.Code
+        {
+            get
+            {
+                return this.ID.ToString();
+            }
+        }
+
+        string IWorkstation.Address
+        {
+            get
+            {
+                return this.IP;
+            }
+        }
+
         static object _CommonCustomSettingsLocker = new object();
 
         static string[] _CommonCustomSettings = null;
