@@ -83,6 +83,24 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void HardwareReportListsTheStoredDevicesButNotThePrinters()
+		{
+			IWorkstation ws = StoredWorkstation.Create("pc-06");
+			ws.WorkstationType = WorkstationTypeEnum.Computer;
+			ws.Hardwares = new string[]
+			{
+				"Name=Loopback NIC\nDescription=Network adapter\nDeviceID=NIC\nPNPClass=Net\n",
+				"Name=Hall printer\nDescription=Laser\nDeviceID=Printer\nPNPClass=Printer\n",
+			};
+
+			string html = MakeReport<WorkstationHardWareReport>(ws);
+
+			Assert.Contains("Common_Name_Computer pc-06", html);
+			Assert.Contains("<td>Loopback NIC</td><td>Network adapter</td>", html);
+			Assert.DoesNotContain("Hall printer", html);
+		}
+
+		[Fact]
 		public void SoftwareReportListsTheStoredPrograms()
 		{
 			IWorkstation ws = StoredWorkstation.Create("pc-03");

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using WorkTracer;
 using WorkTracer.Data;
 using WorkTracer.Windows;
+using WMI = WorkTracer.Windows.WMI;
 using WorkTracer.Plugin;
 using WorkTracer.Reporting;
 
