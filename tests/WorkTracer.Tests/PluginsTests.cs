@@ -68,6 +68,22 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void IpScanPageListsLoopbackWhenItAnswers()
+		{
+			using (Form host = new Form())
+			{
+				DlgIpScan dlg = ShowPage<DlgIpScan>(new IpScanPage(), host);
+				uint loopback = (uint)System.Net.IPAddress.Loopback.Address;
+				((WorkTracer.Windows.Forms.Controls.IPEditBox)Field(dlg, "maskedTextBoxIPStart")).IP = loopback;
+				((WorkTracer.Windows.Forms.Controls.IPEditBox)Field(dlg, "maskedTextBoxIPEnd")).IP = loopback;
+				((Button)Field(dlg, "buttonStart")).PerformClick();
+
+				WorkTracer.Windows.Forms.ListView list = (WorkTracer.Windows.Forms.ListView)Field(dlg, "listViewResult");
+				Assert.True(WaitFor(() => list.Items.Count == 1 && list.Items[0, 0].Text == "127.0.0.1", 10000));
+			}
+		}
+
+		[Fact]
 		public void DnsLookupPageAnswersLocalhostWithLoopback()
 		{
 			using (Form host = new Form())

@@ -89,7 +89,7 @@ namespace WorkTracerPlugins.Workstation
                     dlgIpScan1.ShowInTaskbar = false;
                     dlgIpScan1.FormBorderStyle = FormBorderStyle.None;
                     dlgIpScan1.Dock = DockStyle.Fill;
-                    dlgIpScan1.SettingsVisible = true;
+                    dlgIpScan1.set_SettingsVisible(true);
 
                     dlgIpScan1.TopLevel = false;
                     this.Controls.Add(dlgIpScan1);

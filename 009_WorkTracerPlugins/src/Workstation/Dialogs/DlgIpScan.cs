@@ -1019,7 +1019,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 
 				for (int i = 0; i < listViewResult.Selection.ItemsCount; i++)
 				{
-					ISnmpDevice device = SnmpDevice.CreateInstance();
+					ISnmpDevice device = CyraTia.DataBase.SnmpDevice.CreateInstance();
 
 					device.IP = listViewResult.Items[i + listViewResult.Selection.ItemIndex, 0].Text;
 					device.DisplayName = listViewResult.Items[i + listViewResult.Selection.ItemIndex, 1].Text;
