@@ -158,7 +158,7 @@ namespace WorkTracer
                 WorkstationControlPlugin typePlugin = (rootPlugin as WorkstationControlPlugin);
                 if (typePlugin != null)
                 {
-                    if (typePlugin.DisplayName != null && typePlugin.DisplayName.Length > 0)
+                    if (typePlugin.DisplayName != null && typePlugin.DisplayName.Length > 0 && !FIFOWorkstations.Contains(typePlugin.DisplayName))
                     {
                         names_tmp.Add(typePlugin.DisplayName);
                         icons_tmp.Add(typePlugin.Image);
@@ -444,7 +444,7 @@ namespace WorkTracer
                 EmployeeControlPlugin typePlugin = (rootPlugin as EmployeeControlPlugin);
                 if (typePlugin != null)
                 {
-                    if (typePlugin.DisplayName != null && typePlugin.DisplayName.Length > 0)
+                    if (typePlugin.DisplayName != null && typePlugin.DisplayName.Length > 0 && !FIFOEmployees.Contains(typePlugin.DisplayName))
                     {
                         names_tmp.Add(typePlugin.DisplayName);
                         icons_tmp.Add(typePlugin.Image);
