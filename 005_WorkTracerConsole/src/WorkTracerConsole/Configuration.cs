@@ -75,24 +75,24 @@ namespace WorkTracerConsole
         {
             if (Settings.UseLocalDateBaseConnection)
             {
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\WorkTracer\";
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WorkTracer") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
                 }
                 Torbetra.Configuration.ConnectionString = @"Data Source=" + path + CONST.DATA_BASE_FILE_NAME + @";Version=3;FailIfMissing=False;UseUTF16Encoding=True;";
-            }else if (ServerUrl == "")
+            }else if (ServerUrl == "" && Settings.DateBaseServer == "")
             {
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\WorkTracer\";
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WorkTracer") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
                 }
-                Torbetra.Configuration.ConnectionString = @"Data Source=" + path + @"\";
+                Torbetra.Configuration.ConnectionString = @"Data Source=" + path;
             }
             else
             {
-                Torbetra.Configuration.ConnectionString = @"Server=" + Settings.DateBaseServer + ";" + (string.IsNullOrEmpty(Settings.DateBaseName) ? "" : ("Database=" + Settings.DateBaseName + ";")) + (Settings.UseDateBaseAuth ? ("UID=" + Settings.DateBaseUser + ";" + "Pwd=" + Settings.DateBasePassword + ";") : "");
+                Torbetra.Configuration.ConnectionString = @"Server=" + Settings.DateBaseServer + ";" + (string.IsNullOrEmpty(Settings.DateBaseName) ? "" : ("Database=" + Settings.DateBaseName + ";")) + (Settings.UseDateBaseAuth ? ("UID=" + Settings.DateBaseUser + ";" + "Pwd=" + Settings.DateBasePassword + ";") : "Integrated Security=SSPI;");
             }
             string loggedConnectionString = Torbetra.Configuration.ConnectionString;
             if (Settings.UseDateBaseAuth && !string.IsNullOrEmpty(Settings.DateBasePassword) && loggedConnectionString != null)
