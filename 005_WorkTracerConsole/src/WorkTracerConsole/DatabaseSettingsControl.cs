@@ -587,7 +587,7 @@ namespace WorkTracerConsole
 
 			try
 			{
-				System.Windows.Forms.Form.ActiveForm.Enabled=false;
+				FindForm().Enabled=false;
 
 				Enabled=false;
 				Cursor=System.Windows.Forms.Cursors.WaitCursor;
@@ -669,12 +669,12 @@ namespace WorkTracerConsole
 				{
 					createProgressPictureBox.Visible=false;
 
-					System.Windows.Forms.Form.ActiveForm.Enabled=true;
+					FindForm().Enabled=true;
 
 					Enabled=true;
 					Cursor=System.Windows.Forms.Cursors.Default;
 
-					System.Windows.Forms.Form.ActiveForm.Refresh();
+					FindForm().Refresh();
 
 					Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate 
 					{
