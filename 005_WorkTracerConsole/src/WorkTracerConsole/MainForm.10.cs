@@ -4,8 +4,6 @@ using System.DirectoryServices;
 using System.Security.Permissions;
 using WorkTracer;
 using WorkTracer.Data;
-using Torbetra.Win.Data;
-using Torbetra.Win.Forms;
 using WorkTracer.Windows.Forms;
 using CyraTia.DataBase;
 
@@ -125,9 +123,9 @@ namespace WorkTracerConsole
 		{
 			WorkTracer.Windows.Forms.ListView.Item item;
 
-			WorkTracer.Windows.Forms.TreeNodeEx tn0 = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+			WorkTracer.Windows.Forms.TreeNodeEx tn0 = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn0 == null || tn0.Text == null || tn0.Text.Length == 0)
 					return;
@@ -177,7 +175,7 @@ namespace WorkTracerConsole
 		private void menuItem_AddNoaddToGroup_Click(object sender, System.EventArgs e)
 		{
 
-            WorkTracer.Windows.Forms.TreeNodeEx tn = this.treeView_Groups.SelectedNode as WorkTracer.Windows.Forms.TreeNodeEx;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = this.treeView.SelectedNode as WorkTracer.Windows.Forms.TreeNodeEx;
 
 			if (tn == null || tn.Value == null)
 				return;
@@ -188,7 +186,7 @@ namespace WorkTracerConsole
 			if (EmployeeSelected == null || EmployeeSelected.ID > 0)
 				return;
 
-			EmployeeGroup currEmployeeGp = this.CurrentEmployeeGroup;
+			EmployeeGroup currEmployeeGp = this._employeeGroup;
 
 			if (currEmployeeGp == null)
 				currEmployeeGp = EmployeeGroup.FetchByName(Translate("其他组"), 0);
@@ -214,9 +212,9 @@ namespace WorkTracerConsole
 
 		private void menuItem_AddWorkstation_Click(object sender, System.EventArgs e)
 		{
-			if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+			if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
 			{
-				WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+				WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
 				if (treeNode == null)
 					return;
@@ -231,8 +229,8 @@ namespace WorkTracerConsole
 
 				SnmpDevice em = SnmpDevice.CreateInstance();
 
-				if (this.CurrentWorkstationGroup != null)
-					em.SnmpDeviceGroupID = this.CurrentWorkstationGroup.ID;
+				if (this._workstationGroup != null)
+					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
 				em.DisplayName = Translate("添加");
 
@@ -245,7 +243,7 @@ namespace WorkTracerConsole
 				newTreeNode.ImageIndex = this.imgComputersIndex;
 				newTreeNode.SelectedImageIndex = this.imgComputersIndex;
 
-				this.treeView_Groups.SelectedNode = newTreeNode;
+				this.treeView.SelectedNode = newTreeNode;
 				newTreeNode.EnsureVisible();
 
 				newTreeNode.BeginEdit();
@@ -255,8 +253,8 @@ namespace WorkTracerConsole
 
 				SnmpDevice em = SnmpDevice.CreateInstance();
 
-				if (this.CurrentWorkstationGroup != null)
-					em.SnmpDeviceGroupID = this.CurrentWorkstationGroup.ID;
+				if (this._workstationGroup != null)
+					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
 				em.DisplayName = Translate("添加");
 
@@ -288,9 +286,9 @@ namespace WorkTracerConsole
 
         private void menuItem_AddWorkstationGroup_Click(object sender, System.EventArgs e)
         {
-            if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+            if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
             {
-                WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+                WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
                 if (treeNode == null)
                     return;
@@ -306,8 +304,8 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this.CurrentWorkstationGroup != null)
-                    snmpGroup.Parent = this.CurrentWorkstationGroup.ID;
+                if (this._workstationGroup != null)
+                    snmpGroup.Parent = this._workstationGroup.ID;
 
                 snmpGroup.Name = Translate("添加");
 
@@ -320,7 +318,7 @@ namespace WorkTracerConsole
                 newTreeNode.ImageIndex = this.imgGroupIndex;
                 newTreeNode.SelectedImageIndex = this.imgGroupIndex;
 
-                this.treeView_Groups.SelectedNode = newTreeNode;
+                this.treeView.SelectedNode = newTreeNode;
                 newTreeNode.EnsureVisible();
 
                 newTreeNode.BeginEdit();
@@ -331,8 +329,8 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this.CurrentWorkstationGroup != null)
-                    snmpGroup.Parent = this.CurrentWorkstationGroup.ID;
+                if (this._workstationGroup != null)
+                    snmpGroup.Parent = this._workstationGroup.ID;
 
                 snmpGroup.Name = Translate("添加");
 
@@ -369,14 +367,14 @@ namespace WorkTracerConsole
 			int type = 0;
 			object obj = null;
 
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 			bool b;
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;
 
-				this.treeView_Groups.OnNodesDelete(this.treeView_Groups.SelectedNodes, out b);
+				this.treeView.OnNodesDelete(this.treeView.SelectedNodes, out b);
 
 				return;
 			}
@@ -432,8 +430,8 @@ namespace WorkTracerConsole
 
 		private void menuItem_Rename_Click(object sender, System.EventArgs e)
 		{
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
-			if (this.treeView_Groups.Focused)
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;
@@ -469,13 +467,13 @@ namespace WorkTracerConsole
 
 			System.Windows.Forms.TreeNode node;
 
-			for (int i = 0; i < this.nodeGroupsCache.Nodes.Count; i++)
+			for (int i = 0; i < this.treeNodeExWorkstations.Nodes.Count; i++)
 			{
-				node = this.nodeGroupsCache.Nodes[i];
+				node = this.treeNodeExWorkstations.Nodes[i];
 
 				if (node.Text == menuItem.Text)
 				{
-					this.treeView_Groups.SelectedNode = node;
+					this.treeView.SelectedNode = node;
 					break;
 				}
 			}
@@ -506,9 +504,9 @@ namespace WorkTracerConsole
 
 			WorkTracer.Reporting.ReportTemplate.AddReportTemplate(tmpName, type);
 
-			if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+			if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
 			{
-                TreeNodeEx tn_node = this.nodeReportTemplates;
+                TreeNodeEx tn_node = this.treeNodeEx8;
 
 				if (tn_node == null)
 					return;
@@ -544,7 +542,7 @@ namespace WorkTracerConsole
                     treeNode.SelectedImageIndex = this.imgDevRightsPolicyIndex;
                 }
 
-				this.treeView_Groups.SelectedNode = treeNode;
+				this.treeView.SelectedNode = treeNode;
 				treeNode.EnsureVisible();
 
 				treeNode.BeginEdit();
@@ -602,9 +600,9 @@ namespace WorkTracerConsole
 		{
 			bool b;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
-				this.treeView_Groups.OnNodesDelete(this.treeView_Groups.SelectedNodes, out b);
+				this.treeView.OnNodesDelete(this.treeView.SelectedNodes, out b);
 			}
 			else
 			{
@@ -632,9 +630,9 @@ namespace WorkTracerConsole
 
 		private void menuItem_Properties2_Click(object sender, System.EventArgs e)
 		{
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;

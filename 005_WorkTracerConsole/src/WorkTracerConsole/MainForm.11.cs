@@ -10,10 +10,7 @@ using WorkTracer;
 using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.Forms.AD;
 using WorkTracer.Data;
-using WorkTracer.Windows.Controls;
 using WorkTracer.Windows;
-using WorkTracer.Web;
-using WorkTracer.SchedulingControl;
 using WorkTracer.Reporting;
 using Torbetra.Windows.Forms;
 using WorkTracer.Network;
@@ -26,8 +23,8 @@ internal partial class MainForm:Form
 	{
 		string str_name=null;
 		TreeNodeEx node;
-		if(慃.Focused){
-			node=(TreeNodeEx)慃.SelectedNode;
+		if(treeView.Focused){
+			node=(TreeNodeEx)treeView.SelectedNode;
 			if(node!=null){
 				str_name=node.Text;
 			}
@@ -94,18 +91,18 @@ internal partial class MainForm:Form
 			MessagesStream.ShowMessageError(this,ex.Message,凃.掎(儻.凓.曓("")));
 		}
 
-		TVReports_Refresh();
+		RefreshReportTemplates();
 	}
 
 	void TVReportingShowReport_Click(object sender, EventArgs e)
 	{
 		string name=((WorkTracer.Windows.Forms.MenuItem)sender).Text;
 
-		战 =new Dialogs.SearchForm();
-		战.searchPage.冕=name;
-		战.searchPage.冘=new ArrayList(戒.ToArray());
-		战.Show();
-		战.searchPage.斀(this,EventArgs.Empty);
+		searchForm =new Dialogs.SearchForm();
+		searchForm.searchPage.冕=name;
+		searchForm.searchPage.冘=new ArrayList(戒.ToArray());
+		searchForm.Show();
+		searchForm.searchPage.斀(this,EventArgs.Empty);
 	}
 
 	void TVFindAdd_Click(object sender, EventArgs e)
@@ -123,21 +120,21 @@ internal partial class MainForm:Form
 
 		FindTemplate.AddFindTemplate(itemname,def_company);
 		
-		if(慃.Focused && 慫.SplitPosition>10){
-			TreeNodeEx node1=懝;
+		if(treeView.Focused && splitter1.SplitPosition>10){
+			TreeNodeEx node1=treeNodeEx9;
 			if(node1==null) return;
 			TreeNodeEx node=null;
 			node=node1.AddToNodes(itemname);
 			node.Type=25;
-			node.ImageIndex=戁;
-			node.SelectedImageIndex=戁;
-			慃.SelectedNode=node;
+			node.ImageIndex=imageIndex_Sms;
+			node.SelectedImageIndex=imageIndex_Sms;
+			treeView.SelectedNode=node;
 			node.EnsureVisible();
 			node.BeginEdit();
 		}
 		else{
 			listView_WorkstationGroups.Focus();
-			TVReports_Refresh();
+			RefreshReportTemplates();
 			for(int i=0;i<listView_WorkstationGroups.Items.Count;i++){
 				if(listView_WorkstationGroups.Items[i].Text==itemname){
 					listView_WorkstationGroups.Selection.ColumnIndex=0;
@@ -147,16 +144,16 @@ internal partial class MainForm:Form
 			}
 		}
 
-		TreeNodeEx_Refresh();
+		RefreshFindTemplates();
 	}
 
 	void TVFindDelete_Click(object sender, EventArgs e)
 	{
-		TreeNodeEx node=(TreeNodeEx)慃.SelectedNode;
+		TreeNodeEx node=(TreeNodeEx)treeView.SelectedNode;
 
-		if(慃.Focused){
+		if(treeView.Focused){
 			bool cancel=false;
-			慃.OnNodesDelete(慃.SelectedNodes,out cancel);
+			treeView.OnNodesDelete(treeView.SelectedNodes,out cancel);
 		}
 		else{
 			if(listView_WorkstationGroups.Selection.ItemsCount==0) return;
@@ -169,14 +166,14 @@ internal partial class MainForm:Form
 			listView_WorkstationGroups.Selection.ItemsCount=0;
 		}
 
-		TVReports_Refresh();
+		RefreshReportTemplates();
 	}
 
 	void TVFindRename_Click(object sender, EventArgs e)
 	{
-		TreeNodeEx node=(TreeNodeEx)慃.SelectedNode;
+		TreeNodeEx node=(TreeNodeEx)treeView.SelectedNode;
 		
-		if(慃.Focused){
+		if(treeView.Focused){
 			if(node==null || node.Text==null || node.Text.Length==0) return;
 			node.BeginEdit();
 		}
@@ -185,15 +182,15 @@ internal partial class MainForm:Form
 			listView_WorkstationGroups.BeginItemEdit(listView_WorkstationGroups.Selection.ItemIndex,listView_WorkstationGroups.Selection.ColumnIndex);
 		}
 		
-		TVReports_Refresh();
+		RefreshReportTemplates();
 	}
 
 	void TVFindExport_Click(object sender, EventArgs e)
 	{
 		string str_name=null;
 		TreeNodeEx node;
-		if(慃.Focused){
-			node=(TreeNodeEx)慃.SelectedNode;
+		if(treeView.Focused){
+			node=(TreeNodeEx)treeView.SelectedNode;
 			if(node!=null){
 				str_name=node.Text;
 			}
@@ -260,18 +257,18 @@ internal partial class MainForm:Form
 			MessagesStream.ShowMessageError(this,ex.Message,凃.掎(儻.凓.曓("")));
 		}
 
-		TVReports_Refresh();
+		RefreshReportTemplates();
 	}
 
 	public bool  兯
 	{
 		get
 		{
-			return 戙;
+			return mouseMoveControl;
 		}
 		set
 		{
-			戙=value;
+			mouseMoveControl=value;
 		}
 	}
 	public bool  拧(Workstation workstation)
@@ -292,11 +289,11 @@ internal partial class MainForm:Form
 	{
 		get
 		{
-			return 戚;
+			return move;
 		}
 		set
 		{
-			戚=value;
+			move=value;
 		}
 	}
 	public bool  括(Employee workstation)
@@ -347,37 +344,37 @@ internal partial class MainForm:Form
 		} 
 
 		if(!atxosi.is_online){
-			if(atxosi.node.ImageIndex==懬|| 
-				atxosi.node.ImageIndex==懮){
-				atxosi.node.ImageIndex=懭;
-				atxosi.node.SelectedImageIndex=懭;
+			if(atxosi.node.ImageIndex==imageIndex_Device|| 
+				atxosi.node.ImageIndex==imageIndex_Delete){
+				atxosi.node.ImageIndex=imageIndex_Synch;
+				atxosi.node.SelectedImageIndex=imageIndex_Synch;
 			}
-			if(atxosi.node.ImageIndex==懱||
-				atxosi.node.ImageIndex==懳){
-				atxosi.node.ImageIndex=懲;
-				atxosi.node.SelectedImageIndex=懲;
+			if(atxosi.node.ImageIndex==imageIndex_CamIn||
+				atxosi.node.ImageIndex==imageIndex_Ws){
+				atxosi.node.ImageIndex=imageIndex_CamOut;
+				atxosi.node.SelectedImageIndex=imageIndex_CamOut;
 			}
-			if(atxosi.node.ImageIndex==懴)
+			if(atxosi.node.ImageIndex==imageIndex_Dsc)
 			{
-				atxosi.node.ImageIndex=懵;
-				atxosi.node.SelectedImageIndex=懵;
+				atxosi.node.ImageIndex=imageIndex_Hotlink;
+				atxosi.node.SelectedImageIndex=imageIndex_Hotlink;
 			}
 
 			return;
 		}
 
-		if(atxosi.node.ImageIndex==懭){
-			atxosi.node.ImageIndex=懬;
-			atxosi.node.SelectedImageIndex=懬;
+		if(atxosi.node.ImageIndex==imageIndex_Synch){
+			atxosi.node.ImageIndex=imageIndex_Device;
+			atxosi.node.SelectedImageIndex=imageIndex_Device;
 		}
-		if(atxosi.node.ImageIndex==懲){
-			atxosi.node.ImageIndex=懱;
-			atxosi.node.SelectedImageIndex=懱;
+		if(atxosi.node.ImageIndex==imageIndex_CamOut){
+			atxosi.node.ImageIndex=imageIndex_CamIn;
+			atxosi.node.SelectedImageIndex=imageIndex_CamIn;
 		}
-		if(atxosi.node.ImageIndex==懵)
+		if(atxosi.node.ImageIndex==imageIndex_Hotlink)
 		{
-			atxosi.node.ImageIndex=懴;
-			atxosi.node.SelectedImageIndex=懴;
+			atxosi.node.ImageIndex=imageIndex_Dsc;
+			atxosi.node.SelectedImageIndex=imageIndex_Dsc;
 		}
 	}
 	
@@ -416,7 +413,7 @@ internal partial class MainForm:Form
 
 		bool new_progress=false;
 		float progress=0f;
-		if(!慬.Visible){
+		if(!progressBar1.Visible){
 			new_progress=true;
 		}
 		if(new_progress){
@@ -461,12 +458,12 @@ internal partial class MainForm:Form
 					}
 					if(string.IsNullOrEmpty(path_name)) path_name=Localize(儻.凓.曓(""));
 					
-					WorkstationGroup wsg=應;
+					WorkstationGroup wsg=RootWorkstationGroup;
 
 					string[] name_list=path_name.Split('\\');
 					int parent=0;
 
-					if(應!=null) parent=應.ID;
+					if(RootWorkstationGroup!=null) parent=RootWorkstationGroup.ID;
 
 					if(parent==0 || path_name!=Localize(儻.凓.曓("")))
 					foreach(string item in name_list)
@@ -578,7 +575,7 @@ internal partial class MainForm:Form
 
 		bool new_progress=false;
 		float progress=0f;
-		if(!慬.Visible){
+		if(!progressBar1.Visible){
 			new_progress=true;
 		}
 		if(new_progress){

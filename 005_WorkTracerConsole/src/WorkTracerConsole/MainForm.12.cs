@@ -12,13 +12,7 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
 
-using CyraTia.DateControl;
 using CyraTia.DataBase;
-using CyraTia.DataBase.Reports;
-using CyraTia.DataBase.Schedulle;
-using Torbetra.Windows.DataBase;
-using Torbetra.Windows.DataBase.Reports;
-using Torbetra.Windows.DataBase.Schedulle;
 using Torbetra.Windows.Forms;
 
 using WorkTracer;
@@ -27,7 +21,6 @@ using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.Forms.AD;
 using WorkTracer.Windows.WMI;
 
-using WorkTracerConsole.Properties;
 
 namespace WorkTracerConsole
 {
@@ -60,7 +53,7 @@ namespace WorkTracerConsole
 					if(users[xi].Path!=null && users[xi].Path.Length>0)
 						group = users[xi].Path;
 					else
-						group = 挚(((byte)13).ToASCIIString());
+						group = TranslateText(((byte)13).ToASCIIString());
 				}
 				else
 				{
@@ -70,7 +63,7 @@ namespace WorkTracerConsole
 				}
 
 				if(String.IsNullOrEmpty(group))
-					group = 挚(((byte)13).ToASCIIString());
+					group = TranslateText(((byte)13).ToASCIIString());
 				// Определить группу
 				EmployeeGroup leg = null;
 				string[] items = group.Split((char)0x5C);
@@ -115,7 +108,7 @@ namespace WorkTracerConsole
 					}
 				}
 			}
-			抂();
+			ReRefreshTree();
 			return true;
 		}
 
@@ -204,7 +197,7 @@ namespace WorkTracerConsole
 			}
 			catch{}
 			_AddProgress(-1.0f);
-			抂();
+			ReRefreshTree();
 		}
 
 		/// <summary>
@@ -243,13 +236,13 @@ namespace WorkTracerConsole
 		{
 			if(progress<0)
 			{
-				if(慬.Visible)	慬.Hide();
-				慬.Value = 0;
+				if(progressBar1.Visible)	progressBar1.Hide();
+				progressBar1.Value = 0;
 				return;
 			}
 			else if(progress>1) progress = 1;
-			if(!慬.Visible) 慬.Show();
-			慬.Value = (int)(((float)progress)*(慬.Maximum-慬.Minimum))+慬.Minimum;
+			if(!progressBar1.Visible) progressBar1.Show();
+			progressBar1.Value = (int)(((float)progress)*(progressBar1.Maximum-progressBar1.Minimum))+progressBar1.Minimum;
 		}
 
 		/// <summary>
@@ -260,14 +253,14 @@ namespace WorkTracerConsole
 			我 = ((byte)8).ASCIIString();
 			Configuration.InitializeProcessor();
 
-			戝 = false;
+			iPaddressHasBeenIndicated = false;
 			CyraTia.DataBase.User u = CyraTia.DataBase.User.CreateInstance();
 			try
 			{
 				// Проверим таблицы базы
 				if(u.IsTableExist)
 				{
-					戝 = true;
+					iPaddressHasBeenIndicated = true;
 				}
 				else if(Configuration.Settings.UseLocalDateBaseConnection)
 				{
@@ -338,7 +331,7 @@ namespace WorkTracerConsole
 					WorkTracer.Data.WorkTracerDataBaseTools.OnDBUpdated();
 					ControlAsynkTools.SetControlEnable(this,this,true);
 					this.Cursor = Cursors.Default;
-					戝 = true;
+					iPaddressHasBeenIndicated = true;
 				}
 
 				// О том что БД открыта и готова
@@ -346,7 +339,7 @@ namespace WorkTracerConsole
 			}
 			catch(Exception ee)
 			{
-				戝 = false;
+				iPaddressHasBeenIndicated = false;
 				WorkTracer.Data.WorkTracerDataBaseTools.OnDBOpenError(((byte)11).ASCIIString()+ee.Message);
 			}
 			return true;
@@ -448,15 +441,15 @@ namespace WorkTracerConsole
 				ht["11"] = this.Size.Width;
 				ht["10"] = this.Size.Height;
 				ht["20"] = this.WindowState;
-				ht["30"] = this.慫.SplitPosition;
+				ht["30"] = this.splitter1.SplitPosition;
 				ht["60"] = this.懆;
 				ht["40"] = this.懅;
 				ht["50"] = this.公;
-				ht["70"] = this.戟;
-				ht["80"] = this.戠;
-				ht["81"] = this.戡;
-				ht["83"] = this.慛.Checked;
-				ht["84"] = this.慥.Checked;
+				ht["70"] = this.u_suffix;
+				ht["80"] = this.n_suffix;
+				ht["81"] = this.fio_suffix;
+				ht["83"] = this.menuItem13.Checked;
+				ht["84"] = this.menuItem19.Checked;
 				ht["04"] = this.兯;
 				ht["90"] = this.择();
 				ht["82"] = this.兰;
@@ -500,8 +493,8 @@ namespace WorkTracerConsole
 		private void NormalLoadState()
 		{
 			this.懅 = true;
-			this.懙.Expand();
-			this.懟.Expand();
+			this.treeNodeEx5.Expand();
+			this.treeNodeEx11.Expand();
 			this.WindowState = FormWindowState.Maximized;
 			this.pageWorkstation.tabControl.EnableShowTabText = false;
 		}
@@ -586,7 +579,7 @@ namespace WorkTracerConsole
 			try
 			{
 				this.公 = (bool)hashtable["50"];
-				this.憪.Checked = this.公;
+				this.toolStripMenuItem17.Checked = this.公;
 			}
 			catch{}
 			try
@@ -597,21 +590,21 @@ namespace WorkTracerConsole
 			try
 			{
 				this.懆 = (bool)hashtable["60"];
-				this.憢.Checked = this.懆;
+				this.toolStripMenuItem12.Checked = this.懆;
 			}
 			catch{}
 			// Восстановим информацию о панелях
 			try
 			{
-				this.戟 = (string)hashtable["70"];
-				this.戠 = (string)hashtable["80"];
-				this.戡 = (string)hashtable["81"];
+				this.u_suffix = (string)hashtable["70"];
+				this.n_suffix = (string)hashtable["80"];
+				this.fio_suffix = (string)hashtable["81"];
 			}
 			catch{}
 			try
 			{
-				this.慛.Checked = (bool)hashtable["83"];
-				this.慥.Checked = (bool)hashtable["84"];
+				this.menuItem13.Checked = (bool)hashtable["83"];
+				this.menuItem19.Checked = (bool)hashtable["84"];
 				this.兯 = (bool)hashtable["04"];
 				this.拨((string)hashtable["90"]);
 				this.兰 = (bool)hashtable["82"];
@@ -646,20 +639,20 @@ namespace WorkTracerConsole
 			Hashtable p_TreeNodeBoasd = new Hashtable();
 			try
 			{
-				this.戟 = null;
-				this.戠 = null;
-				this.戡 = null;
-				this.戢 = null;
-				this.戣 = null;
-				this.戤 = null;
+				this.u_suffix = null;
+				this.n_suffix = null;
+				this.fio_suffix = null;
+				this.rtnr = null;
+				this.runr = null;
+				this.em = null;
 
 				// Получаем раскрытые узлы
-				if(this.慃.SelectedNode!=null)
-					this.戟 = this.慃.SelectedNode.FullPath;
+				if(this.treeView.SelectedNode!=null)
+					this.u_suffix = this.treeView.SelectedNode.FullPath;
 
-				for(int xi=0;xi<this.慃.Nodes.Count;xi++)
+				for(int xi=0;xi<this.treeView.Nodes.Count;xi++)
 				{
-					_CollectNodeExpands(p_TreeNodeBoasd,this.慃.Nodes[xi]);
+					_CollectNodeExpands(p_TreeNodeBoasd,this.treeView.Nodes[xi]);
 				}
 			}
 			catch{}
@@ -675,10 +668,10 @@ namespace WorkTracerConsole
 		{
 			try
 			{
-				if(node.IsVisible && this.戠==null)
-					this.戠 = node.FullPath;
+				if(node.IsVisible && this.n_suffix==null)
+					this.n_suffix = node.FullPath;
 				if(node.IsVisible)
-					this.戡 = node.FullPath;
+					this.fio_suffix = node.FullPath;
 				node_expands.Add(node.FullPath.GetHashCode(),node.IsExpanded);
 			}
 			catch{}
@@ -698,17 +691,17 @@ namespace WorkTracerConsole
 		{
 			try
 			{
-				for(int xi=0;xi<this.慃.Nodes.Count;xi++)
+				for(int xi=0;xi<this.treeView.Nodes.Count;xi++)
 				{
-					挏(node_expands,this.慃.Nodes[xi]);
+					NodeExpandMark(node_expands,this.treeView.Nodes[xi]);
 				}
 			}
 			catch{}
-			this.慃.SelectedNode = this.戢;
-			if(this.戤!=null)
-				this.戤.EnsureVisible();
-			if(this.戣!=null)
-				this.戣.EnsureVisible();
+			this.treeView.SelectedNode = this.rtnr;
+			if(this.em!=null)
+				this.em.EnsureVisible();
+			if(this.runr!=null)
+				this.runr.EnsureVisible();
 		}
 	}
 }

@@ -38,8 +38,8 @@ namespace WorkTracerConsole
 						if (name.ToLower() == myhost) host_found = true;
 						var child = node.AddToNodes(get_name_string(name));
 						child.Type = 12;
-						child.ImageIndex = 懮;
-						child.SelectedImageIndex = 懮;
+						child.ImageIndex = imageIndex_Delete;
+						child.SelectedImageIndex = imageIndex_Delete;
 						Workstation w = Workstation.FetchByDnsName(name);
 						if (w == null)
 						{
@@ -51,8 +51,8 @@ namespace WorkTracerConsole
 						}
 						else
 						{
-							child.ImageIndex = 懬;
-							child.SelectedImageIndex = 懬;
+							child.ImageIndex = imageIndex_Device;
+							child.SelectedImageIndex = imageIndex_Device;
 						}
 						w.SetTempSettings(儻.凓.曓("涳簯箷桩"), 儻.凓.曓("涳簯箷桩"));
 
@@ -63,8 +63,8 @@ namespace WorkTracerConsole
 					{
 						var child = node.AddToNodes(myhost);
 						child.Type = 12;
-						child.ImageIndex = 懮;
-						child.SelectedImageIndex = 懮;
+						child.ImageIndex = imageIndex_Delete;
+						child.SelectedImageIndex = imageIndex_Delete;
 						Workstation w = Workstation.FetchByDnsName(myhost);
 						if (w == null)
 						{
@@ -76,8 +76,8 @@ namespace WorkTracerConsole
 						}
 						else
 						{
-							child.ImageIndex = 懬;
-							child.SelectedImageIndex = 懬;
+							child.ImageIndex = imageIndex_Device;
+							child.SelectedImageIndex = imageIndex_Device;
 						}
 						child.Value = w;
 					}
@@ -142,8 +142,8 @@ namespace WorkTracerConsole
 				TreeNodeEx wsnode = node.AddToNodes(get_name_string(dentry.Name));
 				if (wsnode == null) return 0;
 				wsnode.Type = 12;
-				wsnode.ImageIndex = 懮;
-				wsnode.SelectedImageIndex = 懮;
+				wsnode.ImageIndex = imageIndex_Delete;
+				wsnode.SelectedImageIndex = imageIndex_Delete;
 
 				String dnsname = get_name_string(dentry.Name);
 
@@ -170,8 +170,8 @@ namespace WorkTracerConsole
 				}
 				else
 				{
-					wsnode.ImageIndex = 懬;
-					wsnode.SelectedImageIndex = 懬;
+					wsnode.ImageIndex = imageIndex_Device;
+					wsnode.SelectedImageIndex = imageIndex_Device;
 				}
 				wsnode.Value = w;
 
@@ -195,8 +195,8 @@ namespace WorkTracerConsole
 						}
 
 						w.WorkstationType = WorkstationTypeEnum.Server;
-						wsnode.ImageIndex = 懱;
-						wsnode.SelectedImageIndex = 懱;
+						wsnode.ImageIndex = imageIndex_CamIn;
+						wsnode.SelectedImageIndex = imageIndex_CamIn;
 						break;
 					}
 				}
@@ -314,13 +314,13 @@ namespace WorkTracerConsole
 
 				if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, 儻.凓.曓("⚁⚂⚄⚀⚆⚇")))
 				{
-					groupNode.ImageIndex = 懣;
-					groupNode.SelectedImageIndex = 懣;
+					groupNode.ImageIndex = imageIndex_Failure;
+					groupNode.SelectedImageIndex = imageIndex_Failure;
 				}
 				else
 				{
-					groupNode.ImageIndex = 懡;
-					groupNode.SelectedImageIndex = 懡;
+					groupNode.ImageIndex = imageIndex_Transfer;
+					groupNode.SelectedImageIndex = imageIndex_Transfer;
 				}
 
 				WorkstationGroup group = WorkstationGroup.CreateInstance();
@@ -350,13 +350,13 @@ namespace WorkTracerConsole
 			{
 				if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, 儻.凓.曓("헐헐")))
 				{
-					groupNode.ImageIndex = 懤;
-					groupNode.SelectedImageIndex = 懤;
+					groupNode.ImageIndex = imageIndex_Warning;
+					groupNode.SelectedImageIndex = imageIndex_Warning;
 				}
 				else
 				{
-					groupNode.ImageIndex = 懢;
-					groupNode.SelectedImageIndex = 懢;
+					groupNode.ImageIndex = imageIndex_Ok;
+					groupNode.SelectedImageIndex = imageIndex_Ok;
 				}
 			}
 
@@ -374,49 +374,49 @@ namespace WorkTracerConsole
 		}
 		private void init_tree()
 		{
-			戮 = (戮 ??
-				new 凁(async_update_ad_domains));
+			refreshAdDelegate = (refreshAdDelegate ??
+				new RefreshExpandDomainTreeDelegate(async_update_ad_domains));
 
-			var call = 戮.BeginInvoke(null, null);
+			var call = refreshAdDelegate.BeginInvoke(null, null);
 
 			AsyncCallsCache.Add(儻.凓.曓(""), call);
 		}
 		public void RefreshActiveDirectoryes()
 		{
-			((TreeNode)懚).Nodes.Clear();
+			((TreeNode)treeNodeEx6).Nodes.Clear();
 
 			if (戬 == null) return;
 
-			for (int i=0;i < 戯.Length; ++i)
+			for (int i=0;i < WaitCallWorkstationIPs.Length; ++i)
 			{
-				if ((戯[i] == null) ||
-					(戯[i].Length == 0) ||
-					(戯[i].ToUpper() == 儻.凓.曓("锚错锘锖"))) continue;
+				if ((WaitCallWorkstationIPs[i] == null) ||
+					(WaitCallWorkstationIPs[i].Length == 0) ||
+					(WaitCallWorkstationIPs[i].ToUpper() == 儻.凓.曓("锚错锘锖"))) continue;
 
-				TreeNodeEx node = 懚.AddToNodes(
-					戯[i], 13);
+				TreeNodeEx node = treeNodeEx6.AddToNodes(
+					WaitCallWorkstationIPs[i], 13);
 
-				node.ImageIndex = 懹;
-				node.SelectedImageIndex = 懹;
+				node.ImageIndex = imageIndex_Calendar;
+				node.SelectedImageIndex = imageIndex_Calendar;
 
 				node.AddToNodes(儻.凓.曓("ἬἧἦἥἠἣἢἡἜ"));
 
 				((TreeNode)node).Collapse();
 			}
 
-			抂();
+			ReRefreshTree();
 		}
 		private void async_update_ad_domains()
 		{
-			戰 = new RefreshActiveDirectoryesHandle(RefreshActiveDirectoryes);
+			refreshWs = new RefreshActiveDirectoryesHandle(RefreshActiveDirectoryes);
 
 			string my_id = null;
-			BaseNetwork.GetDomainListCached(out 戯, out my_id);
+			BaseNetwork.GetDomainListCached(out WaitCallWorkstationIPs, out my_id);
 
-			while ((this.Created == false) || (慃.Created == false))
+			while ((this.Created == false) || (treeView.Created == false))
 				Thread.Sleep(10);
 
-			this.BeginInvoke(戰);
+			this.BeginInvoke(refreshWs);
 		}
 		private void add_domain(TreeNodeEx domainNode, bool fl_update)
 		{
@@ -426,14 +426,14 @@ namespace WorkTracerConsole
 					(domainNode.Nodes[0].Text != 儻.凓.曓("⣝⣞⣚")))
 					return;
 
-				domainNode.Nodes[0].Text = 挚(儻.凓.曓("⯗⯞⯞⯊⯁⯟"));
-				domainNode.Nodes[0].ImageIndex = 懻;
-				domainNode.Nodes[0].SelectedImageIndex = 懻;
+				domainNode.Nodes[0].Text = TranslateText(儻.凓.曓("⯗⯞⯞⯊⯁⯟"));
+				domainNode.Nodes[0].ImageIndex = imageIndex_ClockGrey;
+				domainNode.Nodes[0].SelectedImageIndex = imageIndex_ClockGrey;
 			}
 
-			戱 = 戱 ?? new 凂(async_add_domain);
+			refreshWsDelegate = refreshWsDelegate ?? new RefreshActiveDirectoryesDelegate(async_add_domain);
 
-			var call = 戱.BeginInvoke(domainNode, null, null);
+			var call = refreshWsDelegate.BeginInvoke(domainNode, null, null);
 
 			AsyncCallsCache.Add(儻.凓.曓("ⴾⵄⵃ"), ((TreeNode)domainNode).Text, call);
 		}
@@ -463,13 +463,13 @@ namespace WorkTracerConsole
 							err.Message.ToLower().IndexOf(凃.掎(儻.凓.曓("鈎鍳鈕鉺鈘"
 							+ "鉘鉼鍽鈃鉨鉤鉟鉛")).ToLower()) < 0)
 						{
-							挡(domainNode_to, null);
-							domainNode.ImageIndex = 懺;
-							domainNode.SelectedImageIndex = 懺;
-							慃.SelectedNode = domainNode;
+							RefreshExpandDomainTree(domainNode_to, null);
+							domainNode.ImageIndex = imageIndex_DatesRange;
+							domainNode.SelectedImageIndex = imageIndex_DatesRange;
+							treeView.SelectedNode = domainNode;
 
 							MessagesStream.ShowMessageError(this, err.Message,
-								挚(儻.凓.曓("衴褆衽褚袦袕褑蜾纴䔬䎸润㑎")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);
+								TranslateText(儻.凓.曓("衴褆衽褚袦袕褑蜾纴䔬䎸润㑎")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);
 							return false;
 						}
 					}
@@ -493,13 +493,13 @@ namespace WorkTracerConsole
 					}
 					catch (Exception err)
 					{
-						挡(domainNode_to, null);
-						domainNode.ImageIndex = 懺;
-						domainNode.SelectedImageIndex = 懺;
-						慃.SelectedNode = domainNode;
+						RefreshExpandDomainTree(domainNode_to, null);
+						domainNode.ImageIndex = imageIndex_DatesRange;
+						domainNode.SelectedImageIndex = imageIndex_DatesRange;
+						treeView.SelectedNode = domainNode;
 
 						MessagesStream.ShowMessageError(this, err.Message,
-							挚(儻.凓.曓("褯袞褱袮蝶䖬上菀㡔絨䕘㌮✺")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);
+							TranslateText(儻.凓.曓("褯袞褱袮蝶䖬上菀㡔絨䕘㌮✺")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);
 						return false;
 					}
 
@@ -512,7 +512,7 @@ namespace WorkTracerConsole
 			}
 			finally
 			{
-				挡(domainNode_to, domainNode);
+				RefreshExpandDomainTree(domainNode_to, domainNode);
 			}
 		}
 
@@ -542,7 +542,7 @@ namespace WorkTracerConsole
 					str = str.Replace(儻.凓.曓("ᚉ"), 儻.凓.曓("ᚋ"));
 				}
 
-				this.挲(0, root, domainNode, str, null);
+				this.AddActiveDirectoryTreeLdapEntry(0, root, domainNode, str, null);
 
 				root.Dispose();
 

@@ -27,8 +27,8 @@ namespace WorkTracerConsole
                 }
 
                 node_add.Type = (int)TreeNodeType.UsersDomainUser;
-                node_add.ImageIndex = 懯;
-                node_add.SelectedImageIndex = 懯;
+                node_add.ImageIndex = imageIndex_Dirs;
+                node_add.SelectedImageIndex = imageIndex_Dirs;
 
                 // Get account name
                 var acc_name = GetEntryName(dentry.Name);
@@ -54,8 +54,8 @@ namespace WorkTracerConsole
                     emp.Accounts = new string[] { acc_name };
                 }
                 else {
-                    node_add.ImageIndex = 懯;
-                    node_add.SelectedImageIndex = 懯;
+                    node_add.ImageIndex = imageIndex_Dirs;
+                    node_add.SelectedImageIndex = imageIndex_Dirs;
                 }
 
                 // SetValue
@@ -258,12 +258,12 @@ namespace WorkTracerConsole
                         // Set node image index
                         //
                         if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, @"domain")) {
-                            node_add.ImageIndex = 懣;
-                            node_add.SelectedImageIndex = 懣;
+                            node_add.ImageIndex = imageIndex_Failure;
+                            node_add.SelectedImageIndex = imageIndex_Failure;
                         }
                         else {
-                            node_add.ImageIndex = 懡;
-                            node_add.SelectedImageIndex = 懡;
+                            node_add.ImageIndex = imageIndex_Transfer;
+                            node_add.SelectedImageIndex = imageIndex_Transfer;
                         }
 
                         // SetValue
@@ -296,12 +296,12 @@ namespace WorkTracerConsole
                     //
                     if (depth > 0 && node_add_children_count == 0) {
                         if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, @"domain")) {
-                            node_add.ImageIndex = 懤;
-                            node_add.SelectedImageIndex = 懤;
+                            node_add.ImageIndex = imageIndex_Warning;
+                            node_add.SelectedImageIndex = imageIndex_Warning;
                         }
                         else {
-                            node_add.ImageIndex = 懢;
-                            node_add.SelectedImageIndex = 懢;
+                            node_add.ImageIndex = imageIndex_Ok;
+                            node_add.SelectedImageIndex = imageIndex_Ok;
                         }
                     }
 
@@ -320,8 +320,8 @@ namespace WorkTracerConsole
         private void SendAsyncMessageThread(object in_value)
         {
             try {
-                懌.AddNotifyBox(ImageResources.GetImageIndex(@"", 16), Messages.MSG_INTERNET_SEND_TEXT1 + @" - " + Messages.MSG_INTERNET_SEND_TEXT2);
-                if (!SHOW_INTERNET_SEND_NOTIFY) { 懌.DeleteNotifyBox(); }
+                notifyIcon.AddNotifyBox(ImageResources.GetImageIndex(@"", 16), Messages.MSG_INTERNET_SEND_TEXT1 + @" - " + Messages.MSG_INTERNET_SEND_TEXT2);
+                if (!SHOW_INTERNET_SEND_NOTIFY) { notifyIcon.DeleteNotifyBox(); }
             }
             catch (Exception e) { MessagesStream.Exception(e); }
         }
@@ -383,14 +383,14 @@ namespace WorkTracerConsole
         private void CreateMicrosoftWindowsNetworkTree()
         {
             // Remove all associated child nodes
-            懙.Nodes.Clear();
+            treeNodeEx5.Nodes.Clear();
 
             if (戬 == null) { return; }
 
             for (var i = 0; i < 戬.Length; i++) {
-                TreeNodeEx net_bios_name = 懙.AddToNodes(戬[i], (int)TreeNodeType.ComputersDomain);
-                net_bios_name.ImageIndex = 懹;
-                net_bios_name.SelectedImageIndex = 懹;
+                TreeNodeEx net_bios_name = treeNodeEx5.AddToNodes(戬[i], (int)TreeNodeType.ComputersDomain);
+                net_bios_name.ImageIndex = imageIndex_Calendar;
+                net_bios_name.SelectedImageIndex = imageIndex_Calendar;
 
                 // Add a fake child node
                 net_bios_name.AddToNodes("");

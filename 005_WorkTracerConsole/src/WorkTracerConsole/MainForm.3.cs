@@ -12,50 +12,50 @@ namespace WorkTracerConsole {
 		
 		protected void OnUpdateSucceeded() {
 			我 = 儻.凓.曓("MS_SUCCEED_DESC");
-			抂();
+			ReRefreshTree();
 		}
 		
 		protected void ReportFailure(string name) {
 			我 = 儻.凓.曓("");
-			戝 = false;
+			iPaddressHasBeenIndicated = false;
 			WorkTracer.MessagesStream.MessageError(name, 凃.掎(儻.凓.曓("")));
-			抂();
+			ReRefreshTree();
 		}
 		protected void ReportBlockingFailure(string name) {
 			我 = 儻.凓.曓("");
-			戝 = true;
+			iPaddressHasBeenIndicated = true;
 			WorkTracer.MessagesStream.MessageError(name, 凃.掎(儻.凓.曓("")));
-			抂();
+			ReRefreshTree();
 		}
 		protected void ReportRecoverableFailure(string name) {
 			我 = 儻.凓.曓("");
-			戝 = false;
+			iPaddressHasBeenIndicated = false;
 			WorkTracer.MessagesStream.MessageError(name, 凃.掎(儻.凓.曓("")));
-			抂();
+			ReRefreshTree();
 		}
 		
 		private void SelectEmployeeNode(string display_name, string account, int id) {
 			TreeNodeEx finded = null;
 			if (finded == null && id != -1) {
-				finded = FindEmployeeNodeById(懘, id);
+				finded = FindEmployeeNodeById(treeNodeEx4, id);
 			}
 			if (finded == null && account != null) {
-				finded = FindEmployeeNodeByAccount(懘, account);
+				finded = FindEmployeeNodeByAccount(treeNodeEx4, account);
 			}
 			if (finded == null && display_name != null) {
-				finded = FindEmployeeNodeByName(懘, display_name);
+				finded = FindEmployeeNodeByName(treeNodeEx4, display_name);
 			}
 			if (finded == null && id != -1) {
-				finded = FindEmployeeNodeById(懚, id);
+				finded = FindEmployeeNodeById(treeNodeEx6, id);
 			}
 			if (finded == null && account != null) {
-				finded = FindEmployeeNodeByAccount(懚, account);
+				finded = FindEmployeeNodeByAccount(treeNodeEx6, account);
 			}
 			if (finded == null && display_name != null) {
-				finded = FindEmployeeNodeByName(懚, display_name);
+				finded = FindEmployeeNodeByName(treeNodeEx6, display_name);
 			}
 
-			if (finded != null) { 慃.SelectedNode = finded; }
+			if (finded != null) { treeView.SelectedNode = finded; }
 		}
 
 		private TreeNodeEx FindEmployeeNodeById(TreeNodeEx node, int id) {
@@ -100,19 +100,19 @@ namespace WorkTracerConsole {
 		private void SelectWorkstationNode(string display_name, string dns_name, int id) {
 			TreeNodeEx finded = null;
 			if (finded == null && id != -1) {
-				finded = FindWorkstationNodeById(懖, id);
+				finded = FindWorkstationNodeById(treeNodeExWorkstations, id);
 			}
 			if (finded == null && display_name != null) {
-				finded = FindWorkstationNodeByName(懖, display_name);
+				finded = FindWorkstationNodeByName(treeNodeExWorkstations, display_name);
 			}
 			if (finded == null && id != -1) {
-				finded = FindWorkstationNodeById(懙, id);
+				finded = FindWorkstationNodeById(treeNodeEx5, id);
 			}
 			if (finded == null && display_name != null) {
-				finded = FindWorkstationNodeByName(懙, display_name);
+				finded = FindWorkstationNodeByName(treeNodeEx5, display_name);
 			}
 
-			if (finded != null) { 慃.SelectedNode = finded; }
+			if (finded != null) { treeView.SelectedNode = finded; }
 		}
 
 		private TreeNodeEx FindWorkstationNodeById(TreeNodeEx node, int id) {
@@ -141,34 +141,34 @@ namespace WorkTracerConsole {
 		}
 		
 		private void OnToolBarButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e) {
-			if (e.Button == 慆) {
-				string path = 懔.挾();
-				if (path != null) { 慃.SelectNodeByPath(path); }
+			if (e.Button == toolBarButton2) {
+				string path = navigationHistory1.挾();
+				if (path != null) { treeView.SelectNodeByPath(path); }
 			}
-			if (e.Button == 慇) {
-				string path = 懔.挿();
-				if (path != null) { 慃.SelectNodeByPath(path); }
+			if (e.Button == toolBarButton3) {
+				string path = navigationHistory1.挿();
+				if (path != null) { treeView.SelectNodeByPath(path); }
 			}
-			if (e.Button == 態) {
-				懖.Expand();
-				慃.SelectedNode = 懖;
+			if (e.Button == toolBarButton6) {
+				treeNodeExWorkstations.Expand();
+				treeView.SelectedNode = treeNodeExWorkstations;
 			}
-			if (e.Button == 慍) {
-				懘.Expand();
-				慃.SelectedNode = 懘;
+			if (e.Button == toolBarButton8) {
+				treeNodeEx4.Expand();
+				treeView.SelectedNode = treeNodeEx4;
 			}
-			if (e.Button == 慎) {
-				懟.Expand();
-				慃.SelectedNode = 懟;
+			if (e.Button == toolBarButton9) {
+				treeNodeEx11.Expand();
+				treeView.SelectedNode = treeNodeEx11;
 			}
 			
-			if (e.Button == 慅) {
-				if (!戝) {
-					挄();
+			if (e.Button == toolBarButton1) {
+				if (!iPaddressHasBeenIndicated) {
+					InitializeDataBase();
 				}
 				WorkTracer.Data.WorkTracerDataBaseTools.OnDBUpdated();
-				if (慃.SelectedNode != null) {
-					TreeNodeEx node = 慃.SelectedNode as TreeNodeEx;
+				if (treeView.SelectedNode != null) {
+					TreeNodeEx node = treeView.SelectedNode as TreeNodeEx;
 					if (node != null) {
 						switch((TreeNodeType)node.Type) {
 							case TreeNodeType.ComputersDomain:
@@ -176,19 +176,19 @@ namespace WorkTracerConsole {
 							case TreeNodeType.ComputersDomainOU:
 								while(node != null && node.Type != (int)TreeNodeType.ComputersDomain) { node = (TreeNodeEx)node.Parent; }
 								if (node != null) {
-									慃.SelectedNode = node;
-									挤(node, true);
+									treeView.SelectedNode = node;
+									RefreshExpandDomainTree(node, true);
 								}
 								return;
 							case TreeNodeType.ComputersDomainWorkstation:
 								while(node != null && node.Type != (int)TreeNodeType.ComputersDomain) { node = (TreeNodeEx)node.Parent; }
 								if (node != null) {
-									慃.SelectedNode = node;
-									挤(node, true);
+									treeView.SelectedNode = node;
+									RefreshExpandDomainTree(node, true);
 								}
 								return;
 							case TreeNodeType.UsersDomain:
-								挮(node, true);
+								add_domain(node, true);
 								return;
 							case TreeNodeType.UsersDomainOU:
 								while(node != null && node.Type != (int)TreeNodeType.UsersDomain) { node = (TreeNodeEx)node.Parent; }
@@ -200,92 +200,92 @@ namespace WorkTracerConsole {
 					}
 				}
 			}
-			if (e.Button == 慉) {
+			if (e.Button == toolBarButtonWorkstations) {
 				Dialogs.AboutDialog fl = new Dialogs.AboutDialog();
 				fl.ShowDialog(this);
 			}
 		}
 		
 		private void OnToolBarButtonDropDown(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e) {
-			if (e.Button == 慆) {
-				慩.MenuItems.Clear();
+			if (e.Button == toolBarButton2) {
+				contextMenuSnmpDeviceInGroup.MenuItems.Clear();
 				int count = 10;
-				for(int i = 懔.HistoryPosition - 2; i >=0; i--) {
-					if (懔.HistoryPath[i] != null) {		
+				for(int i = navigationHistory1.HistoryPosition - 2; i >=0; i--) {
+					if (navigationHistory1.HistoryPath[i] != null) {		
 						if (count <= 0) {
-							慩.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(儻.凓.曓("MN_HIDDENMENUITEM")));
+							contextMenuSnmpDeviceInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(儻.凓.曓("MN_HIDDENMENUITEM")));
 							break;
 						}
 						count--;
-						int k = 慩.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(懔.HistoryPath[i]));
-						慩.MenuItems[k].Click += new EventHandler(抻);
+						int k = contextMenuSnmpDeviceInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(navigationHistory1.HistoryPath[i]));
+						contextMenuSnmpDeviceInGroup.MenuItems[k].Click += new EventHandler(抻);
 					}
 				}
-				慩.Theme = ControlThemes.排头;
+				contextMenuSnmpDeviceInGroup.Theme = ControlThemes.排头;
 			}
-			if (e.Button == 慇) {
-				慪.MenuItems.Clear();
+			if (e.Button == toolBarButton3) {
+				contextMenuEmployeeInGroup.MenuItems.Clear();
 				int count = 10;
-				for(int i = 懔.HistoryPosition; i < 懔.HistoryMaxCount; i++) {
-					if (懔.HistoryPath[i] != null) {
+				for(int i = navigationHistory1.HistoryPosition; i < navigationHistory1.HistoryMaxCount; i++) {
+					if (navigationHistory1.HistoryPath[i] != null) {
 						if (count <= 0) {
-							慪.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(儻.凓.曓("MN_HIDDENMENUITEM")));
+							contextMenuEmployeeInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(儻.凓.曓("MN_HIDDENMENUITEM")));
 							break;
 						}
 						count--;
-						int k = 慪.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(懔.HistoryPath[i]));
-						慪.MenuItems[k].Click += new EventHandler(押);
+						int k = contextMenuEmployeeInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(navigationHistory1.HistoryPath[i]));
+						contextMenuEmployeeInGroup.MenuItems[k].Click += new EventHandler(押);
 					}
 				}
-				慪.Theme = ControlThemes.排头;
+				contextMenuEmployeeInGroup.Theme = ControlThemes.排头;
 			}
-			if (e.Button == 態) {
-				for(int i = 0; i < 慒.MenuItems.Count; i++) { 慒.MenuItems[i].Visible = false; }
-				慓.Visible = true;
-				慔.Visible = true;
-				慕.Visible = true;
-				慖.Visible = true;
-				慗.Visible = true;
-				懍.Visible = true;
-				慘.Visible = true;
-				慹.Visible = true;
-				慺.Visible = true;
-				慛.Visible = true;
+			if (e.Button == toolBarButton6) {
+				for(int i = 0; i < contextMenu2.MenuItems.Count; i++) { contextMenu2.MenuItems[i].Visible = false; }
+				menuItem3.Visible = true;
+				menuItem6.Visible = true;
+				menuItem7.Visible = true;
+				menuItem8.Visible = true;
+				menuItem9.Visible = true;
+				menuItem40.Visible = true;
+				menuItem12.Visible = true;
+				menuItem27.Visible = true;
+				menuItem28.Visible = true;
+				menuItem13.Visible = true;
 				FillWorkstationListsWithAll();
 				OnToolBarButtonClick(sender, e);
 			}
-			if (e.Button == 慍) {
-				for(int i = 0; i < 慜.MenuItems.Count; i++) { 慜.MenuItems[i].Visible = false; }
-				慝.Visible = true;
-				慞.Visible = true;
-				慟.Visible = true;
-				慠.Visible = true;
-				慡.Visible = true;
-				慢.Visible = true;
-				慥.Visible = true;
+			if (e.Button == toolBarButton8) {
+				for(int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) { contextMenuWorkstationInGroup.MenuItems[i].Visible = false; }
+				menuItem10.Visible = true;
+				menuItem11.Visible = true;
+				menuItemResolveName.Visible = true;
+				menuItemCamStart.Visible = true;
+				menuItemCamStop.Visible = true;
+				menuItem15.Visible = true;
+				menuItem19.Visible = true;
 				FillEmployeeListsWithAll();
 				OnToolBarButtonClick(sender, e);
 			}
 		}
 		
 		private void ClearWorkstationLists() {
-			for(int i = 0; i < 懎.Length; i++) {
-				懎[i].WorkstationList.Clear();
+			for(int i = 0; i < WorkstationMenuPlugins.Length; i++) {
+				WorkstationMenuPlugins[i].WorkstationList.Clear();
 			}
 			戒.Clear();
-			懑.WorkstationList.Clear();
+			WorkstationReportMenuPlugin.WorkstationList.Clear();
 		}
 
 		private void FillWorkstationListsWithAll() {
-			for(int i = 0; i < 懎.Length; i++) {
-				懎[i].WorkstationList.Clear();
+			for(int i = 0; i < WorkstationMenuPlugins.Length; i++) {
+				WorkstationMenuPlugins[i].WorkstationList.Clear();
 				for(int j = 0; j < WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Count; j++) {
-					懎[i].WorkstationList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Workstations[j]);
+					WorkstationMenuPlugins[i].WorkstationList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Workstations[j]);
 				}
 			}
-			懑.WorkstationList.Clear();
+			WorkstationReportMenuPlugin.WorkstationList.Clear();
 			for(int i = 0; i < WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Count; i++) {
-				懑.WorkstationList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Workstations[i]);
+				WorkstationReportMenuPlugin.WorkstationList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Workstations[i]);
 			}
 			戒.Clear();
 			for(int i = 0; i < WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Count; i++) {
@@ -301,13 +301,13 @@ namespace WorkTracerConsole {
 		private void AddWorkstationGroupToLists(WorkstationGroup group) {
 			if (group == null) { return; }
 			for(int i = 0; i < (group.Workstations).Count; i++) {
-				for(int j = 0; j < 懎.Length; j++) {
-					if (!懎[j].WorkstationList.Contains(group.Workstations[i])) {
-						懎[j].WorkstationList.Add(group.Workstations[i]);
+				for(int j = 0; j < WorkstationMenuPlugins.Length; j++) {
+					if (!WorkstationMenuPlugins[j].WorkstationList.Contains(group.Workstations[i])) {
+						WorkstationMenuPlugins[j].WorkstationList.Add(group.Workstations[i]);
 					}
 				}
-				if (!懑.WorkstationList.Contains(group.Workstations[i])) {
-					懑.WorkstationList.Add(group.Workstations[i]);
+				if (!WorkstationReportMenuPlugin.WorkstationList.Contains(group.Workstations[i])) {
+					WorkstationReportMenuPlugin.WorkstationList.Add(group.Workstations[i]);
 				}
 				if (!戒.Contains(group.Workstations[i])) {
 					戒.Add(group.Workstations[i]);
@@ -328,13 +328,13 @@ namespace WorkTracerConsole {
 		
 		private void AddWorkstationToLists(Workstation ws) {
 			if (ws == null) { return; }
-			for(int j = 0; j < 懎.Length; j++) {
-				if (!懎[j].WorkstationList.Contains(ws)) {
-					懎[j].WorkstationList.Add(ws);
+			for(int j = 0; j < WorkstationMenuPlugins.Length; j++) {
+				if (!WorkstationMenuPlugins[j].WorkstationList.Contains(ws)) {
+					WorkstationMenuPlugins[j].WorkstationList.Add(ws);
 				}
 			}
-			if (!懑.WorkstationList.Contains(ws)) {
-				懑.WorkstationList.Add(ws);
+			if (!WorkstationReportMenuPlugin.WorkstationList.Contains(ws)) {
+				WorkstationReportMenuPlugin.WorkstationList.Add(ws);
 			}
 			if (!戒.Contains(ws)) {
 				戒.Add(ws);
@@ -342,17 +342,17 @@ namespace WorkTracerConsole {
 		}
 		
 		private void ClearSnmpDeviceLists() {
-			for(int i = 0; i < 懏.Length; i++) {
-				懏[i].SnmpDeviceList.Clear();
+			for(int i = 0; i < SnmpDeviceMenuPlugins.Length; i++) {
+				SnmpDeviceMenuPlugins[i].SnmpDeviceList.Clear();
 			}
 			戓.Clear();
 		}
 
 		private void FillSnmpDeviceListsWithAll() {
-			for(int i = 0; i < 懏.Length; i++) {
-				懏[i].SnmpDeviceList.Clear();
+			for(int i = 0; i < SnmpDeviceMenuPlugins.Length; i++) {
+				SnmpDeviceMenuPlugins[i].SnmpDeviceList.Clear();
 				for(int j = 0; j < WorkTracer.Data.WorkTracerDataBaseTools.SnmpDevices.Count; j++) {
-					懏[i].SnmpDeviceList.Add(WorkTracer.Data.WorkTracerDataBaseTools.SnmpDevices[j]);
+					SnmpDeviceMenuPlugins[i].SnmpDeviceList.Add(WorkTracer.Data.WorkTracerDataBaseTools.SnmpDevices[j]);
 				}
 			}
 			戓.Clear();
@@ -369,9 +369,9 @@ namespace WorkTracerConsole {
 		private void AddSnmpDeviceGroupToLists(SnmpDeviceGroup group) {
 			if (group == null) { return; }
 			for(int i = 0; i < (group.SnmpDevices).Count; i++) {
-				for(int j = 0; j < 懏.Length; j++) {
-					if (!懏[j].SnmpDeviceList.Contains(group.SnmpDevices[i])) {
-						懏[j].SnmpDeviceList.Add(group.SnmpDevices[i]);
+				for(int j = 0; j < SnmpDeviceMenuPlugins.Length; j++) {
+					if (!SnmpDeviceMenuPlugins[j].SnmpDeviceList.Contains(group.SnmpDevices[i])) {
+						SnmpDeviceMenuPlugins[j].SnmpDeviceList.Add(group.SnmpDevices[i]);
 					}
 				}
 				if (!戓.Contains(group.SnmpDevices[i])) {
@@ -393,9 +393,9 @@ namespace WorkTracerConsole {
 		
 		private void AddSnmpDeviceToLists(SnmpDevice ws) {
 			if (ws == null) { return; }
-			for(int j = 0; j < 懏.Length; j++) {
-				if (!懏[j].SnmpDeviceList.Contains(ws)) {
-					懏[j].SnmpDeviceList.Add(ws);
+			for(int j = 0; j < SnmpDeviceMenuPlugins.Length; j++) {
+				if (!SnmpDeviceMenuPlugins[j].SnmpDeviceList.Contains(ws)) {
+					SnmpDeviceMenuPlugins[j].SnmpDeviceList.Add(ws);
 				}
 			}
 			if (!戓.Contains(ws)) {
@@ -410,10 +410,10 @@ namespace WorkTracerConsole {
 		
 		private void AddWorkstationNodeToLists(WorkTracer.Windows.Forms.TreeNodeEx node) {
 			ClearWorkstationLists();
-			for(int i = 0; i < 懎.Length; i++) {
-				CollectWorkstations(懎[i].WorkstationList, node);
+			for(int i = 0; i < WorkstationMenuPlugins.Length; i++) {
+				CollectWorkstations(WorkstationMenuPlugins[i].WorkstationList, node);
 			}
-			CollectWorkstations(懑.WorkstationList, node);
+			CollectWorkstations(WorkstationReportMenuPlugin.WorkstationList, node);
 			CollectWorkstations(戒, node);
 		}
 		
@@ -437,13 +437,13 @@ namespace WorkTracerConsole {
 		
 		private void AddWorkstationNodeValueToLists(WorkTracer.Windows.Forms.TreeNodeEx node) {
 			Workstation ws = node.Value as Workstation;
-			for(int i = 0; i < 懎.Length; i++) {
+			for(int i = 0; i < WorkstationMenuPlugins.Length; i++) {
 				if (ws != null) {
-					懎[i].WorkstationList.Add(ws);
+					WorkstationMenuPlugins[i].WorkstationList.Add(ws);
 				}
 			}
 			if (ws != null) {
-				懑.WorkstationList.Add(ws);
+				WorkstationReportMenuPlugin.WorkstationList.Add(ws);
 			}
 			if (ws != null) {
 				戒.Add(ws);
@@ -451,22 +451,22 @@ namespace WorkTracerConsole {
 		}
 		
 		private void ClearEmployeeLists() {
-			for(int i = 0; i < 懐.Length; i++) {
-				懐[i].EmployeeList.Clear();
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
+				EmployeeMenuPlugins[i].EmployeeList.Clear();
 			}
-			懒.EmployeeList.Clear();
+			EmployeeReportMenuPlugin.EmployeeList.Clear();
 		}
 
 		private void FillEmployeeListsWithAll() {
-			for(int i = 0; i < 懐.Length; i++) {
-				懐[i].EmployeeList.Clear();
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
+				EmployeeMenuPlugins[i].EmployeeList.Clear();
 				for(int j = 0; j < WorkTracer.Data.WorkTracerDataBaseTools.Employees.Count; j++) {
-					懐[i].EmployeeList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Employees[j]);
+					EmployeeMenuPlugins[i].EmployeeList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Employees[j]);
 				}
 			}
-			懒.EmployeeList.Clear();
+			EmployeeReportMenuPlugin.EmployeeList.Clear();
 			for(int i = 0; i < WorkTracer.Data.WorkTracerDataBaseTools.Employees.Count; i++) {
-				懒.EmployeeList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Employees[i]);
+				EmployeeReportMenuPlugin.EmployeeList.Add(WorkTracer.Data.WorkTracerDataBaseTools.Employees[i]);
 			}
 		}
 		
@@ -477,13 +477,13 @@ namespace WorkTracerConsole {
 		
 		private void AddEmployeeGroupToLists(EmployeeGroup group) {
 			if (group == null) { return; }
-			for(int i = 0; i < 懐.Length; i++) {
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
 				for(int j = 0; j < group.Employees.Count; j++) {
-					懐[i].EmployeeList.Add(group.Employees[j]);
+					EmployeeMenuPlugins[i].EmployeeList.Add(group.Employees[j]);
 				}
 			}
 			for(int j = 0; j < group.Employees.Count; j++) {
-				懒.EmployeeList.Add(group.Employees[j]);
+				EmployeeReportMenuPlugin.EmployeeList.Add(group.Employees[j]);
 			}
 			for (int i = 0; i < group.ChildEmployeeGroups.Count; i++) {
 				AddEmployeeGroupToLists(group.ChildEmployeeGroups[i]);
@@ -497,10 +497,10 @@ namespace WorkTracerConsole {
 		
 		private void AddEmployeeToLists(Employee emp) {
 			if (emp == null) { return; }
-			for(int i = 0; i < 懐.Length; i++) {
-				懐[i].EmployeeList.Add(emp);
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
+				EmployeeMenuPlugins[i].EmployeeList.Add(emp);
 			}
-			懒.EmployeeList.Add(emp);
+			EmployeeReportMenuPlugin.EmployeeList.Add(emp);
 		}
 		
 		private void SetEmployeeListsFromNode(WorkTracer.Windows.Forms.TreeNodeEx node) {
@@ -510,10 +510,10 @@ namespace WorkTracerConsole {
 		
 		private void AddEmployeeNodeToLists(WorkTracer.Windows.Forms.TreeNodeEx node) {
 			ClearEmployeeLists();
-			for(int i = 0; i < 懐.Length; i++) {
-				CollectEmployees(懐[i].EmployeeList, node);
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
+				CollectEmployees(EmployeeMenuPlugins[i].EmployeeList, node);
 			}
-			CollectEmployees(懒.EmployeeList, node);
+			CollectEmployees(EmployeeReportMenuPlugin.EmployeeList, node);
 		}
 		
 		private void CollectEmployees(ArrayList list, WorkTracer.Windows.Forms.TreeNodeEx node) {
@@ -534,13 +534,13 @@ namespace WorkTracerConsole {
 		
 		private void AddEmployeeNodeValueToLists(WorkTracer.Windows.Forms.TreeNodeEx node) {
 			Employee emp = node.Value as Employee;
-			for(int i = 0; i < 懐.Length; i++) {
+			for(int i = 0; i < EmployeeMenuPlugins.Length; i++) {
 				if (emp != null) {
-					懐[i].EmployeeList.Add(emp);
+					EmployeeMenuPlugins[i].EmployeeList.Add(emp);
 				}
 			}
 			if (emp != null) {
-				懒.EmployeeList.Add(emp);
+				EmployeeReportMenuPlugin.EmployeeList.Add(emp);
 			}
 		}
 	}

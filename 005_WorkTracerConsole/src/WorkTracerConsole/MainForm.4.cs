@@ -7,12 +7,8 @@ using Microsoft.Win32;
 
 using WorkTracer;
 using WorkTracer.Windows.Forms;
-using WorkTracerPlugin;
 
-using CyraTia.TCPIP;
 using CyraTia.DataBase;
-using CyraTia.SnmpService;
-using Torbetra.Win.SnmpService;
 using WorkTracerConsole;
 
 namespace WorkTracerConsole
@@ -24,264 +20,264 @@ namespace WorkTracerConsole
 			if(e.Button != System.Windows.Forms.MouseButtons.Right)
 				return;
 
-            TreeNodeEx node = ( TreeNodeEx )慃.GetNodeAt(new Point(e.X, e.Y));
+            TreeNodeEx node = ( TreeNodeEx )treeView.GetNodeAt(new Point(e.X, e.Y));
 			if( node == null ) return;
 			if( ! node.Bounds.Contains( new Point(e.X, e.Y) ) ) return;
 
-            if (!慃.SelectedNodes.Contains(node))
-                慃.SelectedNode = node;
+            if (!treeView.SelectedNodes.Contains(node))
+                treeView.SelectedNode = node;
 
             switch ((TreeNodeType)node.Type)
             {
                 case TreeNodeType.WorkstationRoot:
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
 
-                    慓.Visible = true;
-                    慔.Visible = true;
-                    慕.Visible = true;
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    慺.Visible = true;
-                    慛.Visible = true;
+                    menuItem3.Visible = true;
+                    menuItem6.Visible = true;
+                    menuItem7.Visible = true;
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    menuItem28.Visible = true;
+                    menuItem13.Visible = true;
 
-                    扛();
+                    FillWorkstationListsWithAll();
 					//define context menu
-                    慒.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenu2.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.WorkstationGroup:
-                    應 = node.Value as WorkstationGroup;
+                    RootWorkstationGroup = node.Value as WorkstationGroup;
 
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
 
-                    慓.Visible = true;
-                    慔.Visible = true;
-                    慕.Visible = true;
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    慺.Visible = true;
-                    慙.Visible = true;
-                    慚.Visible = true;
+                    menuItem3.Visible = true;
+                    menuItem6.Visible = true;
+                    menuItem7.Visible = true;
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    menuItem28.Visible = true;
+                    menuItem14.Visible = true;
+                    menuItem16.Visible = true;
 
-                    扞(null);
+                    SetWorkstationListsFromWorkstation(null);
 
-                    for (int i = 0; i < 慃.SelectedNodes.Count; i++)
+                    for (int i = 0; i < treeView.SelectedNodes.Count; i++)
                     {
-                        if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.Workstation)
+                        if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.Workstation)
                         {
-                            扟(((TreeNodeEx)慃.SelectedNodes[i]).Value as Workstation);
+                            AddWorkstationToLists(((TreeNodeEx)treeView.SelectedNodes[i]).Value as Workstation);
                         }
-                        else if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.WorkstationGroup)
+                        else if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.WorkstationGroup)
                         {
-                            扝(應);
+                            AddWorkstationGroupToLists(RootWorkstationGroup);
                         }
                     }
 					//define context menu
-                    慒.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenu2.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.Workstation:
-                    應 = null;
+                    RootWorkstationGroup = null;
                     for (TreeNodeEx pnode = ( TreeNodeEx )node.Parent; pnode != null; pnode = ( TreeNodeEx )pnode.Parent)
                     {
 	                    if(pnode.Type!=( int )TreeNodeType.WorkstationGroup)
 							break;
-						應 = pnode.Value as WorkstationGroup;
+						RootWorkstationGroup = pnode.Value as WorkstationGroup;
 					}
 
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
 
-                    慓.Visible = true;
-                    慔.Visible = true;
-                    慕.Visible = true;
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    慺.Visible = true;
-                    慙.Visible = true;
-                    慚.Visible = true;
+                    menuItem3.Visible = true;
+                    menuItem6.Visible = true;
+                    menuItem7.Visible = true;
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    menuItem28.Visible = true;
+                    menuItem14.Visible = true;
+                    menuItem16.Visible = true;
 
-                    扞(null);
+                    SetWorkstationListsFromWorkstation(null);
 
-                    for (int i = 0; i < 慃.SelectedNodes.Count; i++)
+                    for (int i = 0; i < treeView.SelectedNodes.Count; i++)
                     {
-                        if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.Workstation)
+                        if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.Workstation)
                         {
-                            扟(((TreeNodeEx)慃.SelectedNodes[i]).Value as Workstation);
+                            AddWorkstationToLists(((TreeNodeEx)treeView.SelectedNodes[i]).Value as Workstation);
                         }
-                        else if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.WorkstationGroup)
+                        else if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.WorkstationGroup)
                         {
-                            扝(node.Value as WorkstationGroup);
+                            AddWorkstationGroupToLists(node.Value as WorkstationGroup);
                         }
                     }
 					//define context menu
-                    慒.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenu2.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.EmployeeRoot:
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
 
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慥.Visible = true;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem19.Visible = true;
 
-                    扮();
+                    FillEmployeeListsWithAll();
 					//define context menu
-                    慜.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.EmployeeGroup:
-                    懊 = node.Value as EmployeeGroup;
+                    RootEmployeeGroup = node.Value as EmployeeGroup;
 
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
 
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慣.Visible = true;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem17.Visible = true;
 
-                    扯(懊);
+                    SetEmployeeListsFromGroup(RootEmployeeGroup);
 					//define context menu
-                    慜.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.Employee:
-                    懊 = null;
+                    RootEmployeeGroup = null;
                     for (TreeNodeEx pnode = ( TreeNodeEx )node.Parent; pnode != null; pnode = ( TreeNodeEx )pnode.Parent)
                     {
 	                    if(pnode.Type!=( int )TreeNodeType.EmployeeGroup)
 							break;
-						懊 = pnode.Value as EmployeeGroup;
+						RootEmployeeGroup = pnode.Value as EmployeeGroup;
 					}
 
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
 
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慣.Visible = true;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem17.Visible = true;
 
-                    扱(null);
+                    SetEmployeeListsFromEmployee(null);
 
-                    for (int i = 0; i < 慃.SelectedNodes.Count; i++)
+                    for (int i = 0; i < treeView.SelectedNodes.Count; i++)
                     {
-                        扲(((TreeNodeEx)慃.SelectedNodes[i]).Value as Employee);
+                        AddEmployeeToLists(((TreeNodeEx)treeView.SelectedNodes[i]).Value as Employee);
                     }
 					//define context menu
-                    慜.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.SnmpDeviceRoot:
-                    for (int i = 0; i < 憇.Items.Count; i++)
-                        憇.Items[i].Visible = false;
+                    for (int i = 0; i < contextMenuStripEmployeeDir.Items.Count; i++)
+                        contextMenuStripEmployeeDir.Items[i].Visible = false;
 
-                    憈.Visible = true; 
-                    憉.Visible = true;
-                    憾.Visible = true;
-                    憊.Visible = true;
-                    憿.Visible = true;
-                    憼.Visible = true;
-                    憽.Visible = true;
-                    懀.Visible = true;
-                    懁.Visible = true;
+                    toolStripMenuItem1.Visible = true; 
+                    toolStripMenuItem2.Visible = true;
+                    toolStripMenuItem30.Visible = true;
+                    toolStripSeparator1.Visible = true;
+                    toolStripSeparator17.Visible = true;
+                    toolStripSeparator16.Visible = true;
+                    toolStripMenuItem29.Visible = true;
+                    toolStripSeparator18.Visible = true;
+                    toolStripMenuItem31.Visible = true;
 
-                    扡();
+                    FillSnmpDeviceListsWithAll();
 					//define context menu
-                    憇.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuStripEmployeeDir.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.SnmpDeviceGroup:
-                    懋 = node.Value as SnmpDeviceGroup;
+                    RootSnmpDeviceGroup = node.Value as SnmpDeviceGroup;
 
-                    扥(null);
-                    for (int i = 0; i < 慃.SelectedNodes.Count; i++)
+                    SetSnmpDeviceListsFromDevice(null);
+                    for (int i = 0; i < treeView.SelectedNodes.Count; i++)
                     {
-                        if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDevice)
+                        if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDevice)
                         {
-                            扦(((TreeNodeEx)慃.SelectedNodes[i]).Value as SnmpDevice);
+                            AddSnmpDeviceToLists(((TreeNodeEx)treeView.SelectedNodes[i]).Value as SnmpDevice);
                         }
-                        else if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDeviceGroup)
+                        else if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDeviceGroup)
                         {
-                            扤(懋);
+                            AddSnmpDeviceGroupToLists(RootSnmpDeviceGroup);
                         }
                     }
 
-                    for (int i = 0; i < 憇.Items.Count; i++)
-                        憇.Items[i].Visible = false;
-                    憈.Visible = true;
-                    憉.Visible = true;
-                    憌.Visible = true;
-                    憾.Visible = true;
-                    憋.Visible = true;
-                    憊.Visible = true;
-                    憿.Visible = true;
-                    憼.Visible = true;
-                    憽.Visible = true;
-                    懀.Visible = true;
-                    懁.Visible = true;
+                    for (int i = 0; i < contextMenuStripEmployeeDir.Items.Count; i++)
+                        contextMenuStripEmployeeDir.Items[i].Visible = false;
+                    toolStripMenuItem1.Visible = true;
+                    toolStripMenuItem2.Visible = true;
+                    toolStripMenuItem5.Visible = true;
+                    toolStripMenuItem30.Visible = true;
+                    toolStripMenuItem4.Visible = true;
+                    toolStripSeparator1.Visible = true;
+                    toolStripSeparator17.Visible = true;
+                    toolStripSeparator16.Visible = true;
+                    toolStripMenuItem29.Visible = true;
+                    toolStripSeparator18.Visible = true;
+                    toolStripMenuItem31.Visible = true;
 					//define context menu
-                    憇.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuStripEmployeeDir.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.SnmpDevice:
-                    懋 = null;
+                    RootSnmpDeviceGroup = null;
                     for (TreeNodeEx pnode = (TreeNodeEx)node.Parent; pnode != null; pnode = (TreeNodeEx)pnode.Parent)
                     {
                         if (pnode.Type != (int)TreeNodeType.SnmpDeviceGroup)
                             break;
-                        懋 = pnode.Value as SnmpDeviceGroup;
+                        RootSnmpDeviceGroup = pnode.Value as SnmpDeviceGroup;
                     }
 
-                    for (int i = 0; i < 憇.Items.Count; i++)
-                        憇.Items[i].Visible = false;
-                    憈.Visible = true;
-                    憉.Visible = true;
-                    憌.Visible = true;
-                    憾.Visible = true;
-                    憋.Visible = true;
-                    憊.Visible = true;
-                    憿.Visible = true;
-                    憼.Visible = true;
-                    憽.Visible = true;
-                    懀.Visible = true;
-                    懁.Visible = true;
+                    for (int i = 0; i < contextMenuStripEmployeeDir.Items.Count; i++)
+                        contextMenuStripEmployeeDir.Items[i].Visible = false;
+                    toolStripMenuItem1.Visible = true;
+                    toolStripMenuItem2.Visible = true;
+                    toolStripMenuItem5.Visible = true;
+                    toolStripMenuItem30.Visible = true;
+                    toolStripMenuItem4.Visible = true;
+                    toolStripSeparator1.Visible = true;
+                    toolStripSeparator17.Visible = true;
+                    toolStripSeparator16.Visible = true;
+                    toolStripMenuItem29.Visible = true;
+                    toolStripSeparator18.Visible = true;
+                    toolStripMenuItem31.Visible = true;
 
-                    扥(null);
+                    SetSnmpDeviceListsFromDevice(null);
 
-                    for (int i = 0; i < 慃.SelectedNodes.Count; i++)
+                    for (int i = 0; i < treeView.SelectedNodes.Count; i++)
                     {
-                        if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDevice)
+                        if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDevice)
                         {
-                            扦(((TreeNodeEx)慃.SelectedNodes[i]).Value as SnmpDevice);
+                            AddSnmpDeviceToLists(((TreeNodeEx)treeView.SelectedNodes[i]).Value as SnmpDevice);
                         }
-                        else if (((TreeNodeEx)慃.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDeviceGroup)
+                        else if (((TreeNodeEx)treeView.SelectedNodes[i]).Type == (int)TreeNodeType.SnmpDeviceGroup)
                         {
-                            扤(node.Value as SnmpDeviceGroup);
+                            AddSnmpDeviceGroupToLists(node.Value as SnmpDeviceGroup);
                         }
                     }
 					//define context menu
-                    憇.Show(this, this.PointToClient(慃.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
+                    contextMenuStripEmployeeDir.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.ComputersDomain:
-                    應 = null;
+                    RootWorkstationGroup = null;
 
                     if (node.Nodes.Count == 0) break;
                     if (node.Nodes.Count == 1 && node.Nodes[0].Text == 儻.凓.曓(""))
@@ -290,166 +286,166 @@ namespace WorkTracerConsole
                     }
 
 
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
                     if (node.Text != 儻.凓.曓(""))
                     {
-                        慔.Visible = true;
-                        慕.Visible = true;
+                        menuItem6.Visible = true;
+                        menuItem7.Visible = true;
                     }
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    执(node);
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    SetWorkstationListsFromNode(node);
 					//define context menu
-                    慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.ComputersDomainOU:
-                    應 = null;
+                    RootWorkstationGroup = null;
 
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
-                    慓.Visible = true;
-                    慔.Visible = true;
-                    慕.Visible = true;
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    慺.Visible = true;
-                    慙.Visible = true;
-                    执(node);
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
+                    menuItem3.Visible = true;
+                    menuItem6.Visible = true;
+                    menuItem7.Visible = true;
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    menuItem28.Visible = true;
+                    menuItem14.Visible = true;
+                    SetWorkstationListsFromNode(node);
 					//define context menu
-                    慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.ComputersDomainWorkstation:
-                    應 = null;
+                    RootWorkstationGroup = null;
 
-                    for (int i = 0; i < 慒.MenuItems.Count; i++)
-                        慒.MenuItems[i].Visible = false;
-                    慖.Visible = true;
-                    慗.Visible = true;
-                    懍.Visible = true;
-                    慘.Visible = true;
-                    慹.Visible = true;
-                    慧.Visible = true;
-                    慨.Visible = true;
+                    for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
+                        contextMenu2.MenuItems[i].Visible = false;
+                    menuItem8.Visible = true;
+                    menuItem9.Visible = true;
+                    menuItem40.Visible = true;
+                    menuItem12.Visible = true;
+                    menuItem27.Visible = true;
+                    menuItem20.Visible = true;
+                    menuItem21.Visible = true;
 
                     Workstation workstation1 = node.Value as Workstation;
                     if (workstation1 == null || workstation1.ID >= 0)
                     {
-                        慨.Enabled = false;
+                        menuItem21.Enabled = false;
                     }
                     else
                     {
-                        慨.Enabled = true;
+                        menuItem21.Enabled = true;
                     }
 
                     Workstation workstation = node.Value as Workstation;
 
                     if (workstation != null && workstation.ADName != null)
                     {
-                        慘.Visible = true;
-                        慙.Visible = true;
+                        menuItem12.Visible = true;
+                        menuItem14.Visible = true;
                     }
                     
 
-                    扫(node);
+                    SetWorkstationListsFromWorkstationNode(node);
 					//define context menu
-                    慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.UsersDomain:
-                    懊 = null;
+                    RootEmployeeGroup = null;
 
                     if (node.Nodes.Count == 0) break;
                     if (node.Nodes.Count == 1 && node.Nodes[0].Text == 儻.凓.曓("")) break;
 
 
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    扳(node);
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    SetEmployeeListsFromNode(node);
 					//define context menu
-                    慜.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.UsersDomainOU:
-                    懊 = null;
+                    RootEmployeeGroup = null;
 
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    扳(node);
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    SetEmployeeListsFromNode(node);
 					//define context menu
-                    慜.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.UsersDomainUser:
-                    應 = null;
+                    RootWorkstationGroup = null;
 
-                    for (int i = 0; i < 慜.MenuItems.Count; i++)
-                        慜.MenuItems[i].Visible = false;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慐.Visible = true;
-                    慑.Visible = true;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem1.Visible = true;
+                    menuItem2.Visible = true;
 
                     Employee employee = node.Value as Employee;
                     if (employee == null || employee.ID >= 0)
                     {
-                        慑.Enabled = false;
+                        menuItem2.Enabled = false;
                     }
                     else
                     {
-                        慑.Enabled = true;
+                        menuItem2.Enabled = true;
                     }
 
-                    扳(node);
+                    SetEmployeeListsFromNode(node);
 					//define context menu
-                    慜.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.Reports:
-                    for(int i = 0; i < 慯.MenuItems.Count; i++)
-                        慯.MenuItems[i].Enabled = false;
+                    for(int i = 0; i < contextMenuStorage.MenuItems.Count; i++)
+                        contextMenuStorage.MenuItems[i].Enabled = false;
                     
-                    慰.Enabled = true;
-                    憃.Enabled = true;
+                    menuItemMSWord.Enabled = true;
+                    menuItem37.Enabled = true;
 
 					//define context menu
-                    慯.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.Report:
-                    for(int i = 0; i < 慯.MenuItems.Count; i++)
-                        慯.MenuItems[i].Enabled = true;
+                    for(int i = 0; i < contextMenuStorage.MenuItems.Count; i++)
+                        contextMenuStorage.MenuItems[i].Enabled = true;
  
-                    慯.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.Finds:
-                    for(int i = 0; i < 慴.MenuItems.Count; i++)
-                        慴.MenuItems[i].Enabled = false;
+                    for(int i = 0; i < contextMenuSnmpDevice.MenuItems.Count; i++)
+                        contextMenuSnmpDevice.MenuItems[i].Enabled = false;
                     
-                    慵.Enabled = true;
-                    憆.Enabled = true;
+                    menuItem22.Enabled = true;
+                    menuItem47.Enabled = true;
 					//define context menu
-                    慴.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuSnmpDevice.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
                 case TreeNodeType.Find:
-                    for(int i = 0; i < 慴.MenuItems.Count; i++)
-                        慴.MenuItems[i].Enabled = true;
+                    for(int i = 0; i < contextMenuSnmpDevice.MenuItems.Count; i++)
+                        contextMenuSnmpDevice.MenuItems[i].Enabled = true;
 					//define context menu
-                    慴.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+                    contextMenuSnmpDevice.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
                     break;
             }
 		}

@@ -3,24 +3,18 @@ namespace WorkTracerConsole
     using Torbetra;
     using CyraTia;
     using CyraTia.DataBase;
-    using Torbetra.Windows.Controls.Forms;
     using Microsoft.Win32;
     using System;
     using System.ComponentModel;
     using System.Management;
     using System.Threading;
     using System.Windows.Forms;
-    using UpdateClient.Common;
     using WorkTracer;
     using WorkTracer.Reporting;
     using WorkTracer.Windows.Forms;
     using WorkTracer.Windows.WMI;
-    using WorkTracer.Windows.Registry;
-    using WorkTracer.Windows.Utils;
-    using WorkTracer.Windows.Network;
     using WorkTracer.Windows.Forms.Controls;
     using System.DirectoryServices;
-    using WorkTracerConsole.Properties;
     using WorkTracerConsole.SNMP;
 
     internal partial class MainForm : Form
@@ -249,7 +243,7 @@ namespace WorkTracerConsole
 
         private void TreeView1_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            TreeNodeEx selectedNode = (TreeNodeEx)this.TreeView1.SelectedNode;
+            TreeNodeEx selectedNode = (TreeNodeEx)this.treeView.SelectedNode;
             if (selectedNode == null)
             {
                 return;
@@ -475,7 +469,7 @@ namespace WorkTracerConsole
                     this._lastControl = this.pageAbout;
                     break;
             }
-            using (ControlUpdate @default = ControlUpdate.Lock(this))
+            using (Torbetra.Windows.Forms.ControlUpdate @default = Torbetra.Windows.Forms.ControlUpdate.Lock(this))
             {
                 if ((lastControl != null) && !object.ReferenceEquals(lastControl, this._lastControl))
                 {
@@ -485,11 +479,11 @@ namespace WorkTracerConsole
                 {
                     this._lastControl.Show();
                 }
-                for (int i = 0; i < this.panel_Content.Controls.Count; i++)
+                for (int i = 0; i < this.pagePlugin.Controls.Count; i++)
                 {
-                    if (!object.ReferenceEquals(this._lastControl, this.panel_Content.Controls[i]))
+                    if (!object.ReferenceEquals(this._lastControl, this.pagePlugin.Controls[i]))
                     {
-                        this.panel_Content.Controls[i].Hide();
+                        this.pagePlugin.Controls[i].Hide();
                     }
                 }
             }

@@ -8,22 +8,13 @@ using System.Net.NetworkInformation;
 using System.Management;
 using Microsoft.Win32.SafeHandles;
 using CyraTia.DataBase;
-using Torbetra.Security;
 using Torbetra.Windows.Forms;
 using CyraTia;
-using Torbetra.Windows.WMI;
-using Torbetra.Windows.Registry;
-using Torbetra.Service.Management;
-using Torbetra.Network.WOL;
 using WorkTracer;
-using WorkTracer.Data.Plugin;
 using WorkTracer.Windows.Forms;
-using WorkTracer.Shell;
 using WorkTracer.Windows;
 using WorkTracer.Windows.WMI;
-using WorkTracer.Plugins;
 using WorkTracer.Data;
-using WorkTracer.Windows.PackageService;
 using WorkTracerConsole.SNMP;
 
 namespace WorkTracerConsole
@@ -512,66 +503,66 @@ namespace WorkTracerConsole
             try
             {
                 戕 = true;
-                if (我 == null || !戝)
+                if (我 == null || !iPaddressHasBeenIndicated)
                 {
                     我 = System.Security.Principal.WindowsIdentity.GetCurrent().Name.ToLower()+ ConsoleRoleSettings.CurrentMode;
                 }
                 if (我 == ("IISUSR//" + ConsoleRoleSettings.SupperRoleName).ToLower() + ConsoleRoleSettings.MyWorkstationAndShowAllMode)
                 {
-                    this.懖.Nodes.Clear();
-                    this.懗.Nodes.Clear();
-                    this.懘.Nodes.Clear();
-                    this.懖.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
-                    this.懖.Nodes[0].ImageIndex = this.懻;
-                    this.懖.Nodes[0].SelectedImageIndex = this.懻;
-                    this.懗.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
-                    this.懗.Nodes[0].ImageIndex = this.懻;
-                    this.懗.Nodes[0].SelectedImageIndex = this.懻;
-                    this.懘.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
-                    this.懘.Nodes[0].ImageIndex = this.懻;
-                    this.懘.Nodes[0].SelectedImageIndex = this.懻;
+                    this.treeNodeExWorkstations.Nodes.Clear();
+                    this.treeNodeEx1.Nodes.Clear();
+                    this.treeNodeEx4.Nodes.Clear();
+                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
+                    this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
+                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
+                    this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
+                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
+                    this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
                 }
                 else if (我 == ("IISUSR//" + ConsoleRoleSettings.SupperRoleName).ToLower() + ConsoleRoleSettings.AllModeMode)
                 {
-                    this.懖.Nodes.Clear();
-                    this.懗.Nodes.Clear();
-                    this.懘.Nodes.Clear();
-                    this.懖.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
-                    this.懖.Nodes[0].ImageIndex = this.懩;
-                    this.懖.Nodes[0].SelectedImageIndex = this.懩;
-                    this.懗.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
-                    this.懗.Nodes[0].ImageIndex = this.懩;
-                    this.懗.Nodes[0].SelectedImageIndex = this.懩;
-                    this.懘.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
-                    this.懘.Nodes[0].ImageIndex = this.懩;
-                    this.懘.Nodes[0].SelectedImageIndex = this.懩;
+                    this.treeNodeExWorkstations.Nodes.Clear();
+                    this.treeNodeEx1.Nodes.Clear();
+                    this.treeNodeEx4.Nodes.Clear();
+                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
                 }
-                else if (我 == ("IISUSR//" + ConsoleRoleSettings.SupperRoleName).ToLower() || !戝)
+                else if (我 == ("IISUSR//" + ConsoleRoleSettings.SupperRoleName).ToLower() || !iPaddressHasBeenIndicated)
                 {
-                    this.懖.Nodes.Clear();
-                    this.懗.Nodes.Clear();
-                    this.懘.Nodes.Clear();
-                    this.懖.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
-                    this.懖.Nodes[0].ImageIndex = this.懩;
-                    this.懖.Nodes[0].SelectedImageIndex = this.懩;
-                    this.懗.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
-                    this.懗.Nodes[0].ImageIndex = this.懩;
-                    this.懗.Nodes[0].SelectedImageIndex = this.懩;
-                    this.懘.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
-                    this.懘.Nodes[0].ImageIndex = this.懩;
-                    this.懘.Nodes[0].SelectedImageIndex = this.懩;
+                    this.treeNodeExWorkstations.Nodes.Clear();
+                    this.treeNodeEx1.Nodes.Clear();
+                    this.treeNodeEx4.Nodes.Clear();
+                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_Down;
+                    this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
                 }
                 else if (我 == ("IISUSR//" + ConsoleRoleSettings.CurrentName).ToLower() || 我 == ("IISUSR//" + ConsoleRoleSettings.CurrentName).ToLower() + ConsoleRoleSettings.MySelfOnlyMode)
                 {
                     try
                     {
-                        this.慃.BeginUpdate();
+                        this.treeView.BeginUpdate();
                         try
                         {
                             object selectitem = null;
-                            if (this.慃.SelectedNode != null)
-                                selectitem = this.慃.SelectedNode.Tag;
-                            if (戝)
+                            if (this.treeView.SelectedNode != null)
+                                selectitem = this.treeView.SelectedNode.Tag;
+                            if (iPaddressHasBeenIndicated)
                             {
                                 formatWorkstationTree();
                                 formatSnmpDeviceTree();
@@ -580,7 +571,7 @@ namespace WorkTracerConsole
                             Snmp_ConfigGroupTreeRefresh();
                             Form_Console_OnWorkstationsTreeRefresh();
                             if (selectitem != null)
-                                this.慃.SelectNodeByValue(selectitem);
+                                this.treeView.SelectNodeByValue(selectitem);
                         }
                         catch
                         {
@@ -589,7 +580,7 @@ namespace WorkTracerConsole
                     }
                     finally
                     {
-                        this.慃.EndUpdate();
+                        this.treeView.EndUpdate();
                     }
                     if (this.listView_WorkstationGroups.Visible)
                     {
@@ -602,21 +593,21 @@ namespace WorkTracerConsole
                     if (this.pageWorkstation.Visible)
                     {
                         this.pageWorkstation.pageWorkstationWorkstation = this.pageWorkstation.pageWorkstationWorkstation;
-                        if (this.慃.SelectedNode != null)
+                        if (this.treeView.SelectedNode != null)
                         {
-                            System.Windows.Forms.TreeNode now = this.慃.SelectedNode;
-                            this.慃.SelectedNode = null;
-                            this.慃.SelectedNode = now;
+                            System.Windows.Forms.TreeNode now = this.treeView.SelectedNode;
+                            this.treeView.SelectedNode = null;
+                            this.treeView.SelectedNode = now;
                         }
                     }
                     if (this.pageSnmpDevice.Visible)
                     {
                         this.pageSnmpDevice.SnmpDeviceInfo = this.pageSnmpDevice.SnmpDeviceInfo;
-                        if (this.慃.SelectedNode != null)
+                        if (this.treeView.SelectedNode != null)
                         {
-                            System.Windows.Forms.TreeNode now = this.慃.SelectedNode;
-                            this.慃.SelectedNode = null;
-                            this.慃.SelectedNode = now;
+                            System.Windows.Forms.TreeNode now = this.treeView.SelectedNode;
+                            this.treeView.SelectedNode = null;
+                            this.treeView.SelectedNode = now;
                         }
                     }
                     if (this.pageEmployee.Visible)
@@ -632,11 +623,11 @@ namespace WorkTracerConsole
         }
         private void _RefreshTreeWorkstationScreenMode()
         {
-            if (!戝)
+            if (!iPaddressHasBeenIndicated)
             {
                 return;
             }
-            RefreshTreeWorkstationScreenMode(懖);
+            RefreshTreeWorkstationScreenMode(treeNodeExWorkstations);
         }
         private void RefreshTreeWorkstationScreenMode(TreeNodeEx ws_root_node)
         {
@@ -664,7 +655,7 @@ namespace WorkTracerConsole
         }
         private void formatWorkstationTree()
         {
-            if (!戝)
+            if (!iPaddressHasBeenIndicated)
                 return;
             WorkstationGroup rootWorkstationGroup;
             lock (WorkTracerDataBaseTools.Workstations)
@@ -672,7 +663,7 @@ namespace WorkTracerConsole
                 WorkTracerDataBaseTools.Workstations.Clear();
             }
             rootWorkstationGroup = WorkstationGroup.CreateInstance(0);
-            RefreshTreeWorkstationGroup(懖, rootWorkstationGroup);
+            RefreshTreeWorkstationGroup(treeNodeExWorkstations, rootWorkstationGroup);
         }
         private void RefreshTreeWorkstationGroup(TreeNodeEx ws_root_node, WorkstationGroup ws_root_group)
         {
@@ -704,8 +695,8 @@ namespace WorkTracerConsole
                     }
                     treeNodeEx.Value = workstationGroup;
                     treeNodeEx.Type = 4;
-                    treeNodeEx.ImageIndex = this.懡;
-                    treeNodeEx.SelectedImageIndex = this.懡;
+                    treeNodeEx.ImageIndex = this.imageIndex_Transfer;
+                    treeNodeEx.SelectedImageIndex = this.imageIndex_Transfer;
                     num++;
                     RefreshTreeWorkstationGroup(treeNodeEx, workstationGroup);
                 }
@@ -744,18 +735,18 @@ namespace WorkTracerConsole
                     treeNodeEx.Value = workstation;
                     if (workstation.WorkstationType == WorkTracer.Data.WorkstationTypeEnum.TestMachine)
                     {
-                        treeNodeEx.ImageIndex = this.懱;
-                        treeNodeEx.SelectedImageIndex = this.懱;
+                        treeNodeEx.ImageIndex = this.imageIndex_CamIn;
+                        treeNodeEx.SelectedImageIndex = this.imageIndex_CamIn;
                     }
                     else if (workstation.WorkstationType == WorkTracer.Data.WorkstationTypeEnum.AbnormalMachine)
                     {
-                        treeNodeEx.ImageIndex = this.懴;
-                        treeNodeEx.SelectedImageIndex = this.懴;
+                        treeNodeEx.ImageIndex = this.imageIndex_Dsc;
+                        treeNodeEx.SelectedImageIndex = this.imageIndex_Dsc;
                     }
                     else
                     {
-                        treeNodeEx.ImageIndex = this.懬;
-                        treeNodeEx.SelectedImageIndex = this.懬;
+                        treeNodeEx.ImageIndex = this.imageIndex_Device;
+                        treeNodeEx.SelectedImageIndex = this.imageIndex_Device;
                     }
                     if (workstation != null && workstation.WorkstationPowerState != WorkTracer.Data.WorkstationPowerStateEnum.NA)
                     {//判断工作站状态
@@ -773,7 +764,7 @@ namespace WorkTracerConsole
 
         private void formatSnmpDeviceTree()
         {
-            if (!戝)
+            if (!iPaddressHasBeenIndicated)
                 return;
             SnmpDeviceGroup rootSnmpDeviceGroup;
             lock (WorkTracerDataBaseTools.SnmpDevices)
@@ -781,7 +772,7 @@ namespace WorkTracerConsole
                 WorkTracerDataBaseTools.SnmpDevices.Clear();
             }
             rootSnmpDeviceGroup = SnmpDeviceGroup.CreateInstance(0);
-            RefreshTreeSnmpDeviceGroup(懗, rootSnmpDeviceGroup);
+            RefreshTreeSnmpDeviceGroup(treeNodeEx1, rootSnmpDeviceGroup);
         }
     }
 }

@@ -35,8 +35,8 @@ namespace WorkTracerConsole
 					}
 					node.Value = child_ws_group;
 					node.Type = (int)TreeNodeType.SnmpDeviceGroup;
-					node.ImageIndex = this.懡;
-					node.SelectedImageIndex = this.懡;
+					node.ImageIndex = this.imageIndex_Transfer;
+					node.SelectedImageIndex = this.imageIndex_Transfer;
 					index += 1;
 					this.FillSnmpDeviceTree(node, child_ws_group);
 				}
@@ -67,8 +67,8 @@ namespace WorkTracerConsole
 					}
 					node.Type = (int)TreeNodeType.SnmpDevice;
 					node.Value = ws;
-					node.ImageIndex = this.懼;
-					node.SelectedImageIndex = this.懼;
+					node.ImageIndex = this.imageIndex_NetCard;
+					node.SelectedImageIndex = this.imageIndex_NetCard;
 					index += 1;
 				}
 			}
@@ -81,7 +81,7 @@ namespace WorkTracerConsole
 		
 		private void ReloadEmployees()
 		{
-			if (!this.戝)
+			if (!this.iPaddressHasBeenIndicated)
 			{
 				return;
 			}
@@ -92,7 +92,7 @@ namespace WorkTracerConsole
 			}
 			
 			CyraTia.DataBase.EmployeeGroup emp_group = (CyraTia.DataBase.EmployeeGroup)CyraTia.DataBase.EmployeeGroup.CreateInstance(0);
-			this.FillEmployeeTree(this.懘, emp_group);
+			this.FillEmployeeTree(this.treeNodeEx4, emp_group);
 		}
 
 		private void FillEmployeeTree(WorkTracer.Windows.Forms.TreeNodeEx emp_root_node, CyraTia.DataBase.EmployeeGroup emp_root_group)
@@ -128,8 +128,8 @@ namespace WorkTracerConsole
 					}
 					node.Value = child_emp_group;
 					node.Type = (int)TreeNodeType.EmployeeGroup;
-					node.ImageIndex = this.懡;
-					node.SelectedImageIndex = this.懡;
+					node.ImageIndex = this.imageIndex_Transfer;
+					node.SelectedImageIndex = this.imageIndex_Transfer;
 					index += 1;
 					this.FillEmployeeTree(node, child_emp_group);
 				}
@@ -160,8 +160,8 @@ namespace WorkTracerConsole
 					}
 					node.Type = (int)TreeNodeType.Employee;
 					node.Value = emp;
-					node.ImageIndex = this.懯;
-					node.SelectedImageIndex = this.懯;
+					node.ImageIndex = this.imageIndex_Dirs;
+					node.SelectedImageIndex = this.imageIndex_Dirs;
 					index += 1;
 				}
 			}
@@ -174,7 +174,7 @@ namespace WorkTracerConsole
 		
 		private void RefreshReportTemplates()
 		{
-			if (this.懜 == null)
+			if (this.treeNodeEx8 == null)
 			{
 				return;
 			}
@@ -182,7 +182,7 @@ namespace WorkTracerConsole
 			string[] templates = WorkTracer.Reporting.ReportTemplate.GetReportTemplates();
 			if (templates == null)
 			{
-				this.懜.Nodes.Clear();
+				this.treeNodeEx8.Nodes.Clear();
 				return;
 			}
 
@@ -192,59 +192,59 @@ namespace WorkTracerConsole
 			{
 				string template_name = templates[i];
 				WorkTracer.Windows.Forms.TreeNodeEx node = null;
-				if (index < this.懜.Nodes.Count)
+				if (index < this.treeNodeEx8.Nodes.Count)
 				{
-					node = (WorkTracer.Windows.Forms.TreeNodeEx)this.懜.Nodes[index];
+					node = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeNodeEx8.Nodes[index];
 					node.Text = template_name;
 				}
 				else
 				{
 					node = new WorkTracer.Windows.Forms.TreeNodeEx(template_name, (int)TreeNodeType.Report);
-					this.懜.Nodes.Add(node);
+					this.treeNodeEx8.Nodes.Add(node);
 				}
 				node.Type = (int)TreeNodeType.Report;
-				node.ImageIndex = this.戂;
-				node.SelectedImageIndex = this.戂;
+				node.ImageIndex = this.imageIndex_Phone;
+				node.SelectedImageIndex = this.imageIndex_Phone;
 				string template_type = WorkTracer.Reporting.ReportTemplate.GetReportTemplateType(template_name);
 				if (template_type != null)
 				{
 					if (template_type == 儻.凓.曓(""))
 					{
-						node.ImageIndex = this.戃;
-						node.SelectedImageIndex = this.戃;
+						node.ImageIndex = this.imageIndex_Xpms;
+						node.SelectedImageIndex = this.imageIndex_Xpms;
 					}
 
 					if (template_type == 儻.凓.曓(""))
 					{
-						node.ImageIndex = this.戄;
-						node.SelectedImageIndex = this.戄;
+						node.ImageIndex = this.imageIndex_Upload;
+						node.SelectedImageIndex = this.imageIndex_Upload;
 					}
 
 					if (template_type == 儻.凓.曓(""))
 					{
-						node.ImageIndex = this.戅;
-						node.SelectedImageIndex = this.戅;
+						node.ImageIndex = this.imageIndex_37;
+						node.SelectedImageIndex = this.imageIndex_37;
 					}
 
 					if (template_type == 儻.凓.曓(""))
 					{
-						node.ImageIndex = this.戆;
-						node.SelectedImageIndex = this.戆;
+						node.ImageIndex = this.imageIndex_38;
+						node.SelectedImageIndex = this.imageIndex_38;
 					}
 				}
 
 				index += 1;
 			}
 
-			for (int i = this.懜.Nodes.Count - 1; i >= index; i -= 1)
+			for (int i = this.treeNodeEx8.Nodes.Count - 1; i >= index; i -= 1)
 			{
-				this.懜.Nodes[i].Remove();
+				this.treeNodeEx8.Nodes[i].Remove();
 			}
 		}
 		
 		private void RefreshFindTemplates()
 		{
-			if (this.懝 == null)
+			if (this.treeNodeEx9 == null)
 			{
 				return;
 			}
@@ -252,44 +252,44 @@ namespace WorkTracerConsole
 			string[] templates = WorkTracer.Reporting.FindTemplate.GetFindTemplates();
 			if (templates == null)
 			{
-				this.懍.MenuItems.Clear();
-				this.懍.Enabled = false;
-				this.懍.Enabled = true;
-				this.懝.Nodes.Clear();
+				this.menuItem40.MenuItems.Clear();
+				this.menuItem40.Enabled = false;
+				this.menuItem40.Enabled = true;
+				this.treeNodeEx9.Nodes.Clear();
 				return;
 			}
 
-			this.懍.MenuItems.Clear();
+			this.menuItem40.MenuItems.Clear();
 			int index = 0;
 
 			for (int i = 0; i <= templates.Length - 1; i++)
 			{
 				string template_name = templates[i];
 				WorkTracer.Windows.Forms.TreeNodeEx node = null;
-				if (index < this.懝.Nodes.Count)
+				if (index < this.treeNodeEx9.Nodes.Count)
 				{
-					node = (WorkTracer.Windows.Forms.TreeNodeEx)this.懝.Nodes[index];
+					node = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeNodeEx9.Nodes[index];
 					node.Text = template_name;
 				}
 				else
 				{
 					node = new WorkTracer.Windows.Forms.TreeNodeEx(template_name, (int)TreeNodeType.Find);
-					this.懝.Nodes.Add(node);
+					this.treeNodeEx9.Nodes.Add(node);
 				}
 				node.Type = (int)TreeNodeType.Find;
-				node.ImageIndex = this.戁;
-				node.SelectedImageIndex = this.戁;
-				this.懍.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(template_name, this.慃.Images[node.ImageIndex], 拟));
+				node.ImageIndex = this.imageIndex_Sms;
+				node.SelectedImageIndex = this.imageIndex_Sms;
+				this.menuItem40.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(template_name, this.treeView.Images[node.ImageIndex], TVReportingShowReport_Click));
 				index += 1;
 			}
 
-			this.懍.Enabled = false;
-			this.懍.Enabled = true;
-			this.慒.Theme = WorkTracer.Windows.Forms.ControlThemes.Regedit;
+			this.menuItem40.Enabled = false;
+			this.menuItem40.Enabled = true;
+			this.contextMenu2.Theme = WorkTracer.Windows.Forms.ControlThemes.Regedit;
 
-			for (int i = this.懝.Nodes.Count - 1; i >= index; i -= 1)
+			for (int i = this.treeNodeEx9.Nodes.Count - 1; i >= index; i -= 1)
 			{
-				this.懝.Nodes[i].Remove();
+				this.treeNodeEx9.Nodes[i].Remove();
 			}
 		}
 		
@@ -298,80 +298,80 @@ namespace WorkTracerConsole
 			string[] templates = WorkTracer.Reporting.FindTemplate.GetFindTemplates();
 			if (templates == null)
 			{
-				this.懍.MenuItems.Clear();
-				this.懍.Enabled = false;
-				this.懍.Enabled = true;
-				this.懝.Nodes.Clear();
+				this.menuItem40.MenuItems.Clear();
+				this.menuItem40.Enabled = false;
+				this.menuItem40.Enabled = true;
+				this.treeNodeEx9.Nodes.Clear();
 				return;
 			}
 
-			this.懍.MenuItems.Clear();
+			this.menuItem40.MenuItems.Clear();
 			int index = 0;
 
 			for (int i = 0; i <= templates.Length - 1; i++)
 			{
 				string template_name = templates[i];
-				this.懍.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(template_name, this.慃.Images[this.戁], 拟));
+				this.menuItem40.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(template_name, this.treeView.Images[this.imageIndex_Sms], TVReportingShowReport_Click));
 				index += 1;
 			}
-			this.懍.Enabled = false;
-			this.懍.Enabled = true;
-			this.慒.Theme = WorkTracer.Windows.Forms.ControlThemes.Regedit;
+			this.menuItem40.Enabled = false;
+			this.menuItem40.Enabled = true;
+			this.contextMenu2.Theme = WorkTracer.Windows.Forms.ControlThemes.Regedit;
 		}
 
 		private void OnWorkstationListItemRightClick(WorkTracer.Windows.Forms.ListView.Item item, int ItemIndex, int ColumnIndex, System.Drawing.Rectangle bounds)
 		{
 			if (item == null || ColumnIndex != 0)
 			{
-				if (this.應 != null)
+				if (this.RootWorkstationGroup != null)
 				{
-					for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+					for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 					{
-						this.慒.MenuItems[i].Visible = false;
+						this.contextMenu2.MenuItems[i].Visible = false;
 					}
-					this.慓.Visible = true;
-					this.慔.Visible = true;
-					this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+					this.menuItem3.Visible = true;
+					this.menuItem6.Visible = true;
+					this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 				}
 
-				if (this.慃.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.慃.SelectedNode).Type == (int)TreeNodeType.ReportGroup)
+				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.ReportGroup)
 				{
-					for (int i = 0; i <= this.慯.MenuItems.Count - 1; i++)
+					for (int i = 0; i <= this.contextMenuStorage.MenuItems.Count - 1; i++)
 					{
-						this.慯.MenuItems[i].Enabled = false;
+						this.contextMenuStorage.MenuItems[i].Enabled = false;
 					}
-					this.慰.Enabled = true;
-					this.憃.Enabled = true;
-					this.慯.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+					this.menuItemMSWord.Enabled = true;
+					this.menuItem37.Enabled = true;
+					this.contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 				}
 
-				if (this.慃.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.慃.SelectedNode).Type == (int)TreeNodeType.FindGroup)
+				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.FindGroup)
 				{
-					for (int i = 0; i <= this.慴.MenuItems.Count - 1; i++)
+					for (int i = 0; i <= this.contextMenuSnmpDevice.MenuItems.Count - 1; i++)
 					{
-						this.慴.MenuItems[i].Enabled = false;
+						this.contextMenuSnmpDevice.MenuItems[i].Enabled = false;
 					}
-					this.慵.Enabled = true;
-					this.憆.Enabled = true;
-					this.慴.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+					this.menuItem22.Enabled = true;
+					this.menuItem47.Enabled = true;
+					this.contextMenuSnmpDevice.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 				}
 			}
 			else
 			{
-				this.扚();
-				this.扭();
-				this.扠();
+				this.ClearWorkstationLists();
+				this.ClearEmployeeLists();
+				this.ClearSnmpDeviceLists();
 				if (this.listView_WorkstationGroups.Selection.ItemsCount > 1)
 				{
-					for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+					for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 					{
-						this.慒.MenuItems[i].Visible = false;
+						this.contextMenu2.MenuItems[i].Visible = false;
 					}
-					this.慖.Visible = true;
-					this.慗.Visible = true;
-					this.懍.Visible = true;
-					this.慘.Visible = true;
-					this.慹.Visible = true;
+					this.menuItem8.Visible = true;
+					this.menuItem9.Visible = true;
+					this.menuItem40.Visible = true;
+					this.menuItem12.Visible = true;
+					this.menuItem27.Visible = true;
 					for (int i = 0, loopTo = this.listView_WorkstationGroups.Selection.ItemsCount - 1; i <= loopTo; i++)
 					{
 						WorkTracer.Windows.Forms.ListView.Item wsListViewItem = this.listView_WorkstationGroups.Items[i + this.listView_WorkstationGroups.Selection.ItemIndex];
@@ -379,27 +379,27 @@ namespace WorkTracerConsole
 						{
 							case TreeNodeType.WorkstationGroup:
 								{
-									this.扝(wsListViewItem.Value as CyraTia.DataBase.WorkstationGroup);
+									this.AddWorkstationGroupToLists(wsListViewItem.Value as CyraTia.DataBase.WorkstationGroup);
 									break;
 								}
 
 							case TreeNodeType.Workstation:
 								{
-									this.扟(wsListViewItem.Value as CyraTia.DataBase.Workstation);
+									this.AddWorkstationToLists(wsListViewItem.Value as CyraTia.DataBase.Workstation);
 									break;
 								}
 
 							case TreeNodeType.ComputersDomainOU:
 								{
-									if (this.慃.SelectedNode == null)
+									if (this.treeView.SelectedNode == null)
 									{
 										break;
 									}
-									for (int j = 0; j <= this.慃.SelectedNode.Nodes.Count - 1; j++)
+									for (int j = 0; j <= this.treeView.SelectedNode.Nodes.Count - 1; j++)
 									{
-										if (this.慃.SelectedNode.Nodes[j].Text == wsListViewItem.Text)
+										if (this.treeView.SelectedNode.Nodes[j].Text == wsListViewItem.Text)
 										{
-											this.扩(this.慃.SelectedNode.Nodes[j] as WorkTracer.Windows.Forms.TreeNodeEx);
+											this.AddWorkstationNodeToLists(this.treeView.SelectedNode.Nodes[j] as WorkTracer.Windows.Forms.TreeNodeEx);
 											break;
 										}
 									}
@@ -408,13 +408,13 @@ namespace WorkTracerConsole
 
 							case TreeNodeType.ComputersDomainWorkstation:
 								{
-									if (this.慃.SelectedNode != null)
+									if (this.treeView.SelectedNode != null)
 									{
-										for (int j = 0; j <= this.慃.SelectedNode.Nodes.Count - 1; j++)
+										for (int j = 0; j <= this.treeView.SelectedNode.Nodes.Count - 1; j++)
 										{
-											if (this.慃.SelectedNode.Nodes[j].Text == wsListViewItem.Text)
+											if (this.treeView.SelectedNode.Nodes[j].Text == wsListViewItem.Text)
 											{
-												this.扬(this.慃.SelectedNode.Nodes[j] as WorkTracer.Windows.Forms.TreeNodeEx);
+												this.AddWorkstationNodeValueToLists(this.treeView.SelectedNode.Nodes[j] as WorkTracer.Windows.Forms.TreeNodeEx);
 												break;
 											}
 										}
@@ -424,13 +424,13 @@ namespace WorkTracerConsole
 
 							case TreeNodeType.SnmpDeviceGroup:
 								{
-									this.扤(wsListViewItem.Value as CyraTia.DataBase.SnmpDeviceGroup);
+									this.AddSnmpDeviceGroupToLists(wsListViewItem.Value as CyraTia.DataBase.SnmpDeviceGroup);
 									break;
 								}
 
 							case TreeNodeType.SnmpDevice:
 								{
-									this.扦(wsListViewItem.Value as CyraTia.DataBase.SnmpDevice);
+									this.AddSnmpDeviceToLists(wsListViewItem.Value as CyraTia.DataBase.SnmpDevice);
 									break;
 								}
 						}
@@ -439,25 +439,25 @@ namespace WorkTracerConsole
 					{
 						case TreeNodeType.WorkstationGroup:
 							{
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.Workstation:
 							{
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.ComputersDomainOU:
 							{
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.ComputersDomainWorkstation:
 							{
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
@@ -468,41 +468,41 @@ namespace WorkTracerConsole
 
 						case TreeNodeType.SnmpDeviceGroup:
 							{
-								this.憇.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenuStripEmployeeDir.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.SnmpDevice:
 							{
-								this.憇.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenuStripEmployeeDir.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.Report:
 							{
-								for (int i = 0; i <= this.慯.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenuStorage.MenuItems.Count - 1; i++)
 								{
-									this.慯.MenuItems[i].Enabled = false;
+									this.contextMenuStorage.MenuItems[i].Enabled = false;
 								}
-								this.慰.Enabled = true;
-								this.慲.Enabled = true;
-								this.慳.Enabled = true;
-								this.憂.Enabled = true;
-								this.慯.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.menuItemMSWord.Enabled = true;
+								this.menuItem5.Enabled = true;
+								this.menuItemStorageProperties.Enabled = true;
+								this.menuItem36.Enabled = true;
+								this.contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.Find:
 							{
-								for (int i = 0; i <= this.慴.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenuSnmpDevice.MenuItems.Count - 1; i++)
 								{
-									this.慴.MenuItems[i].Enabled = false;
+									this.contextMenuSnmpDevice.MenuItems[i].Enabled = false;
 								}
-								this.慵.Enabled = true;
-								this.慷.Enabled = true;
-								this.慸.Enabled = true;
-								this.憅.Enabled = true;
-								this.慴.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.menuItem22.Enabled = true;
+								this.menuItem24.Enabled = true;
+								this.menuItem26.Enabled = true;
+								this.menuItem46.Enabled = true;
+								this.contextMenuSnmpDevice.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 					}
@@ -513,77 +513,77 @@ namespace WorkTracerConsole
 					{
 						case TreeNodeType.WorkstationGroup:
 							{
-								for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 								{
-									this.慒.MenuItems[i].Visible = false;
+									this.contextMenu2.MenuItems[i].Visible = false;
 								}
-								this.慓.Visible = true;
-								this.慔.Visible = true;
-								this.慕.Visible = true;
-								this.慖.Visible = true;
-								this.慗.Visible = true;
-								this.懍.Visible = true;
-								this.慘.Visible = true;
-								this.慹.Visible = true;
-								this.慺.Visible = true;
-								this.慙.Visible = true;
-								this.慚.Visible = true;
-								this.扜(item.Value as CyraTia.DataBase.WorkstationGroup);
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.menuItem3.Visible = true;
+								this.menuItem6.Visible = true;
+								this.menuItem7.Visible = true;
+								this.menuItem8.Visible = true;
+								this.menuItem9.Visible = true;
+								this.menuItem40.Visible = true;
+								this.menuItem12.Visible = true;
+								this.menuItem27.Visible = true;
+								this.menuItem28.Visible = true;
+								this.menuItem14.Visible = true;
+								this.menuItem16.Visible = true;
+								this.SetWorkstationListsFromGroup(item.Value as CyraTia.DataBase.WorkstationGroup);
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.Workstation:
 							{
-								for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 								{
-									this.慒.MenuItems[i].Visible = false;
+									this.contextMenu2.MenuItems[i].Visible = false;
 								}
-								this.慓.Visible = true;
-								this.慔.Visible = true;
-								this.慕.Visible = true;
-								this.慖.Visible = true;
-								this.慗.Visible = true;
-								this.懍.Visible = true;
-								this.慘.Visible = true;
-								this.慹.Visible = true;
-								this.慺.Visible = true;
-								this.慙.Visible = true;
-								this.慚.Visible = true;
-								this.扞(null);
+								this.menuItem3.Visible = true;
+								this.menuItem6.Visible = true;
+								this.menuItem7.Visible = true;
+								this.menuItem8.Visible = true;
+								this.menuItem9.Visible = true;
+								this.menuItem40.Visible = true;
+								this.menuItem12.Visible = true;
+								this.menuItem27.Visible = true;
+								this.menuItem28.Visible = true;
+								this.menuItem14.Visible = true;
+								this.menuItem16.Visible = true;
+								this.SetWorkstationListsFromWorkstation(null);
 								for (int i = 0, loopTo1 = this.listView_WorkstationGroups.Selection.ItemsCount - 1; i <= loopTo1; i++)
 								{
-									this.扟(this.listView_WorkstationGroups.Items[i + this.listView_WorkstationGroups.Selection.ItemIndex].Value as CyraTia.DataBase.Workstation);
+									this.AddWorkstationToLists(this.listView_WorkstationGroups.Items[i + this.listView_WorkstationGroups.Selection.ItemIndex].Value as CyraTia.DataBase.Workstation);
 								}
-								this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 								break;
 							}
 
 						case TreeNodeType.ComputersDomainOU:
 							{
-								this.應 = null;
+								this.RootWorkstationGroup = null;
 
-								for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 								{
-									this.慒.MenuItems[i].Visible = false;
+									this.contextMenu2.MenuItems[i].Visible = false;
 								}
-								this.慖.Visible = true;
-								this.慗.Visible = true;
-								this.懍.Visible = true;
-								this.慹.Visible = true;
-								this.慺.Visible = true;
-								this.慘.Visible = true;
-								this.慙.Visible = true;
-								if (this.慃.SelectedNode == null)
+								this.menuItem8.Visible = true;
+								this.menuItem9.Visible = true;
+								this.menuItem40.Visible = true;
+								this.menuItem27.Visible = true;
+								this.menuItem28.Visible = true;
+								this.menuItem12.Visible = true;
+								this.menuItem14.Visible = true;
+								if (this.treeView.SelectedNode == null)
 								{
 									break;
 								}
-								for (int i = 0, loopTo2 = this.慃.SelectedNode.Nodes.Count - 1; i <= loopTo2; i++)
+								for (int i = 0, loopTo2 = this.treeView.SelectedNode.Nodes.Count - 1; i <= loopTo2; i++)
 								{
-									if (this.慃.SelectedNode.Nodes[i].Text == item.Text)
+									if (this.treeView.SelectedNode.Nodes[i].Text == item.Text)
 									{
-										this.执(this.慃.SelectedNode.Nodes[i] as WorkTracer.Windows.Forms.TreeNodeEx);
-										this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+										this.SetWorkstationListsFromNode(this.treeView.SelectedNode.Nodes[i] as WorkTracer.Windows.Forms.TreeNodeEx);
+										this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 										break;
 									}
 								}
@@ -592,33 +592,33 @@ namespace WorkTracerConsole
 
 						case TreeNodeType.ComputersDomainWorkstation:
 							{
-								for (int i = 0; i <= this.慒.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenu2.MenuItems.Count - 1; i++)
 								{
-									this.慒.MenuItems[i].Visible = false;
+									this.contextMenu2.MenuItems[i].Visible = false;
 								}
-								this.慖.Visible = true;
-								this.慗.Visible = true;
-								this.懍.Visible = true;
-								this.慘.Visible = true;
-								this.慹.Visible = true;
-								this.慧.Visible = true;
-								this.慨.Visible = true;
+								this.menuItem8.Visible = true;
+								this.menuItem9.Visible = true;
+								this.menuItem40.Visible = true;
+								this.menuItem12.Visible = true;
+								this.menuItem27.Visible = true;
+								this.menuItem20.Visible = true;
+								this.menuItem21.Visible = true;
 								CyraTia.DataBase.Workstation ws = item.Value as CyraTia.DataBase.Workstation;
 								if ((ws != null) && ws.ADName != null)
 								{
-									this.慘.Visible = true;
-									this.慙.Visible = true;
+									this.menuItem12.Visible = true;
+									this.menuItem14.Visible = true;
 								}
-								if (this.慃.SelectedNode == null)
+								if (this.treeView.SelectedNode == null)
 								{
 									break;
 								}
-								for (int i = 0, loopTo3 = this.慃.SelectedNode.Nodes.Count - 1; i <= loopTo3; i++)
+								for (int i = 0, loopTo3 = this.treeView.SelectedNode.Nodes.Count - 1; i <= loopTo3; i++)
 								{
-									if (this.慃.SelectedNode.Nodes[i].Text == item.Text)
+									if (this.treeView.SelectedNode.Nodes[i].Text == item.Text)
 									{
-										this.扫(this.慃.SelectedNode.Nodes[i] as WorkTracer.Windows.Forms.TreeNodeEx);
-										this.慒.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+										this.SetWorkstationListsFromWorkstationNode(this.treeView.SelectedNode.Nodes[i] as WorkTracer.Windows.Forms.TreeNodeEx);
+										this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 										break;
 									}
 								}
@@ -627,32 +627,32 @@ namespace WorkTracerConsole
 
 						case TreeNodeType.Report:
 							{
-								for (int i = 0; i <= this.慯.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenuStorage.MenuItems.Count - 1; i++)
 								{
-									this.慯.MenuItems[i].Enabled = false;
+									this.contextMenuStorage.MenuItems[i].Enabled = false;
 								}
 
-								this.慰.Enabled = true;
-								this.慲.Enabled = true;
-								this.慳.Enabled = true;
-								this.憂.Enabled = true;
-								this.慯.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.menuItemMSWord.Enabled = true;
+								this.menuItem5.Enabled = true;
+								this.menuItemStorageProperties.Enabled = true;
+								this.menuItem36.Enabled = true;
+								this.contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 
 								break;
 							}
 
 						case TreeNodeType.Find:
 							{
-								for (int i = 0; i <= this.慴.MenuItems.Count - 1; i++)
+								for (int i = 0; i <= this.contextMenuSnmpDevice.MenuItems.Count - 1; i++)
 								{
-									this.慴.MenuItems[i].Enabled = false;
+									this.contextMenuSnmpDevice.MenuItems[i].Enabled = false;
 								}
 
-								this.慵.Enabled = true;
-								this.慷.Enabled = true;
-								this.慸.Enabled = true;
-								this.憅.Enabled = true;
-								this.慴.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
+								this.menuItem22.Enabled = true;
+								this.menuItem24.Enabled = true;
+								this.menuItem26.Enabled = true;
+								this.menuItem46.Enabled = true;
+								this.contextMenuSnmpDevice.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 
 								break;
 							}

@@ -59,7 +59,7 @@ namespace WorkTracerConsole {
             }
 
             try {
-                if (imageIndex == 戇) {
+                if (imageIndex == imageIndex_39) {
                     WorkstationGroup group = item.Value as WorkstationGroup;
                     if (ColumnIndex == 0) {
                         group.Name = item.Text;
@@ -94,27 +94,27 @@ namespace WorkTracerConsole {
                 return;
             }
 
-            慃.SelectNodeByValue(listView_WorkstationGroups.Items[ItemIndex].Value);
-            if (慃.SelectedNode != null) {
-                慃.SelectedNode.Expand();
+            treeView.SelectNodeByValue(listView_WorkstationGroups.Items[ItemIndex].Value);
+            if (treeView.SelectedNode != null) {
+                treeView.SelectedNode.Expand();
             }
         }
 
         private void RefreshWorkstationListView() {
             listView_WorkstationGroups.Items.Clear();
-            if (!戝) {
+            if (!iPaddressHasBeenIndicated) {
                 return;
             }
 
-            TreeNodeEx selected = 慃.SelectedNode as TreeNodeEx;
+            TreeNodeEx selected = treeView.SelectedNode as TreeNodeEx;
             if (selected == null) {
                 listView_WorkstationGroups.Text = "";
                 listView_WorkstationGroups.Refresh();
                 return;
             }
 
-            if (selected == 懖 && 慛.Checked) {
-                AddAllWorkstations(懖);
+            if (selected == treeNodeExWorkstations && menuItem13.Checked) {
+                AddAllWorkstations(treeNodeExWorkstations);
                 listView_WorkstationGroups.Text = GetListViewTitle(儻.凓.曓(""));
                 listView_WorkstationGroups.Refresh();
                 return;
@@ -150,7 +150,7 @@ namespace WorkTracerConsole {
                     if (index >= 0) {
                         listView_WorkstationGroups.Items[index].ImageIndex = -1;
                         listView_WorkstationGroups.Items[index].Type = node.Type;
-                        listView_WorkstationGroups.Items[index].Value = 慃.Images[node.ImageIndex];
+                        listView_WorkstationGroups.Items[index].Value = treeView.Images[node.ImageIndex];
                         listView_WorkstationGroups.Items[index].ValueType = (WorkTracer.Windows.Forms.ListView.Item.ValueTypeEnum)17;
                     }
                 }
@@ -163,7 +163,7 @@ namespace WorkTracerConsole {
                     if (index >= 0) {
                         listView_WorkstationGroups.Items[index].ImageIndex = -1;
                         listView_WorkstationGroups.Items[index].Type = node.Type;
-                        listView_WorkstationGroups.Items[index].Value = 慃.Images[node.ImageIndex];
+                        listView_WorkstationGroups.Items[index].Value = treeView.Images[node.ImageIndex];
                         listView_WorkstationGroups.Items[index].ValueType = (WorkTracer.Windows.Forms.ListView.Item.ValueTypeEnum)17;
                     }
                 }
@@ -174,7 +174,7 @@ namespace WorkTracerConsole {
                 if (node != null && node.Type == 10) {
                     int index = listView_WorkstationGroups.Items.Add(new string[] { node.Text });
                     if (index >= 0) {
-                        listView_WorkstationGroups.Items[index].ImageIndex = 戋;
+                        listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_43;
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
                     }
@@ -197,7 +197,7 @@ namespace WorkTracerConsole {
                         index = listView_WorkstationGroups.Items.Add(new string[] { node.Text });
                     }
                     if (index >= 0) {
-                        listView_WorkstationGroups.Items[index].ImageIndex = 戇;
+                        listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_39;
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
                     }
@@ -214,13 +214,13 @@ namespace WorkTracerConsole {
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
                         if (workstation.WorkstationType == (WorkstationTypeEnum)1) {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戉;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_41;
                         }
                         else if (workstation.WorkstationType == (WorkstationTypeEnum)3) {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戊;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_42;
                         }
                         else {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戈;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_40;
                         }
                     }
                 }
@@ -236,7 +236,7 @@ namespace WorkTracerConsole {
                     }
                     int index = listView_WorkstationGroups.Items.Add(new string[] { group.Name, group.Description });
                     if (index >= 0) {
-                        listView_WorkstationGroups.Items[index].ImageIndex = 戇;
+                        listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_39;
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
                     }
@@ -252,7 +252,7 @@ namespace WorkTracerConsole {
                         int index = listView_WorkstationGroups.Items.Add(new string[] { device.ToString(), device.Description });
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
-                        listView_WorkstationGroups.Items[index].ImageIndex = 戈;
+                        listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_40;
                     }
                 }
             }
@@ -282,13 +282,13 @@ namespace WorkTracerConsole {
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         listView_WorkstationGroups.Items[index].Value = node.Value;
                         if (workstation.WorkstationType == (WorkstationTypeEnum)1) {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戉;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_41;
                         }
                         else if (workstation.WorkstationType == (WorkstationTypeEnum)3) {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戊;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_42;
                         }
                         else {
-                            listView_WorkstationGroups.Items[index].ImageIndex = 戈;
+                            listView_WorkstationGroups.Items[index].ImageIndex = imageIndex_40;
                         }
                     }
                     AddAllWorkstations(node);
@@ -300,13 +300,13 @@ namespace WorkTracerConsole {
 
         private void listView_EmployeeGroups_MouseClick(WorkTracer.Windows.Forms.ListView.Item item, int ItemIndex, int ColumnIndex, Rectangle bounds) {
             if (item == null || ColumnIndex != 0) {
-                if (懊 != null) {
-                    for (int i = 0; i < 慜.MenuItems.Count; i++) {
-                        慜.MenuItems[i].Visible = false;
+                if (RootEmployeeGroup != null) {
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) {
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
                     }
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慜.Show(this, this.PointToClient(Cursor.Position));
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                 }
                 return;
             }
@@ -315,50 +315,50 @@ namespace WorkTracerConsole {
 
             switch ((TreeNodeType)item.Type) {
                 case TreeNodeType.EmployeeGroup:
-                    for (int i = 0; i < 慜.MenuItems.Count; i++) {
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) {
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
                     }
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慣.Visible = true;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem17.Visible = true;
                     SelectEmployeeGroup(item.Value as EmployeeGroup);
-                    慜.Show(this, this.PointToClient(Cursor.Position));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                     break;
 
                 case TreeNodeType.Employee:
-                    for (int i = 0; i < 慜.MenuItems.Count; i++) {
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) {
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
                     }
-                    慝.Visible = true;
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慣.Visible = true;
+                    menuItem10.Visible = true;
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem17.Visible = true;
                     SelectEmployee(item.Value as Employee);
-                    慜.Show(this, this.PointToClient(Cursor.Position));
+                    contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                     break;
 
                 case TreeNodeType.UsersDomainOU:
-                    for (int i = 0; i < 慜.MenuItems.Count; i++) {
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) {
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
                     }
-                    慞.Visible = true;
-                    慟.Visible = true;
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    if (慃.SelectedNode != null) {
-                        for (int i = 0; i < 慃.SelectedNode.Nodes.Count; i++) {
-                            if (慃.SelectedNode.Nodes[i].Text == item.Text) {
-                                SelectDomainNode(慃.SelectedNode.Nodes[i] as TreeNodeEx);
-                                慜.Show(this, this.PointToClient(Cursor.Position));
+                    menuItem11.Visible = true;
+                    menuItemResolveName.Visible = true;
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    if (treeView.SelectedNode != null) {
+                        for (int i = 0; i < treeView.SelectedNode.Nodes.Count; i++) {
+                            if (treeView.SelectedNode.Nodes[i].Text == item.Text) {
+                                SelectDomainNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
+                                contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                                 break;
                             }
                         }
@@ -366,20 +366,20 @@ namespace WorkTracerConsole {
                     break;
 
                 case TreeNodeType.UsersDomainUser:
-                    for (int i = 0; i < 慜.MenuItems.Count; i++) {
-                        慜.MenuItems[i].Visible = false;
+                    for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++) {
+                        contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
                     }
-                    慠.Visible = true;
-                    慡.Visible = true;
-                    慢.Visible = true;
-                    慤.Visible = true;
-                    慐.Visible = true;
-                    慑.Visible = true;
-                    if (慃.SelectedNode != null) {
-                        for (int i = 0; i < 慃.SelectedNode.Nodes.Count; i++) {
-                            if (慃.SelectedNode.Nodes[i].Text == item.Text) {
-                                SelectDomainNode(慃.SelectedNode.Nodes[i] as TreeNodeEx);
-                                慜.Show(this, this.PointToClient(Cursor.Position));
+                    menuItemCamStart.Visible = true;
+                    menuItemCamStop.Visible = true;
+                    menuItem15.Visible = true;
+                    menuItem18.Visible = true;
+                    menuItem1.Visible = true;
+                    menuItem2.Visible = true;
+                    if (treeView.SelectedNode != null) {
+                        for (int i = 0; i < treeView.SelectedNode.Nodes.Count; i++) {
+                            if (treeView.SelectedNode.Nodes[i].Text == item.Text) {
+                                SelectDomainNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
+                                contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                                 break;
                             }
                         }
@@ -411,7 +411,7 @@ namespace WorkTracerConsole {
             }
 
             try {
-                if (imageIndex == 戌) {
+                if (imageIndex == imageIndex_44) {
                     EmployeeGroup group = value as EmployeeGroup;
                     if (ColumnIndex == 0) {
                         group.Name = item.Text;
@@ -446,27 +446,27 @@ namespace WorkTracerConsole {
                 return;
             }
 
-            慃.SelectNodeByValue(listView_EmployeeGroups.Items[ItemIndex].Value);
-            if (慃.SelectedNode != null) {
-                慃.SelectedNode.Expand();
+            treeView.SelectNodeByValue(listView_EmployeeGroups.Items[ItemIndex].Value);
+            if (treeView.SelectedNode != null) {
+                treeView.SelectedNode.Expand();
             }
         }
 
         private void RefreshEmployeeListView() {
             listView_EmployeeGroups.Items.Clear();
-            if (!戝) {
+            if (!iPaddressHasBeenIndicated) {
                 return;
             }
 
-            TreeNodeEx selected = 慃.SelectedNode as TreeNodeEx;
+            TreeNodeEx selected = treeView.SelectedNode as TreeNodeEx;
             if (selected == null || selected.IsEditing) {
                 listView_EmployeeGroups.Text = "";
                 listView_EmployeeGroups.Refresh();
                 return;
             }
 
-            if (selected == 懘 && 慥.Checked) {
-                AddAllEmployees(懘);
+            if (selected == treeNodeEx4 && menuItem19.Checked) {
+                AddAllEmployees(treeNodeEx4);
                 listView_EmployeeGroups.Text = GetListViewTitle(儻.凓.曓(""));
                 listView_EmployeeGroups.Refresh();
                 return;
@@ -477,7 +477,7 @@ namespace WorkTracerConsole {
                 if (node != null && (node.Type == 13 || node.Type == 10)) {
                     int index = listView_EmployeeGroups.Items.Add(new string[] { node.Text });
                     if (index >= 0) {
-                        listView_EmployeeGroups.Items[index].ImageIndex = 戎;
+                        listView_EmployeeGroups.Items[index].ImageIndex = imageIndex_46;
                         listView_EmployeeGroups.Items[index].Value = node.Value;
                         listView_EmployeeGroups.Items[index].Type = node.Type;
                     }
@@ -500,7 +500,7 @@ namespace WorkTracerConsole {
                         index = listView_EmployeeGroups.Items.Add(new string[] { node.Text });
                     }
                     if (index >= 0) {
-                        listView_EmployeeGroups.Items[index].ImageIndex = 戌;
+                        listView_EmployeeGroups.Items[index].ImageIndex = imageIndex_44;
                         listView_EmployeeGroups.Items[index].Value = node.Value;
                         listView_EmployeeGroups.Items[index].Type = node.Type;
                     }
@@ -515,7 +515,7 @@ namespace WorkTracerConsole {
                     if (employee != null) {
                         int index = listView_EmployeeGroups.Items.Add(new string[] { employee.ToString(), employee.Description });
                         if (index >= 0) {
-                            listView_EmployeeGroups.Items[index].ImageIndex = 戍;
+                            listView_EmployeeGroups.Items[index].ImageIndex = imageIndex_45;
                             listView_EmployeeGroups.Items[index].Value = node.Value;
                             listView_EmployeeGroups.Items[index].Type = node.Type;
                         }
@@ -547,7 +547,7 @@ namespace WorkTracerConsole {
                         int index = listView_EmployeeGroups.Items.Add(new string[] { employee.ToString(), employee.Description });
                         listView_EmployeeGroups.Items[index].Type = node.Type;
                         listView_EmployeeGroups.Items[index].Value = node.Value;
-                        listView_EmployeeGroups.Items[index].ImageIndex = 戍;
+                        listView_EmployeeGroups.Items[index].ImageIndex = imageIndex_45;
                     }
                     AddAllEmployees(node);
                 }
@@ -557,7 +557,7 @@ namespace WorkTracerConsole {
         }
 
         private void splitter_SplitterMoved(object sender, EventArgs e) {
-            憤.Checked = 慫.SplitPosition != 0;
+            toolStripMenuItem13.Checked = splitter1.SplitPosition != 0;
         }
 
         private void menuItem_Exit_Click(object sender, EventArgs e) {
@@ -565,25 +565,25 @@ namespace WorkTracerConsole {
         }
 
         private void menuItem_NetworkConfigure_Click(object sender, EventArgs e) {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.OpenNetworkConfigure();
         }
 
         private void menuItem_ShowConfigure_Click(object sender, EventArgs e) {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
         }
 
         private void menuItem_Back_Click(object sender, EventArgs e) {
-            string path = 懔.Back();
+            string path = navigationHistory1.Back();
             if (path != null) {
-                慃.SelectNodeByPath(path);
+                treeView.SelectNodeByPath(path);
             }
         }
 
         private void menuItem_Forward_Click(object sender, EventArgs e) {
-            string path = 懔.Forward();
+            string path = navigationHistory1.Forward();
             if (path != null) {
-                慃.SelectNodeByPath(path);
+                treeView.SelectNodeByPath(path);
             }
         }
 
@@ -596,12 +596,12 @@ namespace WorkTracerConsole {
             if (menuItem.Checked) {
                 //隐藏树视图，记下原来的位置。
                 menuItem.Checked = false;
-                戗 = 慫.SplitPosition;
-                慫.SplitPosition = 0;
+                戗 = splitter1.SplitPosition;
+                splitter1.SplitPosition = 0;
                 return;
             }
             menuItem.Checked = true;
-            慫.SplitPosition = 戗;
+            splitter1.SplitPosition = 戗;
         }
     }
 }

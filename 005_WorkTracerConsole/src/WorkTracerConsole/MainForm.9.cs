@@ -31,7 +31,7 @@ namespace WorkTracerConsole
                 item.Checked = true;
             }
             监视员时间限制 = item.Checked;
-            懌.Visible = 监视员时间限制;
+            notifyIcon.Visible = 监视员时间限制;
         }
         private void 选设监视员包含网页(object sender, EventArgs e)
         {
@@ -71,8 +71,8 @@ namespace WorkTracerConsole
 
         private void 视菜单子_预览_Click(object sender, EventArgs e)
         {
-            憪.Checked = 文预览_工作站;
-            憫.Checked = 文预览_人员;
+            toolStripMenuItem17.Checked = 文预览_工作站;
+            toolStripMenuItem18.Checked = 文预览_人员;
         }
         private void 预览工作站(object sender, EventArgs e)
         {
@@ -123,7 +123,7 @@ namespace WorkTracerConsole
                 string n = arr[i];
 
                 mnu.MenuItems.Add(
-                    new WorkTracer.Windows.Forms.MenuItem(n, 慃.Images[戁], new EventHandler(选设报表模板)));
+                    new WorkTracer.Windows.Forms.MenuItem(n, treeView.Images[imageIndex_Sms], new EventHandler(TVReportingShowReport_Click)));
             }
             mnu.Theme = ControlThemes.黑色;
             Cursor.Position = PointToScreen(
@@ -216,7 +216,7 @@ namespace WorkTracerConsole
         #region 新工作站
         private void TreeView_NewWorkstation(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
         }
         #endregion
@@ -224,7 +224,7 @@ namespace WorkTracerConsole
         #region 新人员
         private void TreeView_NewEmployee(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
             pageConfigure.LicenseConfigPage.BtnAddLicense();
         }
@@ -234,7 +234,7 @@ namespace WorkTracerConsole
 
         private void TreeView_ForceEvChange(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
             pageConfigure.LicenseConfigPage.SynchronousVersion(this, EventArgs.Empty);
         }
@@ -245,12 +245,12 @@ namespace WorkTracerConsole
         {
             string sCurFun = null;
             string path = ((sender as WorkTracer.Windows.Forms.MenuItem).Text);
-            while ((sCurFun = 懔.IterateFunction()) != null)
+            while ((sCurFun = navigationHistory1.IterateFunction()) != null)
             {
 
                 if (sCurFun == path)
                 {
-                    慃.SelectNodeByPath(path);
+                    treeView.SelectNodeByPath(path);
                     return;
                 }
             }
@@ -261,11 +261,11 @@ namespace WorkTracerConsole
 
             string sCurFun = null;
             string path = ((sender as WorkTracer.Windows.Forms.MenuItem).Text);
-            while ((sCurFun = 懔.IteratePath()) != null)
+            while ((sCurFun = navigationHistory1.IteratePath()) != null)
             {
                 if (sCurFun == path)
                 {
-                    慃.SelectNodeByPath(path);
+                    treeView.SelectNodeByPath(path);
                     return;
                 }
             }
@@ -274,8 +274,8 @@ namespace WorkTracerConsole
         #region 拷贝
         void copy(object sender, EventArgs e)
         {
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
-            if (慃.Focused)
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
+            if (treeView.Focused)
             {
                 if (sn != null && (sn.Type == 11 || sn.Type == 12))
                 {
@@ -322,8 +322,8 @@ namespace WorkTracerConsole
                                 if (LDAPDomain.AddWorkstation(conf, domain0, sUserName, null, sUserDesc, out conStr))
                                 {
                                     TreeNodeEx par = sn.AddToNodes(sUserName);
-                                    par.ImageIndex = 懮;
-                                    par.SelectedImageIndex = 懮;
+                                    par.ImageIndex = imageIndex_Delete;
+                                    par.SelectedImageIndex = imageIndex_Delete;
                                     par.Type = 12;
 
                                     Workstation spw = Workstation.CreateInstance();
@@ -337,7 +337,7 @@ namespace WorkTracerConsole
                                     spw.ADDentryName = StringTable.Get("ᛀᛌ᚜") + sUserName;
                                     par.Value = spw;
 
-                                    慃.SelectedNode = par;
+                                    treeView.SelectedNode = par;
                                 }
                                 else
                                 {
@@ -359,10 +359,10 @@ namespace WorkTracerConsole
         #region 新建
         private void 新建(object sender, EventArgs e)
         {
-            if (慃.Focused && 慫.SplitPosition > 10)
+            if (treeView.Focused && splitter1.SplitPosition > 10)
             {
                 //确定操作对象
-                TreeNodeEx tn = (TreeNodeEx)慃.SelectedNode;
+                TreeNodeEx tn = (TreeNodeEx)treeView.SelectedNode;
                 if (tn == null)
                 {
                     return;
@@ -387,9 +387,9 @@ namespace WorkTracerConsole
                 {
                     //插入一个新组
                     EmployeeGroup eg = EmployeeGroup.CreateInstance();
-                    if (懊 != null)
+                    if (RootEmployeeGroup != null)
                     {
-                        eg.Parent = 懊.ID;
+                        eg.Parent = RootEmployeeGroup.ID;
                     }
                     eg.Name = LocalizeText(StringTable.Get(""));
                     sn = tn.AddToNodes(eg.Name);
@@ -397,9 +397,9 @@ namespace WorkTracerConsole
                     sn.Value = eg;
                     eg.Save();
                 }
-                sn.ImageIndex = 懡;
-                sn.SelectedImageIndex = 懡;
-                慃.SelectedNode = sn;
+                sn.ImageIndex = imageIndex_Transfer;
+                sn.SelectedImageIndex = imageIndex_Transfer;
+                treeView.SelectedNode = sn;
                 sn.EnsureVisible();
 
                 sn.BeginEdit();
@@ -412,9 +412,9 @@ namespace WorkTracerConsole
             else
             {
                 EmployeeGroup eg = EmployeeGroup.CreateInstance();
-                if (懊 != null)
+                if (RootEmployeeGroup != null)
                 {
-                    eg.Parent = 懊.ID;
+                    eg.Parent = RootEmployeeGroup.ID;
                 }
                 eg.Name = LocalizeText(StringTable.Get(""));
                 eg.Save();
@@ -444,17 +444,17 @@ namespace WorkTracerConsole
             int type = 0;
             object obj = null;
 
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
             bool isdel = false;
 
 
-            if (慃.Focused)
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                慃.OnNodesDelete(慃.SelectedNodes, out isdel);
+                treeView.OnNodesDelete(treeView.SelectedNodes, out isdel);
                 return;
             }
             else
@@ -558,14 +558,14 @@ namespace WorkTracerConsole
         private void 选设重命名(object sender, System.EventArgs e)
         {
             //确定操作对象
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
-            if (慃.Focused)
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                ((TreeNodeEx)慃.SelectedNode).BeginEdit();
+                ((TreeNodeEx)treeView.SelectedNode).BeginEdit();
                 return;
             }
             else
@@ -581,11 +581,11 @@ namespace WorkTracerConsole
         #region 图模式
         void chk_View(object sender, System.EventArgs e)
         {
-            if (!慛.Checked)
-            { 慛.Checked = true; }
+            if (!menuItem13.Checked)
+            { menuItem13.Checked = true; }
             else
             {
-                慛.Checked = false;
+                menuItem13.Checked = false;
             }
             pages_List_Itemdrag();
         }
@@ -594,7 +594,7 @@ namespace WorkTracerConsole
         #region 粘贴函数
         void list_Paste(object sender, EventArgs e)
         {
-            TreeNodeEx sn = 慃.SelectedNode as TreeNodeEx;
+            TreeNodeEx sn = treeView.SelectedNode as TreeNodeEx;
             if (sn == null || sn.Value == null)
             {
                 return;
@@ -604,7 +604,7 @@ namespace WorkTracerConsole
             {
                 return;
             }
-            CyraTia.DataBase.WorkstationGroup g = 應;
+            CyraTia.DataBase.WorkstationGroup g = RootWorkstationGroup;
             if (g == null)
             {
                 g = CyraTia.DataBase.WorkstationGroup.FetchByName(LocalizeText(StringTable.Get("")), 0);
@@ -633,10 +633,10 @@ namespace WorkTracerConsole
         #region 新插入
         private void 插入(object sender, EventArgs e)
         {
-            if (慃.Focused && 慫.SplitPosition > 10)
+            if (treeView.Focused && splitter1.SplitPosition > 10)
             {
                 //确定操作对象
-                TreeNodeEx tn = (TreeNodeEx)慃.SelectedNode;
+                TreeNodeEx tn = (TreeNodeEx)treeView.SelectedNode;
                 if (tn == null)
                 {
                     return;
@@ -665,9 +665,9 @@ namespace WorkTracerConsole
                 {
                     //插入一个新组
                     CyraTia.DataBase.WorkstationGroup wg = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                    if (應 != null)
+                    if (RootWorkstationGroup != null)
                     {
-                        wg.Parent = 應.ID;
+                        wg.Parent = RootWorkstationGroup.ID;
                     }
                     wg.Name = LocalizeText(StringTable.Get(""));
                     sn = tn.AddToNodes(wg.Name);
@@ -675,9 +675,9 @@ namespace WorkTracerConsole
                     sn.Value = wg;
                     wg.Save();
                 }
-                sn.ImageIndex = 懡;
-                sn.SelectedImageIndex = 懡;
-                慃.SelectedNode = sn;
+                sn.ImageIndex = imageIndex_Transfer;
+                sn.SelectedImageIndex = imageIndex_Transfer;
+                treeView.SelectedNode = sn;
                 sn.EnsureVisible();
 
                 sn.BeginEdit();
@@ -690,9 +690,9 @@ namespace WorkTracerConsole
             else
             {
                 CyraTia.DataBase.WorkstationGroup wg = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                if (應 != null)
+                if (RootWorkstationGroup != null)
                 {
-                    wg.Parent = 應.ID;
+                    wg.Parent = RootWorkstationGroup.ID;
                 }
                 wg.Name = LocalizeText(StringTable.Get(""));
                 wg.Save();
@@ -726,16 +726,16 @@ namespace WorkTracerConsole
         #region 删除人员
         private void 删除人员(object sender, EventArgs e)
         {
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
             bool isdel;
 
-            if (慃.Focused)
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                慃.OnNodesDelete(慃.SelectedNodes, out isdel);
+                treeView.OnNodesDelete(treeView.SelectedNodes, out isdel);
                 return;
             }
 

@@ -81,27 +81,27 @@ namespace WorkTracerConsole
 #endregion
 
             menuTools.Theme = ControlThemes.VSNet;
-            agentReportMenu = new WorkstationReportMenu();
-            agentReportMenu.Parent = this;
-            agentReportMenu.AmountOfComputers = AppSettings.AmountOfComputers;
+            WorkstationReportMenuPlugin = new WorkstationReportMenu();
+            WorkstationReportMenuPlugin.Parent = this;
+            WorkstationReportMenuPlugin.AmountOfComputers = AppSettings.AmountOfComputers;
             menuTools.Theme = ControlThemes.VSNet;
 
-            menuItemTools_Agent = agentReportMenu.MenuItem;
+            menuItemTools_Agent = WorkstationReportMenuPlugin.MenuItem;
             if (menuItemTools_Agent != null)
             {
                 menuTools.MenuItems.Add(menuItemTools_ADAction.Index + 1, menuItemTools_Agent);
             }
 
 
-            workstationActions = WorkTracer.Kernel.GetWorkstationActionPlugins();
+            WorkstationMenuPlugins = WorkTracer.Kernel.GetWorkstationActionPlugins();
             try
             {
-                if (workstationActions != null)
+                if (WorkstationMenuPlugins != null)
                 {
-                    for (int x = 0; x < workstationActions.Length; x++)
+                    for (int x = 0; x < WorkstationMenuPlugins.Length; x++)
                     {
-                        workstationActions[x].Parent = this;
-                        menuItemTools_ADAction.MenuItems.Add(workstationActions[x].MenuItem);
+                        WorkstationMenuPlugins[x].Parent = this;
+                        menuItemTools_ADAction.MenuItems.Add(WorkstationMenuPlugins[x].MenuItem);
                     }
                 }
             }
@@ -116,25 +116,25 @@ namespace WorkTracerConsole
             }
  
             menuTools.Theme = ControlThemes.VSNet;
-            reportMenuUser = new EmployeeReportMenu();
-            reportMenuUser.Parent = this;
+            EmployeeReportMenuPlugin = new EmployeeReportMenu();
+            EmployeeReportMenuPlugin.Parent = this;
             astpCommonMenu.Theme = ControlThemes.VSNet;
 
-            menuItemTools_User = reportMenuUser.MenuItem;
+            menuItemTools_User = EmployeeReportMenuPlugin.MenuItem;
             if (menuItemTools_User != null)
             {
                 astpCommonMenu.MenuItems.Add(menuItemUserAction.Index + 1, menuItemTools_User);
             }
 
-            userActions = WorkTracer.Kernel.GetEmployeeActionPlugins();
+            EmployeeMenuPlugins = WorkTracer.Kernel.GetEmployeeActionPlugins();
             try
             {
-                if (userActions != null)
+                if (EmployeeMenuPlugins != null)
                 {
-                    for (int x = 0; x < userActions.Length; x++)
+                    for (int x = 0; x < EmployeeMenuPlugins.Length; x++)
                     {
-                        userActions[x].Parent = this;
-                        menuItemUserAction.MenuItems.Add(userActions[x].MenuItem);
+                        EmployeeMenuPlugins[x].Parent = this;
+                        menuItemUserAction.MenuItems.Add(EmployeeMenuPlugins[x].MenuItem);
                     }
                 }
             }
@@ -148,15 +148,15 @@ namespace WorkTracerConsole
             
             astpCommonMenu.Theme = ControlThemes.VSNet;
 
-			astpCommonAppActions = WorkTracer.Kernel.GetSnmpDeviceActionPlugins();
+			SnmpDeviceMenuPlugins = WorkTracer.Kernel.GetSnmpDeviceActionPlugins();
             try
             {
-                if (astpCommonAppActions != null)
+                if (SnmpDeviceMenuPlugins != null)
                 {
-                    for (int x = 0; x < astpCommonAppActions.Length; x++)
+                    for (int x = 0; x < SnmpDeviceMenuPlugins.Length; x++)
                     {
-                        astpCommonAppActions[x].Parent = this;
-                        toolBarButton_ADApplication.DropDownItems.Add(astpCommonAppActions[x].MenuItem);
+                        SnmpDeviceMenuPlugins[x].Parent = this;
+                        toolBarButton_ADApplication.DropDownItems.Add(SnmpDeviceMenuPlugins[x].MenuItem);
                     }
                 }
             }
@@ -171,7 +171,7 @@ namespace WorkTracerConsole
             }
 
             AssemblyResources.GetTitle(toolStrip);
-            toolBar.RightImage = AssemblyResources.GetBitmap("Check32.bmp");
+            toolBar1.RightImage = AssemblyResources.GetBitmap("Check32.bmp");
 
 #region SNMP
             AssemblyResources.GetTitle(menuSnmpDevice);
@@ -196,155 +196,155 @@ namespace WorkTracerConsole
 #region Page Tree images prepare
             imageList_treeview = new ImageList();
             imageList_treeview.ImageSize = new Size(20, 20);
-            treeView_pages.ImageList = imageList_treeview;
+            treeView.ImageList = imageList_treeview;
 
-            imageNodeRoot                  = treeView_pages.Images.Add(AssemblyResources.GetBitmap("RESOURCES.BMP"));
-            imageNodeDomain                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("DOMAIN16.BMP"));
-            imageNodeGroup                 = treeView_pages.Images.Add(AssemblyResources.GetBitmap("GROUP16.BMP"));
-            imageNodeAddress               = treeView_pages.Images.Add(AssemblyResources.GetBitmap("MAIL.BMP"));
-            imageNodeAgent                 = treeView_pages.Images.Add(AssemblyResources.GetBitmap("AGENT16.BMP"));
-            imageNodeDevice                = treeView_pages.Images
+            imageNodeRoot                  = treeView.Images.Add(AssemblyResources.GetBitmap("RESOURCES.BMP"));
+            imageNodeDomain                = treeView.Images.Add(AssemblyResources.GetBitmap("DOMAIN16.BMP"));
+            imageNodeGroup                 = treeView.Images.Add(AssemblyResources.GetBitmap("GROUP16.BMP"));
+            imageNodeAddress               = treeView.Images.Add(AssemblyResources.GetBitmap("MAIL.BMP"));
+            imageNodeAgent                 = treeView.Images.Add(AssemblyResources.GetBitmap("AGENT16.BMP"));
+            imageNodeDevice                = treeView.Images
                 .Add(AssemblyResources.GetBitmap("SNMP_DEVICE_16.BMP"));
-            imageNodeReport                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("REPORT2.BMP"));
-            imageNodeConfigure             = treeView_pages.Images.Add(AssemblyResources.GetBitmap("PREFERENCES.BMP"));
-            imageNodeAbout                 = treeView_pages.Images.Add(AssemblyResources.GetBitmap("INFO.BMP"));
-            imageNodeTask                  = treeView_pages.Images.Add(AssemblyResources.GetBitmap("TASK16.BMP"));
-            imageNodePluginPage            = treeView_pages.Images.Add(AssemblyResources.GetBitmap("PLUGINPAGE.BMP"));
-            imageNodeComputer              = treeView_pages.Images.Add(AssemblyResources.GetBitmap("COMPUTER16.BMP"));
-            imageNodeComputerOffline       = treeView_pages.Images.Add(AssemblyResources.GetBitmap("COMPUTER16_OFF.BMP"));
-            imageNodeServer                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("SERVER16.BMP"));
-            imageNodePrinter               = treeView_pages.Images.Add(AssemblyResources.GetBitmap("PRINTER16.BMP"));
-            imageNodeRouter                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("ROUTER16.BMP"));
-            imageNodeSwitch                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("SWITCH16.BMP"));
-            imageNodeUser                  = treeView_pages.Images.Add(AssemblyResources.GetBitmap("USER16.BMP"));
-            imageNodeUserDisabled          = treeView_pages.Images.Add(AssemblyResources.GetBitmap("USER16_OFF.BMP"));
-            imageNodeOrganizationalUnit    = treeView_pages.Images.Add(AssemblyResources.GetBitmap("OU16.BMP"));
-            imageNodeContainer             = treeView_pages.Images.Add(AssemblyResources.GetBitmap("CONTAINER16.BMP"));
-            imageNodeActiveDirectory       = treeView_pages.Images.Add(AssemblyResources.GetBitmap("ACTIVEDIRECTORY.BMP"));
-            imageNodeSubnet                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("SUBNET16.BMP"));
-            imageNodeIpRange               = treeView_pages.Images.Add(AssemblyResources.GetBitmap("IPRANGE16.BMP"));
-            imageNodeAccessPoint           = treeView_pages.Images.Add(AssemblyResources.GetBitmap("wifi-small.bmp"));
-            imageNodeAccessPointUnAccessed = treeView_pages.Images.Add(AssemblyResources.GetBitmap("wifi-gray.bmp"));
-            imageNodeWorkstation           = treeView_pages.Images.Add(AssemblyResources.GetBitmap("workstation.bmp"));
-            imageNodeInfo                  = treeView_pages.Images.Add(AssemblyResources.GetBitmap("info_small.bmp"));
-            imageNodeLogger                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("LOGGER.BMP"));
-            imageNodeSearch                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("SEARCH16.BMP"));
-            imageNodeEmployee              = treeView_pages.Images.Add(AssemblyResources.GetBitmap("employee.bmp"));
-            imageEditPage                  = treeView_pages.Images.Add(AssemblyResources.GetBitmap("components.bmp"));
-            imageNodeWarning               = treeView_pages.Images.Add(AssemblyResources.GetBitmap("WARNING16.BMP"));
-            imageNodeError                 = treeView_pages.Images.Add(AssemblyResources.GetBitmap("ERROR16.BMP"));
-            imageNodeOk                    = treeView_pages.Images.Add(AssemblyResources.GetBitmap("OK16.BMP"));
-            imageNodeUnknown               = treeView_pages.Images.Add(AssemblyResources.GetBitmap("UNKNOWN16.BMP"));
-            imageNodeFolder                = treeView_pages.Images.Add(AssemblyResources.GetBitmap("FOLDER16.BMP"));
-            imageNodeFolderOpen            = treeView_pages.Images.Add(AssemblyResources.GetBitmap("FOLDEROPEN16.BMP"));
+            imageNodeReport                = treeView.Images.Add(AssemblyResources.GetBitmap("REPORT2.BMP"));
+            imageNodeConfigure             = treeView.Images.Add(AssemblyResources.GetBitmap("PREFERENCES.BMP"));
+            imageNodeAbout                 = treeView.Images.Add(AssemblyResources.GetBitmap("INFO.BMP"));
+            imageNodeTask                  = treeView.Images.Add(AssemblyResources.GetBitmap("TASK16.BMP"));
+            imageNodePluginPage            = treeView.Images.Add(AssemblyResources.GetBitmap("PLUGINPAGE.BMP"));
+            imageNodeComputer              = treeView.Images.Add(AssemblyResources.GetBitmap("COMPUTER16.BMP"));
+            imageNodeComputerOffline       = treeView.Images.Add(AssemblyResources.GetBitmap("COMPUTER16_OFF.BMP"));
+            imageNodeServer                = treeView.Images.Add(AssemblyResources.GetBitmap("SERVER16.BMP"));
+            imageNodePrinter               = treeView.Images.Add(AssemblyResources.GetBitmap("PRINTER16.BMP"));
+            imageNodeRouter                = treeView.Images.Add(AssemblyResources.GetBitmap("ROUTER16.BMP"));
+            imageNodeSwitch                = treeView.Images.Add(AssemblyResources.GetBitmap("SWITCH16.BMP"));
+            imageNodeUser                  = treeView.Images.Add(AssemblyResources.GetBitmap("USER16.BMP"));
+            imageNodeUserDisabled          = treeView.Images.Add(AssemblyResources.GetBitmap("USER16_OFF.BMP"));
+            imageNodeOrganizationalUnit    = treeView.Images.Add(AssemblyResources.GetBitmap("OU16.BMP"));
+            imageNodeContainer             = treeView.Images.Add(AssemblyResources.GetBitmap("CONTAINER16.BMP"));
+            imageNodeActiveDirectory       = treeView.Images.Add(AssemblyResources.GetBitmap("ACTIVEDIRECTORY.BMP"));
+            imageNodeSubnet                = treeView.Images.Add(AssemblyResources.GetBitmap("SUBNET16.BMP"));
+            imageNodeIpRange               = treeView.Images.Add(AssemblyResources.GetBitmap("IPRANGE16.BMP"));
+            imageNodeAccessPoint           = treeView.Images.Add(AssemblyResources.GetBitmap("wifi-small.bmp"));
+            imageNodeAccessPointUnAccessed = treeView.Images.Add(AssemblyResources.GetBitmap("wifi-gray.bmp"));
+            imageNodeWorkstation           = treeView.Images.Add(AssemblyResources.GetBitmap("workstation.bmp"));
+            imageNodeInfo                  = treeView.Images.Add(AssemblyResources.GetBitmap("info_small.bmp"));
+            imageNodeLogger                = treeView.Images.Add(AssemblyResources.GetBitmap("LOGGER.BMP"));
+            imageNodeSearch                = treeView.Images.Add(AssemblyResources.GetBitmap("SEARCH16.BMP"));
+            imageNodeEmployee              = treeView.Images.Add(AssemblyResources.GetBitmap("employee.bmp"));
+            imageEditPage                  = treeView.Images.Add(AssemblyResources.GetBitmap("components.bmp"));
+            imageNodeWarning               = treeView.Images.Add(AssemblyResources.GetBitmap("WARNING16.BMP"));
+            imageNodeError                 = treeView.Images.Add(AssemblyResources.GetBitmap("ERROR16.BMP"));
+            imageNodeOk                    = treeView.Images.Add(AssemblyResources.GetBitmap("OK16.BMP"));
+            imageNodeUnknown               = treeView.Images.Add(AssemblyResources.GetBitmap("UNKNOWN16.BMP"));
+            imageNodeFolder                = treeView.Images.Add(AssemblyResources.GetBitmap("FOLDER16.BMP"));
+            imageNodeFolderOpen            = treeView.Images.Add(AssemblyResources.GetBitmap("FOLDEROPEN16.BMP"));
 
-            treeView_pages.ItemHeight = 18;
-            treeView_pages.Nodes.Clear();
+            treeView.ItemHeight = 18;
+            treeView.Nodes.Clear();
 
-            nodeAgent = new TreeNodeEx(Title("WORKSTATIONS"), 2);
+            treeNodeExWorkstations = new TreeNodeEx(Title("WORKSTATIONS"), 2);
             {
-                nodeAgent.AddToNodes(Title("DOMAIN2"));
-                nodeAgent.Nodes[0].ImageIndex = imageNodeWorkstation;
-                nodeAgent.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
+                treeNodeExWorkstations.AddToNodes(Title("DOMAIN2"));
+                treeNodeExWorkstations.Nodes[0].ImageIndex = imageNodeWorkstation;
+                treeNodeExWorkstations.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
-            nodeAddress = new TreeNodeEx(Title("EMPLOYEES"), 16);
+            treeNodeEx4 = new TreeNodeEx(Title("EMPLOYEES"), 16);
             {
-                nodeAddress.AddToNodes(Title("DOMAIN2"));
-                nodeAddress.Nodes[0].ImageIndex = imageNodeWorkstation;
-                nodeAddress.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
+                treeNodeEx4.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx4.Nodes[0].ImageIndex = imageNodeWorkstation;
+                treeNodeEx4.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 			
-            nodeADSnmp = new TreeNodeEx(Title("SNMP_DEVICES"), 3);
+            treeNodeEx1 = new TreeNodeEx(Title("SNMP_DEVICES"), 3);
             {
-                nodeADSnmp.AddToNodes(Title("DOMAIN2"));
-                nodeADSnmp.Nodes[0].ImageIndex = imageNodeWorkstation;
-                nodeADSnmp.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
+                treeNodeEx1.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx1.Nodes[0].ImageIndex = imageNodeWorkstation;
+                treeNodeEx1.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
 
-            nodePlugine = new TreeNodeEx(Title("PLUGINS"), 19);
+            treeNodeEx7 = new TreeNodeEx(Title("PLUGINS"), 19);
 			
-            nodeLogger = new TreeNodeEx(Title("LOGGER"), 21);
+            treeNodeEx11 = new TreeNodeEx(Title("LOGGER"), 21);
 			
-            nodeSearch = new TreeNodeEx(Title("SEARCHING"), 22);
+            treeNodeEx9 = new TreeNodeEx(Title("SEARCHING"), 22);
 			
-            nodeAjasta = new TreeNodeEx(Title("TASKS"), 24);
+            treeNodeEx10 = new TreeNodeEx(Title("TASKS"), 24);
 			
-            nodeReport = new TreeNodeEx(Title("REPORTS"), 26);
+            treeNodeEx8 = new TreeNodeEx(Title("REPORTS"), 26);
 			
-            nodeADGroup = new TreeNodeEx(Title("ACTIVEDIRECTORY"), 8);
+            treeNodeEx5 = new TreeNodeEx(Title("ACTIVEDIRECTORY"), 8);
             {
-                nodeADGroup.AddToNodes(Title("DOMAIN2"));
-                nodeADGroup.Nodes[0].ImageIndex = imageNodeWorkstation;
-                nodeADGroup.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
+                treeNodeEx5.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx5.Nodes[0].ImageIndex = imageNodeWorkstation;
+                treeNodeEx5.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 			
-            nodeAccessPoints = new TreeNodeEx(Title("ACCESSPOINTS"), 9);
+            treeNodeEx6 = new TreeNodeEx(Title("ACCESSPOINTS"), 9);
             {
-                nodeAccessPoints.AddToNodes(Title("DOMAIN2"));
-                nodeAccessPoints.Nodes[0].ImageIndex = imageNodeWorkstation;
-                nodeAccessPoints.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
+                treeNodeEx6.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx6.Nodes[0].ImageIndex = imageNodeWorkstation;
+                treeNodeEx6.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
-            nodeAgent.ImageIndex   = imageNodeAgent;
-            nodeAgent.SelectedImageIndex = imageNodeAgent;
-            nodeAddress.ImageIndex = imageNodeInfo;
-            nodeAddress.SelectedImageIndex = imageNodeInfo;
+            treeNodeExWorkstations.ImageIndex   = imageNodeAgent;
+            treeNodeExWorkstations.SelectedImageIndex = imageNodeAgent;
+            treeNodeEx4.ImageIndex = imageNodeInfo;
+            treeNodeEx4.SelectedImageIndex = imageNodeInfo;
 
-            nodeADSnmp.ImageIndex = imageNodeDevice;
-            nodeADSnmp.SelectedImageIndex = imageNodeDevice;
+            treeNodeEx1.ImageIndex = imageNodeDevice;
+            treeNodeEx1.SelectedImageIndex = imageNodeDevice;
 
-            nodeADGroup.ImageIndex = imageNodeActiveDirectory;
-            nodeADGroup.SelectedImageIndex = imageNodeActiveDirectory;
+            treeNodeEx5.ImageIndex = imageNodeActiveDirectory;
+            treeNodeEx5.SelectedImageIndex = imageNodeActiveDirectory;
 
-            nodeSearch.ImageIndex          = imageNodeSearch;
-            nodeSearch.SelectedImageIndex  = imageNodeSearch;
-            nodeAjasta.ImageIndex          = imageEditPage;
-            nodeAjasta.SelectedImageIndex  = imageEditPage;
+            treeNodeEx9.ImageIndex          = imageNodeSearch;
+            treeNodeEx9.SelectedImageIndex  = imageNodeSearch;
+            treeNodeEx10.ImageIndex          = imageEditPage;
+            treeNodeEx10.SelectedImageIndex  = imageEditPage;
 
-            nodePlugine.ImageIndex         = imageNodePluginPage;
-            nodePlugine.SelectedImageIndex = imageNodePluginPage;
-            nodeReport.ImageIndex          = imageNodeReport;
-            nodeReport.SelectedImageIndex  = imageNodeReport;
-            nodeLogger.ImageIndex          = imageNodeLogger;
-            nodeLogger.SelectedImageIndex  = imageNodeLogger;
-            nodeAccessPoints.ImageIndex    = imageNodeAccessPointUnAccessed;
-            nodeAccessPoints.SelectedImageIndex = imageNodeAccessPointUnAccessed;
+            treeNodeEx7.ImageIndex         = imageNodePluginPage;
+            treeNodeEx7.SelectedImageIndex = imageNodePluginPage;
+            treeNodeEx8.ImageIndex          = imageNodeReport;
+            treeNodeEx8.SelectedImageIndex  = imageNodeReport;
+            treeNodeEx11.ImageIndex          = imageNodeLogger;
+            treeNodeEx11.SelectedImageIndex  = imageNodeLogger;
+            treeNodeEx6.ImageIndex    = imageNodeAccessPointUnAccessed;
+            treeNodeEx6.SelectedImageIndex = imageNodeAccessPointUnAccessed;
 
-			treeView_pages.Nodes.Add(nodeAgent);
-			treeView_pages.Nodes.Add(nodeADSnmp);
-            treeView_pages.Nodes.Add(nodeAddress);
-            treeView_pages.Nodes.Add(nodeADGroup);
-            treeView_pages.Nodes.Add(nodeAccessPoints);
-			treeView_pages.Nodes.Add(nodePlugine);
-            treeView_pages.Nodes.Add(nodeSearch);
-			treeView_pages.Nodes.Add(nodeAjasta);
-			treeView_pages.Nodes.Add(nodeLogger);
-            treeView_pages.Nodes.Add(nodeReport);
+			treeView.Nodes.Add(treeNodeExWorkstations);
+			treeView.Nodes.Add(treeNodeEx1);
+            treeView.Nodes.Add(treeNodeEx4);
+            treeView.Nodes.Add(treeNodeEx5);
+            treeView.Nodes.Add(treeNodeEx6);
+			treeView.Nodes.Add(treeNodeEx7);
+            treeView.Nodes.Add(treeNodeEx9);
+			treeView.Nodes.Add(treeNodeEx10);
+			treeView.Nodes.Add(treeNodeEx11);
+            treeView.Nodes.Add(treeNodeEx8);
 			
 #endregion
 
 #region ToolBar 24 x 24 images prepare
 			imageList_toolbar = new ImageList();
 			imageList_toolbar.ImageSize = new Size(24,24);
-			toolBar.ImageList = imageList_toolbar;
-			toolBar.Images.Add(AssemblyResources.GetBitmap("BACK.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("ADDRESS.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("AGENT.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("LOGGER.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("REPORTS.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("LIGHTNING.BMP"));
-			toolBar.Images.Add(AssemblyResources.GetBitmap("REFRESH.BMP"));
+			toolBar1.ImageList = imageList_toolbar;
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("BACK.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("ADDRESS.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("AGENT.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("LOGGER.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("REPORTS.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("LIGHTNING.BMP"));
+			toolBar1.Images.Add(AssemblyResources.GetBitmap("REFRESH.BMP"));
 #endregion
 
-			toolBarButton_Left.Text = Title(toolBarButton_Left.Text);
-			toolBarButton_Addresses.Text = Title(toolBarButton_Addresses.Text);
-			toolBarButton_Agent.Text = Title(toolBarButton_Agent.Text);
-            toolBarButton_Logger.Text = Title(toolBarButton_Logger.Text);
+			toolBarButton2.Text = Title(toolBarButton2.Text);
+			toolBarButton8.Text = Title(toolBarButton8.Text);
+			toolBarButton6.Text = Title(toolBarButton6.Text);
+            toolBarButton9.Text = Title(toolBarButton9.Text);
 			toolBarButton_Reports.Text = Title(toolBarButton_Reports.Text);
 			toolBarButton_Actions.Text = Title(toolBarButton_Actions.Text);
-			toolBarButton_Refresh.Text = Title(toolBarButton_Refresh.Text);
+			toolBarButton1.Text = Title(toolBarButton1.Text);
 
 #region ListView workstations initialization
 			listView_WorkstationGroups				  = new ListView(); //page remember workstations groups
@@ -371,10 +371,10 @@ namespace WorkTracerConsole
             imageGroupDomain          = listView_WorkstationGroups.Images.Add(AssemblyResources.GetBitmap("folderDomain.BMP"));
             imageGroupScanIpPool      = listView_WorkstationGroups.Images.Add(AssemblyResources.GetBitmap("SubnetAgent.BMP"));
 
-            listView_WorkstationGroups.ItemRightClick += new ListView.ItemRightClickHandler(OnWorkstationRightClick);
-            listView_WorkstationGroups.BeforeItemEdit += new ListView.BeforeItemEditHandler(OnBeforeRenameWorkstation);
-            listView_WorkstationGroups.AfterItemEdit  += new ListView.AfterItemEditHandler(OnRenamingWorkstation);
-            listView_WorkstationGroups.ItemDoubleClick += new ListView.ItemDoubleClickHandler(OnDoubleClickWorkstation);
+            listView_WorkstationGroups.ItemRightClick += new ListView.ItemRightClickHandler(OnWorkstationListItemRightClick);
+            listView_WorkstationGroups.BeforeItemEdit += new ListView.BeforeItemEditHandler(OnWorkstationListBeforeEdit);
+            listView_WorkstationGroups.AfterItemEdit  += new ListView.AfterItemEditHandler(listView_WorkstationGroups_ItemLabelEdit);
+            listView_WorkstationGroups.ItemDoubleClick += new ListView.ItemDoubleClickHandler(listView_WorkstationGroups_MouseDoubleClick);
 #endregion
 			
 #region Workstation
@@ -408,10 +408,10 @@ namespace WorkTracerConsole
 			listView_EmployeeGroups.Columns[0].Image = null;
 			listView_EmployeeGroups.Columns[1].Image = AssemblyResources.GetBitmap("COMMENT.BMP");
 
-			listView_EmployeeGroups.ItemRightClick    += new ListView.ItemRightClickHandler(OnEmployeeRightClick);
-			listView_EmployeeGroups.BeforeItemEdit    += new ListView.BeforeItemEditHandler(OnBeforeRenameEmployee);
-			listView_EmployeeGroups.AfterItemEdit     += new ListView.AfterItemEditHandler(OnRenamingEmployee);
-			listView_EmployeeGroups.ItemDoubleClick   += new ListView.ItemDoubleClickHandler(OnDobleClickEmployee);
+			listView_EmployeeGroups.ItemRightClick    += new ListView.ItemRightClickHandler(listView_EmployeeGroups_MouseClick);
+			listView_EmployeeGroups.BeforeItemEdit    += new ListView.BeforeItemEditHandler(listView_BeforeItemLabelEdit);
+			listView_EmployeeGroups.AfterItemEdit     += new ListView.AfterItemEditHandler(listView_EmployeeGroups_ItemLabelEdit);
+			listView_EmployeeGroups.ItemDoubleClick   += new ListView.ItemDoubleClickHandler(listView_EmployeeGroups_MouseDoubleClick);
 			
 			imageGroupAD      = listView_EmployeeGroups.Images.Add(AssemblyResources.GetBitmap("folderAD.BMP"));
 			imageEmployeeGroupDomain = listView_EmployeeGroups.Images.Add(AssemblyResources.GetBitmap("folderDomain.BMP"));
@@ -421,7 +421,7 @@ namespace WorkTracerConsole
             pageEmployee.Visible = false;
 #endregion
 
-            pageLog = new LogPage(); pageLog.Visible = false; nodeLogger.Value = pageLog;
+            pageLog = new LogPage(); pageLog.Visible = false; treeNodeEx11.Value = pageLog;
 
             pageReport = new ReportEditorPanel(); pageReport.Visible = false; 
 
@@ -431,22 +431,22 @@ namespace WorkTracerConsole
             pageConfigure = new MainControl();
             pageConfigure.Visible = false;
 
-            plugins = WorkTracer.Kernel.GetTreePlugins();
-            if (plugins != null)
+            TreePlugins = WorkTracer.Kernel.GetTreePlugins();
+            if (TreePlugins != null)
             {
-                for (int x1 = 0; x1 < plugins.Length; x1++)
+                for (int x1 = 0; x1 < TreePlugins.Length; x1++)
                 {
-                    if (plugins[x1].TreeGroup == "PLUGINS")
+                    if (TreePlugins[x1].TreeGroup == "PLUGINS")
                     {
-                        TreeNodeEx node2 = nodePlugine.AddToNodes(plugins[x1].DisplayName);
-                        pagePlugin.Controls.Add(plugins[x1]);
-                        node2.Value = plugins[x1];
+                        TreeNodeEx node2 = treeNodeEx7.AddToNodes(TreePlugins[x1].DisplayName);
+                        pagePlugin.Controls.Add(TreePlugins[x1]);
+                        node2.Value = TreePlugins[x1];
                         node2.Type = 20;
-                        node2.ImageIndex = treeView_pages.Images.Add(plugins[x1].Image);
+                        node2.ImageIndex = treeView.Images.Add(TreePlugins[x1].Image);
                         node2.SelectedImageIndex = node2.ImageIndex;
 
-                        MenuItem menuItem_Node = new MenuItem(plugins[x1].DisplayName,
-                            plugins[x1].Image, new EventHandler(OnNodeMenuClick));
+                        MenuItem menuItem_Node = new MenuItem(TreePlugins[x1].DisplayName,
+                            TreePlugins[x1].Image, new EventHandler(OnNodeMenuClick));
                         menuPlugine.MenuItems.Add(menuItem_Node);
                     }
                 }
@@ -473,7 +473,7 @@ namespace WorkTracerConsole
 			fillWorkstations();
 			fillEmployees();
 			
-            AssemblyResources.GetTitle(statusBar);
+            AssemblyResources.GetTitle(statusBar1);
 			
 			WorkTracer.MessagesStream.LogMessageProvider += new MessagesStream.LogMessageProviderHandle(OnGetLogMessages);            
 		}

@@ -1,10 +1,4 @@
 using CyraTia.DataBase;
-using Torbetra.Network;
-using Torbetra.Security;
-using Torbetra.Windows.Drawing;
-using Torbetra.Windows.Invoke;
-using Torbetra.Windows.Security.AccessControl;
-using Torbetra.Windows.Sql;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,17 +28,17 @@ namespace WorkTracerConsole
                         node.Expand();
                     }
 
-                    if ((戟 != null) && (戟 == node.FullPath))
+                    if ((u_suffix != null) && (u_suffix == node.FullPath))
                     {
-                        戢 = node;
+                        rtnr = node;
                     }
-                    if ((戠 != null) && (戠 == node.FullPath))
+                    if ((n_suffix != null) && (n_suffix == node.FullPath))
                     {
-                        戣 = node;
+                        runr = node;
                     }
-                    if ((戡 != null) && (戡 == node.FullPath))
+                    if ((fio_suffix != null) && (fio_suffix == node.FullPath))
                     {
-                        戤 = node;
+                        em = node;
                     }
                 }
             }
@@ -81,12 +75,12 @@ namespace WorkTracerConsole
         {
             try
             {
-                if (慮.Items.Count > 1000)
+                if (cmbBoxPageName.Items.Count > 1000)
                 {
-                    慮.BeginUpdate();
+                    cmbBoxPageName.BeginUpdate();
                     for (int i = 0; i < 500; i++)
-                        慮.Items.RemoveAt(0);
-                    慮.EndUpdate();
+                        cmbBoxPageName.Items.RemoveAt(0);
+                    cmbBoxPageName.EndUpdate();
                 }
 
                 string str_date_time = DateTime.Now.ToString(戥);
@@ -109,15 +103,15 @@ namespace WorkTracerConsole
                     (戦 == text))
                 {
                     戧++;
-                    慮.Items[慮.Items.Count - 1] = str_date_time + "] " + text + " (x" + 戧.ToString() + ")";
+                    cmbBoxPageName.Items[cmbBoxPageName.Items.Count - 1] = str_date_time + "] " + text + " (x" + 戧.ToString() + ")";
                 }
                 else
                 {
                     戧 = 1;
                     戦 = text;
-                    慮.Items.Add(str_date_time + "] " + text);
+                    cmbBoxPageName.Items.Add(str_date_time + "] " + text);
                 }
-                慮.SelectedIndex = 慮.Items.Count - 1;
+                cmbBoxPageName.SelectedIndex = cmbBoxPageName.Items.Count - 1;
             }
             catch
             {
@@ -126,7 +120,7 @@ namespace WorkTracerConsole
 
         private void SendMessage(int ws_id, string source, string type, string message, string date_time)
         {
-            if (isWriteLogsToDB && 戝)
+            if (isWriteLogsToDB && iPaddressHasBeenIndicated)
             {
                 CyraTia.DataBase.Event ev = CyraTia.DataBase.Event.CreateInstance();
                 ev.WorkstationID = ws_id;
@@ -139,8 +133,8 @@ namespace WorkTracerConsole
 
             if (isTooltip)
             {
-                if (!懌.Visible)
-                    懌.Visible = true;
+                if (!notifyIcon.Visible)
+                    notifyIcon.Visible = true;
                 try
                 {
                     if ((Win32.GetTickCount() - 戩 > 5000) ||
@@ -153,12 +147,12 @@ namespace WorkTracerConsole
                     if (截 == null)
                     {
                         截 = source + "->" + message;
-                        懌.ShowMessage(source + "->" + LanguageText.Get(type), message, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(source + "->" + LanguageText.Get(type), message, BalloonToolTipType.Info);
                     }
                     else
                     {
                         截 += "\n" + source + "->" + message;
-                        懌.ShowMessage(Win32.GetLangID(LangTextID.STATUS_Event), 截, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(Win32.GetLangID(LangTextID.STATUS_Event), 截, BalloonToolTipType.Info);
                     }
 
                     戨++;
@@ -424,7 +418,7 @@ namespace WorkTracerConsole
             if (svd.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            慭.Text = Win32.GetLangID(LangTextID.STATUS_DataExport);
+            statusBar1.Text = Win32.GetLangID(LangTextID.STATUS_DataExport);
             if (CallbackDelegate == null)
                 CallbackDelegate = new System.Threading.WaitCallback(WriteWMIToFile);
             System.Threading.ThreadPool.UnsafeQueueUserWorkItem(CallbackDelegate, svd.FileName);
@@ -453,7 +447,7 @@ namespace WorkTracerConsole
             string message = null;
             WorkTracer.Network.BaseNetwork.GetDomainListCached(out 戬, out message);
 
-            while ((!this.Created) || (!慃.Created))
+            while ((!this.Created) || (!treeView.Created))
                 Thread.Sleep(10);
 
             FillDomainTree();
@@ -461,9 +455,9 @@ namespace WorkTracerConsole
 
         public void RefreshExpandDomainTree(TreeNodeEx node_root, TreeNodeEx node_add)
         {
-            if (戭 == null)
-                戭 = new RefreshExpandDomainTreeHandle(RefreshExpandDomainTreeInvoke);
-            BeginInvoke(戭, new object[] { node_root, node_add });
+            if (refreshAD == null)
+                refreshAD = new RefreshExpandDomainTreeHandle(RefreshExpandDomainTreeInvoke);
+            BeginInvoke(refreshAD, new object[] { node_root, node_add });
         }
 
         public void RefreshExpandDomainTreeInvoke(TreeNodeEx node_root, TreeNodeEx node_add)
@@ -474,8 +468,8 @@ namespace WorkTracerConsole
             {
                 node_root.AddToNodes(">");
                 node_root.Collapse();
-                node_root.ImageIndex = 懺;
-                node_root.SelectedImageIndex = 懺;
+                node_root.ImageIndex = imageIndex_DatesRange;
+                node_root.SelectedImageIndex = imageIndex_DatesRange;
                 return;
             }
 
@@ -490,13 +484,13 @@ namespace WorkTracerConsole
             {
                 node_root.AddToNodes(">");
                 node_root.Collapse();
-                node_root.ImageIndex = 懺;
-                node_root.SelectedImageIndex = 懺;
+                node_root.ImageIndex = imageIndex_DatesRange;
+                node_root.SelectedImageIndex = imageIndex_DatesRange;
                 return;
             }
 
-            node_root.ImageIndex = 懸;
-            node_root.SelectedImageIndex = 懸;
+            node_root.ImageIndex = imageIndex_Bell;
+            node_root.SelectedImageIndex = imageIndex_Bell;
         }
 
         private void RefreshExpandDomainTree(TreeNodeEx domainNode, bool fl_reload)
@@ -515,8 +509,8 @@ namespace WorkTracerConsole
                     return;
 
                 state.domainNode.Nodes[0].Text = Win32.GetLangID(LangTextID.STATUS_Refreshing);
-                state.domainNode.Nodes[0].ImageIndex = 懻;
-                state.domainNode.Nodes[0].SelectedImageIndex = 懻;
+                state.domainNode.Nodes[0].ImageIndex = imageIndex_ClockGrey;
+                state.domainNode.Nodes[0].SelectedImageIndex = imageIndex_ClockGrey;
             }
 
             System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(state.Load), null);
@@ -554,9 +548,9 @@ namespace WorkTracerConsole
                                 (er.Message.ToLower().IndexOf(Win32.GetLangID(LangTextID.ERROR_Domain_NotLogin_).ToLower()) < 0))
                             {
                                 RefreshExpandDomainTree(domainNode_to, null);
-                                domainNode.ImageIndex = 懺;
-                                domainNode.SelectedImageIndex = 懺;
-                                慃.SelectedNode = domainNode;
+                                domainNode.ImageIndex = imageIndex_DatesRange;
+                                domainNode.SelectedImageIndex = imageIndex_DatesRange;
+                                treeView.SelectedNode = domainNode;
 
                                 MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
                                 return false;
@@ -582,9 +576,9 @@ namespace WorkTracerConsole
                         catch (Exception er)
                         {
                             RefreshExpandDomainTree(domainNode_to, null);
-                            domainNode.ImageIndex = 懺;
-                            domainNode.SelectedImageIndex = 懺;
-                            慃.SelectedNode = domainNode;
+                            domainNode.ImageIndex = imageIndex_DatesRange;
+                            domainNode.SelectedImageIndex = imageIndex_DatesRange;
+                            treeView.SelectedNode = domainNode;
 
                             MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
                             return false;
