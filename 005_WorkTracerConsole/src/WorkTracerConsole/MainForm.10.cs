@@ -24,7 +24,7 @@ namespace WorkTracerConsole
 				if (em == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从域中删除用户") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从域中删除用户") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				string ADName = em.ADName;
@@ -57,7 +57,7 @@ namespace WorkTracerConsole
 				string ADOUName = g.ADOUName;
 				string ADDentryName = g.ADDentryName;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从域中删除组织") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从域中删除组织") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 
@@ -90,12 +90,12 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 
@@ -106,7 +106,7 @@ namespace WorkTracerConsole
 				if (em == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				em.Delete();
@@ -189,12 +189,12 @@ namespace WorkTracerConsole
 			EmployeeGroup currEmployeeGp = this._employeeGroup;
 
 			if (currEmployeeGp == null)
-				currEmployeeGp = EmployeeGroup.FetchByName(Translate("其他组"), 0);
+				currEmployeeGp = EmployeeGroup.FetchByName(凃.Translate("其他组"), 0);
 
 			if (currEmployeeGp == null)
 			{
 				currEmployeeGp = EmployeeGroup.CreateInstance();
-				currEmployeeGp.Name = Translate("其他组");
+				currEmployeeGp.Name = 凃.Translate("其他组");
 				currEmployeeGp.Parent = 0;
 			}
 
@@ -232,7 +232,7 @@ namespace WorkTracerConsole
 				if (this._workstationGroup != null)
 					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
-				em.DisplayName = Translate("添加");
+				em.DisplayName = 凃.Translate("添加");
 
 				newTreeNode = treeNode.AddToNodes(em.DisplayName);
 				newTreeNode.Type = 17;
@@ -256,15 +256,15 @@ namespace WorkTracerConsole
 				if (this._workstationGroup != null)
 					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
-				em.DisplayName = Translate("添加");
+				em.DisplayName = 凃.Translate("添加");
 
 				em.Save();
 
-				UpdateLists();
+				ReRefreshTree();
 
 				this.listView_WorkstationGroups.Focus();
 
-				ReflushList();
+				ReloadListViews();
 
 
 				for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
@@ -278,7 +278,7 @@ namespace WorkTracerConsole
 					}
 				}
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 		}
@@ -307,7 +307,7 @@ namespace WorkTracerConsole
                 if (this._workstationGroup != null)
                     snmpGroup.Parent = this._workstationGroup.ID;
 
-                snmpGroup.Name = Translate("添加");
+                snmpGroup.Name = 凃.Translate("添加");
 
                 newTreeNode = treeNode.AddToNodes(snmpGroup.Name);
                 newTreeNode.Type = 18;
@@ -332,15 +332,15 @@ namespace WorkTracerConsole
                 if (this._workstationGroup != null)
                     snmpGroup.Parent = this._workstationGroup.ID;
 
-                snmpGroup.Name = Translate("添加");
+                snmpGroup.Name = 凃.Translate("添加");
 
                 snmpGroup.Save();
 
-                UpdateLists();
+                ReRefreshTree();
 
                 this.listView_WorkstationGroups.Focus();
 
-                ReflushList();
+                ReloadListViews();
 
                 for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
                 {
@@ -353,7 +353,7 @@ namespace WorkTracerConsole
                     }
                 }
 
-                UpdateLists();
+                ReRefreshTree();
 
             }
         }
@@ -393,7 +393,7 @@ namespace WorkTracerConsole
 
 			Delete(name, type, obj);
 
-			UpdateLists();
+			ReRefreshTree();
 
 		}
 
@@ -406,7 +406,7 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
@@ -419,7 +419,7 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
@@ -449,12 +449,12 @@ namespace WorkTracerConsole
 
 		private void menuItem_MF_Refresh_Click(object sender, System.EventArgs e)
 		{
-			RefreshMainView();
+			ReRefreshTree();
 		}
 
 		private void menuItem_GP_Refresh_Click(object sender, System.EventArgs e)
 		{
-			RefreshGroupPanel();
+			ReloadListViews();
 		}
 
 		private void menuItem_JumpToStation_Click(object sender, System.EventArgs e)
@@ -551,7 +551,7 @@ namespace WorkTracerConsole
 			{
 				this.listView_WorkstationGroups.Focus();
 
-				UpdateLists();
+				ReRefreshTree();
 
 				for (int j = 0; j < this.listView_WorkstationGroups.Items.Count; j++)
 				{
@@ -564,7 +564,7 @@ namespace WorkTracerConsole
 					}
 				}
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 
@@ -609,7 +609,7 @@ namespace WorkTracerConsole
 				if (this.listView_WorkstationGroups.Selection.ItemsCount == 0)
 					return;
 
-				DialogResult dl = DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("确认吗？"));
+				DialogResult dl = DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("确认吗？"));
 
 				if (dl != DialogResult.Yes)
 					return;
@@ -625,7 +625,7 @@ namespace WorkTracerConsole
 	            this.listView_WorkstationGroups.Selection.ItemsCount = 0;
 			}
 
-			UpdateLists();
+			ReRefreshTree();
 		}
 
 		private void menuItem_Properties2_Click(object sender, System.EventArgs e)

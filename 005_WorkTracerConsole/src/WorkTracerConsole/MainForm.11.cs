@@ -157,7 +157,7 @@ internal partial class MainForm:Form
 		}
 		else{
 			if(listView_WorkstationGroups.Selection.ItemsCount==0) return;
-			if(DlgYesNo.ShowModal(this,Localize(儻.凓.曓(""))+儻.凓.曓("᚜"),Localize(儻.凓.曓("")))!=DialogResult.Yes) return;
+			if(DlgYesNo.ShowModal(this,凃.Translate(儻.凓.曓(""))+儻.凓.曓("᚜"),凃.Translate(儻.凓.曓("")))!=DialogResult.Yes) return;
 
 			for(int i=listView_WorkstationGroups.Selection.ItemsCount-1;i>=0;i--){
 				FindTemplate.DeleteFindTemplate(listView_WorkstationGroups.Items[listView_WorkstationGroups.Selection.ItemIndex+i].Text);
@@ -264,11 +264,11 @@ internal partial class MainForm:Form
 	{
 		get
 		{
-			return mouseMoveControl;
+			return 戙;
 		}
 		set
 		{
-			mouseMoveControl=value;
+			戙=value;
 		}
 	}
 	public bool  拧(Workstation workstation)
@@ -324,7 +324,7 @@ internal partial class MainForm:Form
 	private bool SetTXOnlineStateImages(string host_name,TreeNodeEx node)
 	{
 		bool lan_ip_alive=BaseNetwork.IsHostOnline(host_name);
-		SetTXOnlineStateImages(node.Value as Workstation,lan_ip_alive);
+		SetTXOnlineStateImages(node,lan_ip_alive);
 		return lan_ip_alive;
 	}
 
@@ -417,7 +417,7 @@ internal partial class MainForm:Form
 			new_progress=true;
 		}
 		if(new_progress){
-			TVSearchADWorkstations_StartProgress(0f);
+			_AddProgress(0f);
 		}
 
 		MessagesStream.Message(儻.凓.曓(""));
@@ -445,7 +445,7 @@ internal partial class MainForm:Form
 						}
 						else
 						{
-							path_name=Localize(儻.凓.曓(""));
+							path_name=凃.Translate(儻.凓.曓(""));
 						}
 					}
 					else
@@ -456,7 +456,7 @@ internal partial class MainForm:Form
 						}
 
 					}
-					if(string.IsNullOrEmpty(path_name)) path_name=Localize(儻.凓.曓(""));
+					if(string.IsNullOrEmpty(path_name)) path_name=凃.Translate(儻.凓.曓(""));
 					
 					WorkstationGroup wsg=RootWorkstationGroup;
 
@@ -465,7 +465,7 @@ internal partial class MainForm:Form
 
 					if(RootWorkstationGroup!=null) parent=RootWorkstationGroup.ID;
 
-					if(parent==0 || path_name!=Localize(儻.凓.曓("")))
+					if(parent==0 || path_name!=凃.Translate(儻.凓.曓("")))
 					foreach(string item in name_list)
 					{
 						if(string.IsNullOrEmpty(item))
@@ -532,7 +532,7 @@ internal partial class MainForm:Form
 						MessagesStream.Message(inst.DisplayName,凃.掎(儻.凓.曓("")));
 						progress=(float)(i)/(float)(ws_list.Length);
 						if(new_progress){
-							TVSearchADWorkstations_StartProgress(progress);
+							_AddProgress(progress);
 						}
 						WorkTracerDataBaseTools.OnDBUpdated();
 					}
@@ -548,7 +548,7 @@ internal partial class MainForm:Form
 		}
 		finally{
 			if(new_progress){
-				TVSearchADWorkstations_StartProgress(-1f);
+				_AddProgress(-1f);
 			}
 
 			System.Threading.Thread.Sleep(200);
@@ -579,7 +579,7 @@ internal partial class MainForm:Form
 			new_progress=true;
 		}
 		if(new_progress){
-			TVSearchADWorkstations_StartProgress(0f);
+			_AddProgress(0f);
 		}
 		
 		try{
@@ -597,7 +597,7 @@ internal partial class MainForm:Form
 					string path_name=group_name;
 					if(string.IsNullOrEmpty(path_name))
 					{
-						path_name=Localize(儻.凓.曓(""));							
+						path_name=凃.Translate(儻.凓.曓(""));							
 					}
 
 					SnmpDeviceGroup wsg=null;
@@ -646,7 +646,7 @@ internal partial class MainForm:Form
 						MessagesStream.Message(dev_list[i].DisplayName,凃.掎(儻.凓.曓("")));
 						progress=(float)(i)/(float)(dev_list.Count);
 						if(new_progress){
-							TVSearchADWorkstations_StartProgress(progress);
+							_AddProgress(progress);
 						}
 					}
 
@@ -661,7 +661,7 @@ internal partial class MainForm:Form
 		}
 		finally{
 			if(new_progress){
-				TVSearchADWorkstations_StartProgress(-1f);
+				_AddProgress(-1f);
 			}
 
 			System.Threading.Thread.Sleep(200);

@@ -141,7 +141,7 @@ namespace WorkTracerConsole
 			ArrayList ws_list = new ArrayList(戒.ToArray());
 			WorkTracer.AsyncCallsCache.Add(this.GetType().ToString(),message,null);
 			// Запустим опрос
-			ThreadPool.UnsafeQueueUserWorkItem(new WaitCallback(挸),ws_list);
+			ThreadPool.UnsafeQueueUserWorkItem(new WaitCallback(RefreshWorkstationsThread),ws_list);
 		}
 
 		/// <summary>

@@ -21,7 +21,7 @@ namespace WorkTracerConsole
 
             if (dentry.SchemaClassName == @"user") {
                 // If object is an user...
-                TreeNodeEx node_add = node.AddToNodes(GetEntryName(dentry.Name));
+                TreeNodeEx node_add = node.AddToNodes(get_name_string(dentry.Name));
                 if (node_add == null) {
                     return 0;
                 }
@@ -31,7 +31,7 @@ namespace WorkTracerConsole
                 node_add.SelectedImageIndex = imageIndex_Dirs;
 
                 // Get account name
-                var acc_name = GetEntryName(dentry.Name);
+                var acc_name = get_name_string(dentry.Name);
                 if (dentry.Properties[@"name"] != null) {
                     foreach (object p in dentry.Properties[@"name"]) {
                         if (p.ToString().Length <= 0) { break; }
@@ -49,7 +49,7 @@ namespace WorkTracerConsole
                 if (emp == null) {
                     emp = CyraTia.DataBase.Employee.CreateInstance();
                     emp.IsEmpty = true;
-                    emp.DisplayName = GetEntryName(dentry.Name);
+                    emp.DisplayName = get_name_string(dentry.Name);
 
                     emp.Accounts = new string[] { acc_name };
                 }
@@ -252,7 +252,7 @@ namespace WorkTracerConsole
                 {
                     if (depth > 0) {
                         // Add current general node to treeview
-                        node_add = node.AddToNodes(GetEntryName(dentry.Name));
+                        node_add = node.AddToNodes(get_name_string(dentry.Name));
                         node_add.Type = (int)TreeNodeType.UsersDomainOU;
 
                         // Set node image index
@@ -328,12 +328,12 @@ namespace WorkTracerConsole
 
         private void RefreshSnmpDevicesThread()
         {
-            RefreshSnmpDevices();
+            StartSnmpDevicesUpdate();
         }
 
         private void RefreshWorkstationsThread(object in_value)
         {
-            try { RefreshWorkstations((ArrayList)in_value); }
+            try { _UpdateWSState((ArrayList)in_value); }
             catch { }
             AsyncCallsCache.Remove(this.GetType().ToString(), @"engine");
         }
@@ -372,7 +372,7 @@ namespace WorkTracerConsole
             catch (Exception e) {
                 ExceptionsHandler.Exception(e);
             }
-            InitializeDB();
+            InitializeDataBase();
         }
 
         private void DeleteDataHistoryFromDatabasesThread(object in_value)
@@ -397,7 +397,7 @@ namespace WorkTracerConsole
                 net_bios_name.Collapse();
             }
 
-            InitializeDB();
+            InitializeDataBase();
         }
 
         private static bool staticFlag = false;
@@ -432,6 +432,22 @@ namespace WorkTracerConsole
                 }
                 HistoryPath[HistoryMaxCount - 1] = path;
             }
+
+            /// <summary>
+            /// The next path of the history at each call; null after the last one, then it starts again
+            /// </summary>
+            public string IteratePath()
+            {
+                for (IteratePosition++; IteratePosition < HistoryMaxCount; IteratePosition++) {
+                    if (HistoryPath[IteratePosition] != null) {
+                        return HistoryPath[IteratePosition];
+                    }
+                }
+                IteratePosition = -1;
+                return null;
+            }
+
+            private int IteratePosition = -1;
 
             public string Back()
             {

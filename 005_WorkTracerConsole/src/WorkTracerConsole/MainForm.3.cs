@@ -142,11 +142,11 @@ namespace WorkTracerConsole {
 		
 		private void OnToolBarButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e) {
 			if (e.Button == toolBarButton2) {
-				string path = navigationHistory1.挾();
+				string path = navigationHistory1.Back();
 				if (path != null) { treeView.SelectNodeByPath(path); }
 			}
 			if (e.Button == toolBarButton3) {
-				string path = navigationHistory1.挿();
+				string path = navigationHistory1.Forward();
 				if (path != null) { treeView.SelectNodeByPath(path); }
 			}
 			if (e.Button == toolBarButton6) {
@@ -218,7 +218,7 @@ namespace WorkTracerConsole {
 						}
 						count--;
 						int k = contextMenuSnmpDeviceInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(navigationHistory1.HistoryPath[i]));
-						contextMenuSnmpDeviceInGroup.MenuItems[k].Click += new EventHandler(抻);
+						contextMenuSnmpDeviceInGroup.MenuItems[k].Click += new EventHandler(节_委派函数);
 					}
 				}
 				contextMenuSnmpDeviceInGroup.Theme = ControlThemes.排头;
@@ -234,7 +234,7 @@ namespace WorkTracerConsole {
 						}
 						count--;
 						int k = contextMenuEmployeeInGroup.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(navigationHistory1.HistoryPath[i]));
-						contextMenuEmployeeInGroup.MenuItems[k].Click += new EventHandler(押);
+						contextMenuEmployeeInGroup.MenuItems[k].Click += new EventHandler(选择路径);
 					}
 				}
 				contextMenuEmployeeInGroup.Theme = ControlThemes.排头;

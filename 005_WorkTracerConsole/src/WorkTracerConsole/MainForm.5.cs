@@ -38,7 +38,7 @@ namespace WorkTracerConsole
                             {
                                 ((WorkstationGroup)node.Value).Name = e.Label;
                                 ((WorkstationGroup)node.Value).Save();
-                                this.LoadWorkstationsInfo();
+                                this.RefreshWorkstationListView();
                                 return;
                             }
                             e.CancelEdit = true;
@@ -61,7 +61,7 @@ namespace WorkTracerConsole
                             {
                                 ((EmployeeGroup)node.Value).Name = e.Label;
                                 ((EmployeeGroup)node.Value).Save();
-                                this.LoadEmployeesInfo();
+                                this.RefreshEmployeeListView();
                                 return;
                             }
                             e.CancelEdit = true;
@@ -168,8 +168,8 @@ namespace WorkTracerConsole
                                 return;
                             }
                             string str14 = node.Parent.FullPath;
-                            str14 = this.RemoveDomainSearchScheme(str14);
-                            string str15 = this.RemoveDomainSearchScheme(str14);
+                            str14 = this.TranslateWorkTracerTreeToLdapTree(str14);
+                            string str15 = this.TranslateWorkTracerTreeToLdapTree(str14);
                             int index = str14.IndexOf('\\');
                             if (index > 0)
                             {
@@ -255,13 +255,13 @@ namespace WorkTracerConsole
             {
                 case TreeNodeType.WorkstationRoot:
                     this._workstationGroup = null;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
                 case TreeNodeType.WorkstationGroup:
                     this._workstationGroup = (WorkstationGroup)selectedNode.Value;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
@@ -283,14 +283,14 @@ namespace WorkTracerConsole
                     this.pageWorkstation.WorkstationInfo = workstation2;
                     if (workstation2 != null)
                     {
-                        this.LoadWorkstationInfo(workstation2.DnsName, selectedNode);
-                        this.ShowWorkstationInfo(workstation2);
+                        this.SetTXOnlineStateImagesAsync(workstation2.DnsName, selectedNode);
+                        this.SetWorkstationListsFromWorkstation(workstation2);
                     }
                     break;
                 }
                 case TreeNodeType.EmployeeRoot:
                     this._employeeGroup = null;
-                    this.LoadEmployeesInfo();
+                    this.RefreshEmployeeListView();
                     this._lastControl = this.listView_EmployeeGroups;
                     break;
 
@@ -307,7 +307,7 @@ namespace WorkTracerConsole
                         this._employeeGroup = (EmployeeGroup)ex2.Value;
                         ex2 = (TreeNodeEx)ex2.Parent;
                     }
-                    this.LoadEmployeesInfo();
+                    this.RefreshEmployeeListView();
                     this._lastControl = this.listView_EmployeeGroups;
                     break;
                 }
@@ -327,12 +327,12 @@ namespace WorkTracerConsole
                     this._lastControl = this.pageEmployee;
                     this.pageEmployee.EmployeeNode = this._employeeTreeNode;
                     this.pageEmployee.EmployeeInfo = (Employee)selectedNode.Value;
-                    this.ShowEmployeeInfo((Employee)selectedNode.Value);
+                    this.SetEmployeeListsFromEmployee((Employee)selectedNode.Value);
                     break;
                 }
                 case TreeNodeType.SnmpDeviceRoot:
                     this._snmpDeviceGroup = null;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
@@ -354,31 +354,31 @@ namespace WorkTracerConsole
                     this.pageSnmpDevice.SnmpDeviceInfo = device;
                     if (device != null)
                     {
-                        this.ShowSnmpDeviceInfo(device);
+                        this.SetSnmpDeviceListsFromDevice(device);
                     }
                     break;
                 }
                 case TreeNodeType.SnmpDeviceGroup:
                     this._snmpDeviceGroup = (SnmpDeviceGroup)selectedNode.Value;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
                 case TreeNodeType.MicrosoftWindowsNetwork:
                     this._workstationGroup = null;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
                 case TreeNodeType.ComputersDomain:
                     this._workstationGroup = null;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
                 case TreeNodeType.ComputersDomainOU:
                     this._workstationGroup = null;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     this._lastControl = this.listView_WorkstationGroups;
                     break;
 
@@ -387,26 +387,26 @@ namespace WorkTracerConsole
                     this._workstationGroup = null;
                     this._lastControl = this.pageWorkstation;
                     Workstation workstation3 = (Workstation)selectedNode.Value;
-                    this.LoadWorkstationInfo(workstation3.DnsName, selectedNode);
-                    this.ShowWorkstationInfo(selectedNode);
+                    this.SetTXOnlineStateImagesAsync(workstation3.DnsName, selectedNode);
+                    this.SetWorkstationListsFromWorkstationNode(selectedNode);
                     this.pageWorkstation.WorkstationInfo = workstation3;
                     break;
                 }
                 case TreeNodeType.ActiveDirectoryUsers:
                     this._employeeGroup = null;
-                    this.LoadEmployeesInfo();
+                    this.RefreshEmployeeListView();
                     this._lastControl = this.listView_EmployeeGroups;
                     break;
 
                 case TreeNodeType.UsersDomain:
                     this._employeeGroup = null;
-                    this.LoadEmployeesInfo();
+                    this.RefreshEmployeeListView();
                     this._lastControl = this.listView_EmployeeGroups;
                     break;
 
                 case TreeNodeType.UsersDomainOU:
                     this._employeeGroup = null;
-                    this.LoadEmployeesInfo();
+                    this.RefreshEmployeeListView();
                     this._lastControl = this.listView_EmployeeGroups;
                     break;
 
@@ -415,13 +415,13 @@ namespace WorkTracerConsole
                     this._lastControl = this.pageEmployee;
                     this.pageEmployee.EmployeeNode = this._employeeTreeNode;
                     this.pageEmployee.EmployeeInfo = (Employee)selectedNode.Value;
-                    this.ShowEmployeeInfo(selectedNode);
+                    this.SetEmployeeListsFromEmployeeNode(selectedNode);
                     break;
 
                 case TreeNodeType.NetworkUtils:
                     this._workstationGroup = null;
                     this._lastControl = this.listView_WorkstationGroups;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     break;
 
                 case TreeNodeType.NetworkUtilsPlugin:
@@ -432,7 +432,7 @@ namespace WorkTracerConsole
                 case TreeNodeType.Reports:
                     this._workstationGroup = null;
                     this._lastControl = this.listView_WorkstationGroups;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     break;
 
                 case TreeNodeType.Report:
@@ -444,7 +444,7 @@ namespace WorkTracerConsole
                 case TreeNodeType.Finds:
                     this._workstationGroup = null;
                     this._lastControl = this.listView_WorkstationGroups;
-                    this.LoadWorkstationsInfo();
+                    this.RefreshWorkstationListView();
                     break;
 
                 case TreeNodeType.Find:
@@ -512,11 +512,11 @@ namespace WorkTracerConsole
                         break;
 
                     case TreeNodeType.ComputersDomain:
-                        this.CheckUnloadedComputersOUNodes(node, false);
+                        this.RefreshExpandDomainTree(node, false);
                         return;
 
                     case TreeNodeType.UsersDomain:
-                        this.CheckUnloadedUsersOUNodes(node, false);
+                        this.add_domain(node, false);
                         return;
 
                     case TreeNodeType.UsersDomainOU:
@@ -653,25 +653,25 @@ namespace WorkTracerConsole
                         continue;
                     }
                     case TreeNodeType.ComputersDomainOU:
-                        this.DeleteWorkstation(ex.Text, ex.Type, ex.Value);
+                        this.Delete(ex.Text, ex.Type, ex.Value);
                         ex.Value = null;
                         cancel = false;
                         continue;
 
                     case TreeNodeType.ComputersDomainWorkstation:
-                        this.DeleteWorkstation(ex.Text, ex.Type, ex.Value);
+                        this.Delete(ex.Text, ex.Type, ex.Value);
                         ex.Value = null;
                         cancel = false;
                         continue;
 
                     case TreeNodeType.UsersDomainOU:
-                        this.DeleteUser(ex.Text, ex.Type, ex.Value);
+                        this.Delete(ex.Text, ex.Type, ex.Value);
                         ex.Value = null;
                         cancel = false;
                         continue;
 
                     case TreeNodeType.UsersDomainUser:
-                        this.DeleteUser(ex.Text, ex.Type, ex.Value);
+                        this.Delete(ex.Text, ex.Type, ex.Value);
                         ex.Value = null;
                         cancel = false;
                         continue;

@@ -207,9 +207,9 @@ namespace WorkTracerConsole
                         else if (type == TreeNodeType.ComputersDomainWorkstation)
                         {
                             CyraTia.DataBase.Query query = new CyraTia.DataBase.Query(Workstation.TypeObject);
-                            if (query.QueryRowsCount() >= Count.MaxWorkstation)
+                            if (query.QueryRowsCount() >= 凅.冂)
                             {
-                                MessagesStream.ShowMessageError(this, Language.Trans(Strings.RegTypeName) + "工作站已满" + Count.MaxWorkstation.ToString(), Language.Trans("工作站组管理"));
+                                MessagesStream.ShowMessageError(this, 凃.Translate(Strings.RegTypeName) + "工作站已满" + 凅.冂.ToString(), 凃.Translate("工作站组管理"));
                             }
                             else
                             {
@@ -512,13 +512,13 @@ namespace WorkTracerConsole
                     this.treeNodeExWorkstations.Nodes.Clear();
                     this.treeNodeEx1.Nodes.Clear();
                     this.treeNodeEx4.Nodes.Clear();
-                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.AddToNodes(TranslateText(凃.Translate(Strings.SnmpDevices)));
                     this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
                     this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
-                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeName)));
                     this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
                     this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
-                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeComputer)));
                     this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_ClockGrey;
                     this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_ClockGrey;
                 }
@@ -527,13 +527,13 @@ namespace WorkTracerConsole
                     this.treeNodeExWorkstations.Nodes.Clear();
                     this.treeNodeEx1.Nodes.Clear();
                     this.treeNodeEx4.Nodes.Clear();
-                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.AddToNodes(TranslateText(凃.Translate(Strings.SnmpDevices)));
                     this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
-                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeName)));
                     this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
-                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeComputer)));
                     this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
                 }
@@ -542,13 +542,13 @@ namespace WorkTracerConsole
                     this.treeNodeExWorkstations.Nodes.Clear();
                     this.treeNodeEx1.Nodes.Clear();
                     this.treeNodeEx4.Nodes.Clear();
-                    this.treeNodeExWorkstations.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.SnmpDevices)));
+                    this.treeNodeExWorkstations.AddToNodes(TranslateText(凃.Translate(Strings.SnmpDevices)));
                     this.treeNodeExWorkstations.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeExWorkstations.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
-                    this.treeNodeEx1.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeName)));
+                    this.treeNodeEx1.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeName)));
                     this.treeNodeEx1.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeEx1.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
-                    this.treeNodeEx4.AddToNodes(getGroupTreeData(CyraTia.TranslateString.Trans(Strings.RegTypeComputer)));
+                    this.treeNodeEx4.AddToNodes(TranslateText(凃.Translate(Strings.RegTypeComputer)));
                     this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
                 }
@@ -566,10 +566,10 @@ namespace WorkTracerConsole
                             {
                                 formatWorkstationTree();
                                 formatSnmpDeviceTree();
-                                OnUsersDomainTreeRefresh();
+                                ReloadEmployees();
                             }
-                            Snmp_ConfigGroupTreeRefresh();
-                            Form_Console_OnWorkstationsTreeRefresh();
+                            RefreshReportTemplates();
+                            _RefreshTreeWorkstationScreenMode();
                             if (selectitem != null)
                                 this.treeView.SelectNodeByValue(selectitem);
                         }
@@ -584,11 +584,11 @@ namespace WorkTracerConsole
                     }
                     if (this.listView_WorkstationGroups.Visible)
                     {
-                        OnPageWorkstationListViewRefreshMe();
+                        RefreshWorkstationListView();
                     }
                     if (this.listView_EmployeeGroups.Visible)
                     {
-                        OnPageEmployeeListViewRefreshMe();
+                        RefreshEmployeeListView();
                     }
                     if (this.pageWorkstation.Visible)
                     {
@@ -643,7 +643,7 @@ namespace WorkTracerConsole
                         {
                             continue;
                         }
-                        doColor(node,workstation.WorkstationPowerState== WorkTracer.Data.WorkstationPowerStateEnum.On);
+                        SetTXOnlineStateImages(node,workstation.WorkstationPowerState== WorkTracer.Data.WorkstationPowerStateEnum.On);
                     }
                     if (node.Nodes.Count > 0)
                     {
@@ -750,7 +750,7 @@ namespace WorkTracerConsole
                     }
                     if (workstation != null && workstation.WorkstationPowerState != WorkTracer.Data.WorkstationPowerStateEnum.NA)
                     {//判断工作站状态
-                        doColor(treeNodeEx, workstation.WorkstationPowerState == WorkTracer.Data.WorkstationPowerStateEnum.On);
+                        SetTXOnlineStateImages(treeNodeEx, workstation.WorkstationPowerState == WorkTracer.Data.WorkstationPowerStateEnum.On);
                     }
                     num++;
                 }
@@ -772,7 +772,7 @@ namespace WorkTracerConsole
                 WorkTracerDataBaseTools.SnmpDevices.Clear();
             }
             rootSnmpDeviceGroup = SnmpDeviceGroup.CreateInstance(0);
-            RefreshTreeSnmpDeviceGroup(treeNodeEx1, rootSnmpDeviceGroup);
+            FillSnmpDeviceTree(treeNodeEx1, rootSnmpDeviceGroup);
         }
     }
 }

@@ -334,7 +334,7 @@ namespace WorkTracerConsole
 					this.contextMenu2.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 				}
 
-				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.ReportGroup)
+				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.Reports)
 				{
 					for (int i = 0; i <= this.contextMenuStorage.MenuItems.Count - 1; i++)
 					{
@@ -345,7 +345,7 @@ namespace WorkTracerConsole
 					this.contextMenuStorage.Show(this, this.PointToClient(System.Windows.Forms.Cursor.Position));
 				}
 
-				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.FindGroup)
+				if (this.treeView.SelectedNode != null && ((WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode).Type == (int)TreeNodeType.Finds)
 				{
 					for (int i = 0; i <= this.contextMenuSnmpDevice.MenuItems.Count - 1; i++)
 					{

@@ -115,7 +115,7 @@ namespace WorkTracerConsole {
 
             if (selected == treeNodeExWorkstations && menuItem13.Checked) {
                 AddAllWorkstations(treeNodeExWorkstations);
-                listView_WorkstationGroups.Text = GetListViewTitle(儻.凓.曓(""));
+                listView_WorkstationGroups.Text = TranslateText(儻.凓.曓(""));
                 listView_WorkstationGroups.Refresh();
                 return;
             }
@@ -258,11 +258,11 @@ namespace WorkTracerConsole {
             }
 
             try {
-                if (selected.FullPath != null && GetDisplayPath(selected.FullPath) != null && GetDisplayPath(selected.FullPath).Length > 0) {
-                    listView_WorkstationGroups.Text = GetListViewTitle(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + GetDisplayPath(selected.FullPath) + 儻.凓.曓("ᙿ");
+                if (selected.FullPath != null && TranslateWorkTracerTreeToLdapTree(selected.FullPath) != null && TranslateWorkTracerTreeToLdapTree(selected.FullPath).Length > 0) {
+                    listView_WorkstationGroups.Text = TranslateText(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + TranslateWorkTracerTreeToLdapTree(selected.FullPath) + 儻.凓.曓("ᙿ");
                 }
                 else {
-                    listView_WorkstationGroups.Text = GetListViewTitle(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + selected.Text + 儻.凓.曓("ᙿ");
+                    listView_WorkstationGroups.Text = TranslateText(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + selected.Text + 儻.凓.曓("ᙿ");
                 }
             }
             catch {
@@ -311,7 +311,7 @@ namespace WorkTracerConsole {
                 return;
             }
 
-            ClearSelectedObjects();
+            ClearEmployeeLists();
 
             switch ((TreeNodeType)item.Type) {
                 case TreeNodeType.EmployeeGroup:
@@ -326,7 +326,7 @@ namespace WorkTracerConsole {
                     menuItem15.Visible = true;
                     menuItem18.Visible = true;
                     menuItem17.Visible = true;
-                    SelectEmployeeGroup(item.Value as EmployeeGroup);
+                    SetEmployeeListsFromGroup(item.Value as EmployeeGroup);
                     contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                     break;
 
@@ -342,7 +342,7 @@ namespace WorkTracerConsole {
                     menuItem15.Visible = true;
                     menuItem18.Visible = true;
                     menuItem17.Visible = true;
-                    SelectEmployee(item.Value as Employee);
+                    SetEmployeeListsFromEmployee(item.Value as Employee);
                     contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                     break;
 
@@ -357,7 +357,7 @@ namespace WorkTracerConsole {
                     if (treeView.SelectedNode != null) {
                         for (int i = 0; i < treeView.SelectedNode.Nodes.Count; i++) {
                             if (treeView.SelectedNode.Nodes[i].Text == item.Text) {
-                                SelectDomainNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
+                                SetEmployeeListsFromNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
                                 contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                                 break;
                             }
@@ -378,7 +378,7 @@ namespace WorkTracerConsole {
                     if (treeView.SelectedNode != null) {
                         for (int i = 0; i < treeView.SelectedNode.Nodes.Count; i++) {
                             if (treeView.SelectedNode.Nodes[i].Text == item.Text) {
-                                SelectDomainNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
+                                SetEmployeeListsFromNode(treeView.SelectedNode.Nodes[i] as TreeNodeEx);
                                 contextMenuWorkstationInGroup.Show(this, this.PointToClient(Cursor.Position));
                                 break;
                             }
@@ -467,7 +467,7 @@ namespace WorkTracerConsole {
 
             if (selected == treeNodeEx4 && menuItem19.Checked) {
                 AddAllEmployees(treeNodeEx4);
-                listView_EmployeeGroups.Text = GetListViewTitle(儻.凓.曓(""));
+                listView_EmployeeGroups.Text = TranslateText(儻.凓.曓(""));
                 listView_EmployeeGroups.Refresh();
                 return;
             }
@@ -524,11 +524,11 @@ namespace WorkTracerConsole {
             }
 
             try {
-                if (selected.FullPath != null && GetDisplayPath(selected.FullPath) != null && GetDisplayPath(selected.FullPath).Length > 0) {
-                    listView_EmployeeGroups.Text = GetListViewTitle(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + GetDisplayPath(selected.FullPath) + 儻.凓.曓("ᙿ");
+                if (selected.FullPath != null && TranslateWorkTracerTreeToLdapTree(selected.FullPath) != null && TranslateWorkTracerTreeToLdapTree(selected.FullPath).Length > 0) {
+                    listView_EmployeeGroups.Text = TranslateText(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + TranslateWorkTracerTreeToLdapTree(selected.FullPath) + 儻.凓.曓("ᙿ");
                 }
                 else {
-                    listView_EmployeeGroups.Text = GetListViewTitle(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + selected.Text + 儻.凓.曓("ᙿ");
+                    listView_EmployeeGroups.Text = TranslateText(儻.凓.曓("")) + 儻.凓.曓("ᙽ\u1680") + selected.Text + 儻.凓.曓("ᙿ");
                 }
             }
             catch {

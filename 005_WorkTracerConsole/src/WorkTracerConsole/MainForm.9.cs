@@ -245,7 +245,7 @@ namespace WorkTracerConsole
         {
             string sCurFun = null;
             string path = ((sender as WorkTracer.Windows.Forms.MenuItem).Text);
-            while ((sCurFun = navigationHistory1.IterateFunction()) != null)
+            while ((sCurFun = navigationHistory1.IteratePath()) != null)
             {
 
                 if (sCurFun == path)
@@ -290,8 +290,8 @@ namespace WorkTracerConsole
                         string sUserDesc = "";
 
                         domain = sn.FullPath;
-                        domain = pChop(domain);
-                        domain0 = pChop(domain);
+                        domain = TranslateWorkTracerTreeToLdapTree(domain);
+                        domain0 = TranslateWorkTracerTreeToLdapTree(domain);
 
                         int a = 0;
                         if ((a = domain.IndexOf('\\')) > 0)
@@ -346,13 +346,13 @@ namespace WorkTracerConsole
                                 try { conf.Dispose(); } catch { }
                             }
                         }
-                        list_Refresh();
+                        ReRefreshTree();
                         return;
                     }
                 }
             }
-            PasteClipboard(null);
-            list_Refresh();
+            list_Paste(null, EventArgs.Empty);
+            ReRefreshTree();
         }
         #endregion
 
@@ -391,7 +391,7 @@ namespace WorkTracerConsole
                     {
                         eg.Parent = RootEmployeeGroup.ID;
                     }
-                    eg.Name = LocalizeText(StringTable.Get(""));
+                    eg.Name = 凃.Translate(StringTable.Get(""));
                     sn = tn.AddToNodes(eg.Name);
                     sn.Type = 5;
                     sn.Value = eg;
@@ -416,11 +416,11 @@ namespace WorkTracerConsole
                 {
                     eg.Parent = RootEmployeeGroup.ID;
                 }
-                eg.Name = LocalizeText(StringTable.Get(""));
+                eg.Name = 凃.Translate(StringTable.Get(""));
                 eg.Save();
 
                 listView_EmployeeGroups.Focus();
-                list_Refresh();
+                ReRefreshTree();
                 for (int i = 0; i < listView_EmployeeGroups.Items.Count; i++)
                 {
                     if (listView_EmployeeGroups.Items[i].Text == eg.Name)
@@ -431,8 +431,8 @@ namespace WorkTracerConsole
                     }
                 }
 
-                list_Refresh();
-                pages_Employee_Refresh();
+                ReRefreshTree();
+                RefreshEmployeeListView();
             }
         }
         #endregion
@@ -470,7 +470,7 @@ namespace WorkTracerConsole
                 obj = item.Value;
                 about_delete_select(name, type, obj);
             }
-            list_Refresh();
+            ReRefreshTree();
         }
         private void about_delete_select(string name, int type, object obj)
         {
@@ -481,7 +481,7 @@ namespace WorkTracerConsole
                 {
                     return;
                 }
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -505,7 +505,7 @@ namespace WorkTracerConsole
                 string adressOU = eg.ADOUName;
                 string adressDentry = eg.ADDentryName;
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -529,13 +529,13 @@ namespace WorkTracerConsole
                     return;
                 }
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
                 eg.Delete();
 
-                list_Refresh();
+                ReRefreshTree();
                 return;
             }
             if (type == 6)
@@ -546,7 +546,7 @@ namespace WorkTracerConsole
                     return;
                 }
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -587,7 +587,7 @@ namespace WorkTracerConsole
             {
                 menuItem13.Checked = false;
             }
-            pages_List_Itemdrag();
+            RefreshWorkstationListView();
         }
         #endregion
 
@@ -607,26 +607,26 @@ namespace WorkTracerConsole
             CyraTia.DataBase.WorkstationGroup g = RootWorkstationGroup;
             if (g == null)
             {
-                g = CyraTia.DataBase.WorkstationGroup.FetchByName(LocalizeText(StringTable.Get("")), 0);
+                g = CyraTia.DataBase.WorkstationGroup.FetchByName(凃.Translate(StringTable.Get("")), 0);
             }
             if (g == null)
             {
                 g = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                g.Name = LocalizeText(StringTable.Get(""));
+                g.Name = 凃.Translate(StringTable.Get(""));
                 g.Parent = 0;
             }
             wk.IsEmpty = false;
             g.Workstations.Add(wk);
             g.Save();
-            list_Refresh();
+            ReRefreshTree();
         }
         #endregion
 
         #region 粘贴
         private void paste(object sender, EventArgs e)
         {
-            PasteNodes(null);
-            list_Refresh();
+            list_Paste(null, EventArgs.Empty);
+            ReRefreshTree();
         }
         #endregion
 
@@ -669,7 +669,7 @@ namespace WorkTracerConsole
                     {
                         wg.Parent = RootWorkstationGroup.ID;
                     }
-                    wg.Name = LocalizeText(StringTable.Get(""));
+                    wg.Name = 凃.Translate(StringTable.Get(""));
                     sn = tn.AddToNodes(wg.Name);
                     sn.Type = 4;
                     sn.Value = wg;
@@ -694,13 +694,13 @@ namespace WorkTracerConsole
                 {
                     wg.Parent = RootWorkstationGroup.ID;
                 }
-                wg.Name = LocalizeText(StringTable.Get(""));
+                wg.Name = 凃.Translate(StringTable.Get(""));
                 wg.Save();
 
-                list_Refresh();
+                ReRefreshTree();
                 //设置焦点才可以输入编辑原始数据
                 listView_WorkstationGroups.Focus();
-                pages_List_Itemdrag();
+                RefreshWorkstationListView();
                 for (int i = 0; i < listView_WorkstationGroups.Items.Count; i++)
                 {
                     if (listView_WorkstationGroups.Items[i].Text == wg.Name)
@@ -710,7 +710,7 @@ namespace WorkTracerConsole
                         listView_WorkstationGroups.BeginItemEdit(listView_WorkstationGroups.Items[i], i, 0);
                     }
                 }
-                list_Refresh();
+                ReRefreshTree();
             }
 
         }
@@ -744,8 +744,8 @@ namespace WorkTracerConsole
                 return;
             }
             WorkTracer.Windows.Forms.ListView.Item item = listView_EmployeeGroups.Items[listView_EmployeeGroups.Selection.ItemIndex];
-            about_delete_employee(item.Text, item.Type, item.Value);
-            list_Refresh();
+            about_delete_select(item.Text, item.Type, item.Value);
+            ReRefreshTree();
         }
         #endregion
     }

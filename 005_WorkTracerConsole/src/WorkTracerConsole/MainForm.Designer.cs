@@ -241,48 +241,48 @@ namespace WorkTracerConsole
             treeView.ItemHeight = 18;
             treeView.Nodes.Clear();
 
-            treeNodeExWorkstations = new TreeNodeEx(Title("WORKSTATIONS"), 2);
+            treeNodeExWorkstations = new TreeNodeEx(AssemblyResources.GetTitle("WORKSTATIONS"), 2);
             {
-                treeNodeExWorkstations.AddToNodes(Title("DOMAIN2"));
+                treeNodeExWorkstations.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeExWorkstations.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeExWorkstations.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
-            treeNodeEx4 = new TreeNodeEx(Title("EMPLOYEES"), 16);
+            treeNodeEx4 = new TreeNodeEx(AssemblyResources.GetTitle("EMPLOYEES"), 16);
             {
-                treeNodeEx4.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx4.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx4.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeEx4.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 			
-            treeNodeEx1 = new TreeNodeEx(Title("SNMP_DEVICES"), 3);
+            treeNodeEx1 = new TreeNodeEx(AssemblyResources.GetTitle("SNMP_DEVICES"), 3);
             {
-                treeNodeEx1.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx1.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx1.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeEx1.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
 
-            treeNodeEx7 = new TreeNodeEx(Title("PLUGINS"), 19);
+            treeNodeEx7 = new TreeNodeEx(AssemblyResources.GetTitle("PLUGINS"), 19);
 			
-            treeNodeEx11 = new TreeNodeEx(Title("LOGGER"), 21);
+            treeNodeEx11 = new TreeNodeEx(AssemblyResources.GetTitle("LOGGER"), 21);
 			
-            treeNodeEx9 = new TreeNodeEx(Title("SEARCHING"), 22);
+            treeNodeEx9 = new TreeNodeEx(AssemblyResources.GetTitle("SEARCHING"), 22);
 			
-            treeNodeEx10 = new TreeNodeEx(Title("TASKS"), 24);
+            treeNodeEx10 = new TreeNodeEx(AssemblyResources.GetTitle("TASKS"), 24);
 			
-            treeNodeEx8 = new TreeNodeEx(Title("REPORTS"), 26);
+            treeNodeEx8 = new TreeNodeEx(AssemblyResources.GetTitle("REPORTS"), 26);
 			
-            treeNodeEx5 = new TreeNodeEx(Title("ACTIVEDIRECTORY"), 8);
+            treeNodeEx5 = new TreeNodeEx(AssemblyResources.GetTitle("ACTIVEDIRECTORY"), 8);
             {
-                treeNodeEx5.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx5.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx5.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeEx5.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 			
-            treeNodeEx6 = new TreeNodeEx(Title("ACCESSPOINTS"), 9);
+            treeNodeEx6 = new TreeNodeEx(AssemblyResources.GetTitle("ACCESSPOINTS"), 9);
             {
-                treeNodeEx6.AddToNodes(Title("DOMAIN2"));
+                treeNodeEx6.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx6.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeEx6.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
@@ -338,13 +338,13 @@ namespace WorkTracerConsole
 			toolBar1.Images.Add(AssemblyResources.GetBitmap("REFRESH.BMP"));
 #endregion
 
-			toolBarButton2.Text = Title(toolBarButton2.Text);
-			toolBarButton8.Text = Title(toolBarButton8.Text);
-			toolBarButton6.Text = Title(toolBarButton6.Text);
-            toolBarButton9.Text = Title(toolBarButton9.Text);
-			toolBarButton_Reports.Text = Title(toolBarButton_Reports.Text);
-			toolBarButton_Actions.Text = Title(toolBarButton_Actions.Text);
-			toolBarButton1.Text = Title(toolBarButton1.Text);
+			toolBarButton2.Text = AssemblyResources.GetTitle(toolBarButton2.Text);
+			toolBarButton8.Text = AssemblyResources.GetTitle(toolBarButton8.Text);
+			toolBarButton6.Text = AssemblyResources.GetTitle(toolBarButton6.Text);
+            toolBarButton9.Text = AssemblyResources.GetTitle(toolBarButton9.Text);
+			toolBarButton_Reports.Text = AssemblyResources.GetTitle(toolBarButton_Reports.Text);
+			toolBarButton_Actions.Text = AssemblyResources.GetTitle(toolBarButton_Actions.Text);
+			toolBarButton1.Text = AssemblyResources.GetTitle(toolBarButton1.Text);
 
 #region ListView workstations initialization
 			listView_WorkstationGroups				  = new ListView(); //page remember workstations groups
@@ -359,8 +359,8 @@ namespace WorkTracerConsole
             listView_WorkstationGroups.EnableMultiSelect = true;
 			
 
-			listView_WorkstationGroups.Columns.Add(Title("NAME"), 220); //) Добавление заголовков
-			listView_WorkstationGroups.Columns.Add(Title("COMMENT_NO"), 300); 
+			listView_WorkstationGroups.Columns.Add(AssemblyResources.GetTitle("NAME"), 220); //) Добавление заголовков
+			listView_WorkstationGroups.Columns.Add(AssemblyResources.GetTitle("COMMENT_NO"), 300); 
 
 			listView_WorkstationGroups.Columns[0].Image = null;
 			listView_WorkstationGroups.Columns[1].Image = AssemblyResources.GetBitmap("COMMENT.BMP");
@@ -395,15 +395,15 @@ namespace WorkTracerConsole
 			listView_EmployeeGroups = new WorkTracer.Windows.Forms.ListView(); //page remember employees groups
 			listView_EmployeeGroups.BorderStyle    = BorderStyle.None;
 			listView_EmployeeGroups.ColumnHeight   = 22;
-			listView_EmployeeGroups.Text           = Title("EmployeeGroups");
+			listView_EmployeeGroups.Text           = AssemblyResources.GetTitle("EmployeeGroups");
 			listView_EmployeeGroups.CommentHeight  = 22;  
 			listView_EmployeeGroups.Dock           = DockStyle.Fill;
 			listView_EmployeeGroups.ItemHeight     = 20;
 			listView_EmployeeGroups.Size           = new Size(512, 408);
 			listView_EmployeeGroups.Theme          = ControlThemes.VSNet;
 			
-			listView_EmployeeGroups.Columns.Add(Title("NAME"),      300); 
-			listView_EmployeeGroups.Columns.Add(Title("COMMENT_NO"),370);
+			listView_EmployeeGroups.Columns.Add(AssemblyResources.GetTitle("NAME"),      300); 
+			listView_EmployeeGroups.Columns.Add(AssemblyResources.GetTitle("COMMENT_NO"),370);
 			
 			listView_EmployeeGroups.Columns[0].Image = null;
 			listView_EmployeeGroups.Columns[1].Image = AssemblyResources.GetBitmap("COMMENT.BMP");
@@ -470,8 +470,8 @@ namespace WorkTracerConsole
 			listView_EmployeeGroups.Visible = false;	pagePlugin.Controls.Add(listView_EmployeeGroups);
 			pageEmployee.Visible = false;               pagePlugin.Controls.Add(pageEmployee);
 
-			fillWorkstations();
-			fillEmployees();
+			formatWorkstationTree();
+			ReloadEmployees();
 			
             AssemblyResources.GetTitle(statusBar1);
 			

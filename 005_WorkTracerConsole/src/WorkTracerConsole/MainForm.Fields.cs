@@ -122,7 +122,7 @@ namespace WorkTracerConsole
         private int                                        戗;          // saved splitter position
         private float                                      戛;          // progress offset
         private float                                      戜;          // progress step
-        private bool                                       公, 懅, 懆;
+        private bool                                       公, 懅, 懆, 戙;
         private static bool                                戞;          // language loaded
         private string                                     戥;          // time format of the status messages
         private string                                     戦;          // last status message
@@ -140,6 +140,386 @@ namespace WorkTracerConsole
         private RegistryKey                                regEmail;
         #endregion
 
+        #region Window layout
+        /// <summary>
+        /// Create the controls that InitializeComponent fills and the code uses, and lay out the window:
+        /// menu bar and toolbars on top, the tree on the left, the pages beside it, the status bar below.
+        /// </summary>
+        private void InitializeControls()
+        {
+            treeView        = new WorkTracer.Windows.Forms.TreeView();
+            toolBar1        = new WorkTracer.Windows.Forms.ToolBar();
+            splitter1       = new WorkTracer.Windows.Forms.Splitter();
+            statusBar1      = new StatusBar();
+            progressBar1    = new ProgressBar();
+            cmbBoxPageName  = new WorkTracer.Windows.Forms.ComboBox();
+            notifyIcon      = new WorkTracer.Windows.Forms.NotifyIconEx();
+            menuStrip1      = new MenuStrip();
+
+            toolBarButton1 = new System.Windows.Forms.ToolBarButton();
+            toolBarButton2 = new System.Windows.Forms.ToolBarButton();
+            toolBarButton3 = new System.Windows.Forms.ToolBarButton();
+            toolBarButton6 = new System.Windows.Forms.ToolBarButton();
+            toolBarButton8 = new System.Windows.Forms.ToolBarButton();
+            toolBarButton9 = new System.Windows.Forms.ToolBarButton();
+            toolBarButtonWorkstations = new System.Windows.Forms.ToolBarButton();
+            contextMenu2 = new WorkTracer.Windows.Forms.ContextMenu();
+            contextMenuWorkstationInGroup = new WorkTracer.Windows.Forms.ContextMenu();
+            contextMenuSnmpDeviceInGroup = new WorkTracer.Windows.Forms.ContextMenu();
+            contextMenuEmployeeInGroup = new WorkTracer.Windows.Forms.ContextMenu();
+            contextMenuStorage = new WorkTracer.Windows.Forms.ContextMenu();
+            contextMenuSnmpDevice = new WorkTracer.Windows.Forms.ContextMenu();
+            menuItem3 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem6 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem7 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem8 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem9 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem40 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem12 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem27 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem28 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem13 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem14 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem16 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem20 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem21 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem10 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem11 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemResolveName = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemCamStart = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemCamStop = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem15 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem19 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem18 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem17 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem1 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem2 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemMSWord = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemMSExcel = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem37 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem5 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItemStorageProperties = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem36 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem22 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem23 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem47 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem24 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem26 = new WorkTracer.Windows.Forms.MenuItem();
+            menuItem46 = new WorkTracer.Windows.Forms.MenuItem();
+            contextMenuStripEmployeeDir = new ContextMenuStrip();
+            toolStripMenuItem1 = new ToolStripMenuItem();
+            toolStripMenuItem2 = new ToolStripMenuItem();
+            toolStripMenuItem30 = new ToolStripMenuItem();
+            toolStripMenuItem29 = new ToolStripMenuItem();
+            toolStripMenuItem31 = new ToolStripMenuItem();
+            toolStripMenuItem5 = new ToolStripMenuItem();
+            toolStripMenuItem4 = new ToolStripMenuItem();
+            toolStripMenuItem12 = new ToolStripMenuItem();
+            toolStripMenuItem13 = new ToolStripMenuItem();
+            toolStripMenuItem17 = new ToolStripMenuItem();
+            toolStripMenuItem18 = new ToolStripMenuItem();
+            toolStripMenuItem6 = new ToolStripMenuItem();
+            категорииToolStripMenuItem = new ToolStripMenuItem();
+            показатьПоНастроенномуФильтруToolStripMenuItem = new ToolStripMenuItem();
+            всеToolStripMenuItem = new ToolStripMenuItem();
+            несконфигурированныеToolStripMenuItem = new ToolStripMenuItem();
+            необслуживаемыеrToolStripMenuItem = new ToolStripMenuItem();
+            обслуживаемыеToolStripMenuItem = new ToolStripMenuItem();
+            toolStripSeparator1 = new ToolStripSeparator();
+            toolStripSeparator17 = new ToolStripSeparator();
+            toolStripSeparator16 = new ToolStripSeparator();
+            toolStripSeparator18 = new ToolStripSeparator();
+            toolStripSeparator2 = new ToolStripSeparator();
+            toolStripSeparator3 = new ToolStripSeparator();
+
+            contextMenu2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem3, menuItem6, menuItem7, menuItem8, menuItem9, menuItem40, menuItem12, menuItem27, menuItem28, menuItem13, menuItem14, menuItem16, menuItem20, menuItem21 });
+            contextMenuWorkstationInGroup.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem10, menuItem11, menuItemResolveName, menuItemCamStart, menuItemCamStop, menuItem15, menuItem19, menuItem18, menuItem17, menuItem1, menuItem2 });
+            contextMenuStorage.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemMSWord, menuItemMSExcel, menuItem37, menuItem5, menuItemStorageProperties, menuItem36 });
+            contextMenuSnmpDevice.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem22, menuItem23, menuItem47, menuItem24, menuItem26, menuItem46 });
+            contextMenuStripEmployeeDir.Items.AddRange(new ToolStripItem[] { toolStripMenuItem1, toolStripMenuItem2, toolStripSeparator1, toolStripMenuItem30, toolStripMenuItem29, toolStripSeparator16, toolStripSeparator17, toolStripMenuItem31, toolStripMenuItem5, toolStripMenuItem4, toolStripSeparator18 });
+
+            // Menus that the designer fills
+            menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,
+                menuItemFile_Expand, menuItemFile_Collapse, menuItemTools_ADAction, menuItemFile_Preferences, menuItemFile_IconBrowser,
+                menuItemFile_AssemblyBrowser });
+            astpCommonMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemTools_AdConnectToDomain,
+                menuItemTools_AdConnectToOrganizationalUnit, menuItemUserAction, menuItemTools_AdConnectClear,
+                menuItemTools_AdConnectAgentClear, menuItemTools_SendReport, menuItemTools_SendNetMessage });
+            menuSnmpDevice.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuSnmpDeviceFile, menuItemSnmpDeviceOpenIni,
+                menuItemSnmpDeviceSaveIni, menuItemSnmpDeviceSaveIniAs, menuItemSnmpDeviceIniToXml });
+            menuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemView_Marks, menuItemView_Markers, menuItemView_Log,
+                menuItemView_Group, menuItemView_NTGroup, menuItem_ShowHideGroupPanel });
+            menuItem_ShowHideGroupPanel.Checked = true;
+            menuItem_ShowHideGroupPanel.Click  += new EventHandler(menuItem_ShowHideGroupPanel_Click);
+
+            // Menu bar: tree filter categories and the view options
+            категорииToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { показатьПоНастроенномуФильтруToolStripMenuItem, toolStripSeparator2, всеToolStripMenuItem,
+                toolStripSeparator3, несконфигурированныеToolStripMenuItem, необслуживаемыеrToolStripMenuItem, обслуживаемыеToolStripMenuItem });
+            toolStripMenuItem6.DropDownItems.AddRange(new ToolStripItem[] { toolStripMenuItem13, toolStripMenuItem17, toolStripMenuItem18,
+                toolStripMenuItem12 });
+            toolStripMenuItem6.DropDownOpening += new EventHandler(视菜单子_预览_Click);
+            toolStripMenuItem13.Checked         = true;
+            toolStripMenuItem13.Click          += new EventHandler(menuItem_ShowTree_Click);
+            toolStripMenuItem17.Click          += new EventHandler(选设预览工作站);
+            toolStripMenuItem18.Click          += new EventHandler(选设预览人员);
+            menuStrip1.Items.AddRange(new ToolStripItem[] { категорииToolStripMenuItem, toolStripMenuItem6 });
+            toolStrip.Items.AddRange(new ToolStripItem[] { toolBarButton_Language, toolBarButton_ADApplication });
+
+            // Toolbar: back, forward, the tree roots, the menus, refresh, about
+            toolBarButton2.Style = toolBarButton3.Style = toolBarButton6.Style = toolBarButton8.Style
+                = toolBarButton9.Style = toolBarButton_Reports.Style = toolBarButton_Actions.Style = ToolBarButtonStyle.DropDownButton;
+            toolBarButton2.DropDownMenu        = contextMenuSnmpDeviceInGroup;
+            toolBarButton3.DropDownMenu        = contextMenuEmployeeInGroup;
+            toolBarButton6.DropDownMenu        = contextMenu2;
+            toolBarButton8.DropDownMenu        = contextMenuWorkstationInGroup;
+            toolBarButton9.DropDownMenu        = menuView;
+            toolBarButton_Reports.DropDownMenu = menuPlugine;
+            toolBarButton_Actions.DropDownMenu = menuTools;
+            toolBarButton2.ImageIndex = 0; toolBarButton8.ImageIndex = 1; toolBarButton6.ImageIndex = 2; toolBarButton9.ImageIndex = 3;
+            toolBarButton_Reports.ImageIndex = 4; toolBarButton_Actions.ImageIndex = 5; toolBarButton1.ImageIndex = 6;
+            toolBar1.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] { toolBarButton2, toolBarButton3, toolBarButton8, toolBarButton6,
+                toolBarButton9, toolBarButton_Reports, toolBarButton_Actions, toolBarButton1, toolBarButtonWorkstations });
+            toolBar1.DropDownArrows = true;
+            toolBar1.ButtonClick    += new ToolBarButtonClickEventHandler(OnToolBarButtonClick);
+            toolBar1.ButtonDropDown += new ToolBarButtonClickEventHandler(OnToolBarButtonDropDown);
+
+            // Tree
+            treeView.Dock              = DockStyle.Left;
+            treeView.Width             = 260;
+            treeView.LabelEdit         = true;
+            treeView.EnableMultiSelect = true;
+            treeView.HideSelection     = false;
+            treeView.MouseUp          += new MouseEventHandler(treeView_MouseUp);
+            treeView.BeforeLabelEdit  += new NodeLabelEditEventHandler(treeView_BeforeLabelEdit);
+            treeView.AfterLabelEdit   += new NodeLabelEditEventHandler(TreeView1_AfterLabelEdit);
+            treeView.BeforeSelect     += new TreeViewCancelEventHandler(TreeView1_BeforeSelect);
+            treeView.AfterSelect      += new TreeViewEventHandler(TreeView1_AfterSelect);
+            treeView.BeforeExpand     += new TreeViewCancelEventHandler(TreeView1_BeforeExpand);
+            treeView.NodesDelete      += new WorkTracer.Windows.Forms.TreeView.NodesDeleteHandler(TreeView1_DeleteNodes);
+            treeView.NodeMoveBegin    += new WorkTracer.Windows.Forms.TreeView.NodeMoveBeginHandler(TreeView1_CanMoveNode);
+            treeView.NodeMoveTest     += new WorkTracer.Windows.Forms.TreeView.NodeMoveTestHandler(DragDrop_Check);
+            treeView.NodeMoveEnd      += new WorkTracer.Windows.Forms.TreeView.NodeMoveEndHandler(DragDrop_Drop);
+            splitter1.Dock             = DockStyle.Left;
+            splitter1.SplitterMoved   += new SplitterEventHandler(splitter_SplitterMoved);
+            pagePlugin.Dock            = DockStyle.Fill;
+
+            // Status line: messages, progress, status bar
+            cmbBoxPageName.Dock          = DockStyle.Bottom;
+            cmbBoxPageName.DropDownStyle = ComboBoxStyle.DropDownList;
+            progressBar1.Dock            = DockStyle.Bottom;
+            progressBar1.Height          = 8;
+            progressBar1.Visible         = false;
+
+            ClientSize = new Size(900, 600);
+            Controls.AddRange(new Control[] { pagePlugin, splitter1, treeView, cmbBoxPageName, progressBar1, statusBar1, toolBar1, toolStrip, menuStrip1 });
+            MainMenuStrip = menuStrip1;
+        }
+        #endregion
+
+        #region Jobs handed to other threads
+        /// <summary>
+        /// Checks in the background whether a host answers and shows it on its node
+        /// </summary>
+        private class HostCheckJob
+        {
+            public string     host_name;
+            public TreeNodeEx node;
+            public MainForm   Owner;
+
+            public void Run(object state)
+            {
+                Owner.SetTXOnlineStateImages(host_name, node);
+            }
+        }
+
+        /// <summary>
+        /// Shows the online state of a node on the window's thread
+        /// </summary>
+        private class NodeStatusJob
+        {
+            public TreeNodeEx node;
+            public bool       is_online;
+            public MainForm   Owner;
+
+            public void Run()
+            {
+                Owner.SetTXOnlineStateImages(node, is_online);
+            }
+        }
+
+        /// <summary>
+        /// Sets the progress bar on the window's thread
+        /// </summary>
+        private class ProgressReporter
+        {
+            public float    progress;
+            public MainForm Owner;
+
+            public void 捇()
+            {
+                Owner._AddProgressA(progress);
+            }
+        }
+
+        /// <summary>
+        /// Shows a status message on the window's thread
+        /// </summary>
+        private class MessageBoxInvoker
+        {
+            public string   message;
+            public string   caption;
+            public MainForm Owner;
+
+            public void Show()
+            {
+                Owner.ShowMessage(message, caption);
+            }
+        }
+
+        /// <summary>
+        /// Loads the computers of a domain node in the background
+        /// </summary>
+        private class DomainLoadState
+        {
+            public TreeNodeEx domainNode;
+            public MainForm   Owner;
+            public string     name;
+
+            public void Load(object state)
+            {
+                Owner.ConnectToDomain(domainNode);
+            }
+        }
+        #endregion
+
+        #region Helpers the code calls
+        /// <summary>
+        /// Path of a tree node without its first element (the root node):
+        /// "root\domain\OU" gives "domain\OU"
+        /// </summary>
+        private string TranslateWorkTracerTreeToLdapTree(string path)
+        {
+            if (path == null)
+                return null;
+            int index = path.IndexOf(treeView.PathSeparator);
+            return index < 0 ? path : path.Substring(index + treeView.PathSeparator.Length);
+        }
+
+        private string StripQuotes(string text)
+        {
+            return text == null ? null : text.Replace("\"", "");
+        }
+
+        private void ReloadListViews()
+        {
+            RefreshWorkstationListView();
+            RefreshEmployeeListView();
+        }
+
+        private void ShowHideGroupMenuPanel()
+        {
+            if (menuItem_ShowHideGroupPanel.Checked)
+            {
+                splitter1.SplitPosition = 戗;
+                return;
+            }
+            戗 = splitter1.SplitPosition;
+            splitter1.SplitPosition = 0;
+        }
+
+        private void ExecuteSelected()
+        {
+            WorkTracer.Windows.Forms.ListView list = listView_EmployeeGroups.Visible ? listView_EmployeeGroups : listView_WorkstationGroups;
+            if (list.Selection.Item == null)
+                return;
+            int index = list.Selection.ItemIndex;
+            if (list == listView_EmployeeGroups)
+                listView_EmployeeGroups_MouseDoubleClick(list.Items[index], index, list.Selection.ColumnIndex, Rectangle.Empty);
+            else
+                listView_WorkstationGroups_MouseDoubleClick(list.Items[index], index, list.Selection.ColumnIndex, Rectangle.Empty);
+        }
+
+        /// <summary>
+        /// Open the chosen help template
+        /// </summary>
+        private void 设附帮助(string name)
+        {
+            if (name != null && System.IO.File.Exists(name))
+                System.Diagnostics.Process.Start(name);
+        }
+
+        private void DeleteDataHistoryFromDatabases()
+        {
+            foreach (Type type in new Type[] { typeof(WorkstationValue), typeof(SnmpDeviceValue), typeof(EmployeeValue) })
+            {
+                BaseObjectList list = new Query(type).Run();
+                for (int i = 0; list != null && i < list.Count; i++)
+                    ((BaseObject)list[i]).Delete();
+            }
+        }
+
+        private void RefreshActiveDirectories(ArrayList domains)
+        {
+            WaitCallWorkstationIPs = (string[])domains.ToArray(typeof(string));
+            BeginInvoke(new RefreshActiveDirectoryesHandle(RefreshActiveDirectoryes));
+        }
+        #endregion
+
+        #region Workers
+        private void UpdateSnmpDevicesWorker(object ws_list)
+        {
+            UpdateSnmpDevices((ArrayList)ws_list);
+        }
+
+        private void UpdateFinished()
+        {
+            AsyncCallsCache.Remove(GetType().ToString(), StringDecoder.Decode(""));
+            ReRefreshTree();
+        }
+
+        private void RefreshDomainTreeThread(object state)
+        {
+            RefreshDomainTreeList();
+        }
+        #endregion
+
+        #region Handlers
+        /// <summary>
+        /// A plugin of the plugins menu: select its page in the tree
+        /// </summary>
+        private void OnNodeMenuClick(object sender, EventArgs e)
+        {
+            string text = ((System.Windows.Forms.MenuItem)sender).Text;
+            foreach (TreeNode node in treeNodeEx7.Nodes)
+            {
+                if (node.Text == text)
+                {
+                    treeView.SelectedNode = node;
+                    return;
+                }
+            }
+        }
+
+        private void OnGetLogMessages(int code, string name, string type, string message, string extra)
+        {
+            ShowMessageInvoke(message, name);
+        }
+
+        /// <summary>
+        /// A language of the language menu: kept for the next start
+        /// </summary>
+        private void MenuCultureEvents_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)sender;
+            foreach (ToolStripItem other in toolBarButton_Language.DropDownItems)
+            {
+                if (other is ToolStripMenuItem)
+                    ((ToolStripMenuItem)other).Checked = other == item;
+            }
+            _SaveLanguage(item.Tag as string);
+        }
+        #endregion
+
         /// <summary>
         /// Query for the ActiveDirectory domains in the background
         /// </summary>
@@ -150,4 +530,34 @@ namespace WorkTracerConsole
         /// </summary>
         public delegate bool RefreshActiveDirectoryesDelegate(TreeNodeEx domainNode);
     }
+
+    /// <summary>
+    /// Text ids of the status and error messages; each is translated under its own name
+    /// </summary>
+    internal enum LangTextID
+    {
+        ERROR_COMMON_, ERROR_Domain_NotLogin_, Filter_Date, Filter_File, Filter_HW, INFORMATION_, INFO_TrayDev_Name,
+        STATUS_DataExport, STATUS_EnterName, STATUS_Event, STATUS_Refreshing, STATUS_WorkstatoinUpdateInformation
+    }
+
+    /// <summary>
+    /// The numbered hidden strings of the form: the number is handed back as it is (nothing is decoded)
+    /// </summary>
+    internal static class HiddenStringNumbers
+    {
+        public static string ASCIIString(this byte number)
+        {
+            return number.ToString();
+        }
+
+        public static string ToASCIIString(this byte number)
+        {
+            return number.ToString();
+        }
+    }
+}
+
+namespace Torbetra.Windows.Forms
+{
+    public delegate void VoidDelegate();
 }

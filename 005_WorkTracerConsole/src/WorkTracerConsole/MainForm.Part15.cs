@@ -147,12 +147,12 @@ namespace WorkTracerConsole
                     if (截 == null)
                     {
                         截 = source + "->" + message;
-                        notifyIcon.ShowMessage(source + "->" + LanguageText.Get(type), message, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(source + "->" + 凃.Translate(type), message, BalloonToolTipType.Info);
                     }
                     else
                     {
                         截 += "\n" + source + "->" + message;
-                        notifyIcon.ShowMessage(Win32.GetLangID(LangTextID.STATUS_Event), 截, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(凃.Translate(LangTextID.STATUS_Event.ToString()), 截, BalloonToolTipType.Info);
                     }
 
                     戨++;
@@ -185,11 +185,11 @@ namespace WorkTracerConsole
 
                         MyMessage.From = (string)regEmail.GetValue("From");
                         MyMessage.To = (string)regEmail.GetValue("To");
-                        MyMessage.Subject = Win32.GetLangID(LangTextID.STATUS_Event) + "->" + source +
-                            "->" + LanguageText.Get(type);
-                        MyMessage.Body = "Компьютер: \"" + source + "->" + LanguageText.Get(type)
+                        MyMessage.Subject = 凃.Translate(LangTextID.STATUS_Event.ToString()) + "->" + source +
+                            "->" + 凃.Translate(type);
+                        MyMessage.Body = "Компьютер: \"" + source + "->" + 凃.Translate(type)
                             + "\"\n" + "Event: \"" + message + "\"\n" +
-                            Win32.GetLangID(LangTextID.STATUS_Event) + ": " + Win32.GetLangID(LangTextID.INFO_TrayDev_Name) + "\n" +
+                            凃.Translate(LangTextID.STATUS_Event.ToString()) + ": " + 凃.Translate(LangTextID.INFO_TrayDev_Name.ToString()) + "\n" +
                             "netmonitor.example - сеть организаций России";
                         SmtpMail.Send(MyMessage);
                     }
@@ -247,7 +247,7 @@ namespace WorkTracerConsole
                         if (mangedObjectEx != null)
                         {
                             if (ws.Update(mangedObjectEx, null, null, null))
-                                WorkTracer.MessagesStream.Message(Win32.GetLangID(LangTextID.INFORMATION_), Win32.GetLangID(LangTextID.STATUS_WorkstatoinUpdateInformation) + " : " + ws.DnsName);
+                                WorkTracer.MessagesStream.Message(凃.Translate(LangTextID.INFORMATION_.ToString()), 凃.Translate(LangTextID.STATUS_WorkstatoinUpdateInformation.ToString()) + " : " + ws.DnsName);
                             Thread.Sleep(2000);
                         }
                     }
@@ -303,7 +303,7 @@ namespace WorkTracerConsole
                             if ((Win32.GetTickCount() - lastTick) > 2000)
                             {
                                 isWorkstationChanged = false;
-                                RefreshTreeState();
+                                _RefreshTreeWorkstationScreenMode();
                                 lastTick = Win32.GetTickCount();
                             }
                         }
@@ -311,7 +311,7 @@ namespace WorkTracerConsole
 
                     if (isWorkstationChanged)
                     {
-                        RefreshTreeState();
+                        _RefreshTreeWorkstationScreenMode();
                         lastTick = Win32.GetTickCount();
                     }
 
@@ -405,36 +405,36 @@ namespace WorkTracerConsole
 
         private string TranslateText(string s)
         {
-            return LanguageText.Get(s);
+            return 凃.Translate(s);
         }
 
         private void menuExportPC_Click(object sender, EventArgs e)
         {
             SaveFileDialog svd = new SaveFileDialog();
-            svd.Title = Win32.GetLangID(LangTextID.STATUS_EnterName);
-            svd.FileName = System.DateTime.Now.ToString(Win32.GetLangID(LangTextID.Filter_Date)) + Win32.GetLangID(LangTextID.Filter_HW);
-            svd.Filter = Win32.GetLangID(LangTextID.Filter_File);
+            svd.Title = 凃.Translate(LangTextID.STATUS_EnterName.ToString());
+            svd.FileName = System.DateTime.Now.ToString(凃.Translate(LangTextID.Filter_Date.ToString())) + 凃.Translate(LangTextID.Filter_HW.ToString());
+            svd.Filter = 凃.Translate(LangTextID.Filter_File.ToString());
             svd.FilterIndex = 0;
             if (svd.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            statusBar1.Text = Win32.GetLangID(LangTextID.STATUS_DataExport);
+            statusBar1.Text = 凃.Translate(LangTextID.STATUS_DataExport.ToString());
             if (CallbackDelegate == null)
-                CallbackDelegate = new System.Threading.WaitCallback(WriteWMIToFile);
+                CallbackDelegate = new System.Threading.WaitCallback(UploadDataHistoryToDatabasesThread);
             System.Threading.ThreadPool.UnsafeQueueUserWorkItem(CallbackDelegate, svd.FileName);
         }
 
         private void menuImportPC_Click(object sender, EventArgs e)
         {
             OpenFileDialog opd = new OpenFileDialog();
-            opd.Title = Win32.GetLangID(LangTextID.STATUS_EnterName);
-            opd.FileName = Win32.GetLangID(LangTextID.Filter_HW);
-            opd.Filter = Win32.GetLangID(LangTextID.Filter_File);
+            opd.Title = 凃.Translate(LangTextID.STATUS_EnterName.ToString());
+            opd.FileName = 凃.Translate(LangTextID.Filter_HW.ToString());
+            opd.Filter = 凃.Translate(LangTextID.Filter_File.ToString());
             opd.FilterIndex = 0;
             if (opd.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(ReadWMIFromFile), opd.FileName);
+            System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(DownloadDataHistoryFromDatabasesThread), opd.FileName);
         }
 
         private void RefreshDomainTree()
@@ -450,7 +450,7 @@ namespace WorkTracerConsole
             while ((!this.Created) || (!treeView.Created))
                 Thread.Sleep(10);
 
-            FillDomainTree();
+            CreateMicrosoftWindowsNetworkTree();
         }
 
         public void RefreshExpandDomainTree(TreeNodeEx node_root, TreeNodeEx node_add)
@@ -500,7 +500,7 @@ namespace WorkTracerConsole
             state.Owner = this;
             state.name = state.domainNode.Text;
 
-            if (!AsyncCallsCache.Check("WorkTracerConsole.RefreshExpandDomainTree:", state.name))
+            if (AsyncCallsCache.Check("WorkTracerConsole.RefreshExpandDomainTree:", state.name))
                 return;
 
             if (!fl_reload)
@@ -508,7 +508,7 @@ namespace WorkTracerConsole
                 if ((state.domainNode.Nodes.Count != 1) || (state.domainNode.Nodes[0].Text != ">"))
                     return;
 
-                state.domainNode.Nodes[0].Text = Win32.GetLangID(LangTextID.STATUS_Refreshing);
+                state.domainNode.Nodes[0].Text = 凃.Translate(LangTextID.STATUS_Refreshing.ToString());
                 state.domainNode.Nodes[0].ImageIndex = imageIndex_ClockGrey;
                 state.domainNode.Nodes[0].SelectedImageIndex = imageIndex_ClockGrey;
             }
@@ -529,7 +529,7 @@ namespace WorkTracerConsole
 
                     if (domainName.ToUpper() == Kernel.GetLocalMachineName().ToUpper())
                     {
-                        if (ConnectToDomain(domainNode, domainName, null, null))
+                        if (load_domain(domainNode, domainName, null, null))
                             return true;
                     }
                     else
@@ -538,21 +538,21 @@ namespace WorkTracerConsole
 
                         try
                         {
-                            if (ConnectToDomain(domainNode, domainName, username, password))
+                            if (load_domain(domainNode, domainName, username, password))
                                 return true;
                         }
                         catch (Exception er)
                         {
                             if ((er.Message.ToLower().IndexOf("logon failure") < 0) &&
                                (er.Message.ToLower().IndexOf("отказано в доступе") < 0) &&
-                                (er.Message.ToLower().IndexOf(Win32.GetLangID(LangTextID.ERROR_Domain_NotLogin_).ToLower()) < 0))
+                                (er.Message.ToLower().IndexOf(凃.Translate(LangTextID.ERROR_Domain_NotLogin_.ToString()).ToLower()) < 0))
                             {
                                 RefreshExpandDomainTree(domainNode_to, null);
                                 domainNode.ImageIndex = imageIndex_DatesRange;
                                 domainNode.SelectedImageIndex = imageIndex_DatesRange;
                                 treeView.SelectedNode = domainNode;
 
-                                MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
+                                MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                                 return false;
                             }
                         }
@@ -564,7 +564,7 @@ namespace WorkTracerConsole
 
                         try
                         {
-                            if (ConnectToDomain(domainNode, domainName, dlgUP.UserName, dlgUP.Password))
+                            if (load_domain(domainNode, domainName, dlgUP.UserName, dlgUP.Password))
                             {
                                 username = dlgUP.UserName;
                                 password = dlgUP.Password;
@@ -580,7 +580,7 @@ namespace WorkTracerConsole
                             domainNode.SelectedImageIndex = imageIndex_DatesRange;
                             treeView.SelectedNode = domainNode;
 
-                            MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
+                            MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                             return false;
                         }
                     }

@@ -325,7 +325,7 @@ namespace WorkTracerConsole
                         return;
                     }
 
-                    SetProgress(ThreadFillProgress);
+                    _AddProgress(ThreadFillProgress);
 
                     try
                     {
@@ -359,12 +359,41 @@ namespace WorkTracerConsole
             {
             }
 
-            SetProgress(-1f);
+            _AddProgress(-1f);
             UpdateFinished();
         }
         #endregion
 
         #region Creation, Destruction, Initialization
+        public MainForm()
+        {
+            InitializeControls();
+            InitializeComponent();
+
+            LoadLanguage();
+            LoadLicense();
+            InitializeDataBase();
+            Deserialize();
+            _StartUpdates();
+        }
+
+        protected override void OnShown(System.EventArgs e)
+        {
+            base.OnShown(e);
+
+            if(Programm.startSplashFrom != null)
+            {
+                Programm.startSplashFrom.Close();
+                Programm.startSplashFrom = null;
+            }
+        }
+
+        protected override void OnClosed(System.EventArgs e)
+        {
+            Serialize();
+            base.OnClosed(e);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if(disposing)
