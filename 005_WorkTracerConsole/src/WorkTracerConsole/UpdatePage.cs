@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using UpdateSupport;
 using UpdateClient;
 using System.Resources;
+using AppState = WorkTracerConsole.凅;
 
 namespace WorkTracerConsole
 {
@@ -245,7 +246,7 @@ namespace WorkTracerConsole
             bool[] states = null;
 
 
-            emp_page.GetItems(out titles, out vals, out images, out states);
+            emp_page.GetPluginsInfo(out titles, out vals, out images, out states);
 
 			if(titles == null)
 			{
@@ -272,7 +273,7 @@ namespace WorkTracerConsole
 		{
             if (editorPage != null)
             {
-                editorPage.SetItemState((string)item.Text, (bool)item.Value);
+                editorPage.setPluginState((string)item.Text, (bool)item.Value);
             }
 		}
 
