@@ -104,7 +104,7 @@ namespace WorkTracerConsole
 						em.Sids = users[xi].Sid+((byte)13).ASCIIString();
 						leg.Employees.Add(em);
 						leg.Save();
-						MessagesStream.ShowMessageInfo(null,em.DisplayName,NetworkManager.Strings.Get(((byte)12).ASCIIString()),true);
+						MessagesStream.ShowMessageInfo(null,em.DisplayName,StringTable.Get(((byte)12).ASCIIString()),true);
 					}
 				}
 			}
@@ -168,7 +168,7 @@ namespace WorkTracerConsole
 						Workstation ws = (Workstation)ws_list[xi];
 						if(ws==null)
 							continue;
-						MessagesStream.Message(NetworkManager.Strings.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
+						MessagesStream.Message(StringTable.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
 						// Создаем сессию к WMI
 						string error;
 						bool wmi_connected = false;
@@ -177,7 +177,7 @@ namespace WorkTracerConsole
 						if(scope==null)
 						{
 							// Проверка ошибки
-							MessagesStream.MessageError(error,NetworkManager.Strings.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
+							MessagesStream.MessageError(error,StringTable.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
 							continue;
 						}
 
@@ -186,7 +186,7 @@ namespace WorkTracerConsole
 						
 						if(ws.Update(scope,null,new WMICommon.ProgressHandle(_WMIProgress),null))
 						{
-							MessagesStream.Message(NetworkManager.Strings.Get(((byte)6).ASCIIString()),NetworkManager.Strings.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
+							MessagesStream.Message(StringTable.Get(((byte)6).ASCIIString()),StringTable.Get(((byte)18).ASCIIString())+((byte)7).ASCIIString()+ws.DnsName);
 						}
 					}
 					finally
@@ -294,13 +294,13 @@ namespace WorkTracerConsole
 					}
 
 					WorkstationGroup workstation_group = WorkstationGroup.CreateInstance();
-					workstation_group.Name = NetworkManager.Strings.Get(((byte)12).ASCIIString());
+					workstation_group.Name = StringTable.Get(((byte)12).ASCIIString());
 					workstation_group.Parent = 0;
 					EmployeeGroup employee_group = EmployeeGroup.CreateInstance();
-					employee_group.Name = NetworkManager.Strings.Get(((byte)12).ASCIIString());
+					employee_group.Name = StringTable.Get(((byte)12).ASCIIString());
 					employee_group.Parent = 0;
 					SnmpDeviceGroup snmp_device_group = SnmpDeviceGroup.CreateInstance();
-					snmp_device_group.Name = NetworkManager.Strings.Get(((byte)12).ASCIIString());
+					snmp_device_group.Name = StringTable.Get(((byte)12).ASCIIString());
 					snmp_device_group.Parent = 0;
 
 					// Добавим информацию о текущей рабочей станции

@@ -541,23 +541,27 @@ namespace WorkTracerConsole
     }
 
     /// <summary>
-    /// The numbered hidden strings of the form: the number is handed back as it is (nothing is decoded)
+    /// Text keys of the tree roots and the delete questions; each is translated under its own name
     /// </summary>
-    internal static class HiddenStringNumbers
+    internal static class Strings
     {
-        public static string ASCIIString(this byte number)
-        {
-            return number.ToString();
-        }
+        public const string RegTypeComputer                = "RegTypeComputer";
+        public const string RegTypeName                    = "RegTypeName";
+        public const string SnmpDevices                    = "SnmpDevices";
+        public const string W_Caption_Delete               = "W_Caption_Delete";
+        public const string W_Message_ReallyDeleteItem     = "W_Message_ReallyDeleteItem";
+        public const string W_Message_ReallyDeleteItemTail = "W_Message_ReallyDeleteItemTail";
+        public const string W_Message_ReallyDeleteItems    = "W_Message_ReallyDeleteItems";
+    }
 
-        public static string ToASCIIString(this byte number)
+    /// <summary>
+    /// Application keys that the main window saves with its state and reads back at the start
+    /// </summary>
+    internal static class NetworkManager
+    {
+        internal static class ApplicationKeyCollection
         {
-            return number.ToString();
+            internal static Hashtable hashtable = new Hashtable();
         }
     }
-}
-
-namespace Torbetra.Windows.Forms
-{
-    public delegate void VoidDelegate();
 }
