@@ -16,8 +16,8 @@ namespace WorkTracerConsole
         #region Controls the designer fills
         private System.Windows.Forms.Panel                 pagePlugin            = new System.Windows.Forms.Panel();
         private ToolStrip                                  toolStrip             = new ToolStrip();
-        private ToolStripDropDownButton                    toolBarButton_Language    = new ToolStripDropDownButton();
-        private ToolStripDropDownButton                    toolBarButton_ADApplication = new ToolStripDropDownButton();
+        private ToolStripMenuItem                          toolBarButton_Language      = new ToolStripMenuItem();
+        private ToolStripMenuItem                          toolBarButton_ADApplication = new ToolStripMenuItem();
         private System.Windows.Forms.ToolBarButton         toolBarButton_Reports = new System.Windows.Forms.ToolBarButton();
         private System.Windows.Forms.ToolBarButton         toolBarButton_Actions = new System.Windows.Forms.ToolBarButton();
 
