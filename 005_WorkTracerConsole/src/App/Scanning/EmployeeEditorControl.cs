@@ -13,7 +13,7 @@ using WorkTracerConsole.I18N;
 
 namespace App.Scanning
 {
-    internal class EmployeeEditorControl : UserControl, IViewStateSerialize
+    internal class EmployeeEditorControl : WorkTracer.Windows.Forms.UserControl, IViewStateSerialize
     {
         private Employee employee;
         private TreeNode node;
@@ -935,7 +935,7 @@ namespace App.Scanning
             {
                 Image image = Image.FromFile(pfile);
                 employee.Image = image;
-                pictureBox1.Image = image;
+                pictureBox1.Image = employee.Image;
                 employee.Save();
                 button_picture.Text = KiwiI18NManager.GetString(I18NKeyKiwi.DownLoad);
                 image.Dispose();
