@@ -26,76 +26,48 @@ namespace WorkTracerConsole
         private WorkTracer.Windows.Forms.ContextMenu       menuSnmpDevice        = new WorkTracer.Windows.Forms.ContextMenu();
         private WorkTracer.Windows.Forms.ContextMenu       menuView              = new WorkTracer.Windows.Forms.ContextMenu();
         private WorkTracer.Windows.Forms.ContextMenu       menuPlugine           = new WorkTracer.Windows.Forms.ContextMenu();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_ExpandAll                      = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_RefreshTreeNodes               = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_Expand                         = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_Collapse                       = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_Preferences                    = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_IconBrowser                    = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemFile_AssemblyBrowser                = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_ADAction                      = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_AdConnectToDomain             = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_AdConnectToOrganizationalUnit = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemUserAction                          = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_AdConnectClear                = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_AdConnectAgentClear           = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_SendReport                    = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemTools_SendNetMessage                = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuSnmpDeviceFile                          = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemSnmpDeviceOpenIni                   = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemSnmpDeviceSaveIni                   = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemSnmpDeviceSaveIniAs                 = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemSnmpDeviceIniToXml                  = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemView_Marks                          = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemView_Markers                        = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemView_Log                            = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemView_Group                          = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItemView_NTGroup                        = new WorkTracer.Windows.Forms.MenuItem();
-        private WorkTracer.Windows.Forms.MenuItem menuItem_ShowHideGroupPanel                 = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_ExpandAll                      = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_RefreshTreeNodes               = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_Expand                         = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_Collapse                       = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_Preferences                    = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_IconBrowser                    = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemFile_AssemblyBrowser                = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_ADAction                      = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_AdConnectToDomain             = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_AdConnectToOrganizationalUnit = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemUserAction                          = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_AdConnectClear                = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_AdConnectAgentClear           = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_SendReport                    = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemTools_SendNetMessage                = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuSnmpDeviceFile                          = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemSnmpDeviceOpenIni                   = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemSnmpDeviceSaveIni                   = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemSnmpDeviceSaveIniAs                 = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemSnmpDeviceIniToXml                  = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemView_Marks                          = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemView_Markers                        = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemView_Log                            = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemView_Group                          = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItemView_NTGroup                        = new WorkTracer.Windows.Forms.MenuItem();
+        private WorkTracer.Windows.Forms.MenuItem          menuItem_ShowHideGroupPanel                 = new WorkTracer.Windows.Forms.MenuItem();
         private WorkTracer.Windows.Forms.MenuItem          menuItemTools_AddGroup;
         private WorkTracer.Windows.Forms.MenuItem          menuItemTools_Agent;
         private WorkTracer.Windows.Forms.MenuItem          menuItemTools_User;
 
         private ImageList                                  imageList_treeview;
         private ImageList                                  imageList_toolbar;
-        private int                                        imageNodeRoot,
-                                             imageNodeDomain,
-                                             imageNodeGroup,
-                                             imageNodeAddress,
-                                             imageNodeAgent,
-                                             imageNodeDevice,
-                                             imageNodeReport,
-                                             imageNodeConfigure,
-                                             imageNodeAbout,
-                                             imageNodeTask,
-                                             imageNodePluginPage,
-                                             imageNodeComputer,
-                                             imageNodeComputerOffline,
-                                             imageNodeServer,
-                                             imageNodePrinter,
-                                             imageNodeRouter,
-                                             imageNodeSwitch,
-                                             imageNodeUser,
-                                             imageNodeUserDisabled,
-                                             imageNodeOrganizationalUnit,
-                                             imageNodeContainer,
-                                             imageNodeActiveDirectory,
-                                             imageNodeSubnet,
-                                             imageNodeIpRange,
-                                             imageNodeAccessPoint,
-                                             imageNodeAccessPointUnAccessed,
-                                             imageNodeWorkstation,
-                                             imageNodeInfo,
-                                             imageNodeLogger,
-                                             imageNodeSearch,
-                                             imageNodeEmployee,
-                                             imageNodeWarning,
-                                             imageNodeError,
-                                             imageNodeOk,
-                                             imageNodeUnknown,
-                                             imageNodeFolder,
-                                             imageNodeFolderOpen,
-                                                           imageEditPage;
+        private int                                        imageNodeRoot, imageNodeDomain, imageNodeGroup, imageNodeAddress,
+                                                           imageNodeAgent, imageNodeDevice, imageNodeReport, imageNodeConfigure,
+                                                           imageNodeAbout, imageNodeTask, imageNodePluginPage, imageNodeComputer,
+                                                           imageNodeComputerOffline, imageNodeServer, imageNodePrinter, imageNodeRouter,
+                                                           imageNodeSwitch, imageNodeUser, imageNodeUserDisabled, imageNodeOrganizationalUnit,
+                                                           imageNodeContainer, imageNodeActiveDirectory, imageNodeSubnet, imageNodeIpRange,
+                                                           imageNodeAccessPoint, imageNodeAccessPointUnAccessed, imageNodeWorkstation, imageNodeInfo,
+                                                           imageNodeLogger, imageNodeSearch, imageNodeEmployee, imageNodeWarning,
+                                                           imageNodeError, imageNodeOk, imageNodeUnknown, imageNodeFolder,
+                                                           imageNodeFolderOpen, imageEditPage;
         private int                                        imageGroupActiveDirectory, imageGroupNetwork, imageGroupAgent,
                                                            imageGroupDomain, imageGroupScanIpPool,
                                                            imageGroupAD, imageEmployeeGroupDomain, imageGroupDefault;

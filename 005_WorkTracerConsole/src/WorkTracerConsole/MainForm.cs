@@ -375,6 +375,8 @@ namespace WorkTracerConsole
             InitializeDataBase();
             Deserialize();
             _StartUpdates();
+
+            _initialized = true;
         }
 
         protected override void OnShown(System.EventArgs e)
