@@ -343,7 +343,7 @@ namespace WorkTracerConsole
 
                         MessagesStream.Message(Localization.GetText(StringDecoder.Decode("")) + StringDecoder.Decode("ᙽ") + device.DisplayName);
 
-                        if(device.UpdateInfo())
+                        if(device.UpdateInfo2())
                         {
                             MessagesStream.Message(Localization.GetText(StringDecoder.Decode("")),
                                                    Localization.GetText(StringDecoder.Decode("")) + StringDecoder.Decode("ᙽ") + device.DisplayName);
