@@ -1,3 +1,8 @@
+// Globals, AppState, AppInfo and AppSettings are the console's app state under the names its parts call it by.
+global using Globals = WorkTracerConsole.凅;
+global using AppState = WorkTracerConsole.凅;
+global using AppInfo = WorkTracerConsole.凅;
+global using AppSettings = WorkTracerConsole.凅;
 using System;
 using System.IO;
 
@@ -46,9 +51,17 @@ namespace WorkTracerConsole
 			get { return ConsoleApplicationLicenseConst.IsRestrictedEdition; }
 		}
 
+		// the licence; read from its files on first use when LoadLicense has not read it yet
 		internal static WorkTracer.License 冁
 		{
-			get { return ConsoleApplicationLicenseConst.CurrentLicense; }
+			get
+			{
+				if (ConsoleApplicationLicenseConst.CurrentLicense == null)
+				{
+					ConsoleApplicationLicenseConst.CurrentLicense = new WorkTracer.License(兽);
+				}
+				return ConsoleApplicationLicenseConst.CurrentLicense;
+			}
 			set { ConsoleApplicationLicenseConst.CurrentLicense = value; }
 		}
 
