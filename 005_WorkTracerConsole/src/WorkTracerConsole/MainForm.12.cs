@@ -444,7 +444,7 @@ namespace WorkTracerConsole
 				ht["30"] = this.splitter1.SplitPosition;
 				ht["60"] = this.懆;
 				ht["40"] = this.懅;
-				ht["50"] = this.公;
+				ht["50"] = this.文预览_工作站;
 				ht["70"] = this.u_suffix;
 				ht["80"] = this.n_suffix;
 				ht["81"] = this.fio_suffix;
@@ -578,8 +578,8 @@ namespace WorkTracerConsole
 			catch{}
 			try
 			{
-				this.公 = (bool)hashtable["50"];
-				this.toolStripMenuItem17.Checked = this.公;
+				this.文预览_工作站 = (bool)hashtable["50"];
+				this.toolStripMenuItem17.Checked = this.文预览_工作站;
 			}
 			catch{}
 			try

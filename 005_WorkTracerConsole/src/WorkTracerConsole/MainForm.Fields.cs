@@ -94,7 +94,7 @@ namespace WorkTracerConsole
         private int                                        戗;          // saved splitter position
         private float                                      戛;          // progress offset
         private float                                      戜;          // progress step
-        private bool                                       公, 懅, 懆, 戙;
+        private bool                                       懅, 懆, 戙;
         private static bool                                戞;          // language loaded
         private string                                     戥;          // time format of the status messages
         private string                                     戦;          // last status message
@@ -234,6 +234,7 @@ namespace WorkTracerConsole
             toolStripMenuItem13.Click          += new EventHandler(menuItem_ShowTree_Click);
             toolStripMenuItem17.Click          += new EventHandler(选设预览工作站);
             toolStripMenuItem18.Click          += new EventHandler(选设预览人员);
+            toolStripMenuItem12.Click          += new EventHandler(选设监视员包含网页);
             menuStrip1.Items.AddRange(new ToolStripItem[] { категорииToolStripMenuItem, toolStripMenuItem6 });
             toolStrip.Items.AddRange(new ToolStripItem[] { toolBarButton_Language, toolBarButton_ADApplication });
 
