@@ -7,6 +7,7 @@ using WorkTracer.Windows.WMI;
 using WorkTracer.Windows.Forms;
 using CyraTia.DataBase;
 using Torbetra.Windows.Forms;
+using c;
 
 namespace WorkTracerConsole
 {
