@@ -508,12 +508,12 @@ internal partial class MainForm:Form
 						
 						if(inst.OS!=null)
 						{
-							inst.WorkstationType=WorkstationTypeEnum.WKS;
+							inst.WorkstationType=WorkstationTypeEnum.Workstation;
 							if(inst.OS.ToLower().IndexOf(儻.凓.曓(""))>=0) 
 								inst.WorkstationType=WorkstationTypeEnum.DC;
 							else
 							if(inst.OS.ToLower().IndexOf(儻.凓.曓("ᛀᛃ"))>=0)
-								inst.WorkstationType=WorkstationTypeEnum.SVR;
+								inst.WorkstationType=WorkstationTypeEnum.Server;
 						}
 
 						inst.Guid=ws_list[i].Guid;

@@ -643,7 +643,7 @@ namespace WorkTracerConsole
                         {
                             continue;
                         }
-                        SetTXOnlineStateImages(node,workstation.WorkstationPowerState== WorkTracer.Data.WorkstationPowerStateEnum.On);
+                        SetTXOnlineStateImages(node,workstation.WorkstationPowerState== WorkTracer.Data.WorkstationPowerStateEnum.PowerUp);
                     }
                     if (node.Nodes.Count > 0)
                     {
@@ -748,9 +748,9 @@ namespace WorkTracerConsole
                         treeNodeEx.ImageIndex = this.imageIndex_Device;
                         treeNodeEx.SelectedImageIndex = this.imageIndex_Device;
                     }
-                    if (workstation != null && workstation.WorkstationPowerState != WorkTracer.Data.WorkstationPowerStateEnum.NA)
+                    if (workstation != null && workstation.WorkstationPowerState != WorkTracer.Data.WorkstationPowerStateEnum.Unknown)
                     {//判断工作站状态
-                        SetTXOnlineStateImages(treeNodeEx, workstation.WorkstationPowerState == WorkTracer.Data.WorkstationPowerStateEnum.On);
+                        SetTXOnlineStateImages(treeNodeEx, workstation.WorkstationPowerState == WorkTracer.Data.WorkstationPowerStateEnum.PowerUp);
                     }
                     num++;
                 }

@@ -538,3 +538,15 @@ namespace WorkTracerConsole
         }
     }
 }
+
+namespace CyraTia.DataBase
+{
+    /// <summary>
+    /// Keys of the events the console logs when a workstation's power state changes; each is translated under its own name
+    /// </summary>
+    internal static class Const
+    {
+        public const string Event_PowerOn  = "Event_PowerOn";
+        public const string Event_PowerOff = "Event_PowerOff";
+    }
+}

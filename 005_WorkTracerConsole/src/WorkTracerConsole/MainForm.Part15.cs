@@ -333,26 +333,26 @@ namespace WorkTracerConsole
             if (戫.ContainsKey(ws.ID))
                 power = (WorkstationPowerStateEnum)戫[ws.ID];
 
-            if(power == WorkstationPowerStateEnum.Undefined)
+            if(power == WorkstationPowerStateEnum.Unknown)
             {
-                power = is_online ? WorkstationPowerStateEnum.Power_ON : WorkstationPowerStateEnum.Power_OFF;
+                power = is_online ? WorkstationPowerStateEnum.PowerUp : WorkstationPowerStateEnum.Shutdown;
                 is_changed = true;
             }
-            else if (power == WorkstationPowerStateEnum.Power_OFF)
+            else if (power == WorkstationPowerStateEnum.Shutdown)
             {
                 if (is_online)
                 {
                     is_changed = true;
-                    power = WorkstationPowerStateEnum.Power_ON;
+                    power = WorkstationPowerStateEnum.PowerUp;
                     WorkTracer.MessagesStream.LogMessage(ws.ID, ws.ToString(), "Log", CyraTia.DataBase.Const.Event_PowerOn, null);
                 }
             }
-            else if (power == WorkstationPowerStateEnum.Power_ON)
+            else if (power == WorkstationPowerStateEnum.PowerUp)
             {
                 if (!is_online)
                 {
                     is_changed = true;
-                    power = WorkstationPowerStateEnum.Power_OFF;
+                    power = WorkstationPowerStateEnum.Shutdown;
                     WorkTracer.MessagesStream.LogMessage(ws.ID, ws.ToString(), "Log", CyraTia.DataBase.Const.Event_PowerOff, null);
                 }
             }
