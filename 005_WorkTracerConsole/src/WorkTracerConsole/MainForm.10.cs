@@ -4,8 +4,6 @@ using System.DirectoryServices;
 using System.Security.Permissions;
 using WorkTracer;
 using WorkTracer.Data;
-using Torbetra.Win.Data;
-using Torbetra.Win.Forms;
 using WorkTracer.Windows.Forms;
 using CyraTia.DataBase;
 
@@ -26,7 +24,7 @@ namespace WorkTracerConsole
 				if (em == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从域中删除用户") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从域中删除用户") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				string ADName = em.ADName;
@@ -59,7 +57,7 @@ namespace WorkTracerConsole
 				string ADOUName = g.ADOUName;
 				string ADDentryName = g.ADDentryName;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从域中删除组织") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从域中删除组织") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 
@@ -92,12 +90,12 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 
@@ -108,7 +106,7 @@ namespace WorkTracerConsole
 				if (em == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				em.Delete();
@@ -125,9 +123,9 @@ namespace WorkTracerConsole
 		{
 			WorkTracer.Windows.Forms.ListView.Item item;
 
-			WorkTracer.Windows.Forms.TreeNodeEx tn0 = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+			WorkTracer.Windows.Forms.TreeNodeEx tn0 = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn0 == null || tn0.Text == null || tn0.Text.Length == 0)
 					return;
@@ -177,7 +175,7 @@ namespace WorkTracerConsole
 		private void menuItem_AddNoaddToGroup_Click(object sender, System.EventArgs e)
 		{
 
-            WorkTracer.Windows.Forms.TreeNodeEx tn = this.treeView_Groups.SelectedNode as WorkTracer.Windows.Forms.TreeNodeEx;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = this.treeView.SelectedNode as WorkTracer.Windows.Forms.TreeNodeEx;
 
 			if (tn == null || tn.Value == null)
 				return;
@@ -188,15 +186,15 @@ namespace WorkTracerConsole
 			if (EmployeeSelected == null || EmployeeSelected.ID > 0)
 				return;
 
-			EmployeeGroup currEmployeeGp = this.CurrentEmployeeGroup;
+			EmployeeGroup currEmployeeGp = this._employeeGroup;
 
 			if (currEmployeeGp == null)
-				currEmployeeGp = EmployeeGroup.FetchByName(Translate("其他组"), 0);
+				currEmployeeGp = EmployeeGroup.FetchByName(凃.Translate("其他组"), 0);
 
 			if (currEmployeeGp == null)
 			{
 				currEmployeeGp = EmployeeGroup.CreateInstance();
-				currEmployeeGp.Name = Translate("其他组");
+				currEmployeeGp.Name = 凃.Translate("其他组");
 				currEmployeeGp.Parent = 0;
 			}
 
@@ -214,9 +212,9 @@ namespace WorkTracerConsole
 
 		private void menuItem_AddWorkstation_Click(object sender, System.EventArgs e)
 		{
-			if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+			if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
 			{
-				WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+				WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
 				if (treeNode == null)
 					return;
@@ -231,10 +229,10 @@ namespace WorkTracerConsole
 
 				SnmpDevice em = SnmpDevice.CreateInstance();
 
-				if (this.CurrentWorkstationGroup != null)
-					em.SnmpDeviceGroupID = this.CurrentWorkstationGroup.ID;
+				if (this._workstationGroup != null)
+					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
-				em.DisplayName = Translate("添加");
+				em.DisplayName = 凃.Translate("添加");
 
 				newTreeNode = treeNode.AddToNodes(em.DisplayName);
 				newTreeNode.Type = 17;
@@ -245,7 +243,7 @@ namespace WorkTracerConsole
 				newTreeNode.ImageIndex = this.imgComputersIndex;
 				newTreeNode.SelectedImageIndex = this.imgComputersIndex;
 
-				this.treeView_Groups.SelectedNode = newTreeNode;
+				this.treeView.SelectedNode = newTreeNode;
 				newTreeNode.EnsureVisible();
 
 				newTreeNode.BeginEdit();
@@ -255,18 +253,18 @@ namespace WorkTracerConsole
 
 				SnmpDevice em = SnmpDevice.CreateInstance();
 
-				if (this.CurrentWorkstationGroup != null)
-					em.SnmpDeviceGroupID = this.CurrentWorkstationGroup.ID;
+				if (this._workstationGroup != null)
+					em.SnmpDeviceGroupID = this._workstationGroup.ID;
 
-				em.DisplayName = Translate("添加");
+				em.DisplayName = 凃.Translate("添加");
 
 				em.Save();
 
-				UpdateLists();
+				ReRefreshTree();
 
 				this.listView_WorkstationGroups.Focus();
 
-				ReflushList();
+				ReloadListViews();
 
 
 				for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
@@ -280,7 +278,7 @@ namespace WorkTracerConsole
 					}
 				}
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 		}
@@ -288,9 +286,9 @@ namespace WorkTracerConsole
 
         private void menuItem_AddWorkstationGroup_Click(object sender, System.EventArgs e)
         {
-            if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+            if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
             {
-                WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+                WorkTracer.Windows.Forms.TreeNodeEx treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
                 if (treeNode == null)
                     return;
@@ -306,10 +304,10 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this.CurrentWorkstationGroup != null)
-                    snmpGroup.Parent = this.CurrentWorkstationGroup.ID;
+                if (this._workstationGroup != null)
+                    snmpGroup.Parent = this._workstationGroup.ID;
 
-                snmpGroup.Name = Translate("添加");
+                snmpGroup.Name = 凃.Translate("添加");
 
                 newTreeNode = treeNode.AddToNodes(snmpGroup.Name);
                 newTreeNode.Type = 18;
@@ -320,7 +318,7 @@ namespace WorkTracerConsole
                 newTreeNode.ImageIndex = this.imgGroupIndex;
                 newTreeNode.SelectedImageIndex = this.imgGroupIndex;
 
-                this.treeView_Groups.SelectedNode = newTreeNode;
+                this.treeView.SelectedNode = newTreeNode;
                 newTreeNode.EnsureVisible();
 
                 newTreeNode.BeginEdit();
@@ -331,18 +329,18 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this.CurrentWorkstationGroup != null)
-                    snmpGroup.Parent = this.CurrentWorkstationGroup.ID;
+                if (this._workstationGroup != null)
+                    snmpGroup.Parent = this._workstationGroup.ID;
 
-                snmpGroup.Name = Translate("添加");
+                snmpGroup.Name = 凃.Translate("添加");
 
                 snmpGroup.Save();
 
-                UpdateLists();
+                ReRefreshTree();
 
                 this.listView_WorkstationGroups.Focus();
 
-                ReflushList();
+                ReloadListViews();
 
                 for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
                 {
@@ -355,7 +353,7 @@ namespace WorkTracerConsole
                     }
                 }
 
-                UpdateLists();
+                ReRefreshTree();
 
             }
         }
@@ -369,14 +367,14 @@ namespace WorkTracerConsole
 			int type = 0;
 			object obj = null;
 
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 			bool b;
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;
 
-				this.treeView_Groups.OnNodesDelete(this.treeView_Groups.SelectedNodes, out b);
+				this.treeView.OnNodesDelete(this.treeView.SelectedNodes, out b);
 
 				return;
 			}
@@ -395,7 +393,7 @@ namespace WorkTracerConsole
 
 			Delete(name, type, obj);
 
-			UpdateLists();
+			ReRefreshTree();
 
 		}
 
@@ -408,7 +406,7 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
@@ -421,7 +419,7 @@ namespace WorkTracerConsole
 				if (g == null)
 					return;
 
-				if (DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
+				if (DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("即将从数据库删除") + ":" + name + "确认删除？") != DialogResult.Yes)
 					return;
 
 				g.Delete();
@@ -432,8 +430,8 @@ namespace WorkTracerConsole
 
 		private void menuItem_Rename_Click(object sender, System.EventArgs e)
 		{
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
-			if (this.treeView_Groups.Focused)
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;
@@ -451,12 +449,12 @@ namespace WorkTracerConsole
 
 		private void menuItem_MF_Refresh_Click(object sender, System.EventArgs e)
 		{
-			RefreshMainView();
+			ReRefreshTree();
 		}
 
 		private void menuItem_GP_Refresh_Click(object sender, System.EventArgs e)
 		{
-			RefreshGroupPanel();
+			ReloadListViews();
 		}
 
 		private void menuItem_JumpToStation_Click(object sender, System.EventArgs e)
@@ -469,13 +467,13 @@ namespace WorkTracerConsole
 
 			System.Windows.Forms.TreeNode node;
 
-			for (int i = 0; i < this.nodeGroupsCache.Nodes.Count; i++)
+			for (int i = 0; i < this.treeNodeExWorkstations.Nodes.Count; i++)
 			{
-				node = this.nodeGroupsCache.Nodes[i];
+				node = this.treeNodeExWorkstations.Nodes[i];
 
 				if (node.Text == menuItem.Text)
 				{
-					this.treeView_Groups.SelectedNode = node;
+					this.treeView.SelectedNode = node;
 					break;
 				}
 			}
@@ -506,9 +504,9 @@ namespace WorkTracerConsole
 
 			WorkTracer.Reporting.ReportTemplate.AddReportTemplate(tmpName, type);
 
-			if (this.treeView_Groups.Focused && this.splitter2.SplitPosition > 10)
+			if (this.treeView.Focused && this.splitter1.SplitPosition > 10)
 			{
-                TreeNodeEx tn_node = this.nodeReportTemplates;
+                TreeNodeEx tn_node = this.treeNodeEx8;
 
 				if (tn_node == null)
 					return;
@@ -544,7 +542,7 @@ namespace WorkTracerConsole
                     treeNode.SelectedImageIndex = this.imgDevRightsPolicyIndex;
                 }
 
-				this.treeView_Groups.SelectedNode = treeNode;
+				this.treeView.SelectedNode = treeNode;
 				treeNode.EnsureVisible();
 
 				treeNode.BeginEdit();
@@ -553,7 +551,7 @@ namespace WorkTracerConsole
 			{
 				this.listView_WorkstationGroups.Focus();
 
-				UpdateLists();
+				ReRefreshTree();
 
 				for (int j = 0; j < this.listView_WorkstationGroups.Items.Count; j++)
 				{
@@ -566,7 +564,7 @@ namespace WorkTracerConsole
 					}
 				}
 
-				UpdateLists();
+				ReRefreshTree();
 
 			}
 
@@ -602,16 +600,16 @@ namespace WorkTracerConsole
 		{
 			bool b;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
-				this.treeView_Groups.OnNodesDelete(this.treeView_Groups.SelectedNodes, out b);
+				this.treeView.OnNodesDelete(this.treeView.SelectedNodes, out b);
 			}
 			else
 			{
 				if (this.listView_WorkstationGroups.Selection.ItemsCount == 0)
 					return;
 
-				DialogResult dl = DlgYesNo.ShowModal(this, Translate("确定") + "\r\n", Translate("确认吗？"));
+				DialogResult dl = DlgYesNo.ShowModal(this, 凃.Translate("确定") + "\r\n", 凃.Translate("确认吗？"));
 
 				if (dl != DialogResult.Yes)
 					return;
@@ -627,14 +625,14 @@ namespace WorkTracerConsole
 	            this.listView_WorkstationGroups.Selection.ItemsCount = 0;
 			}
 
-			UpdateLists();
+			ReRefreshTree();
 		}
 
 		private void menuItem_Properties2_Click(object sender, System.EventArgs e)
 		{
-            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView_Groups.SelectedNode;
+            WorkTracer.Windows.Forms.TreeNodeEx tn = (WorkTracer.Windows.Forms.TreeNodeEx)this.treeView.SelectedNode;
 
-			if (this.treeView_Groups.Focused)
+			if (this.treeView.Focused)
 			{
 				if (tn == null || tn.Text == null || tn.Text.Length == 0)
 					return;

@@ -7,6 +7,7 @@ using WorkTracer.Windows.WMI;
 using WorkTracer.Windows.Forms;
 using CyraTia.DataBase;
 using Torbetra.Windows.Forms;
+using c;
 
 namespace WorkTracerConsole
 {
@@ -21,17 +22,17 @@ namespace WorkTracerConsole
 
             if (dentry.SchemaClassName == @"user") {
                 // If object is an user...
-                TreeNodeEx node_add = node.AddToNodes(GetEntryName(dentry.Name));
+                TreeNodeEx node_add = node.AddToNodes(get_name_string(dentry.Name));
                 if (node_add == null) {
                     return 0;
                 }
 
                 node_add.Type = (int)TreeNodeType.UsersDomainUser;
-                node_add.ImageIndex = 懯;
-                node_add.SelectedImageIndex = 懯;
+                node_add.ImageIndex = imageIndex_Dirs;
+                node_add.SelectedImageIndex = imageIndex_Dirs;
 
                 // Get account name
-                var acc_name = GetEntryName(dentry.Name);
+                var acc_name = get_name_string(dentry.Name);
                 if (dentry.Properties[@"name"] != null) {
                     foreach (object p in dentry.Properties[@"name"]) {
                         if (p.ToString().Length <= 0) { break; }
@@ -49,13 +50,13 @@ namespace WorkTracerConsole
                 if (emp == null) {
                     emp = CyraTia.DataBase.Employee.CreateInstance();
                     emp.IsEmpty = true;
-                    emp.DisplayName = GetEntryName(dentry.Name);
+                    emp.DisplayName = get_name_string(dentry.Name);
 
                     emp.Accounts = new string[] { acc_name };
                 }
                 else {
-                    node_add.ImageIndex = 懯;
-                    node_add.SelectedImageIndex = 懯;
+                    node_add.ImageIndex = imageIndex_Dirs;
+                    node_add.SelectedImageIndex = imageIndex_Dirs;
                 }
 
                 // SetValue
@@ -252,18 +253,18 @@ namespace WorkTracerConsole
                 {
                     if (depth > 0) {
                         // Add current general node to treeview
-                        node_add = node.AddToNodes(GetEntryName(dentry.Name));
+                        node_add = node.AddToNodes(get_name_string(dentry.Name));
                         node_add.Type = (int)TreeNodeType.UsersDomainOU;
 
                         // Set node image index
                         //
                         if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, @"domain")) {
-                            node_add.ImageIndex = 懣;
-                            node_add.SelectedImageIndex = 懣;
+                            node_add.ImageIndex = imageIndex_Failure;
+                            node_add.SelectedImageIndex = imageIndex_Failure;
                         }
                         else {
-                            node_add.ImageIndex = 懡;
-                            node_add.SelectedImageIndex = 懡;
+                            node_add.ImageIndex = imageIndex_Transfer;
+                            node_add.SelectedImageIndex = imageIndex_Transfer;
                         }
 
                         // SetValue
@@ -296,12 +297,12 @@ namespace WorkTracerConsole
                     //
                     if (depth > 0 && node_add_children_count == 0) {
                         if (FastString.IsEqualCaseUnsensitive(dentry.SchemaClassName, @"domain")) {
-                            node_add.ImageIndex = 懤;
-                            node_add.SelectedImageIndex = 懤;
+                            node_add.ImageIndex = imageIndex_Warning;
+                            node_add.SelectedImageIndex = imageIndex_Warning;
                         }
                         else {
-                            node_add.ImageIndex = 懢;
-                            node_add.SelectedImageIndex = 懢;
+                            node_add.ImageIndex = imageIndex_Ok;
+                            node_add.SelectedImageIndex = imageIndex_Ok;
                         }
                     }
 
@@ -320,20 +321,20 @@ namespace WorkTracerConsole
         private void SendAsyncMessageThread(object in_value)
         {
             try {
-                懌.AddNotifyBox(ImageResources.GetImageIndex(@"", 16), Messages.MSG_INTERNET_SEND_TEXT1 + @" - " + Messages.MSG_INTERNET_SEND_TEXT2);
-                if (!SHOW_INTERNET_SEND_NOTIFY) { 懌.DeleteNotifyBox(); }
+                notifyIcon.AddNotifyBox(ImageResources.GetImageIndex(@"", 16), Messages.MSG_INTERNET_SEND_TEXT1 + @" - " + Messages.MSG_INTERNET_SEND_TEXT2);
+                if (!SHOW_INTERNET_SEND_NOTIFY) { notifyIcon.DeleteNotifyBox(); }
             }
             catch (Exception e) { MessagesStream.Exception(e); }
         }
 
         private void RefreshSnmpDevicesThread()
         {
-            RefreshSnmpDevices();
+            StartSnmpDevicesUpdate();
         }
 
         private void RefreshWorkstationsThread(object in_value)
         {
-            try { RefreshWorkstations((ArrayList)in_value); }
+            try { _UpdateWSState((ArrayList)in_value); }
             catch { }
             AsyncCallsCache.Remove(this.GetType().ToString(), @"engine");
         }
@@ -372,7 +373,7 @@ namespace WorkTracerConsole
             catch (Exception e) {
                 ExceptionsHandler.Exception(e);
             }
-            InitializeDB();
+            InitializeDataBase();
         }
 
         private void DeleteDataHistoryFromDatabasesThread(object in_value)
@@ -383,21 +384,21 @@ namespace WorkTracerConsole
         private void CreateMicrosoftWindowsNetworkTree()
         {
             // Remove all associated child nodes
-            懙.Nodes.Clear();
+            treeNodeEx5.Nodes.Clear();
 
             if (戬 == null) { return; }
 
             for (var i = 0; i < 戬.Length; i++) {
-                TreeNodeEx net_bios_name = 懙.AddToNodes(戬[i], (int)TreeNodeType.ComputersDomain);
-                net_bios_name.ImageIndex = 懹;
-                net_bios_name.SelectedImageIndex = 懹;
+                TreeNodeEx net_bios_name = treeNodeEx5.AddToNodes(戬[i], (int)TreeNodeType.ComputersDomain);
+                net_bios_name.ImageIndex = imageIndex_Calendar;
+                net_bios_name.SelectedImageIndex = imageIndex_Calendar;
 
                 // Add a fake child node
                 net_bios_name.AddToNodes("");
                 net_bios_name.Collapse();
             }
 
-            InitializeDB();
+            InitializeDataBase();
         }
 
         private static bool staticFlag = false;
@@ -432,6 +433,22 @@ namespace WorkTracerConsole
                 }
                 HistoryPath[HistoryMaxCount - 1] = path;
             }
+
+            /// <summary>
+            /// The next path of the history at each call; null after the last one, then it starts again
+            /// </summary>
+            public string IteratePath()
+            {
+                for (IteratePosition++; IteratePosition < HistoryMaxCount; IteratePosition++) {
+                    if (HistoryPath[IteratePosition] != null) {
+                        return HistoryPath[IteratePosition];
+                    }
+                }
+                IteratePosition = -1;
+                return null;
+            }
+
+            private int IteratePosition = -1;
 
             public string Back()
             {

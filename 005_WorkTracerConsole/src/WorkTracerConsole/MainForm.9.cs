@@ -31,7 +31,7 @@ namespace WorkTracerConsole
                 item.Checked = true;
             }
             监视员时间限制 = item.Checked;
-            懌.Visible = 监视员时间限制;
+            notifyIcon.Visible = 监视员时间限制;
         }
         private void 选设监视员包含网页(object sender, EventArgs e)
         {
@@ -71,8 +71,8 @@ namespace WorkTracerConsole
 
         private void 视菜单子_预览_Click(object sender, EventArgs e)
         {
-            憪.Checked = 文预览_工作站;
-            憫.Checked = 文预览_人员;
+            toolStripMenuItem17.Checked = 文预览_工作站;
+            toolStripMenuItem18.Checked = 文预览_人员;
         }
         private void 预览工作站(object sender, EventArgs e)
         {
@@ -123,7 +123,7 @@ namespace WorkTracerConsole
                 string n = arr[i];
 
                 mnu.MenuItems.Add(
-                    new WorkTracer.Windows.Forms.MenuItem(n, 慃.Images[戁], new EventHandler(选设报表模板)));
+                    new WorkTracer.Windows.Forms.MenuItem(n, treeView.Images[imageIndex_Sms], new EventHandler(TVReportingShowReport_Click)));
             }
             mnu.Theme = ControlThemes.黑色;
             Cursor.Position = PointToScreen(
@@ -216,7 +216,7 @@ namespace WorkTracerConsole
         #region 新工作站
         private void TreeView_NewWorkstation(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
         }
         #endregion
@@ -224,7 +224,7 @@ namespace WorkTracerConsole
         #region 新人员
         private void TreeView_NewEmployee(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
             pageConfigure.LicenseConfigPage.BtnAddLicense();
         }
@@ -234,7 +234,7 @@ namespace WorkTracerConsole
 
         private void TreeView_ForceEvChange(object sender, EventArgs e)
         {
-            慃.SelectedNode = 懞;
+            treeView.SelectedNode = treeNodeEx10;
             pageConfigure.Page_NewWorkstation_Selected();
             pageConfigure.LicenseConfigPage.SynchronousVersion(this, EventArgs.Empty);
         }
@@ -245,12 +245,12 @@ namespace WorkTracerConsole
         {
             string sCurFun = null;
             string path = ((sender as WorkTracer.Windows.Forms.MenuItem).Text);
-            while ((sCurFun = 懔.IterateFunction()) != null)
+            while ((sCurFun = navigationHistory1.IteratePath()) != null)
             {
 
                 if (sCurFun == path)
                 {
-                    慃.SelectNodeByPath(path);
+                    treeView.SelectNodeByPath(path);
                     return;
                 }
             }
@@ -261,11 +261,11 @@ namespace WorkTracerConsole
 
             string sCurFun = null;
             string path = ((sender as WorkTracer.Windows.Forms.MenuItem).Text);
-            while ((sCurFun = 懔.IteratePath()) != null)
+            while ((sCurFun = navigationHistory1.IteratePath()) != null)
             {
                 if (sCurFun == path)
                 {
-                    慃.SelectNodeByPath(path);
+                    treeView.SelectNodeByPath(path);
                     return;
                 }
             }
@@ -274,8 +274,8 @@ namespace WorkTracerConsole
         #region 拷贝
         void copy(object sender, EventArgs e)
         {
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
-            if (慃.Focused)
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
+            if (treeView.Focused)
             {
                 if (sn != null && (sn.Type == 11 || sn.Type == 12))
                 {
@@ -290,8 +290,8 @@ namespace WorkTracerConsole
                         string sUserDesc = "";
 
                         domain = sn.FullPath;
-                        domain = pChop(domain);
-                        domain0 = pChop(domain);
+                        domain = TranslateWorkTracerTreeToLdapTree(domain);
+                        domain0 = TranslateWorkTracerTreeToLdapTree(domain);
 
                         int a = 0;
                         if ((a = domain.IndexOf('\\')) > 0)
@@ -322,8 +322,8 @@ namespace WorkTracerConsole
                                 if (LDAPDomain.AddWorkstation(conf, domain0, sUserName, null, sUserDesc, out conStr))
                                 {
                                     TreeNodeEx par = sn.AddToNodes(sUserName);
-                                    par.ImageIndex = 懮;
-                                    par.SelectedImageIndex = 懮;
+                                    par.ImageIndex = imageIndex_Delete;
+                                    par.SelectedImageIndex = imageIndex_Delete;
                                     par.Type = 12;
 
                                     Workstation spw = Workstation.CreateInstance();
@@ -337,7 +337,7 @@ namespace WorkTracerConsole
                                     spw.ADDentryName = StringTable.Get("ᛀᛌ᚜") + sUserName;
                                     par.Value = spw;
 
-                                    慃.SelectedNode = par;
+                                    treeView.SelectedNode = par;
                                 }
                                 else
                                 {
@@ -346,23 +346,23 @@ namespace WorkTracerConsole
                                 try { conf.Dispose(); } catch { }
                             }
                         }
-                        list_Refresh();
+                        ReRefreshTree();
                         return;
                     }
                 }
             }
-            PasteClipboard(null);
-            list_Refresh();
+            list_Paste(null, EventArgs.Empty);
+            ReRefreshTree();
         }
         #endregion
 
         #region 新建
         private void 新建(object sender, EventArgs e)
         {
-            if (慃.Focused && 慫.SplitPosition > 10)
+            if (treeView.Focused && splitter1.SplitPosition > 10)
             {
                 //确定操作对象
-                TreeNodeEx tn = (TreeNodeEx)慃.SelectedNode;
+                TreeNodeEx tn = (TreeNodeEx)treeView.SelectedNode;
                 if (tn == null)
                 {
                     return;
@@ -387,19 +387,19 @@ namespace WorkTracerConsole
                 {
                     //插入一个新组
                     EmployeeGroup eg = EmployeeGroup.CreateInstance();
-                    if (懊 != null)
+                    if (RootEmployeeGroup != null)
                     {
-                        eg.Parent = 懊.ID;
+                        eg.Parent = RootEmployeeGroup.ID;
                     }
-                    eg.Name = LocalizeText(StringTable.Get(""));
+                    eg.Name = 凃.Translate(StringTable.Get(""));
                     sn = tn.AddToNodes(eg.Name);
                     sn.Type = 5;
                     sn.Value = eg;
                     eg.Save();
                 }
-                sn.ImageIndex = 懡;
-                sn.SelectedImageIndex = 懡;
-                慃.SelectedNode = sn;
+                sn.ImageIndex = imageIndex_Transfer;
+                sn.SelectedImageIndex = imageIndex_Transfer;
+                treeView.SelectedNode = sn;
                 sn.EnsureVisible();
 
                 sn.BeginEdit();
@@ -412,15 +412,15 @@ namespace WorkTracerConsole
             else
             {
                 EmployeeGroup eg = EmployeeGroup.CreateInstance();
-                if (懊 != null)
+                if (RootEmployeeGroup != null)
                 {
-                    eg.Parent = 懊.ID;
+                    eg.Parent = RootEmployeeGroup.ID;
                 }
-                eg.Name = LocalizeText(StringTable.Get(""));
+                eg.Name = 凃.Translate(StringTable.Get(""));
                 eg.Save();
 
                 listView_EmployeeGroups.Focus();
-                list_Refresh();
+                ReRefreshTree();
                 for (int i = 0; i < listView_EmployeeGroups.Items.Count; i++)
                 {
                     if (listView_EmployeeGroups.Items[i].Text == eg.Name)
@@ -431,8 +431,8 @@ namespace WorkTracerConsole
                     }
                 }
 
-                list_Refresh();
-                pages_Employee_Refresh();
+                ReRefreshTree();
+                RefreshEmployeeListView();
             }
         }
         #endregion
@@ -444,17 +444,17 @@ namespace WorkTracerConsole
             int type = 0;
             object obj = null;
 
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
             bool isdel = false;
 
 
-            if (慃.Focused)
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                慃.OnNodesDelete(慃.SelectedNodes, out isdel);
+                treeView.OnNodesDelete(treeView.SelectedNodes, out isdel);
                 return;
             }
             else
@@ -470,7 +470,7 @@ namespace WorkTracerConsole
                 obj = item.Value;
                 about_delete_select(name, type, obj);
             }
-            list_Refresh();
+            ReRefreshTree();
         }
         private void about_delete_select(string name, int type, object obj)
         {
@@ -481,7 +481,7 @@ namespace WorkTracerConsole
                 {
                     return;
                 }
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -505,7 +505,7 @@ namespace WorkTracerConsole
                 string adressOU = eg.ADOUName;
                 string adressDentry = eg.ADDentryName;
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -529,13 +529,13 @@ namespace WorkTracerConsole
                     return;
                 }
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
                 eg.Delete();
 
-                list_Refresh();
+                ReRefreshTree();
                 return;
             }
             if (type == 6)
@@ -546,7 +546,7 @@ namespace WorkTracerConsole
                     return;
                 }
 
-                if (DlgYesNo.ShowModal(this, LocalizeText(StringTable.Get("")) + StringTable.Get("᚜"), LocalizeText(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
+                if (DlgYesNo.ShowModal(this, 凃.Translate(StringTable.Get("")) + StringTable.Get("᚜"), 凃.Translate(StringTable.Get("")) + StringTable.Get("ᙽ\u1680") + name + StringTable.Get("ᙿ")) != System.Windows.Forms.DialogResult.Yes)
                 {
                     return;
                 }
@@ -558,14 +558,14 @@ namespace WorkTracerConsole
         private void 选设重命名(object sender, System.EventArgs e)
         {
             //确定操作对象
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
-            if (慃.Focused)
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                ((TreeNodeEx)慃.SelectedNode).BeginEdit();
+                ((TreeNodeEx)treeView.SelectedNode).BeginEdit();
                 return;
             }
             else
@@ -581,20 +581,20 @@ namespace WorkTracerConsole
         #region 图模式
         void chk_View(object sender, System.EventArgs e)
         {
-            if (!慛.Checked)
-            { 慛.Checked = true; }
+            if (!menuItem13.Checked)
+            { menuItem13.Checked = true; }
             else
             {
-                慛.Checked = false;
+                menuItem13.Checked = false;
             }
-            pages_List_Itemdrag();
+            RefreshWorkstationListView();
         }
         #endregion
 
         #region 粘贴函数
         void list_Paste(object sender, EventArgs e)
         {
-            TreeNodeEx sn = 慃.SelectedNode as TreeNodeEx;
+            TreeNodeEx sn = treeView.SelectedNode as TreeNodeEx;
             if (sn == null || sn.Value == null)
             {
                 return;
@@ -604,39 +604,39 @@ namespace WorkTracerConsole
             {
                 return;
             }
-            CyraTia.DataBase.WorkstationGroup g = 應;
+            CyraTia.DataBase.WorkstationGroup g = RootWorkstationGroup;
             if (g == null)
             {
-                g = CyraTia.DataBase.WorkstationGroup.FetchByName(LocalizeText(StringTable.Get("")), 0);
+                g = CyraTia.DataBase.WorkstationGroup.FetchByName(凃.Translate(StringTable.Get("")), 0);
             }
             if (g == null)
             {
                 g = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                g.Name = LocalizeText(StringTable.Get(""));
+                g.Name = 凃.Translate(StringTable.Get(""));
                 g.Parent = 0;
             }
             wk.IsEmpty = false;
             g.Workstations.Add(wk);
             g.Save();
-            list_Refresh();
+            ReRefreshTree();
         }
         #endregion
 
         #region 粘贴
         private void paste(object sender, EventArgs e)
         {
-            PasteNodes(null);
-            list_Refresh();
+            list_Paste(null, EventArgs.Empty);
+            ReRefreshTree();
         }
         #endregion
 
         #region 新插入
         private void 插入(object sender, EventArgs e)
         {
-            if (慃.Focused && 慫.SplitPosition > 10)
+            if (treeView.Focused && splitter1.SplitPosition > 10)
             {
                 //确定操作对象
-                TreeNodeEx tn = (TreeNodeEx)慃.SelectedNode;
+                TreeNodeEx tn = (TreeNodeEx)treeView.SelectedNode;
                 if (tn == null)
                 {
                     return;
@@ -665,19 +665,19 @@ namespace WorkTracerConsole
                 {
                     //插入一个新组
                     CyraTia.DataBase.WorkstationGroup wg = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                    if (應 != null)
+                    if (RootWorkstationGroup != null)
                     {
-                        wg.Parent = 應.ID;
+                        wg.Parent = RootWorkstationGroup.ID;
                     }
-                    wg.Name = LocalizeText(StringTable.Get(""));
+                    wg.Name = 凃.Translate(StringTable.Get(""));
                     sn = tn.AddToNodes(wg.Name);
                     sn.Type = 4;
                     sn.Value = wg;
                     wg.Save();
                 }
-                sn.ImageIndex = 懡;
-                sn.SelectedImageIndex = 懡;
-                慃.SelectedNode = sn;
+                sn.ImageIndex = imageIndex_Transfer;
+                sn.SelectedImageIndex = imageIndex_Transfer;
+                treeView.SelectedNode = sn;
                 sn.EnsureVisible();
 
                 sn.BeginEdit();
@@ -690,17 +690,17 @@ namespace WorkTracerConsole
             else
             {
                 CyraTia.DataBase.WorkstationGroup wg = CyraTia.DataBase.WorkstationGroup.CreateInstance();
-                if (應 != null)
+                if (RootWorkstationGroup != null)
                 {
-                    wg.Parent = 應.ID;
+                    wg.Parent = RootWorkstationGroup.ID;
                 }
-                wg.Name = LocalizeText(StringTable.Get(""));
+                wg.Name = 凃.Translate(StringTable.Get(""));
                 wg.Save();
 
-                list_Refresh();
+                ReRefreshTree();
                 //设置焦点才可以输入编辑原始数据
                 listView_WorkstationGroups.Focus();
-                pages_List_Itemdrag();
+                RefreshWorkstationListView();
                 for (int i = 0; i < listView_WorkstationGroups.Items.Count; i++)
                 {
                     if (listView_WorkstationGroups.Items[i].Text == wg.Name)
@@ -710,7 +710,7 @@ namespace WorkTracerConsole
                         listView_WorkstationGroups.BeginItemEdit(listView_WorkstationGroups.Items[i], i, 0);
                     }
                 }
-                list_Refresh();
+                ReRefreshTree();
             }
 
         }
@@ -726,16 +726,16 @@ namespace WorkTracerConsole
         #region 删除人员
         private void 删除人员(object sender, EventArgs e)
         {
-            TreeNodeEx sn = (TreeNodeEx)慃.SelectedNode;
+            TreeNodeEx sn = (TreeNodeEx)treeView.SelectedNode;
             bool isdel;
 
-            if (慃.Focused)
+            if (treeView.Focused)
             {
                 if (sn == null || sn.Text == null || sn.Text.Length == 0)
                 {
                     return;
                 }
-                慃.OnNodesDelete(慃.SelectedNodes, out isdel);
+                treeView.OnNodesDelete(treeView.SelectedNodes, out isdel);
                 return;
             }
 
@@ -744,8 +744,8 @@ namespace WorkTracerConsole
                 return;
             }
             WorkTracer.Windows.Forms.ListView.Item item = listView_EmployeeGroups.Items[listView_EmployeeGroups.Selection.ItemIndex];
-            about_delete_employee(item.Text, item.Type, item.Value);
-            list_Refresh();
+            about_delete_select(item.Text, item.Type, item.Value);
+            ReRefreshTree();
         }
         #endregion
     }

@@ -1,10 +1,4 @@
 using CyraTia.DataBase;
-using Torbetra.Network;
-using Torbetra.Security;
-using Torbetra.Windows.Drawing;
-using Torbetra.Windows.Invoke;
-using Torbetra.Windows.Security.AccessControl;
-using Torbetra.Windows.Sql;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,17 +28,17 @@ namespace WorkTracerConsole
                         node.Expand();
                     }
 
-                    if ((戟 != null) && (戟 == node.FullPath))
+                    if ((u_suffix != null) && (u_suffix == node.FullPath))
                     {
-                        戢 = node;
+                        rtnr = node;
                     }
-                    if ((戠 != null) && (戠 == node.FullPath))
+                    if ((n_suffix != null) && (n_suffix == node.FullPath))
                     {
-                        戣 = node;
+                        runr = node;
                     }
-                    if ((戡 != null) && (戡 == node.FullPath))
+                    if ((fio_suffix != null) && (fio_suffix == node.FullPath))
                     {
-                        戤 = node;
+                        em = node;
                     }
                 }
             }
@@ -81,12 +75,12 @@ namespace WorkTracerConsole
         {
             try
             {
-                if (慮.Items.Count > 1000)
+                if (cmbBoxPageName.Items.Count > 1000)
                 {
-                    慮.BeginUpdate();
+                    cmbBoxPageName.BeginUpdate();
                     for (int i = 0; i < 500; i++)
-                        慮.Items.RemoveAt(0);
-                    慮.EndUpdate();
+                        cmbBoxPageName.Items.RemoveAt(0);
+                    cmbBoxPageName.EndUpdate();
                 }
 
                 string str_date_time = DateTime.Now.ToString(戥);
@@ -109,15 +103,15 @@ namespace WorkTracerConsole
                     (戦 == text))
                 {
                     戧++;
-                    慮.Items[慮.Items.Count - 1] = str_date_time + "] " + text + " (x" + 戧.ToString() + ")";
+                    cmbBoxPageName.Items[cmbBoxPageName.Items.Count - 1] = str_date_time + "] " + text + " (x" + 戧.ToString() + ")";
                 }
                 else
                 {
                     戧 = 1;
                     戦 = text;
-                    慮.Items.Add(str_date_time + "] " + text);
+                    cmbBoxPageName.Items.Add(str_date_time + "] " + text);
                 }
-                慮.SelectedIndex = 慮.Items.Count - 1;
+                cmbBoxPageName.SelectedIndex = cmbBoxPageName.Items.Count - 1;
             }
             catch
             {
@@ -126,7 +120,7 @@ namespace WorkTracerConsole
 
         private void SendMessage(int ws_id, string source, string type, string message, string date_time)
         {
-            if (isWriteLogsToDB && 戝)
+            if (isWriteLogsToDB && iPaddressHasBeenIndicated)
             {
                 CyraTia.DataBase.Event ev = CyraTia.DataBase.Event.CreateInstance();
                 ev.WorkstationID = ws_id;
@@ -139,8 +133,8 @@ namespace WorkTracerConsole
 
             if (isTooltip)
             {
-                if (!懌.Visible)
-                    懌.Visible = true;
+                if (!notifyIcon.Visible)
+                    notifyIcon.Visible = true;
                 try
                 {
                     if ((Win32.GetTickCount() - 戩 > 5000) ||
@@ -153,12 +147,12 @@ namespace WorkTracerConsole
                     if (截 == null)
                     {
                         截 = source + "->" + message;
-                        懌.ShowMessage(source + "->" + LanguageText.Get(type), message, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(source + "->" + 凃.Translate(type), message, BalloonToolTipType.Info);
                     }
                     else
                     {
                         截 += "\n" + source + "->" + message;
-                        懌.ShowMessage(Win32.GetLangID(LangTextID.STATUS_Event), 截, BalloonToolTipType.Info);
+                        notifyIcon.ShowMessage(凃.Translate(LangTextID.STATUS_Event.ToString()), 截, BalloonToolTipType.Info);
                     }
 
                     戨++;
@@ -191,11 +185,11 @@ namespace WorkTracerConsole
 
                         MyMessage.From = (string)regEmail.GetValue("From");
                         MyMessage.To = (string)regEmail.GetValue("To");
-                        MyMessage.Subject = Win32.GetLangID(LangTextID.STATUS_Event) + "->" + source +
-                            "->" + LanguageText.Get(type);
-                        MyMessage.Body = "Компьютер: \"" + source + "->" + LanguageText.Get(type)
+                        MyMessage.Subject = 凃.Translate(LangTextID.STATUS_Event.ToString()) + "->" + source +
+                            "->" + 凃.Translate(type);
+                        MyMessage.Body = "Компьютер: \"" + source + "->" + 凃.Translate(type)
                             + "\"\n" + "Event: \"" + message + "\"\n" +
-                            Win32.GetLangID(LangTextID.STATUS_Event) + ": " + Win32.GetLangID(LangTextID.INFO_TrayDev_Name) + "\n" +
+                            凃.Translate(LangTextID.STATUS_Event.ToString()) + ": " + 凃.Translate(LangTextID.INFO_TrayDev_Name.ToString()) + "\n" +
                             "netmonitor.example - сеть организаций России";
                         SmtpMail.Send(MyMessage);
                     }
@@ -253,7 +247,7 @@ namespace WorkTracerConsole
                         if (mangedObjectEx != null)
                         {
                             if (ws.Update(mangedObjectEx, null, null, null))
-                                WorkTracer.MessagesStream.Message(Win32.GetLangID(LangTextID.INFORMATION_), Win32.GetLangID(LangTextID.STATUS_WorkstatoinUpdateInformation) + " : " + ws.DnsName);
+                                WorkTracer.MessagesStream.Message(凃.Translate(LangTextID.INFORMATION_.ToString()), 凃.Translate(LangTextID.STATUS_WorkstatoinUpdateInformation.ToString()) + " : " + ws.DnsName);
                             Thread.Sleep(2000);
                         }
                     }
@@ -309,7 +303,7 @@ namespace WorkTracerConsole
                             if ((Win32.GetTickCount() - lastTick) > 2000)
                             {
                                 isWorkstationChanged = false;
-                                RefreshTreeState();
+                                _RefreshTreeWorkstationScreenMode();
                                 lastTick = Win32.GetTickCount();
                             }
                         }
@@ -317,7 +311,7 @@ namespace WorkTracerConsole
 
                     if (isWorkstationChanged)
                     {
-                        RefreshTreeState();
+                        _RefreshTreeWorkstationScreenMode();
                         lastTick = Win32.GetTickCount();
                     }
 
@@ -339,26 +333,26 @@ namespace WorkTracerConsole
             if (戫.ContainsKey(ws.ID))
                 power = (WorkstationPowerStateEnum)戫[ws.ID];
 
-            if(power == WorkstationPowerStateEnum.Undefined)
+            if(power == WorkstationPowerStateEnum.Unknown)
             {
-                power = is_online ? WorkstationPowerStateEnum.Power_ON : WorkstationPowerStateEnum.Power_OFF;
+                power = is_online ? WorkstationPowerStateEnum.PowerUp : WorkstationPowerStateEnum.Shutdown;
                 is_changed = true;
             }
-            else if (power == WorkstationPowerStateEnum.Power_OFF)
+            else if (power == WorkstationPowerStateEnum.Shutdown)
             {
                 if (is_online)
                 {
                     is_changed = true;
-                    power = WorkstationPowerStateEnum.Power_ON;
+                    power = WorkstationPowerStateEnum.PowerUp;
                     WorkTracer.MessagesStream.LogMessage(ws.ID, ws.ToString(), "Log", CyraTia.DataBase.Const.Event_PowerOn, null);
                 }
             }
-            else if (power == WorkstationPowerStateEnum.Power_ON)
+            else if (power == WorkstationPowerStateEnum.PowerUp)
             {
                 if (!is_online)
                 {
                     is_changed = true;
-                    power = WorkstationPowerStateEnum.Power_OFF;
+                    power = WorkstationPowerStateEnum.Shutdown;
                     WorkTracer.MessagesStream.LogMessage(ws.ID, ws.ToString(), "Log", CyraTia.DataBase.Const.Event_PowerOff, null);
                 }
             }
@@ -411,36 +405,36 @@ namespace WorkTracerConsole
 
         private string TranslateText(string s)
         {
-            return LanguageText.Get(s);
+            return 凃.Translate(s);
         }
 
         private void menuExportPC_Click(object sender, EventArgs e)
         {
             SaveFileDialog svd = new SaveFileDialog();
-            svd.Title = Win32.GetLangID(LangTextID.STATUS_EnterName);
-            svd.FileName = System.DateTime.Now.ToString(Win32.GetLangID(LangTextID.Filter_Date)) + Win32.GetLangID(LangTextID.Filter_HW);
-            svd.Filter = Win32.GetLangID(LangTextID.Filter_File);
+            svd.Title = 凃.Translate(LangTextID.STATUS_EnterName.ToString());
+            svd.FileName = System.DateTime.Now.ToString(凃.Translate(LangTextID.Filter_Date.ToString())) + 凃.Translate(LangTextID.Filter_HW.ToString());
+            svd.Filter = 凃.Translate(LangTextID.Filter_File.ToString());
             svd.FilterIndex = 0;
             if (svd.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            慭.Text = Win32.GetLangID(LangTextID.STATUS_DataExport);
+            statusBar1.Text = 凃.Translate(LangTextID.STATUS_DataExport.ToString());
             if (CallbackDelegate == null)
-                CallbackDelegate = new System.Threading.WaitCallback(WriteWMIToFile);
+                CallbackDelegate = new System.Threading.WaitCallback(UploadDataHistoryToDatabasesThread);
             System.Threading.ThreadPool.UnsafeQueueUserWorkItem(CallbackDelegate, svd.FileName);
         }
 
         private void menuImportPC_Click(object sender, EventArgs e)
         {
             OpenFileDialog opd = new OpenFileDialog();
-            opd.Title = Win32.GetLangID(LangTextID.STATUS_EnterName);
-            opd.FileName = Win32.GetLangID(LangTextID.Filter_HW);
-            opd.Filter = Win32.GetLangID(LangTextID.Filter_File);
+            opd.Title = 凃.Translate(LangTextID.STATUS_EnterName.ToString());
+            opd.FileName = 凃.Translate(LangTextID.Filter_HW.ToString());
+            opd.Filter = 凃.Translate(LangTextID.Filter_File.ToString());
             opd.FilterIndex = 0;
             if (opd.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(ReadWMIFromFile), opd.FileName);
+            System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(DownloadDataHistoryFromDatabasesThread), opd.FileName);
         }
 
         private void RefreshDomainTree()
@@ -453,17 +447,17 @@ namespace WorkTracerConsole
             string message = null;
             WorkTracer.Network.BaseNetwork.GetDomainListCached(out 戬, out message);
 
-            while ((!this.Created) || (!慃.Created))
+            while ((!this.Created) || (!treeView.Created))
                 Thread.Sleep(10);
 
-            FillDomainTree();
+            CreateMicrosoftWindowsNetworkTree();
         }
 
         public void RefreshExpandDomainTree(TreeNodeEx node_root, TreeNodeEx node_add)
         {
-            if (戭 == null)
-                戭 = new RefreshExpandDomainTreeHandle(RefreshExpandDomainTreeInvoke);
-            BeginInvoke(戭, new object[] { node_root, node_add });
+            if (refreshAD == null)
+                refreshAD = new RefreshExpandDomainTreeHandle(RefreshExpandDomainTreeInvoke);
+            BeginInvoke(refreshAD, new object[] { node_root, node_add });
         }
 
         public void RefreshExpandDomainTreeInvoke(TreeNodeEx node_root, TreeNodeEx node_add)
@@ -474,8 +468,8 @@ namespace WorkTracerConsole
             {
                 node_root.AddToNodes(">");
                 node_root.Collapse();
-                node_root.ImageIndex = 懺;
-                node_root.SelectedImageIndex = 懺;
+                node_root.ImageIndex = imageIndex_DatesRange;
+                node_root.SelectedImageIndex = imageIndex_DatesRange;
                 return;
             }
 
@@ -490,13 +484,13 @@ namespace WorkTracerConsole
             {
                 node_root.AddToNodes(">");
                 node_root.Collapse();
-                node_root.ImageIndex = 懺;
-                node_root.SelectedImageIndex = 懺;
+                node_root.ImageIndex = imageIndex_DatesRange;
+                node_root.SelectedImageIndex = imageIndex_DatesRange;
                 return;
             }
 
-            node_root.ImageIndex = 懸;
-            node_root.SelectedImageIndex = 懸;
+            node_root.ImageIndex = imageIndex_Bell;
+            node_root.SelectedImageIndex = imageIndex_Bell;
         }
 
         private void RefreshExpandDomainTree(TreeNodeEx domainNode, bool fl_reload)
@@ -506,7 +500,7 @@ namespace WorkTracerConsole
             state.Owner = this;
             state.name = state.domainNode.Text;
 
-            if (!AsyncCallsCache.Check("WorkTracerConsole.RefreshExpandDomainTree:", state.name))
+            if (AsyncCallsCache.Check("WorkTracerConsole.RefreshExpandDomainTree:", state.name))
                 return;
 
             if (!fl_reload)
@@ -514,9 +508,9 @@ namespace WorkTracerConsole
                 if ((state.domainNode.Nodes.Count != 1) || (state.domainNode.Nodes[0].Text != ">"))
                     return;
 
-                state.domainNode.Nodes[0].Text = Win32.GetLangID(LangTextID.STATUS_Refreshing);
-                state.domainNode.Nodes[0].ImageIndex = 懻;
-                state.domainNode.Nodes[0].SelectedImageIndex = 懻;
+                state.domainNode.Nodes[0].Text = 凃.Translate(LangTextID.STATUS_Refreshing.ToString());
+                state.domainNode.Nodes[0].ImageIndex = imageIndex_ClockGrey;
+                state.domainNode.Nodes[0].SelectedImageIndex = imageIndex_ClockGrey;
             }
 
             System.Threading.ThreadPool.UnsafeQueueUserWorkItem(new System.Threading.WaitCallback(state.Load), null);
@@ -535,7 +529,7 @@ namespace WorkTracerConsole
 
                     if (domainName.ToUpper() == Kernel.GetLocalMachineName().ToUpper())
                     {
-                        if (ConnectToDomain(domainNode, domainName, null, null))
+                        if (load_domain(domainNode, domainName, null, null))
                             return true;
                     }
                     else
@@ -544,21 +538,21 @@ namespace WorkTracerConsole
 
                         try
                         {
-                            if (ConnectToDomain(domainNode, domainName, username, password))
+                            if (load_domain(domainNode, domainName, username, password))
                                 return true;
                         }
                         catch (Exception er)
                         {
                             if ((er.Message.ToLower().IndexOf("logon failure") < 0) &&
                                (er.Message.ToLower().IndexOf("отказано в доступе") < 0) &&
-                                (er.Message.ToLower().IndexOf(Win32.GetLangID(LangTextID.ERROR_Domain_NotLogin_).ToLower()) < 0))
+                                (er.Message.ToLower().IndexOf(凃.Translate(LangTextID.ERROR_Domain_NotLogin_.ToString()).ToLower()) < 0))
                             {
                                 RefreshExpandDomainTree(domainNode_to, null);
-                                domainNode.ImageIndex = 懺;
-                                domainNode.SelectedImageIndex = 懺;
-                                慃.SelectedNode = domainNode;
+                                domainNode.ImageIndex = imageIndex_DatesRange;
+                                domainNode.SelectedImageIndex = imageIndex_DatesRange;
+                                treeView.SelectedNode = domainNode;
 
-                                MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
+                                MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                                 return false;
                             }
                         }
@@ -570,7 +564,7 @@ namespace WorkTracerConsole
 
                         try
                         {
-                            if (ConnectToDomain(domainNode, domainName, dlgUP.UserName, dlgUP.Password))
+                            if (load_domain(domainNode, domainName, dlgUP.UserName, dlgUP.Password))
                             {
                                 username = dlgUP.UserName;
                                 password = dlgUP.Password;
@@ -582,11 +576,11 @@ namespace WorkTracerConsole
                         catch (Exception er)
                         {
                             RefreshExpandDomainTree(domainNode_to, null);
-                            domainNode.ImageIndex = 懺;
-                            domainNode.SelectedImageIndex = 懺;
-                            慃.SelectedNode = domainNode;
+                            domainNode.ImageIndex = imageIndex_DatesRange;
+                            domainNode.SelectedImageIndex = imageIndex_DatesRange;
+                            treeView.SelectedNode = domainNode;
 
-                            MessagesStream.ShowMessageError(this, er.Message, Win32.GetLangID(LangTextID.ERROR_COMMON_) + "->" + domainName, true);
+                            MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                             return false;
                         }
                     }

@@ -325,7 +325,7 @@ namespace WorkTracerConsole
                         return;
                     }
 
-                    SetProgress(ThreadFillProgress);
+                    _AddProgress(ThreadFillProgress);
 
                     try
                     {
@@ -343,7 +343,7 @@ namespace WorkTracerConsole
 
                         MessagesStream.Message(Localization.GetText(StringDecoder.Decode("")) + StringDecoder.Decode("ᙽ") + device.DisplayName);
 
-                        if(device.UpdateInfo())
+                        if(device.UpdateInfo2())
                         {
                             MessagesStream.Message(Localization.GetText(StringDecoder.Decode("")),
                                                    Localization.GetText(StringDecoder.Decode("")) + StringDecoder.Decode("ᙽ") + device.DisplayName);
@@ -359,12 +359,43 @@ namespace WorkTracerConsole
             {
             }
 
-            SetProgress(-1f);
+            _AddProgress(-1f);
             UpdateFinished();
         }
         #endregion
 
         #region Creation, Destruction, Initialization
+        public MainForm()
+        {
+            InitializeControls();
+            InitializeComponent();
+
+            LoadLanguage();
+            LoadLicense();
+            InitializeDataBase();
+            Deserialize();
+            _StartUpdates();
+
+            _initialized = true;
+        }
+
+        protected override void OnShown(System.EventArgs e)
+        {
+            base.OnShown(e);
+
+            if(Programm.startSplashFrom != null)
+            {
+                Programm.startSplashFrom.Close();
+                Programm.startSplashFrom = null;
+            }
+        }
+
+        protected override void OnClosed(System.EventArgs e)
+        {
+            Serialize();
+            base.OnClosed(e);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if(disposing)
