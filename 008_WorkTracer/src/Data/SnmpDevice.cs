@@ -2,7 +2,8 @@ namespace WorkTracer.Data
 {
     public enum SnmpDeviceTypeEnum
     {
-        Unknown = 0
+        Unknown = 0,
+        Default = 1
     }
 
     /// <summary>

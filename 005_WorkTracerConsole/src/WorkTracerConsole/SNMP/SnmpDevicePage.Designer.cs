@@ -1,3 +1,5 @@
+using c;
+
 namespace WorkTracerConsole.SNMP
 {
     partial class SnmpDevicePage
