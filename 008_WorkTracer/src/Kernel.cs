@@ -693,6 +693,11 @@ namespace WorkTracer
             get { return typeof(Kernel).Assembly.FullName; }
         }
 
+        public static string GetLocalMachineName()
+        {
+            return Environment.MachineName;
+        }
+
         public static Hashtable GetQueryPlugins()
         {
             Hashtable result = new Hashtable();

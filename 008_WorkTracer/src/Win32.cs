@@ -102,8 +102,28 @@ namespace WorkTracer
 		public static extern IntPtr BeginPaint(IntPtr hWnd, ref PAINTSTRUCT ps);
 		[DllImport("user32.dll")]
 		public static extern bool EndPaint(IntPtr hWnd, ref PAINTSTRUCT ps);
-		[DllImport("user32.dll")]
-		public static extern int GetUpdateRect(IntPtr hWnd, ref RECT rect, bool erase);
+		[DllImport("user32.dll", EntryPoint = "GetUpdateRect")]
+		static extern int GetUpdateRectNative(IntPtr hWnd, ref RECT rect, bool erase);
+
+		/// <summary>
+		/// The window's update region; where the system has none to give (no user32 outside Windows) it answers 0,
+		/// "no update region", and the control paints through WinForms' own WM_PAINT handling.
+		/// </summary>
+		public static int GetUpdateRect(IntPtr hWnd, ref RECT rect, bool erase)
+		{
+			try
+			{
+				return GetUpdateRectNative(hWnd, ref rect, erase);
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return 0;
+			}
+			catch (DllNotFoundException)
+			{
+				return 0;
+			}
+		}
 		[DllImport("user32.dll")]
 		public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
 		[DllImport("user32.dll")]

@@ -450,6 +450,11 @@ namespace WorkTracerConsole
         {
             this.button_ButtonClick(this, new ToolBarButtonClickEventArgs(this.toolBarButton7));
         }
+
+        public void OpenNetworkConfigure()
+        {
+            this.button_ButtonClick(this, new ToolBarButtonClickEventArgs(this.toolBarButton2));
+        }
 		[Browsable(false)]
 		[ReadOnly(true)]
 		public string ViewState

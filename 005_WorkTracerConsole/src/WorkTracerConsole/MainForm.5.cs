@@ -325,7 +325,7 @@ namespace WorkTracerConsole
                         ex3 = (TreeNodeEx)ex3.Parent;
                     }
                     this._lastControl = this.pageEmployee;
-                    this.pageEmployee.EmployeeNode = this._employeeTreeNode;
+                    this.pageEmployee.TreeViewNode = this._employeeTreeNode;
                     this.pageEmployee.EmployeeInfo = (Employee)selectedNode.Value;
                     this.SetEmployeeListsFromEmployee((Employee)selectedNode.Value);
                     break;
@@ -413,7 +413,7 @@ namespace WorkTracerConsole
                 case TreeNodeType.UsersDomainUser:
                     this._employeeGroup = null;
                     this._lastControl = this.pageEmployee;
-                    this.pageEmployee.EmployeeNode = this._employeeTreeNode;
+                    this.pageEmployee.TreeViewNode = this._employeeTreeNode;
                     this.pageEmployee.EmployeeInfo = (Employee)selectedNode.Value;
                     this.SetEmployeeListsFromEmployeeNode(selectedNode);
                     break;
@@ -461,8 +461,8 @@ namespace WorkTracerConsole
 
                 case TreeNodeType.Configure:
                     this._lastControl = this.pageConfigure;
-                    this.pageConfigure.WorkstationConfigPage.Info(this.pageWorkstation);
-                    this.pageConfigure.EmployeeConfigPage.Info(this.pageEmployee);
+                    this.pageConfigure.WorkstationConfigPage.SetHosts(this.pageWorkstation);
+                    this.pageConfigure.EmployeeConfigPage.SetEmps(this.pageEmployee);
                     break;
 
                 case TreeNodeType.About:

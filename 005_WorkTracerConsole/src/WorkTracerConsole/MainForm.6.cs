@@ -612,7 +612,7 @@ namespace WorkTracerConsole
                     }
                     if (this.pageEmployee.Visible)
                     {
-                        this.pageEmployee.pageEmployeeEmployee = this.pageEmployee.pageEmployeeEmployee;
+                        this.pageEmployee.EmployeeInfo = this.pageEmployee.EmployeeInfo;
                     }
                 }
             }

@@ -49,13 +49,13 @@ namespace WorkTracerConsole
         private void 选择工作站组(object sender, EventArgs e)
         {
             var win = new n.PageSelectionForm();
-            win.设置选项(pageWorkstation);
+            win.ShowPages(pageWorkstation);
             win.ShowDialog(this);
         }
         private void 选择人员组(object sender, EventArgs e)
         {
             var win = new n.PageSelectionForm2();
-            win.设置选项(pageEmployee);
+            win.ShowPages(pageEmployee);
             win.ShowDialog(this);
         }
         private void 选设帮助模板(object sender, EventArgs e)
@@ -217,7 +217,7 @@ namespace WorkTracerConsole
         private void TreeView_NewWorkstation(object sender, EventArgs e)
         {
             treeView.SelectedNode = treeNodeEx10;
-            pageConfigure.Page_NewWorkstation_Selected();
+            pageConfigure.selectLicense();
         }
         #endregion
 
@@ -225,8 +225,8 @@ namespace WorkTracerConsole
         private void TreeView_NewEmployee(object sender, EventArgs e)
         {
             treeView.SelectedNode = treeNodeEx10;
-            pageConfigure.Page_NewWorkstation_Selected();
-            pageConfigure.LicenseConfigPage.BtnAddLicense();
+            pageConfigure.selectLicense();
+            pageConfigure.LicenseConfigPage.btn_Lic_Click(this, EventArgs.Empty);
         }
         #endregion
 
@@ -235,8 +235,8 @@ namespace WorkTracerConsole
         private void TreeView_ForceEvChange(object sender, EventArgs e)
         {
             treeView.SelectedNode = treeNodeEx10;
-            pageConfigure.Page_NewWorkstation_Selected();
-            pageConfigure.LicenseConfigPage.SynchronousVersion(this, EventArgs.Empty);
+            pageConfigure.selectLicense();
+            pageConfigure.LicenseConfigPage.btn_Act_Click(this, EventArgs.Empty);
         }
         #endregion
 

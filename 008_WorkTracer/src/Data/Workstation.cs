@@ -35,7 +35,10 @@ namespace WorkTracer.Data
         Console = 23,
         Virtual = 24,
         Domain = 25,
-        RemoteExtranet = 26
+        RemoteExtranet = 26,
+        DC = 27,
+        TestMachine = 28,
+        AbnormalMachine = 29
     }
 
     /// <summary>
