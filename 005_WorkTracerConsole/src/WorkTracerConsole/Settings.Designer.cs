@@ -177,6 +177,7 @@ namespace WorkTracerConsole {
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool UseLocalDateBaseConnection {
             get {
                 try {
