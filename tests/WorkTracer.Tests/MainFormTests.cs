@@ -8,7 +8,7 @@ namespace WorkTracer.Tests
 	public class MainFormTests
 	{
 		[Fact]
-		public void TheMainWindowShowsTheTreeRootsOfItsDesigner()
+		public void TheMainWindowShowsTheTreeRootsOfItsDesignerAndThePluginItems()
 		{
 			Type type = typeof(WorkTracer.Windows.Forms.TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
 			using (Form form = (Form)Activator.CreateInstance(type, true))
@@ -27,6 +27,22 @@ namespace WorkTracer.Tests
 				Assert.NotNull(form.MainMenuStrip);
 				Assert.NotEmpty(form.MainMenuStrip.Items);
 				Assert.NotEmpty(form.Controls.OfType<WorkTracer.Windows.Forms.ToolBar>().Single().Buttons);
+
+				// the plugins: each tree plugin is a node under the plugins root, each action plugin an item of its menu
+				TreeNode plugins = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "PLUGINS");
+				Assert.Equal(Kernel.GetTreePlugins().Select(p => p.GetType()).OrderBy(t => t.Name),
+					plugins.Nodes.Cast<WorkTracer.Windows.Forms.TreeNodeEx>().Select(n => n.Value.GetType()).OrderBy(t => t.Name));
+				Assert.Contains(plugins.Nodes.Cast<WorkTracer.Windows.Forms.TreeNodeEx>(), n => n.Value.GetType().Name == "PingPage");
+				Menu.MenuItemCollection workstationActions = ((MenuItem)type.GetField("menuItemTools_ADAction",
+					System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form)).MenuItems;
+				Assert.Subset(new System.Collections.Generic.HashSet<string>(workstationActions.Cast<MenuItem>().Select(m => m.Text)),
+					new System.Collections.Generic.HashSet<string>(Kernel.GetWorkstationActionPlugins().Select(p => p.MenuItem.Text)));
+				Assert.NotEmpty(Kernel.GetWorkstationActionPlugins());
+				Menu.MenuItemCollection employeeActions = ((MenuItem)type.GetField("menuItemUserAction",
+					System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form)).MenuItems;
+				Assert.Subset(new System.Collections.Generic.HashSet<string>(employeeActions.Cast<MenuItem>().Select(m => m.Text)),
+					new System.Collections.Generic.HashSet<string>(Kernel.GetEmployeeActionPlugins().Select(p => p.MenuItem.Text)));
+				Assert.NotEmpty(Kernel.GetEmployeeActionPlugins());
 			}
 		}
 	}

@@ -436,7 +436,7 @@ namespace WorkTracerConsole
             {
                 for (int x1 = 0; x1 < TreePlugins.Length; x1++)
                 {
-                    if (TreePlugins[x1].TreeGroup == "PLUGINS")
+                    if (!string.IsNullOrEmpty(TreePlugins[x1].TreeGroup))
                     {
                         TreeNodeEx node2 = treeNodeEx7.AddToNodes(TreePlugins[x1].DisplayName);
                         pagePlugin.Controls.Add(TreePlugins[x1]);
