@@ -386,10 +386,10 @@ namespace Dialogs
 						{
 							if (!WorkTracer.FastString.IsEmpty(p_Custometr[i]))
 							{
-								string pTrueValue = WorkTracer.Tools.GetValueFromSprList(p_Custometr[i],"定义真值",'\n');
+								string pTrueValue = WorkTracer.Tools.GetValueFromSprList(p_Custometr[i],"Value",'\n');
 								if (!WorkTracer.FastString.IsEmpty(pTrueValue))
 								{
-									WorkTracer.Windows.Forms.TreeNodeEx m_FX = m_Network.AddToNodes(WorkTracer.Tools.GetValueFromSprList(p_Custometr[i],"自定义",'\n'));
+									WorkTracer.Windows.Forms.TreeNodeEx m_FX = m_Network.AddToNodes(WorkTracer.Tools.GetValueFromSprList(p_Custometr[i],"Name",'\n'));
 									m_FX.Value = pTrueValue;
 								}
 							}
@@ -807,8 +807,8 @@ namespace Dialogs
 						}
 						XmlNode xmlItem = xmlNode.AppendChild(xmlDoc.CreateElement("Item"));
 						p_order ++;
-						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("Key")).Value = p_RKey;
-						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportKey")).Value = p_Key;
+						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("Key")).Value = p_Key;
+						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportKey")).Value = p_RKey;
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportValue")).Value = p_RValue;
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ORDER")).Value = p_order.ToString();
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportKind")).Value = p_RKine;

@@ -356,6 +356,21 @@ namespace CyraTia.DataBase
         /// </summary>
         public static string sn_RDPConfigure = "RDPConfigure";//LM[en]RDPConfigure[/en][cn]远程桌面配置[/cn]
 
+        /// <summary>
+        /// 报表编辑器中工作网络节点的键 (原值不明, 即键名本身) 与序号前后的标记 (空)
+        /// </summary>
+        public const string TagNetworkALL = "TagNetworkALL", TagNetworkCustom = "TagNetworkCustom", TagNetworkCommon = "TagNetworkCommon",
+            TagNetworkType = "TagNetworkType", TagNetDataDate = "TagNetDataDate", TagNetDataTime = "TagNetDataTime", TagNetDayRest = "TagNetDayRest",
+            TagNetIPAddress = "TagNetIPAddress", TagNetIPConfig = "TagNetIPConfig", TagNetNameE = "TagNetNameE", TagNetNameC = "TagNetNameC",
+            TagNetParentGroup = "TagNetParentGroup", TagNetGroup = "TagNetGroup", TagNetParentAirline = "TagNetParentAirline",
+            TagNetAirline = "TagNetAirline", TagNetComputerName = "TagNetComputerName", TagNetMainDomain = "TagNetMainDomain",
+            TagNetSignalStrength = "TagNetSignalStrength", TagNetMacAddress = "TagNetMacAddress", TagNetMember = "TagNetMember",
+            TagNetMemberType = "TagNetMemberType", TagNetResult = "TagNetResult", TagNetWrite = "TagNetWrite", TagNetMessage = "TagNetMessage",
+            TagNetFile = "TagNetFile", TagNetSoftFile = "TagNetSoftFile", TagNetData = "TagNetData", TagNetSoft = "TagNetSoft",
+            TagNetSoftDllFile = "TagNetSoftDllFile";
+        public const string RtfToken = WorkTracer.Reporting.Fields.RtfToken, TagNetTagNetFixStart = "", TagNetTagNetFixEnd = "",
+            TagNetMessageStart = "", TagNetMessageEnd = "", TagNetSoftFileStart = "", TagNetSoftFileEnd = "";
+
         #endregion
 
         #region 构造函数
