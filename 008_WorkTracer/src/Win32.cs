@@ -96,8 +96,27 @@ namespace WorkTracer
 
 		[DllImport("user32.dll")]
 		public static extern bool IsWindowVisible(IntPtr hWnd);
-		[DllImport("user32.dll")]
-		public static extern short GetAsyncKeyState(int vKey);
+		[DllImport("user32.dll", EntryPoint = "GetAsyncKeyState")]
+		static extern short GetAsyncKeyStateNative(int vKey);
+
+		/// <summary>
+		/// Whether a key is down; where the system has none to tell (no user32 outside Windows) it answers 0, "up".
+		/// </summary>
+		public static short GetAsyncKeyState(int vKey)
+		{
+			try
+			{
+				return GetAsyncKeyStateNative(vKey);
+			}
+			catch (EntryPointNotFoundException)
+			{
+				return 0;
+			}
+			catch (DllNotFoundException)
+			{
+				return 0;
+			}
+		}
 		[DllImport("user32.dll")]
 		public static extern IntPtr BeginPaint(IntPtr hWnd, ref PAINTSTRUCT ps);
 		[DllImport("user32.dll")]

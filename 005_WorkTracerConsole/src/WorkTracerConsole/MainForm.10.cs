@@ -219,7 +219,7 @@ namespace WorkTracerConsole
 				if (treeNode == null)
 					return;
 
-				if (treeNode.Type == 17)
+				if (treeNode.Type == (int)TreeNodeType.Workstation)
 					treeNode = (WorkTracer.Windows.Forms.TreeNodeEx)treeNode.Parent;
 
 				if (treeNode == null)
@@ -227,15 +227,15 @@ namespace WorkTracerConsole
 
 				WorkTracer.Windows.Forms.TreeNodeEx newTreeNode = null;
 
-				SnmpDevice em = SnmpDevice.CreateInstance();
+				Workstation em = Workstation.CreateInstance();
 
 				if (this._workstationGroup != null)
-					em.SnmpDeviceGroupID = this._workstationGroup.ID;
+					em.WorkstationGroupID = this._workstationGroup.ID;
 
 				em.DisplayName = 凃.Translate("添加");
 
 				newTreeNode = treeNode.AddToNodes(em.DisplayName);
-				newTreeNode.Type = 17;
+				newTreeNode.Type = (int)TreeNodeType.Workstation;
 				newTreeNode.Value = em;
 
 				em.Save();
@@ -251,10 +251,10 @@ namespace WorkTracerConsole
 			else
 			{
 
-				SnmpDevice em = SnmpDevice.CreateInstance();
+				Workstation em = Workstation.CreateInstance();
 
 				if (this._workstationGroup != null)
-					em.SnmpDeviceGroupID = this._workstationGroup.ID;
+					em.WorkstationGroupID = this._workstationGroup.ID;
 
 				em.DisplayName = 凃.Translate("添加");
 

@@ -552,7 +552,7 @@ namespace WorkTracerConsole
                     this.treeNodeEx4.Nodes[0].ImageIndex = this.imageIndex_Down;
                     this.treeNodeEx4.Nodes[0].SelectedImageIndex = this.imageIndex_Down;
                 }
-                else if (我 == ("IISUSR//" + ConsoleRoleSettings.CurrentName).ToLower() || 我 == ("IISUSR//" + ConsoleRoleSettings.CurrentName).ToLower() + ConsoleRoleSettings.MySelfOnlyMode)
+                else // the user at this console: the local identity is DOMAIN\user, which no "IISUSR//" role name above matches
                 {
                     try
                     {

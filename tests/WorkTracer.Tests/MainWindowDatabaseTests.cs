@@ -1,0 +1,135 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CyraTia.DataBase;
+using WorkTracer.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
+using ListView = WorkTracer.Windows.Forms.ListView;
+using TreeView = WorkTracer.Windows.Forms.TreeView;
+using Xunit;
+
+namespace WorkTracer.Tests
+{
+	/// <summary>
+	/// The main window's add, rename and delete handlers on the local SQLite database (XDG_DATA_HOME in a temp folder),
+	/// then a second main window on the same file.
+	/// </summary>
+	public class MainWindowDatabaseTests : IDisposable
+	{
+		static readonly string dataHome = Path.Combine(Path.GetTempPath(), "main-db-" + Guid.NewGuid().ToString("N"));
+		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+
+		public MainWindowDatabaseTests()
+		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
+		}
+
+		public void Dispose()
+		{
+			Processor.Default = Processor.Base;
+			Torbetra.Configuration.FreeAllConnections();
+			SQLiteConnection.ClearAllPools();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+			if (Directory.Exists(dataHome))
+				Directory.Delete(dataHome, true);
+		}
+
+		static object Call(Form form, string name, params object[] args)
+		{
+			return type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+		}
+
+		static T Field<T>(Form form, string name)
+		{
+			return (T)type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		static TreeNodeEx Node(Form form, string root, params string[] path)
+		{
+			TreeNode node = Field<TreeView>(form, "treeView").Nodes.Cast<TreeNode>().Single(n => n.Text == root);
+			foreach (string name in path)
+				node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+			return (TreeNodeEx)node;
+		}
+
+		/// <summary>Selects the node as a click would, calls the menu's handler and gives the new node the name typed in.</summary>
+		static void Add(Form form, TreeNode parent, string handler, string name)
+		{
+			TreeView tree = Field<TreeView>(form, "treeView");
+			tree.Focus();
+			tree.SelectedNode = parent;
+			Call(form, handler, null, EventArgs.Empty);
+			Rename(form, tree.SelectedNode, name);
+		}
+
+		static void Rename(Form form, TreeNode node, string name)
+		{
+			Call(form, "TreeView1_AfterLabelEdit", null, new NodeLabelEditEventArgs(node, name));
+			node.Text = name;
+		}
+
+		static string Names(TreeNode node)
+		{
+			return string.Join(";", node.Nodes.Cast<TreeNode>().Select(n => n.Text + (n.Nodes.Count > 0 ? "{" + Names(n) + "}" : "")));
+		}
+
+		[Fact]
+		public void WhatTheMenusAddRenameAndDeleteIsShownAfterARestart()
+		{
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Application.DoEvents();
+				TreeView tree = Field<TreeView>(form, "treeView");
+				Call(form, "menuItem_MF_Refresh_Click", null, EventArgs.Empty);
+				tree.Focus();
+
+				Add(form, Node(form, "WORKSTATIONS"), "插入", "Office");
+				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem_AddWorkstation_Click", "PC1");
+				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem_AddWorkstation_Click", "PC2");
+				Add(form, Node(form, "EMPLOYEES"), "新建", "Staff");
+				// "add to group" takes a person who is not yet in the database (such as one found in a domain) from the node selected
+				Employee ann = Employee.CreateInstance();
+				ann.DisplayName = "Ann";
+				TreeNodeEx found = Node(form, "EMPLOYEES", "Staff").AddToNodes("Ann");
+				found.Type = 7;
+				found.Value = ann;
+				tree.SelectedNode = found;
+				Call(form, "menuItem_AddNoaddToGroup_Click", null, EventArgs.Empty);
+				Rename(form, Node(form, "WORKSTATIONS", "Office", "PC1"), "Desk");
+
+				// the delete menu asks first: answer yes
+				tree.Focus();
+				tree.SelectedNode = Node(form, "WORKSTATIONS", "Office", "PC2");
+				using (Timer yes = new Timer { Interval = 100 })
+				{
+					yes.Tick += delegate
+					{
+						foreach (Form dialog in Application.OpenForms.OfType<DlgYesNo>().ToList())
+							dialog.DialogResult = DialogResult.Yes;
+					};
+					yes.Start();
+					Call(form, "menuItem_Delete_Click", null, EventArgs.Empty);
+				}
+				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
+				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+			}
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Call(form, "menuItem_MF_Refresh_Click", null, EventArgs.Empty);
+				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
+				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "WORKSTATIONS", "Office");
+				Assert.Equal("Desk", Assert.Single(Field<ListView>(form, "listView_WorkstationGroups").Items.Cast<ListView.Item>()).Text);
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "EMPLOYEES", "Staff");
+				Assert.Equal("Ann", Assert.Single(Field<ListView>(form, "listView_EmployeeGroups").Items.Cast<ListView.Item>()).Text);
+			}
+		}
+	}
+}
