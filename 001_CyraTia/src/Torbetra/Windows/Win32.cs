@@ -1,7 +1,7 @@
 namespace Torbetra.Windows.Forms
 {
     /// <summary>
-    /// Windows API calls of the data layer, with their managed equivalents
+    /// Windows API calls of the data layer, under the name its callers use; each hands on to WorkTracer.Win32
     /// </summary>
     public static class Win32
     {
@@ -10,7 +10,7 @@ namespace Torbetra.Windows.Forms
         /// </summary>
         public static uint GetTickCount()
         {
-            return (uint)System.Environment.TickCount;
+            return WorkTracer.Win32.GetTickCount();
         }
     }
 }
