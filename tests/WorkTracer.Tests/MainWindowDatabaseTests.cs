@@ -57,14 +57,23 @@ namespace WorkTracer.Tests
 			return (TreeNodeEx)node;
 		}
 
-		/// <summary>Selects the node as a click would, calls the menu's handler and gives the new node the name typed in.</summary>
-		static void Add(Form form, TreeNode parent, string handler, string name)
+		/// <summary>Selects the node as a click would, clicks the tree menu's item and gives the new node the name typed in.</summary>
+		static void Add(Form form, TreeNode parent, string item, string name)
 		{
 			TreeView tree = Field<TreeView>(form, "treeView");
 			tree.Focus();
 			tree.SelectedNode = parent;
-			Call(form, handler, null, EventArgs.Empty);
+			Click(form, item);
 			Rename(form, tree.SelectedNode, name);
+		}
+
+		static void Click(Form form, string item)
+		{
+			object menuItem = type.GetField(item, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+			if (menuItem is ToolStripItem)
+				((ToolStripItem)menuItem).PerformClick();
+			else
+				((System.Windows.Forms.MenuItem)menuItem).PerformClick();
 		}
 
 		static void Rename(Form form, TreeNode node, string name)
@@ -86,13 +95,13 @@ namespace WorkTracer.Tests
 				form.Show();
 				Application.DoEvents();
 				TreeView tree = Field<TreeView>(form, "treeView");
-				Call(form, "menuItem_MF_Refresh_Click", null, EventArgs.Empty);
 				tree.Focus();
 
-				Add(form, Node(form, "WORKSTATIONS"), "插入", "Office");
-				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem_AddWorkstation_Click", "PC1");
-				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem_AddWorkstation_Click", "PC2");
-				Add(form, Node(form, "EMPLOYEES"), "新建", "Staff");
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Office");
+				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem3", "PC1");
+				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem3", "PC2");
+				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
+				Add(form, Node(form, "SNMP_DEVICES"), "toolStripMenuItem1", "Routers");
 				// "add to group" takes a person who is not yet in the database (such as one found in a domain) from the node selected
 				Employee ann = Employee.CreateInstance();
 				ann.DisplayName = "Ann";
@@ -100,8 +109,10 @@ namespace WorkTracer.Tests
 				found.Type = 7;
 				found.Value = ann;
 				tree.SelectedNode = found;
-				Call(form, "menuItem_AddNoaddToGroup_Click", null, EventArgs.Empty);
-				Rename(form, Node(form, "WORKSTATIONS", "Office", "PC1"), "Desk");
+				Click(form, "menuItem2");
+				tree.SelectedNode = Node(form, "WORKSTATIONS", "Office", "PC1");
+				Click(form, "menuItem16");
+				Rename(form, tree.SelectedNode, "Desk");
 
 				// the delete menu asks first: answer yes
 				tree.Focus();
@@ -114,17 +125,18 @@ namespace WorkTracer.Tests
 							dialog.DialogResult = DialogResult.Yes;
 					};
 					yes.Start();
-					Call(form, "menuItem_Delete_Click", null, EventArgs.Empty);
+					Click(form, "menuItem14");
 				}
 				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
 				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
 			}
 			using (Form form = (Form)Activator.CreateInstance(type, true))
 			{
 				form.Show();
-				Call(form, "menuItem_MF_Refresh_Click", null, EventArgs.Empty);
 				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
 				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "WORKSTATIONS", "Office");
 				Assert.Equal("Desk", Assert.Single(Field<ListView>(form, "listView_WorkstationGroups").Items.Cast<ListView.Item>()).Text);
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "EMPLOYEES", "Staff");

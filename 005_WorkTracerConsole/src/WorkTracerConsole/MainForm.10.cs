@@ -304,8 +304,8 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this._workstationGroup != null)
-                    snmpGroup.Parent = this._workstationGroup.ID;
+                if (this._snmpDeviceGroup != null)
+                    snmpGroup.Parent = this._snmpDeviceGroup.ID;
 
                 snmpGroup.Name = 凃.Translate("添加");
 
@@ -329,8 +329,8 @@ namespace WorkTracerConsole
                 SnmpDeviceGroup snmpGroup = SnmpDeviceGroup.CreateInstance();
 
 
-                if (this._workstationGroup != null)
-                    snmpGroup.Parent = this._workstationGroup.ID;
+                if (this._snmpDeviceGroup != null)
+                    snmpGroup.Parent = this._snmpDeviceGroup.ID;
 
                 snmpGroup.Name = 凃.Translate("添加");
 

@@ -76,7 +76,7 @@ namespace WorkTracerConsole
 #endregion
 
 #region Tools menu (Agent tree management)
-            menuItemTools_AddGroup = new MenuItem(AssemblyResources.GetTitle("MENU.GROUP_ADD"), AssemblyResources.GetBitmap("GROUP_ADD.BMP"));
+            menuItemTools_AddGroup = new MenuItem(AssemblyResources.GetTitle("MENU.GROUP_ADD"), AssemblyResources.GetBitmap("GROUP_ADD.BMP"), new EventHandler(插入));
             menuTools.MenuItems.Add(menuItemTools_ADAction.Index + 1, menuItemTools_AddGroup);
 #endregion
 

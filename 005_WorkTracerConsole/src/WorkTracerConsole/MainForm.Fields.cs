@@ -210,6 +210,22 @@ namespace WorkTracerConsole
             contextMenuSnmpDevice.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItem22, menuItem23, menuItem47, menuItem24, menuItem26, menuItem46 });
             contextMenuStripEmployeeDir.Items.AddRange(new ToolStripItem[] { toolStripMenuItem1, toolStripMenuItem2, toolStripSeparator1, toolStripMenuItem30, toolStripMenuItem29, toolStripSeparator16, toolStripSeparator17, toolStripMenuItem31, toolStripMenuItem5, toolStripMenuItem4, toolStripSeparator18 });
 
+            // Tree and list menus (treeView_MouseUp and the lists' right click show each item per node type):
+            // add, view, delete, rename, add a found workstation or person to a group
+            menuItem3.Text  = AssemblyResources.GetTitle("MENU.WORKSTATION_ADD");  menuItem3.Click  += new EventHandler(menuItem_AddWorkstation_Click);
+            menuItem6.Text  = AssemblyResources.GetTitle("MENU.GROUP_ADD");        menuItem6.Click  += new EventHandler(插入);
+            menuItem13.Text = AssemblyResources.GetTitle("MENU.VIEW_ALL");         menuItem13.Click += new EventHandler(chk_View);
+            menuItem14.Text = AssemblyResources.GetTitle("MENU.DELETE");           menuItem14.Click += new EventHandler(删除);
+            menuItem16.Text = AssemblyResources.GetTitle("MENU.RENAME");           menuItem16.Click += new EventHandler(选设重命名);
+            menuItem21.Text = AssemblyResources.GetTitle("MENU.ADD_TO_GROUP");     menuItem21.Click += new EventHandler(paste);
+            menuItem11.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD");        menuItem11.Click += new EventHandler(新建);
+            menuItem17.Text = AssemblyResources.GetTitle("MENU.RENAME");           menuItem17.Click += new EventHandler(menuItem_EditGroup_Click);
+            menuItem18.Text = AssemblyResources.GetTitle("MENU.DELETE");           menuItem18.Click += new EventHandler(删除人员);
+            menuItem2.Text  = AssemblyResources.GetTitle("MENU.ADD_TO_GROUP");     menuItem2.Click  += new EventHandler(menuItem_AddNoaddToGroup_Click);
+            toolStripMenuItem1.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD"); toolStripMenuItem1.Click += new EventHandler(menuItem_AddWorkstationGroup_Click);
+            toolStripMenuItem5.Text = AssemblyResources.GetTitle("MENU.DELETE");    toolStripMenuItem5.Click += new EventHandler(menuItem_Delete_Click);
+            toolStripMenuItem4.Text = AssemblyResources.GetTitle("MENU.RENAME");    toolStripMenuItem4.Click += new EventHandler(menuItem_Rename_Click);
+
             // Menus that the designer fills
             menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,
                 menuItemFile_Expand, menuItemFile_Collapse, menuItemTools_ADAction, menuItemFile_Preferences, menuItemFile_IconBrowser,
@@ -286,6 +302,35 @@ namespace WorkTracerConsole
             ClientSize = new Size(900, 600);
             Controls.AddRange(new Control[] { pagePlugin, splitter1, treeView, cmbBoxPageName, progressBar1, statusBar1, toolBar1, toolStrip, menuStrip1 });
             MainMenuStrip = menuStrip1;
+            AttachDataBaseEvents(true);
+        }
+        #endregion
+
+        #region Database events
+        /// <summary>
+        /// Joins the window to the events by which the other parts tell it that the database is opening, opened,
+        /// failed or changed, and ask it to import or show objects; with false it leaves them, as the window goes.
+        /// </summary>
+        private void AttachDataBaseEvents(bool attach)
+        {
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpening          -= ReportRecoverableFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpened           -= ReportBlockingFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpenError        -= ReportFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated          -= menuItem_MF_Refresh_Click;
+            WorkTracer.Data.WorkTracerDataBaseTools.WorkstationsImport -= ImportADWorkstations;
+            WorkTracer.Data.WorkTracerDataBaseTools.SnmpDevicesImport  -= ImportSnmpDevices;
+            WorkTracer.Data.WorkTracerDataBaseTools.ShowWorkstation    -= SelectWorkstationNode;
+            WorkTracer.Data.WorkTracerDataBaseTools.ShowEmployee       -= SelectEmployeeNode;
+            if (!attach)
+                return;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpening          += ReportRecoverableFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpened           += ReportBlockingFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBOpenError        += ReportFailure;
+            WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated          += menuItem_MF_Refresh_Click;
+            WorkTracer.Data.WorkTracerDataBaseTools.WorkstationsImport += ImportADWorkstations;
+            WorkTracer.Data.WorkTracerDataBaseTools.SnmpDevicesImport  += ImportSnmpDevices;
+            WorkTracer.Data.WorkTracerDataBaseTools.ShowWorkstation    += SelectWorkstationNode;
+            WorkTracer.Data.WorkTracerDataBaseTools.ShowEmployee       += SelectEmployeeNode;
         }
         #endregion
 

@@ -401,6 +401,7 @@ namespace WorkTracerConsole
             if(disposing)
             {
                 if(components != null) components.Dispose();
+                AttachDataBaseEvents(false);
             }
 
             base.Dispose(disposing);
