@@ -102,12 +102,13 @@ namespace WorkTracer.Tests
 				Add(form, Node(form, "WORKSTATIONS", "Office"), "menuItem3", "PC2");
 				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
 				Add(form, Node(form, "SNMP_DEVICES"), "toolStripMenuItem1", "Routers");
+				Add(form, Node(form, "EMPLOYEES", "Staff"), "menuItem10", "Ann");
 				// "add to group" takes a person who is not yet in the database (such as one found in a domain) from the node selected
-				Employee ann = Employee.CreateInstance();
-				ann.DisplayName = "Ann";
-				TreeNodeEx found = Node(form, "EMPLOYEES", "Staff").AddToNodes("Ann");
+				Employee bob = Employee.CreateInstance();
+				bob.DisplayName = "Bob";
+				TreeNodeEx found = Node(form, "EMPLOYEES", "Staff").AddToNodes("Bob");
 				found.Type = 7;
-				found.Value = ann;
+				found.Value = bob;
 				tree.SelectedNode = found;
 				Click(form, "menuItem2");
 				tree.SelectedNode = Node(form, "WORKSTATIONS", "Office", "PC1");
@@ -128,19 +129,24 @@ namespace WorkTracer.Tests
 					Click(form, "menuItem14");
 				}
 				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
-				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann;Bob}", Names(Node(form, "EMPLOYEES")));
 				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
 			}
 			using (Form form = (Form)Activator.CreateInstance(type, true))
 			{
 				form.Show();
 				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
-				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann}", Names(Node(form, "EMPLOYEES")));
+				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann;Bob}", Names(Node(form, "EMPLOYEES")));
 				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "WORKSTATIONS", "Office");
 				Assert.Equal("Desk", Assert.Single(Field<ListView>(form, "listView_WorkstationGroups").Items.Cast<ListView.Item>()).Text);
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "EMPLOYEES", "Staff");
-				Assert.Equal("Ann", Assert.Single(Field<ListView>(form, "listView_EmployeeGroups").Items.Cast<ListView.Item>()).Text);
+				Assert.Equal("Ann;Bob", string.Join(";", Field<ListView>(form, "listView_EmployeeGroups").Items.Cast<ListView.Item>().Select(i => i.Text)));
+				// the employees root shows the employee groups, the SNMP root the SNMP groups
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "EMPLOYEES");
+				Assert.True(Field<ListView>(form, "listView_EmployeeGroups").Visible);
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "SNMP_DEVICES");
+				Assert.False(Field<ListView>(form, "listView_EmployeeGroups").Visible);
 			}
 		}
 	}

@@ -248,14 +248,14 @@ namespace WorkTracerConsole
                 treeNodeExWorkstations.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 
-            treeNodeEx4 = new TreeNodeEx(AssemblyResources.GetTitle("EMPLOYEES"), 16);
+            treeNodeEx4 = new TreeNodeEx(AssemblyResources.GetTitle("EMPLOYEES"), 3);
             {
                 treeNodeEx4.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx4.Nodes[0].ImageIndex = imageNodeWorkstation;
                 treeNodeEx4.Nodes[0].SelectedImageIndex = imageNodeWorkstation;
             }
 			
-            treeNodeEx1 = new TreeNodeEx(AssemblyResources.GetTitle("SNMP_DEVICES"), 3);
+            treeNodeEx1 = new TreeNodeEx(AssemblyResources.GetTitle("SNMP_DEVICES"), 16);
             {
                 treeNodeEx1.AddToNodes(AssemblyResources.GetTitle("DOMAIN2"));
                 treeNodeEx1.Nodes[0].ImageIndex = imageNodeWorkstation;
@@ -267,11 +267,11 @@ namespace WorkTracerConsole
 			
             treeNodeEx11 = new TreeNodeEx(AssemblyResources.GetTitle("LOGGER"), 21);
 			
-            treeNodeEx9 = new TreeNodeEx(AssemblyResources.GetTitle("SEARCHING"), 22);
+            treeNodeEx9 = new TreeNodeEx(AssemblyResources.GetTitle("SEARCHING"), 24);
 			
-            treeNodeEx10 = new TreeNodeEx(AssemblyResources.GetTitle("TASKS"), 24);
+            treeNodeEx10 = new TreeNodeEx(AssemblyResources.GetTitle("TASKS"), 26);
 			
-            treeNodeEx8 = new TreeNodeEx(AssemblyResources.GetTitle("REPORTS"), 26);
+            treeNodeEx8 = new TreeNodeEx(AssemblyResources.GetTitle("REPORTS"), 22);
 			
             treeNodeEx5 = new TreeNodeEx(AssemblyResources.GetTitle("ACTIVEDIRECTORY"), 8);
             {

@@ -218,6 +218,7 @@ namespace WorkTracerConsole
             menuItem14.Text = AssemblyResources.GetTitle("MENU.DELETE");           menuItem14.Click += new EventHandler(删除);
             menuItem16.Text = AssemblyResources.GetTitle("MENU.RENAME");           menuItem16.Click += new EventHandler(选设重命名);
             menuItem21.Text = AssemblyResources.GetTitle("MENU.ADD_TO_GROUP");     menuItem21.Click += new EventHandler(paste);
+            menuItem10.Text = AssemblyResources.GetTitle("MENU.EMPLOYEE_ADD");     menuItem10.Click += new EventHandler(menuItem_AddEmployee_Click);
             menuItem11.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD");        menuItem11.Click += new EventHandler(新建);
             menuItem17.Text = AssemblyResources.GetTitle("MENU.RENAME");           menuItem17.Click += new EventHandler(menuItem_EditGroup_Click);
             menuItem18.Text = AssemblyResources.GetTitle("MENU.DELETE");           menuItem18.Click += new EventHandler(删除人员);
@@ -303,6 +304,52 @@ namespace WorkTracerConsole
             Controls.AddRange(new Control[] { pagePlugin, splitter1, treeView, cmbBoxPageName, progressBar1, statusBar1, toolBar1, toolStrip, menuStrip1 });
             MainMenuStrip = menuStrip1;
             AttachDataBaseEvents(true);
+        }
+        #endregion
+
+        #region Employee menu
+        /// <summary>
+        /// Adds an employee to the group in hand, as menuItem_AddWorkstation_Click adds a workstation: in the tree
+        /// a new node under the group to name, in the list a new row to name.
+        /// </summary>
+        private void menuItem_AddEmployee_Click(object sender, System.EventArgs e)
+        {
+            TreeNodeEx treeNode = (TreeNodeEx)this.treeView.SelectedNode;
+            bool inTree = this.treeView.Focused && this.splitter1.SplitPosition > 10;
+            if (inTree && treeNode != null && treeNode.Type == (int)TreeNodeType.Employee)
+                treeNode = (TreeNodeEx)treeNode.Parent;
+            if (inTree && treeNode == null)
+                return;
+
+            Employee em = Employee.CreateInstance();
+            if (this._employeeGroup != null)
+                em.EmployeeGroupID = this._employeeGroup.ID;
+            em.DisplayName = 凃.Translate("添加");
+            em.Save();
+
+            if (inTree)
+            {
+                TreeNodeEx newTreeNode = treeNode.AddToNodes(em.DisplayName);
+                newTreeNode.Type = (int)TreeNodeType.Employee;
+                newTreeNode.Value = em;
+                newTreeNode.ImageIndex = newTreeNode.SelectedImageIndex = this.imageNodeEmployee;
+                this.treeView.SelectedNode = newTreeNode;
+                newTreeNode.EnsureVisible();
+                newTreeNode.BeginEdit();
+                return;
+            }
+            ReRefreshTree();
+            this.listView_EmployeeGroups.Focus();
+            RefreshEmployeeListView();
+            for (int i = 0; i < this.listView_EmployeeGroups.Items.Count; i++)
+            {
+                if (this.listView_EmployeeGroups.Items[i].Text == em.DisplayName)
+                {
+                    this.listView_EmployeeGroups.Selection.ColumnIndex = 0;
+                    this.listView_EmployeeGroups.Selection.ItemIndex = i;
+                    this.listView_EmployeeGroups.BeginItemEdit(this.listView_EmployeeGroups.Items[i], i, 0);
+                }
+            }
         }
         #endregion
 
