@@ -19,7 +19,7 @@ namespace WorkTracerConsole {
                 if(e != null && e.Exception != null) {
                     if(e.Exception is System.Threading.ThreadAbortException)
                         return;
-                    MessagesStream.ShowMessageException(null, e.ToString(), "Трассировка ошибки");
+                    MessagesStream.ShowMessageException(null, e.Exception.ToString(), "Трассировка ошибки");
                 }
             }
             catch {
@@ -33,7 +33,7 @@ namespace WorkTracerConsole {
 
        
         static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e) {
-            MessagesStream.ShowMessageException(null, e.ToString(), "Трассировка ошибки");
+            MessagesStream.ShowMessageException(null, e.ExceptionObject.ToString(), "Трассировка ошибки");
         }
 
         [STAThread]
