@@ -743,7 +743,7 @@ namespace WorkTracerPlugins.Workstation
 		private void mstsc_BeginDisconnect( AxMSTSCLib.AxMsRdpClient2 mstsc )
 		{
 			if( delegateDisconnect == null ) delegateDisconnect = new DisconnectHandler( mstsc_Disconnect );
-			try { Invoke( delegateDisconnect ); }
+			try { Invoke( delegateDisconnect, new object[]{ mstsc } ); }
 			catch {}
 		}
 		private void mstsc_Disconnect( AxMSTSCLib.AxMsRdpClient2 mstsc )
@@ -752,12 +752,11 @@ namespace WorkTracerPlugins.Workstation
 			if( mstsc == null ) return;
 			try
 			{
-				if( mstsc.Server != null )
+				foreach( object sl_HashCode in new System.Collections.ArrayList( _mstsc.Keys ) )
 				{
-					int sl_HashCode = mstsc.Server.ToLower().GetHashCode();
-					if( _mstsc.Contains( sl_HashCode ) )
+					if( _mstsc[ sl_HashCode ] == mstsc )
 					{
-						_mstsc[ sl_HashCode ] = null;
+						_mstsc.Remove( sl_HashCode );
 						panel1.Controls.Remove( mstsc );
 					}
 				}
