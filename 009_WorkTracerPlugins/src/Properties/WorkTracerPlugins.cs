@@ -223,6 +223,7 @@ namespace WorkTracerPlugins.SnmpDevice
                     menuItem = new ToolStripMenuItem();
                     menuItem.Text = DisplayName;
                     menuItem.Image = Image;
+                    menuItem.DropDownOpening += new EventHandler(DropDown_Opening);
 
                     ToolStripMenuItem item1 = null;
                     ToolStripMenuItem item2 = null;
@@ -265,7 +266,7 @@ namespace WorkTracerPlugins.SnmpDevice
                     menuItem.DropDownItems.Add(item2);
                     menuItem.DropDownItems.Add(item3);
                     menuItem.DropDownItems.Add(item4);
-                    menuItem.DropDownItems.Add(new ToolStripMenuItem("-"));
+                    menuItem.DropDownItems.Add(new ToolStripSeparator { Text = "-" });    // "-": the SNMP device page's toolbar skips it
                     menuItem.DropDownItems.Add(item5);
                     menuItem.DropDownItems.Add(item6);
                 }
