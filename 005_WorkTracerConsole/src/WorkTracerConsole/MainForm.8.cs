@@ -94,7 +94,8 @@ namespace WorkTracerConsole {
                 return;
             }
 
-            treeView.SelectNodeByValue(listView_WorkstationGroups.Items[ItemIndex].Value);
+            // a plugin row shows the plugin's image as its value and keeps the plugin (its node's value) in Value2
+            treeView.SelectNodeByValue(listView_WorkstationGroups.Items[ItemIndex].Value2 ?? listView_WorkstationGroups.Items[ItemIndex].Value);
             if (treeView.SelectedNode != null) {
                 treeView.SelectedNode.Expand();
             }
@@ -137,6 +138,7 @@ namespace WorkTracerConsole {
                         listView_WorkstationGroups.Items[index].Type = node.Type;
                         if (plugin != null) {
                             listView_WorkstationGroups.Items[index].Value = plugin.Image;
+                            listView_WorkstationGroups.Items[index].Value2 = plugin;
                             listView_WorkstationGroups.Items[index].ValueType = (WorkTracer.Windows.Forms.ListView.Item.ValueTypeEnum)17;
                         }
                     }
