@@ -226,6 +226,8 @@ namespace WorkTracerConsole
             toolStripMenuItem1.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD"); toolStripMenuItem1.Click += new EventHandler(menuItem_AddWorkstationGroup_Click);
             toolStripMenuItem5.Text = AssemblyResources.GetTitle("MENU.DELETE");    toolStripMenuItem5.Click += new EventHandler(menuItem_Delete_Click);
             toolStripMenuItem4.Text = AssemblyResources.GetTitle("MENU.RENAME");    toolStripMenuItem4.Click += new EventHandler(menuItem_Rename_Click);
+            // SNMP devices come from the IP scan: the item beside "add group" opens it with the SNMP query on
+            toolStripMenuItem2.Text = AssemblyResources.GetTitle("MENU.SNMP_DEVICE_ADD"); toolStripMenuItem2.Click += delegate { ShowWorkstationNetDlg(); };
 
             // Menus that the designer fills
             menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,

@@ -44,6 +44,7 @@ namespace WorkTracerPlugins.Workstation {
 		private WorkTracer.Windows.Forms.MenuItem menuItem_separator2;
 		private WorkTracer.Windows.Forms.MenuItem menuItem_properties;
 		private WorkTracer.Windows.Forms.MenuItem menuItem_separator3;
+		private WorkTracer.Windows.Forms.MenuItem memuItem_copy;
 		private WorkTracer.Windows.Forms.MenuItem menuItem_save;
 		private WorkTracer.Windows.Forms.MenuItem menuItem_separator4;
 		private WorkTracer.Windows.Forms.MenuItem menuItem_refresh;
@@ -142,6 +143,7 @@ namespace WorkTracerPlugins.Workstation {
 			this.menuItem_separator2 = new WorkTracer.Windows.Forms.MenuItem();
 			this.menuItem_properties = new WorkTracer.Windows.Forms.MenuItem();
 			this.menuItem_separator3 = new WorkTracer.Windows.Forms.MenuItem();
+			this.memuItem_copy = new WorkTracer.Windows.Forms.MenuItem();
 			this.menuItem_save = new WorkTracer.Windows.Forms.MenuItem();
 			this.menuItem_separator4 = new WorkTracer.Windows.Forms.MenuItem();
 			this.menuItem_refresh = new WorkTracer.Windows.Forms.MenuItem();
@@ -216,6 +218,7 @@ namespace WorkTracerPlugins.Workstation {
 																							  this.menuItem_separator2,
 																							  this.menuItem_properties,
 																							  this.menuItem_separator3,
+																							  this.memuItem_copy,
 																							  this.menuItem_save,
 																							  this.menuItem_separator4,
 																							  this.menuItem_refresh});
@@ -353,11 +356,21 @@ namespace WorkTracerPlugins.Workstation {
 			this.menuItem_separator3.Text = "-";
 			this.menuItem_separator3.Value = null;
 			// 
+			// memuItem_copy
+			// 
+			this.memuItem_copy.ID = 0;
+			this.memuItem_copy.Image = null;
+			this.memuItem_copy.Index = 10;
+			this.memuItem_copy.OwnerDraw = true;
+			this.memuItem_copy.Text = "Копировать";
+			this.memuItem_copy.Value = null;
+			this.memuItem_copy.Click += new System.EventHandler(this.memuItem_copy_Click);
+			// 
 			// menuItem_save
 			// 
 			this.menuItem_save.ID = 0;
 			this.menuItem_save.Image = null;
-			this.menuItem_save.Index = 10;
+			this.menuItem_save.Index = 11;
 			this.menuItem_save.OwnerDraw = true;
 			this.menuItem_save.Text = "Сохранить";
 			this.menuItem_save.Value = null;
@@ -367,7 +380,7 @@ namespace WorkTracerPlugins.Workstation {
 			// 
 			this.menuItem_separator4.ID = 0;
 			this.menuItem_separator4.Image = null;
-			this.menuItem_separator4.Index = 11;
+			this.menuItem_separator4.Index = 12;
 			this.menuItem_separator4.OwnerDraw = true;
 			this.menuItem_separator4.Text = "-";
 			this.menuItem_separator4.Value = null;
@@ -376,7 +389,7 @@ namespace WorkTracerPlugins.Workstation {
 			// 
 			this.menuItem_refresh.ID = 0;
 			this.menuItem_refresh.Image = null;
-			this.menuItem_refresh.Index = 12;
+			this.menuItem_refresh.Index = 13;
 			this.menuItem_refresh.OwnerDraw = true;
 			this.menuItem_refresh.Text = "Обновить";
 			this.menuItem_refresh.Value = null;
@@ -442,6 +455,7 @@ namespace WorkTracerPlugins.Workstation {
 			menuItem_manual.Text = Tools.Language.Translate(menuItem_manual.Text);
 			menuItem_disabled.Text = Tools.Language.Translate(menuItem_disabled.Text);
 			menuItem_properties.Text = Tools.Language.Translate(menuItem_properties.Text);
+			memuItem_copy.Text = Tools.Language.Translate(memuItem_copy.Text);
 			menuItem_save.Text = Tools.Language.Translate(menuItem_save.Text);
 			menuItem_refresh.Text = Tools.Language.Translate(menuItem_refresh.Text);
 			// ListView...
