@@ -22,14 +22,19 @@ namespace WorkTracer.Reporting
                 {
                     return null;
                 }
-                string[] files = System.IO.Directory.GetFiles(templateDir, StringDecoder.Decode("IyoM"));
+                // the files as the other methods name them: templateDir, separator, name, extension
+                string head = templateDir + StringDecoder.Decode("ᚹ");
+                string tail = StringDecoder.Decode("IwM=");
+                string prefix = System.IO.Path.GetFileName(head);
+                string[] files = System.IO.Directory.GetFiles(System.IO.Path.GetDirectoryName(head + "*"), prefix + "*" + tail);
                 if (files == null)
                 {
                     return null;
                 }
                 for (int i = 0; i < files.Length; i++)
                 {
-                    files[i] = System.IO.Path.GetFileNameWithoutExtension(files[i]);
+                    files[i] = System.IO.Path.GetFileName(files[i]);
+                    files[i] = files[i].Substring(prefix.Length, files[i].Length - prefix.Length - tail.Length);
                 }
                 return files;
             }
@@ -52,11 +57,7 @@ namespace WorkTracer.Reporting
                     System.IO.Directory.CreateDirectory(templateDir);
                 }
                 StreamWriter stream = new StreamWriter(templateDir + StringDecoder.Decode("ᚹ") + templateName + StringDecoder.Decode("IwM="), false, System.Text.Encoding.Unicode);
-                stream.Write(StringDecoder.Decode("PD94bWwgdmVyc2lvbj0iMS4wIiBlbmNvZGluZz0iVVRGLTgiIHN0YW5kYWxvbmU9InllcyIgPz4NCg==") +
-                    Tools.XmlEncode(StringDecoder.Decode("ᚬᚱ")) + StringDecoder.Decode("W2ZpbmRdPFtmaW5kXT0=") + Tools.XmlEncode(StringDecoder.Decode("PA==")) + StringDecoder.Decode("L2ZpbmRdPA==") +
-                    Tools.XmlEncode(StringDecoder.Decode("PA==")) + StringDecoder.Decode("L2ZpbmRdPC5kaXY+Ig==") + Tools.XmlEncode(StringDecoder.Decode("")) + StringDecoder.Decode("") + templateName + StringDecoder.Decode("IkVORD4=") + Tools.XmlEncode(StringDecoder.Decode("ᚬᚱ")) +
-                    StringDecoder.Decode("W2ZpbmRdPg==") + Tools.XmlEncode(StringDecoder.Decode("PA==")) + StringDecoder.Decode("L2ZpbmRdPFtmaW5kXQ==") + Tools.XmlEncode(StringDecoder.Decode("")) + StringDecoder.Decode("")
-                );
+                stream.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><WTForm.name><LastFilter.name /></WTForm.name>");
                 stream.Close();
                 return true;
             }
