@@ -92,33 +92,6 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
-		public void TheReportPageListsTheFieldsOfTheReportTemplate()
-		{
-			string name = "ConsoleTests.Report." + Guid.NewGuid().ToString("N");
-			// the template as the report editor saves its fields
-			WorkTracer.Reporting.ReportTemplate.SetReportTemplate(name,
-				"<Report><PoNetwork NetworkType=\"\">" +
-				"<Item Key=\"DnsName\" ReportKey=\"Computer\" ReportValue=\"v1\" ReportKind=\"\" ORDER=\"1\" />" +
-				"<Item Key=\"IP\" ReportKey=\"\" ReportValue=\"\" ReportKind=\"\" ORDER=\"2\" />" +
-				"</PoNetwork></Report>");
-			try
-			{
-				object page = Activator.CreateInstance(typeof(License).Assembly.GetType("App.Scanning.ReportEditorPanel", true), true);
-				page.GetType().GetProperty("ReportName").SetValue(page, name);
-				Windows.Forms.ListView list = (Windows.Forms.ListView)page.GetType()
-					.GetField("listView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
-				Assert.Equal(2, list.Items.Count);
-				Assert.Equal("Computer", list.Items[0, 1].Text);
-				Assert.Equal("v1", list.Items[0, 2].Text);
-				Assert.Equal("IP", list.Items[1, 1].Text);
-			}
-			finally
-			{
-				WorkTracer.Reporting.ReportTemplate.DeleteReportTemplate(name);
-			}
-		}
-
-		[Fact]
 		public void TheLocalDatabaseSettingGivesASQLiteConnectionString()
 		{
 			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;

@@ -28,8 +28,8 @@ namespace WorkTracer.Tests
 			Kernel.LocalAppDataDir = dir;
 			try
 			{
-				ReportTemplate.SetReportTemplate("Fields", "<Report><PoNetwork NetworkType=\"\">" +
-					"<Item Key=\"Extra.Field\" ReportKey=\"Title\" ReportValue=\"v1\" ReportKind=\"k1\" ORDER=\"1\" /></PoNetwork></Report>");
+				ReportTemplate.SetReportTemplate("Fields", "<Report type=\"Tables View\">" +
+					"<Item key=\"Extra.Field\" name=\"Title\" ReportValue=\"v1\" ReportKind=\"k1\" ORDER=\"1\" /></Report>");
 				ListView list;
 				TreeView tree;
 				Form form = OpenEditor("Fields", out list, out tree);

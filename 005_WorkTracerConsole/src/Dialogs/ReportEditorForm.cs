@@ -731,16 +731,16 @@ namespace Dialogs
 				// 定位起始节点
 				
 				XmlNode pReport = XmlTools.GetXmlNode(xmlDoc,"Report");
-				XmlNode xmlNode = XmlTools.GetXmlNode(pReport,"PoNetwork");
+				XmlNode xmlNode = pReport;	// 字段直接位于 Report 下 (key, name), 与 ReportTemplate 写入和读取的相同
 				if ( xmlNode != null)
 				{
 					P_Network = XmlTools.GetAttirbuteString(xmlNode,"NetworkType");
 					for (int i=0;i<xmlNode.ChildNodes.Count;i++)
 					{
-						string p_key = XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"Key");
+						string p_key = XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"key");
 						if (p_key !=null && p_key.Length != 0)
 						{
-							string p_ReportKey	= XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"ReportKey"); 
+							string p_ReportKey	= XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"name"); 
 							string p_ReportValue= XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"ReportValue");
 							string p_ReportKind	= XmlTools.GetAttirbuteString(xmlNode.ChildNodes[i],"ReportKind");
 							
@@ -790,7 +790,7 @@ namespace Dialogs
 				XmlDocument xmlDoc = new XmlDocument();
 				xmlDoc.LoadXml(ReportTemplate.GetReportTemplate(this.ReportName));
 				XmlNode pReport = XmlTools.GetXmlNode(xmlDoc,"Report");
-				XmlNode xmlNode = XmlTools.GetXmlNode(pReport,"PoNetwork");
+				XmlNode xmlNode = pReport;	// 字段直接位于 Report 下 (key, name), 与 ReportTemplate 写入和读取的相同
 				xmlNode.InnerText = "";
 				if (xmlNode != null)
 				{
@@ -807,8 +807,8 @@ namespace Dialogs
 						}
 						XmlNode xmlItem = xmlNode.AppendChild(xmlDoc.CreateElement("Item"));
 						p_order ++;
-						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("Key")).Value = p_Key;
-						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportKey")).Value = p_RKey;
+						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("key")).Value = p_Key;
+						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("name")).Value = p_RKey;
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportValue")).Value = p_RValue;
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ORDER")).Value = p_order.ToString();
 						xmlItem.Attributes.Append(xmlDoc.CreateAttribute("ReportKind")).Value = p_RKine;

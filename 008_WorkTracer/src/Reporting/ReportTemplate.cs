@@ -81,22 +81,22 @@ namespace WorkTracer.Reporting
 
                 if (typeStr == ReportType.Tables)
                 {
-                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Tables View") + "\" specificationsSystemColumn=\"True\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.ADR\">" + Tools.Translate("IP Address") + "</Item><Item key=\"M.IP\">" + Tools.Translate("IP Address") + "</Item><Item key=\"M.M\">" + Tools.Translate("Mode") + "</Item><Item key=\"M.SM\">" + Tools.Translate("Sub mode") + "</Item><Item key=\"M.MC\">" + Tools.Translate("Maker") + "</Item><Item key=\"M.MT\">" + Tools.Translate("Model") + "</Item><Item key=\"M.NM\">" + Tools.Translate("Workstation name") + "</Item><Item key=\"M.LT\">" + Tools.Translate("Last get time") + "</Item><Item key=\"IW.OS\">OS</Item><Item key=\"IW.Version\">Version</Item></Report>");
+                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Tables View") + "\" specificationsSystemColumn=\"True\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.ADR\" name=\"" + Tools.Translate("IP Address") + "\" /><Item key=\"M.IP\" name=\"" + Tools.Translate("IP Address") + "\" /><Item key=\"M.M\" name=\"" + Tools.Translate("Mode") + "\" /><Item key=\"M.SM\" name=\"" + Tools.Translate("Sub mode") + "\" /><Item key=\"M.MC\" name=\"" + Tools.Translate("Maker") + "\" /><Item key=\"M.MT\" name=\"" + Tools.Translate("Model") + "\" /><Item key=\"M.NM\" name=\"" + Tools.Translate("Workstation name") + "\" /><Item key=\"M.LT\" name=\"" + Tools.Translate("Last get time") + "\" /><Item key=\"IW.OS\" name=\"OS\" /><Item key=\"IW.Version\" name=\"Version\" /></Report>");
                 }
 
                 if (typeStr == ReportType.Columns)
                 {
-                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Columns View") + "\" specificationsSystemColumn=\"False\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"IW.OS\">OS</Item></Report>");
+                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Columns View") + "\" specificationsSystemColumn=\"False\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"IW.OS\" name=\"OS\" /></Report>");
                 }
 
                 if (typeStr == ReportType.Rows)
                 {
-                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Rows View") + "\" specificationsSystemColumn=\"False\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.LT\" total=\"\">" + Tools.Translate("Last get time") + "</Item><Item key=\"IW.OS\" total=\"\">OS</Item><Item key=\"IW.Version\" total=\"Sum\">Version</Item><Item key=\"M.HD\" total=\"\">" + Tools.Translate("HDD") + "</Item><Item key=\"M.CO\" total=\"\">" + Tools.Translate("Company name") + "</Item><Item key=\"M.BO\" total=\"\">" + Tools.Translate("Business Office") + "</Item><Item key=\"M.CU\" total=\"\">" + Tools.Translate("Customer") + "</Item><Item key=\"M.M\" total=\"\">" + Tools.Translate("Mode") + "</Item><Item key=\"M.SM\" total=\"\">" + Tools.Translate("Sub mode") + "</Item><Item key=\"M.ADR\" total=\"\">" + Tools.Translate("IP Address") + "</Item></Report>");
+                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Rows View") + "\" specificationsSystemColumn=\"False\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.LT\" total=\"\" name=\"" + Tools.Translate("Last get time") + "\" /><Item key=\"IW.OS\" total=\"\" name=\"OS\" /><Item key=\"IW.Version\" total=\"Sum\" name=\"Version\" /><Item key=\"M.HD\" total=\"\" name=\"" + Tools.Translate("HDD") + "\" /><Item key=\"M.CO\" total=\"\" name=\"" + Tools.Translate("Company name") + "\" /><Item key=\"M.BO\" total=\"\" name=\"" + Tools.Translate("Business Office") + "\" /><Item key=\"M.CU\" total=\"\" name=\"" + Tools.Translate("Customer") + "\" /><Item key=\"M.M\" total=\"\" name=\"" + Tools.Translate("Mode") + "\" /><Item key=\"M.SM\" total=\"\" name=\"" + Tools.Translate("Sub mode") + "\" /><Item key=\"M.ADR\" total=\"\" name=\"" + Tools.Translate("IP Address") + "\" /></Report>");
                 }
 
                 if (typeStr == ReportType.Total)
                 {
-                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Total View") + "\" specificationsSystemColumn=\"\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.LT\" total=\"\">" + Tools.Translate("Last get time") + "</Item></Report>");
+                    sw.Write("<?xml version=\"1.0\" encoding=\"utf-16\"?><!--" + templateName + "--><Report type=\"" + Tools.Translate("Total View") + "\" specificationsSystemColumn=\"\" progress=\"False\" addQRcode=\"False\" progressQRcode=\"False\"><Item key=\"M.LT\" total=\"\" name=\"" + Tools.Translate("Last get time") + "\" /></Report>");
                 }
 
                 sw.Close();

@@ -8,8 +8,8 @@ using WorkTracerConsole;
 namespace App.Scanning
 {
     /// <summary>
-    /// The report page of the main window: the fields of the selected report template, as the report editor
-    /// (ReportEditorForm) keeps them under Report/PoNetwork (Key, ReportKey, ReportValue, ReportKind).
+    /// The report page of the main window: the fields of the selected report template, the Report/Item nodes (key,
+    /// name) that ReportTemplate writes and reads and the report editor (ReportEditorForm) keeps with their ReportValue.
     /// </summary>
     internal class ReportEditorPanel : WorkTracer.Windows.Forms.UserControl
     {
@@ -52,15 +52,15 @@ namespace App.Scanning
                         XmlDocument xmlDoc = new XmlDocument();
                         xmlDoc.XmlResolver = null;
                         xmlDoc.LoadXml(source);
-                        XmlNode fields = XmlTools.GetXmlNode(XmlTools.GetXmlNode(xmlDoc, "Report"), "PoNetwork");
+                        XmlNode fields = XmlTools.GetXmlNode(xmlDoc, "Report");
                         for (int i = 0; fields != null && i < fields.ChildNodes.Count; i++)
                         {
-                            string key = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "Key");
+                            string key = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "key");
                             if (FastString.IsEmpty(key))
                             {
                                 continue;
                             }
-                            string title = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "ReportKey");
+                            string title = XmlTools.GetAttirbuteString(fields.ChildNodes[i], "name");
                             listView.Items.Add(new string[] { key, FastString.IsEmpty(title) ? key : title,
                                 XmlTools.GetAttirbuteString(fields.ChildNodes[i], "ReportValue") });
                         }
