@@ -518,25 +518,25 @@ namespace WorkTracerConsole
 				treeNode.ImageIndex = this.imgSecPolicyIndex;
 				treeNode.SelectedImageIndex = this.imgSecPolicyIndex;
 
-				if (type == "USER_GROUP_POLICY")
+				if (type == WorkTracer.Reporting.ReportTemplate.ReportType.Tables)
 				{
 					treeNode.ImageIndex = this.imgUserGroupPolicyIndex;
 					treeNode.SelectedImageIndex = this.imgUserGroupPolicyIndex;
 				}
 
-				if (type == "USER_RIGHTS_POLICY")
+				if (type == WorkTracer.Reporting.ReportTemplate.ReportType.Columns)
 				{
 					treeNode.ImageIndex = this.imgUserRightsPolicyIndex;
 					treeNode.SelectedImageIndex = this.imgUserRightsPolicyIndex;
 				}
 
-				if (type == "SERVER_RIGHTS_POLICY")
+				if (type == WorkTracer.Reporting.ReportTemplate.ReportType.Rows)
 				{
 					treeNode.ImageIndex = this.imgSrvRightsPolicyIndex;
 					treeNode.SelectedImageIndex = this.imgSrvRightsPolicyIndex;
 				}
 
-                if (type == @"DEV_RIGHTS_POLICY")
+                if (type == WorkTracer.Reporting.ReportTemplate.ReportType.Total)
                 {
                     treeNode.ImageIndex = this.imgDevRightsPolicyIndex;
                     treeNode.SelectedImageIndex = this.imgDevRightsPolicyIndex;
@@ -573,23 +573,23 @@ namespace WorkTracerConsole
 
 		private void menuItem_AddGroupPolicy_Click(object sender, System.EventArgs e)
 		{
-			AddReportTemplate(LanguageExChange.GetSysString("SP_GroupPolicy"), "USER_GROUP_POLICY");
+			AddReportTemplate(LanguageExChange.GetSysString("SP_GroupPolicy"), WorkTracer.Reporting.ReportTemplate.ReportType.Tables);
 		}
 
 
 		private void menuItem_AddUserRightsPolicy_Click(object sender, System.EventArgs e)
 		{
-			AddReportTemplate(LanguageExChange.GetSysString("SP_UserRights"), "USER_RIGHTS_POLICY");
+			AddReportTemplate(LanguageExChange.GetSysString("SP_UserRights"), WorkTracer.Reporting.ReportTemplate.ReportType.Columns);
 		}
 
 		private void menuItem_AddSrvRightsPolicy_Click(object sender, System.EventArgs e)
 		{
-			AddReportTemplate(LanguageExChange.GetSysString("SP_ServerRights"), "SERVER_RIGHTS_POLICY");
+			AddReportTemplate(LanguageExChange.GetSysString("SP_ServerRights"), WorkTracer.Reporting.ReportTemplate.ReportType.Rows);
 		}
 
         private void menuItem_AddDevRightsPolicy_Click(object sender, System.EventArgs e)
         {
-            AddReportTemplate(LanguageExChange.GetSysString(@"SP_DevRights"), @"DEV_RIGHTS_POLICY");
+            AddReportTemplate(LanguageExChange.GetSysString(@"SP_DevRights"), WorkTracer.Reporting.ReportTemplate.ReportType.Total);
         }
 
 		#endregion

@@ -134,7 +134,7 @@ internal partial class MainForm:Form
 		}
 		else{
 			listView_WorkstationGroups.Focus();
-			RefreshReportTemplates();
+			ReRefreshTree();
 			for(int i=0;i<listView_WorkstationGroups.Items.Count;i++){
 				if(listView_WorkstationGroups.Items[i].Text==itemname){
 					listView_WorkstationGroups.Selection.ColumnIndex=0;
@@ -166,7 +166,7 @@ internal partial class MainForm:Form
 			listView_WorkstationGroups.Selection.ItemsCount=0;
 		}
 
-		RefreshReportTemplates();
+		ReRefreshTree();
 	}
 
 	void TVFindRename_Click(object sender, EventArgs e)
@@ -182,7 +182,7 @@ internal partial class MainForm:Form
 			listView_WorkstationGroups.BeginItemEdit(listView_WorkstationGroups.Selection.ItemIndex,listView_WorkstationGroups.Selection.ColumnIndex);
 		}
 		
-		RefreshReportTemplates();
+		RefreshFindTemplates();
 	}
 
 	void TVFindExport_Click(object sender, EventArgs e)
@@ -257,7 +257,7 @@ internal partial class MainForm:Form
 			MessagesStream.ShowMessageError(this,ex.Message,凃.掎(儻.凓.曓("")));
 		}
 
-		RefreshReportTemplates();
+		RefreshFindTemplates();
 	}
 
 	public bool  兯

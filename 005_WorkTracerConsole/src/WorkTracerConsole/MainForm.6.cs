@@ -569,6 +569,7 @@ namespace WorkTracerConsole
                                 ReloadEmployees();
                             }
                             RefreshReportTemplates();
+                            RefreshFindTemplates();
                             _RefreshTreeWorkstationScreenMode();
                             if (selectitem != null)
                                 this.treeView.SelectNodeByValue(selectitem);

@@ -226,6 +226,27 @@ namespace WorkTracerConsole
             toolStripMenuItem1.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD"); toolStripMenuItem1.Click += new EventHandler(menuItem_AddWorkstationGroup_Click);
             toolStripMenuItem5.Text = AssemblyResources.GetTitle("MENU.DELETE");    toolStripMenuItem5.Click += new EventHandler(menuItem_Delete_Click);
             toolStripMenuItem4.Text = AssemblyResources.GetTitle("MENU.RENAME");    toolStripMenuItem4.Click += new EventHandler(menuItem_Rename_Click);
+            menuItem40.Text = AssemblyResources.GetTitle("MENU.FIND");
+
+            // Report and find template menus: on the root add and import, on a template in the list add, delete, rename
+            // and export, on a template in the tree all; items as MainForm.cs declares them, handlers in their order
+            menuItemMSWord.Text = AssemblyResources.GetTitle("MENU.REPORT_ADD");
+            menuItemMSWord.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+                new WorkTracer.Windows.Forms.MenuItem(LanguageExChange.GetSysString("SP_GroupPolicy"), null, menuItem_AddGroupPolicy_Click),
+                new WorkTracer.Windows.Forms.MenuItem(LanguageExChange.GetSysString("SP_UserRights"), null, menuItem_AddUserRightsPolicy_Click),
+                new WorkTracer.Windows.Forms.MenuItem(LanguageExChange.GetSysString("SP_ServerRights"), null, menuItem_AddSrvRightsPolicy_Click),
+                new WorkTracer.Windows.Forms.MenuItem(LanguageExChange.GetSysString("SP_DevRights"), null, menuItem_AddDevRightsPolicy_Click) });
+            menuItemMSExcel.Text = AssemblyResources.GetTitle("MENU.EDIT");            menuItemMSExcel.Click += new EventHandler(menuItem_EditReport_Click);
+            menuItem5.Text  = AssemblyResources.GetTitle("MENU.DELETE");               menuItem5.Click  += new EventHandler(menuItem_SelectAll_Click);
+            menuItemStorageProperties.Text = AssemblyResources.GetTitle("MENU.RENAME"); menuItemStorageProperties.Click += new EventHandler(menuItem_Properties2_Click);
+            menuItem36.Text = AssemblyResources.GetTitle("MENU.EXPORT");               menuItem36.Click += new EventHandler(TVReports_Click);
+            menuItem37.Text = AssemblyResources.GetTitle("MENU.IMPORT");               menuItem37.Click += new EventHandler(TVReportsImport_Click);
+            menuItem22.Text = AssemblyResources.GetTitle("MENU.FIND_ADD");             menuItem22.Click += new EventHandler(TVFindAdd_Click);
+            menuItem23.Text = AssemblyResources.GetTitle("MENU.EDIT");                 menuItem23.Click += new EventHandler(menuItem_EditFind_Click);
+            menuItem24.Text = AssemblyResources.GetTitle("MENU.DELETE");               menuItem24.Click += new EventHandler(TVFindDelete_Click);
+            menuItem26.Text = AssemblyResources.GetTitle("MENU.RENAME");               menuItem26.Click += new EventHandler(TVFindRename_Click);
+            menuItem46.Text = AssemblyResources.GetTitle("MENU.EXPORT");               menuItem46.Click += new EventHandler(TVFindExport_Click);
+            menuItem47.Text = AssemblyResources.GetTitle("MENU.IMPORT");               menuItem47.Click += new EventHandler(TVFindImport_Click);
 
             // Menus that the designer fills
             menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,
@@ -350,6 +371,40 @@ namespace WorkTracerConsole
                     this.listView_EmployeeGroups.BeginItemEdit(this.listView_EmployeeGroups.Items[i], i, 0);
                 }
             }
+        }
+        #endregion
+
+        #region Template editors
+        /// <summary>
+        /// Opens the report editor on the report template of the selected node; the report page then shows what it saved.
+        /// </summary>
+        private void menuItem_EditReport_Click(object sender, System.EventArgs e)
+        {
+            TreeNodeEx node = this.treeView.SelectedNode as TreeNodeEx;
+            if (node == null || node.Type != (int)TreeNodeType.Report)
+                return;
+            using (Dialogs.ReportEditorForm form = new Dialogs.ReportEditorForm())
+            {
+                if (form.SetReport(node.Text))
+                    form.ShowDialog(this);
+            }
+            this.pageReport.ReportName = node.Text;
+        }
+
+        /// <summary>
+        /// Opens the find template form on the find template of the selected node; the search page then shows what it saved.
+        /// </summary>
+        private void menuItem_EditFind_Click(object sender, System.EventArgs e)
+        {
+            TreeNodeEx node = this.treeView.SelectedNode as TreeNodeEx;
+            if (node == null || node.Type != (int)TreeNodeType.Find)
+                return;
+            using (Dialogs.TemplateFindForm form = new Dialogs.TemplateFindForm())
+            {
+                if (form.LoadTemplate(node.Text))
+                    form.ShowDialog(this);
+            }
+            this.pageFind.FindName = node.Text;
         }
         #endregion
 
