@@ -40,7 +40,7 @@ namespace WorkTracer.Network
 		internal static extern int NetApiBufferFree(IntPtr Buffer);
 
 		[DllImport("NetApi32", EntryPoint = "NetMessageBufferSend")]
-		public static extern int NetMessageBufferSend(uint ServerName, uint MsgName, uint FromName, uint Buffer, ulong BufferLen);
+		public static extern int NetMessageBufferSend(IntPtr ServerName, IntPtr MsgName, IntPtr FromName, IntPtr Buffer, ulong BufferLen);
 
 		public static bool GetDomainList(out string[] phostlist, out string strerr)
 		{			
@@ -606,13 +606,13 @@ namespace WorkTracer.Network
 			return ips;
 		}
 		
-		private static uint GetPtr(string s)
+		private static IntPtr GetPtr(string s)
 		{
 			unsafe
 			{
 				fixed (char *ch = s)
 				{
-					return (uint)ch;
+					return (IntPtr)ch;
 				}
 			}
 		}
@@ -645,7 +645,7 @@ namespace WorkTracer.Network
 
 			ulong bufferLen;	
 			int nStatus;
-			uint hFrom, hString, hTo;
+			IntPtr hFrom, hString, hTo;
 			try
 			{
 				bufferLen = (ulong)sString.Length*2;
@@ -752,7 +752,7 @@ namespace WorkTracer.Network
                     {
                         for (int i = 0; i < totalEntries; i++)
                         {
-                            tmpBuffer = new System.IntPtr((int)buffer + (i * sizeofINFO));
+                            tmpBuffer = new System.IntPtr(buffer.ToInt64() + (i * sizeofINFO));
                             _SERVER_INFO_100 svrInfo = (_SERVER_INFO_100)
                                 Marshal.PtrToStructure(tmpBuffer, typeof(_SERVER_INFO_100));
 
@@ -800,7 +800,7 @@ namespace WorkTracer.Network
                     {
                         for (int i = 0; i < totalEntries; i++)
                         {
-                            tmpBuffer = new System.IntPtr((int)buffer + (i * sizeofINFO));
+                            tmpBuffer = new System.IntPtr(buffer.ToInt64() + (i * sizeofINFO));
                             _SERVER_INFO_100 svrInfo = (_SERVER_INFO_100)
                                 Marshal.PtrToStructure(tmpBuffer, typeof(_SERVER_INFO_100));
                             domainComputers.Add(svrInfo.sv100_name);
