@@ -394,7 +394,7 @@ namespace WorkTracerConsole
                 net_bios_name.SelectedImageIndex = imageIndex_Calendar;
 
                 // Add a fake child node
-                net_bios_name.AddToNodes("");
+                net_bios_name.AddToNodes(">");
                 net_bios_name.Collapse();
             }
 

@@ -373,6 +373,7 @@ namespace WorkTracerConsole
             LoadLanguage();
             LoadLicense();
             InitializeDataBase();
+            RefreshDomainTree();
             Deserialize();
             _StartUpdates();
 
