@@ -64,6 +64,7 @@ namespace WorkTracerPlugins.Workstation
 			//
 			// NetSendPage
 			//
+			this.Size = new System.Drawing.Size(976, 602);
 			this.VisibleChanged += new EventHandler(NetSendPage_VisibleChanged);
 		}
 
