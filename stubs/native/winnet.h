@@ -29,7 +29,7 @@ static int winnet_load(struct winnet *net)
 	const char *path = getenv("WORKTRACER_NETWORK");
 	FILE *f;
 	long size;
-	char *line, *next, *name;
+	char *line, *next, *name, *rest;
 
 	memset(net, 0, sizeof(*net));
 	if (path == NULL || (f = fopen(path, "rb")) == NULL)
@@ -52,11 +52,11 @@ static int winnet_load(struct winnet *net)
 			*next++ = '\0';
 		if (strchr(line, '#') != NULL)
 			*strchr(line, '#') = '\0';
-		name = strtok(line, " \t\r");
+		name = strtok_r(line, " \t\r", &rest);
 		if (name == NULL || net->ndomains == WINNET_MAX)
 			continue;
 		net->domain[net->ndomains++] = name;
-		while ((name = strtok(NULL, " \t\r")) != NULL && net->nhosts < WINNET_MAX) {
+		while ((name = strtok_r(NULL, " \t\r", &rest)) != NULL && net->nhosts < WINNET_MAX) {
 			net->hostdomain[net->nhosts] = net->ndomains - 1;
 			net->host[net->nhosts++] = name;
 		}
