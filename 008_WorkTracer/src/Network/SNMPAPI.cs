@@ -129,7 +129,7 @@ namespace WorkTracer.Network
         public struct smiOID
         {
             public System.Int32 len;
-            public System.Int32 ptr;
+            public System.IntPtr ptr;
         }
         /// <summary>
         /// User-defined type 
@@ -139,7 +139,7 @@ namespace WorkTracer.Network
         {
             public System.Int32 syntax;
             public System.Int32 valueA;
-            public System.Int32 valueB;
+            public System.IntPtr valueB;
             public System.Int32 valueC;
             public System.Int32 valueD;
             public System.Int32 valueE;
@@ -359,7 +359,7 @@ namespace WorkTracer.Network
             int reqID,
             int nFunction, 
             int pDU, 
-            Object lpClientData
+            IntPtr lpClientData
         );
 
         #endregion // Delegates

@@ -925,7 +925,7 @@ namespace CyraTia.DataBase
                         if (ret != SNMPAPI.SNMPAPI_SUCCESS)
                             continue;
 
-                        hPeer = SNMPAPI.SnmpStrToEntity(hSession, oidStr);
+                        hPeer = SNMPAPI.SnmpStrToEntity(hSession, System.Net.Dns.GetHostName());
                         if (hPeer.ToInt32() == SNMPAPI.SNMPAPI_SUCCESS)
                             break;
                     }
@@ -984,7 +984,7 @@ namespace CyraTia.DataBase
                         err += "Error: " + SNMPAPI.SnmpApiErrorDescriptions(ret) + "\n";
                     }
 
-                    ret = SNMPAPI.SnmpStrToOid(strContext, ref oid);
+                    ret = SNMPAPI.SnmpStrToOid(oidStr, ref oid);
                     if (ret == SNMPAPI.SNMPAPI_FAILURE)
                     {
                         ret = SNMPAPI.SnmpGetLastError(IntPtr.Zero);
@@ -1030,8 +1030,8 @@ namespace CyraTia.DataBase
                     Thread.Sleep(10);
                 }
 
-                this.XmlContent = str;
-                return IsUpdating;
+                this.XmlContent = str == null ? null : "<SNMPInfo sysName=\"" + System.Security.SecurityElement.Escape(str) + "\"><Interfaces/><Links/></SNMPInfo>";
+                return !IsUpdating;
             }
             finally
             {
@@ -1040,7 +1040,7 @@ namespace CyraTia.DataBase
         }
 
         private string str = null;
-        private int EventFunctionAsync(IntPtr hSession, IntPtr hWnd, int wMsg, int wParam, int lParam, object lpClientData)
+        private int EventFunctionAsync(IntPtr hSession, IntPtr hWnd, int wMsg, int wParam, int lParam, IntPtr lpClientData)
         {
             int ret = 0;
             try
