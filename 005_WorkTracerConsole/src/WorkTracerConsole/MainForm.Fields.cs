@@ -226,6 +226,9 @@ namespace WorkTracerConsole
             toolStripMenuItem1.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD"); toolStripMenuItem1.Click += new EventHandler(menuItem_AddWorkstationGroup_Click);
             toolStripMenuItem5.Text = AssemblyResources.GetTitle("MENU.DELETE");    toolStripMenuItem5.Click += new EventHandler(menuItem_Delete_Click);
             toolStripMenuItem4.Text = AssemblyResources.GetTitle("MENU.RENAME");    toolStripMenuItem4.Click += new EventHandler(menuItem_Rename_Click);
+            // SNMP devices: add a device to the group in hand; read again the devices the menu was filled with
+            toolStripMenuItem2.Text  = AssemblyResources.GetTitle("MENU.SNMPDEVICE_ADD"); toolStripMenuItem2.Click  += new EventHandler(menuItem_AddSnmpDevice_Click);
+            toolStripMenuItem30.Text = AssemblyResources.GetTitle("MENU.REFRESH");        toolStripMenuItem30.Click += delegate { (threadSnmpDevices = new System.Threading.Thread(RefreshSnmpDevicesThread)).Start(); };
 
             // Menus that the designer fills
             menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,
@@ -348,6 +351,55 @@ namespace WorkTracerConsole
                     this.listView_EmployeeGroups.Selection.ColumnIndex = 0;
                     this.listView_EmployeeGroups.Selection.ItemIndex = i;
                     this.listView_EmployeeGroups.BeginItemEdit(this.listView_EmployeeGroups.Items[i], i, 0);
+                }
+            }
+        }
+        #endregion
+
+        #region SNMP device menu
+        /// <summary>
+        /// Adds an SNMP device to the SNMP group in hand (the first commit's add handler did this): in the tree a new
+        /// node under the group to name, in the list a new row to name. Its address is typed on the device page.
+        /// </summary>
+        private void menuItem_AddSnmpDevice_Click(object sender, System.EventArgs e)
+        {
+            TreeNodeEx treeNode = (TreeNodeEx)this.treeView.SelectedNode;
+            bool inTree = this.treeView.Focused && this.splitter1.SplitPosition > 10;
+            if (inTree && treeNode != null && treeNode.Type == (int)TreeNodeType.SnmpDevice)
+                treeNode = (TreeNodeEx)treeNode.Parent;
+            if (inTree && treeNode == null)
+                return;
+
+            SnmpDevice device = SnmpDevice.CreateInstance();
+            if (this._snmpDeviceGroup != null)
+            {
+                device.SnmpDeviceGroupID = this._snmpDeviceGroup.ID;
+                this._snmpDeviceGroup.SnmpDevices.Add(device);   // the group's list (read before this save) feeds its menu
+            }
+            device.DisplayName = 凃.Translate("添加");
+            device.Save();
+
+            if (inTree)
+            {
+                TreeNodeEx newTreeNode = treeNode.AddToNodes(device.DisplayName);
+                newTreeNode.Type = (int)TreeNodeType.SnmpDevice;
+                newTreeNode.Value = device;
+                newTreeNode.ImageIndex = newTreeNode.SelectedImageIndex = this.imageIndex_NetCard;
+                this.treeView.SelectedNode = newTreeNode;
+                newTreeNode.EnsureVisible();
+                newTreeNode.BeginEdit();
+                return;
+            }
+            ReRefreshTree();
+            this.listView_WorkstationGroups.Focus();
+            ReloadListViews();
+            for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
+            {
+                if (this.listView_WorkstationGroups.Items[i].Text == device.DisplayName)
+                {
+                    this.listView_WorkstationGroups.Selection.ColumnIndex = 0;
+                    this.listView_WorkstationGroups.Selection.ItemIndex = i;
+                    this.listView_WorkstationGroups.BeginItemEdit(this.listView_WorkstationGroups.Items[i], i, 0);
                 }
             }
         }

@@ -348,6 +348,7 @@ namespace WorkTracerConsole
                             MessagesStream.Message(Localization.GetText(StringDecoder.Decode("")),
                                                    Localization.GetText(StringDecoder.Decode("")) + StringDecoder.Decode("ᙽ") + device.DisplayName);
                         }
+                        device.Save();
                     }
                     finally
                     {

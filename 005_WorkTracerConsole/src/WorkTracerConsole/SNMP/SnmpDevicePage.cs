@@ -1021,7 +1021,7 @@ namespace WorkTracerConsole.SNMP
 
             if (snmp_device_info == SnmpDeviceInfo)
             {
-                SetProgress(1);
+                SnmpDeviceInfo = snmp_device_info;
             }
         }
     }
