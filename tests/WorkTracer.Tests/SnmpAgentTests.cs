@@ -1,0 +1,189 @@
+using System;
+using System.Data.SQLite;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CyraTia.DataBase;
+using WorkTracer.Windows.Forms;
+using ListView = WorkTracer.Windows.Forms.ListView;
+using TreeView = WorkTracer.Windows.Forms.TreeView;
+using Xunit;
+
+namespace WorkTracer.Tests
+{
+	/// <summary>Debian's snmpd on 127.0.0.1:161 with its own configuration, started and stopped by pid.</summary>
+	public class SnmpAgent : IDisposable
+	{
+		public const string SystemName = "worktracer-agent";
+		readonly string dir = Path.Combine(Path.GetTempPath(), "snmpd-" + Guid.NewGuid().ToString("N"));
+		readonly System.Diagnostics.Process agent;
+
+		public SnmpAgent()
+		{
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "snmpd.conf"), "rocommunity public 127.0.0.1\nsysName " + SystemName + "\n");
+			ProcessStartInfo start = new ProcessStartInfo("/usr/sbin/snmpd", "-f -Ln -C -c " + Path.Combine(dir, "snmpd.conf") + " udp:127.0.0.1:161");
+			start.UseShellExecute = false;
+			start.EnvironmentVariables["SNMP_PERSISTENT_DIR"] = dir;
+			agent = System.Diagnostics.Process.Start(start);
+			// ready when the loopback port 161 (0x00A1) is bound
+			for (int i = 0; i < 100 && !File.ReadAllText("/proc/net/udp").Contains("0100007F:00A1"); i++)
+				System.Threading.Thread.Sleep(50);
+		}
+
+		public void Dispose()
+		{
+			agent.Kill();
+			agent.WaitForExit();
+			Directory.Delete(dir, true);
+		}
+	}
+
+	/// <summary>
+	/// SNMP devices read through the wsnmp32 stand-in (stubs/native) from the real agent: the device page's update
+	/// button, the group's refresh item, and a device that does not answer; on the local database in a temp folder.
+	/// </summary>
+	public class SnmpAgentTests : IClassFixture<SnmpAgent>, IDisposable
+	{
+		readonly string dataHome = Path.Combine(Path.GetTempPath(), "snmp-db-" + Guid.NewGuid().ToString("N"));
+		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+
+		public SnmpAgentTests()
+		{
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
+		}
+
+		public void Dispose()
+		{
+			Processor.Default = Processor.Base;
+			Torbetra.Configuration.FreeAllConnections();
+			SQLiteConnection.ClearAllPools();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+			if (Directory.Exists(dataHome))
+				Directory.Delete(dataHome, true);
+		}
+
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
+		static TreeNodeEx Node(Form form, params string[] path)
+		{
+			TreeNode node = Field<TreeView>(form, "treeView").Nodes.Cast<TreeNode>().Single(n => n.Text == "SNMP_DEVICES");
+			foreach (string name in path)
+				node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+			return (TreeNodeEx)node;
+		}
+
+		/// <summary>Right-clicks the node (the menu fills its device list) and clicks the menu's item.</summary>
+		static void MenuClick(Form form, TreeNode node, string item)
+		{
+			TreeView tree = Field<TreeView>(form, "treeView");
+			tree.Focus();
+			tree.SelectedNode = node;
+			type.GetMethod("treeView_MouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form,
+				new object[] { tree, new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0) });
+			Field<ContextMenuStrip>(form, "contextMenuStripEmployeeDir").Close();
+			Field<ToolStripMenuItem>(form, item).PerformClick();
+		}
+
+		/// <summary>Clicks the menu's "add" item on the node and gives the new node the name typed in.</summary>
+		static TreeNodeEx Add(Form form, TreeNode parent, string item, string name)
+		{
+			MenuClick(form, parent, item);
+			TreeNodeEx node = (TreeNodeEx)Field<TreeView>(form, "treeView").SelectedNode;
+			type.GetMethod("TreeView1_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, new NodeLabelEditEventArgs(node, name) });
+			node.Text = name;
+			return node;
+		}
+
+		static SnmpDevice AddDevice(Form form, TreeNode group, string name, string community)
+		{
+			SnmpDevice device = (SnmpDevice)Add(form, group, "toolStripMenuItem2", name).Value;
+			device.IP = "127.0.0.1";
+			device.Community = community;
+			device.Save();
+			return device;
+		}
+
+		static string ShownSystemName(Form form)
+		{
+			ListView info = Field<ListView>(Field<object>(form, "pageSnmpDevice"), "mInfoList");
+			return Enumerable.Range(0, info.Items.Count).Where(i => info.Items[i, 0].Text == "sysName").Select(i => info.Items[i, 1].Text).SingleOrDefault();
+		}
+
+		static Form Start()
+		{
+			Form form = (Form)Activator.CreateInstance(type, true);
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		[Fact]
+		public void TheDevicePagesUpdateButtonShowsTheAgentsSystemNameAndARestartShowsItAgain()
+		{
+			using (Form form = Start())
+			{
+				AddDevice(form, Add(form, Node(form), "toolStripMenuItem1", "Routers"), "core", "public");
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "Routers", "core");
+				Assert.Null(ShownSystemName(form));
+
+				// the interfaces tab's update button
+				object page = Field<object>(form, "pageSnmpDevice");
+				Field<System.Windows.Forms.TabControl>(page, "tabControl").SelectedTab = Field<TabPage>(page, "mTbpg_Info");
+				Field<System.Windows.Forms.Button>(page, "mBtn_AddToCalc").PerformClick();
+				Assert.Equal(SnmpAgent.SystemName, ShownSystemName(form));
+				Assert.True(Field<System.Windows.Forms.Button>(page, "mBtn_AddToCalc").Enabled);
+			}
+			using (Form form = Start())
+			{
+				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "Routers", "core");
+				Assert.Equal(SnmpAgent.SystemName, ShownSystemName(form));
+			}
+		}
+
+		[Fact]
+		public void TheGroupsRefreshReadsAndStoresEveryDeviceOfTheGroup()
+		{
+			using (Form form = Start())
+			{
+				TreeNode group = Add(form, Node(form), "toolStripMenuItem1", "Switches");
+				SnmpDevice first = AddDevice(form, group, "first", "public");
+				SnmpDevice second = AddDevice(form, group, "second", "");   // no community: "public"
+				SnmpDevice other = AddDevice(form, Add(form, Node(form), "toolStripMenuItem1", "Printers"), "other", "public");
+
+				MenuClick(form, group, "toolStripMenuItem30");
+				for (int i = 0; i < 400 && (Field<System.Threading.Thread>(form, "threadSnmpDevices").IsAlive
+					|| AsyncCallsCache.Check(type.ToString(), StringDecoder.Decode(""))); i++)
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep(50);
+				}
+				BaseObject.FetchCacheClear();
+				Assert.Contains("sysName=\"" + SnmpAgent.SystemName + "\"", SnmpDevice.Fetch(first.ID).XmlContent);
+				Assert.Contains("sysName=\"" + SnmpAgent.SystemName + "\"", SnmpDevice.Fetch(second.ID).XmlContent);
+				Assert.Null(SnmpDevice.Fetch(other.ID).XmlContent);
+			}
+		}
+
+		[Fact]
+		public void ADeviceThatDoesNotAnswerIsNotUpdated()
+		{
+			SnmpDevice device = new SnmpDevice();
+			device.IP = "127.0.0.1";
+			device.Community = "not-this-one";
+			Assert.False(device.UpdateInfo2());
+			Assert.Null(device.XmlContent);
+
+			device.Community = "public";
+			Assert.True(device.UpdateInfo2());
+			Assert.Equal("<SNMPInfo sysName=\"" + SnmpAgent.SystemName + "\"><Interfaces/><Links/></SNMPInfo>", device.XmlContent);
+		}
+	}
+}
