@@ -74,7 +74,7 @@ namespace WorkTracer.Tests
 			{
 				form.Show();
 				bool? resolveSnmp = null;
-				WhileModal<DlgIpScan>(() => ((ToolStripMenuItem)Field(form, "toolStripMenuItem2")).PerformClick(),
+				WhileModal<DlgIpScan>(() => ((ToolStripMenuItem)Field(form, "toolStripMenuItem29")).PerformClick(),
 					dlg => resolveSnmp = ((CheckBox)Field(dlg, "checkBoxResolveSnmp")).Checked);
 				Assert.True(resolveSnmp);
 			}
