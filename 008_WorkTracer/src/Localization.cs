@@ -52,8 +52,8 @@ namespace WorkTracer.Localization
 namespace WorkTracer
 {
 	/// <summary>
-	/// The strings of the report menus by key; a key with no string is handed back (translated).
-	/// The file types and the frame of the report document are fixed values, not texts.
+	/// The strings of the report menus by key; a key with no string is translated (the file types and the file
+	/// filter are in the text table). The frame of the report document is a fixed value, not a text.
 	/// </summary>
 	public class L
 	{
@@ -63,22 +63,12 @@ namespace WorkTracer
 
 			static R()
 			{
-				// the extensions the employee report menu tells its files apart by
-				values["FileExtensionXml"] = ".xml";
-				values["FileExtensionHtml"] = ".html";
-				values["FileExtensionHtm"] = ".htm";
-				values["FileExtensionMhtml"] = ".mhtml";
-				values["FileExtensionMht"] = ".mht";
-				values["FileExtensionDoc"] = ".doc";
-				values["FileExtensionXls"] = ".xls";
-				values["FmMain_ReportFilesFilter"] = "HTML (*.html)|*.html;*.htm|MHTML (*.mht)|*.mht;*.mhtml|XML (*.xml)|*.xml|Word (*.doc)|*.doc|Excel (*.xls)|*.xls";
-				values["DlgCustomReportReportTitleDelimiter"] = "_";
-				values["DlgCustomReportReportTitleFormat"] = ".html";
-				// the document frame that Report.MakeXmlReportFromListView writes around a report
+				// the document frame that Report.MakeXmlReportFromListView writes around a report; the plugins' reports
+				// are HTML (and XML) documents, not parts of this one, so the frame carries them as text
 				values["XmlHeader"] = "<html><head><title xmlns=\"http://www.w3.org/1999/xhtml\">";
 				values["XmlHeaderBetween1"] = "</title></head><body xmlns=\"http://www.w3.org/1999/xhtml\"><div id=\"ps/content/перечень_работ\"><div id=\"ps/content/перечень_работ.содержание\"><div>";
-				values["XmlHeaderBetween2"] = "</div>";
-				values["XmlFooter"] = "</div></div><div ps-section=\"ps/footer\">";
+				values["XmlHeaderBetween2"] = "</div><![CDATA[";
+				values["XmlFooter"] = "]]></div></div><div ps-section=\"ps/footer\">";
 				values["XmlFooter2"] = "</div>";
 				values["XmlFooterEnd"] = "</body></html>";
 			}

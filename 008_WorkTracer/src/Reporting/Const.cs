@@ -18,10 +18,10 @@ namespace WorkTracer.Reporting
         public static string ReportFileFilter { get { return L.R.Get("FmMain_ReportFilesFilter"); } }
         public static string ReportFileNameSeparator { get { return L.R.Get("DlgCustomReportReportTitleDelimiter"); } }
         public static string ReportFileExtension { get { return L.R.Get("DlgCustomReportReportTitleFormat"); } }
-        /// <summary>報表文件: &lt;Report&gt;&lt;Title&gt;標題&lt;/Title&gt;&lt;CompileDate&gt;日期&lt;/CompileDate&gt; 各報表 &lt;/Report&gt;</summary>
+        /// <summary>報表文件: &lt;Report&gt;&lt;Title&gt;標題&lt;/Title&gt;&lt;CompileDate&gt;日期&lt;/CompileDate&gt; 各報表 &lt;/Report&gt;; 各報表是 HTML 文件, 以文字 (CDATA) 放入</summary>
         public const string ReportBeginTag = "<Report><Title>";
         public const string ReportTitleEnd = "</Title>";
-        public const string ReportElementEnd = "</CompileDate>";
-        public const string ReportEndTag = "</Report>";
+        public const string ReportElementEnd = "</CompileDate><![CDATA[";
+        public const string ReportEndTag = "]]></Report>";
     }
 }

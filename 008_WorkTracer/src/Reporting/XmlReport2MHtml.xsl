@@ -17,6 +17,10 @@
     </html>
   </xsl:template>
   <xsl:template match="h:ps-resource|h:ps-icon"/>
+  <!-- the report menus' frames carry the plugins' HTML reports as text: written out as the HTML they are -->
+  <xsl:template match="h:div[@id='ps/content/перечень_работ.содержание']/text()|Report/text()">
+    <xsl:value-of select="." disable-output-escaping="yes"/>
+  </xsl:template>
   <xsl:template match="h:img[@ps-link]">
     <xsl:variable name="image" select="key('resource', @ps-link)"/>
     <img src="data:image/{translate($image/@type, 'ABCDEFGHIJKLMNOPQRSTUVWXYZ', 'abcdefghijklmnopqrstuvwxyz')};base64,{normalize-space($image)}"/>

@@ -107,7 +107,7 @@ namespace WorkTracerPlugins.Workstation
 		{
 			SaveFileDialog dialog = new SaveFileDialog();
 			dialog.Title = l.冼.徝("CreateStationsReport");
-			dialog.Filter = "FilterCreateStationsReport";
+			dialog.Filter = l.冼.徝("FilterCreateStationsReport");
 			dialog.FilterIndex = 0;
 			dialog.RestoreDirectory = true;
 			dialog.FileName = Tools.GetTimeForReport() + "StationInfoFileName";
@@ -121,7 +121,7 @@ namespace WorkTracerPlugins.Workstation
 		{
 			SaveFileDialog dialog = new SaveFileDialog();
 			dialog.Title = l.冼.徝("CreateStationsReport");
-			dialog.Filter = "FilterCreateStationsReport";
+			dialog.Filter = l.冼.徝("FilterCreateStationsReport");
 			dialog.FilterIndex = 0;
 			dialog.RestoreDirectory = true;
 			dialog.FileName = Tools.GetTimeForReport() + "PrinterStatusFileName";
@@ -164,25 +164,25 @@ namespace WorkTracerPlugins.Workstation
             }
 
             bool res = false;
-            if (filename.ToLower().IndexOf("XmlFileExtension") > 0)
+            if (filename.ToLower().IndexOf(l.冼.徝("XmlFileExtension")) > 0)
             {
                 res = Report.SaveReportAsXmlFile(xd, filename);
             }
-            else if (filename.ToLower().IndexOf("HtmlFileExtension") > 0 ||
-                filename.ToLower().IndexOf("HtmFileExtension") > 0)
+            else if (filename.ToLower().IndexOf(l.冼.徝("HtmlFileExtension")) > 0 ||
+                filename.ToLower().IndexOf(l.冼.徝("HtmFileExtension")) > 0)
             {
                 res = Report.SaveReportAsHtmlFile(xd, filename);
             }
-            else if (filename.ToLower().IndexOf("MhtFileExtension") > 0 ||
-                filename.ToLower().IndexOf("MhtmlFileExtension") > 0)
+            else if (filename.ToLower().IndexOf(l.冼.徝("MhtFileExtension")) > 0 ||
+                filename.ToLower().IndexOf(l.冼.徝("MhtmlFileExtension")) > 0)
             {
                 res = Report.SaveReportAsMHtmlFile(xd, filename);
             }
-            else if (filename.ToLower().IndexOf("DocFileExtension") > 0)
+            else if (filename.ToLower().IndexOf(l.冼.徝("DocFileExtension")) > 0)
             {
                 res = Report.SaveReportAsDocFile(xd, filename);
             }
-            else if (filename.ToLower().IndexOf("XlsFileExtension") > 0)
+            else if (filename.ToLower().IndexOf(l.冼.徝("XlsFileExtension")) > 0)
             {
                 res = Report.SaveReportAsExcelFile(xd, filename);
             }
