@@ -247,7 +247,7 @@ namespace WorkTracer.Reporting
 						word.ParagraphRangeFontSize = 12;
 						word.ParagraphRangeFontBold = false;
 						word.ParagraphAlignment = Word.WdParagraphAlignment.wdAlignParagraphLeft;
-						XmlNode table = FindSubNode1(child, "table");
+						XmlNode table = FindSubNode1(child, "table/tr");
 						if(table != null)
 						{
 							iColumnsCount = table.ChildNodes.Count;
@@ -262,10 +262,11 @@ namespace WorkTracer.Reporting
 								word.TableCellFontBold(1, i + 1, true);
 							}
 						}
-						XmlNode records = FindSubNode1(child, "records");
+						XmlNode records = FindSubNode1(child, "table");
 						if(records != null)
 						{
-							for(int i = 0; i < records.ChildNodes.Count; i++)
+							// the table's first row is its header (above), the rows after it are the records
+							for(int i = 1; i < records.ChildNodes.Count; i++)
 							{
 								word.AddRow();
 								XmlNode record = records.ChildNodes[i];
@@ -391,7 +392,7 @@ namespace WorkTracer.Reporting
 							excel.Offset(2, 0);
 						}
 						//Table
-						XmlNode table = FindSubNode1(child, "table");
+						XmlNode table = FindSubNode1(child, "table/tr");
 
 						if(table != null)
 						{
@@ -419,10 +420,11 @@ namespace WorkTracer.Reporting
 							excel.Offset(1, - iColumnsCount);
 							row = excel.Row;
 						}
-						XmlNode records = FindSubNode1(child, "records");
+						XmlNode records = FindSubNode1(child, "table");
 						if(records != null)
 						{
-							for(int i = 0; i < records.ChildNodes.Count; i++)
+							// the table's first row is its header (above), the rows after it are the records
+							for(int i = 1; i < records.ChildNodes.Count; i++)
 							{
 								row++;
 								int column = 0;
@@ -519,45 +521,17 @@ namespace WorkTracer.Reporting
 		}
 		static private XmlNode FindSubNode1(XmlDocument node, string path)
 		{
-			if(node == null)
+			if(node == null || path == null)
 				return null;
-			XmlNode rs = null;
-			int i = 0;
-			for(; i < node.ChildNodes.Count; i++)
+			// a report names its parts by their id or ps-section ("ps/content/перечень_работ", "ps/footer"): the node is
+			// the part whose name begins the path
+			foreach(XmlElement element in node.GetElementsByTagName("*"))
 			{
-				if(node.ChildNodes[i].Name == "#PI")
-				{
-					rs = node.ChildNodes[i];
-					break;
-				}
+				string name = element.HasAttribute("id") ? element.GetAttribute("id") : element.GetAttribute("ps-section");
+				if(name.Length > 0 && (path == name || path.StartsWith(name + "/")))
+					return element;
 			}
-			if(rs == null)
-				return null;
-			if(path == null || path.Length == 0)
-				return rs;
-			char[] delimiters2 = new char[] {'\\','/'};
-			string[] path2 = path.Split(delimiters2);
-			foreach(string s in path2)
-			{
-				if(s.Length > 0)
-				{
-					bool found = false;
-					for(i = 0; i < rs.ChildNodes.Count; i++)
-					{
-						if(rs.ChildNodes[i].Name == s)
-						{
-							found = true;
-							rs = rs.ChildNodes[i];
-							break;
-						}
-					}
-					if(!found)
-					{
-						return null;
-					}
-				}
-			}
-			return rs;
+			return null;
 		}
 		static private XmlNode FindSubNode1(XmlNode node, string path)
 		{

@@ -154,7 +154,12 @@ namespace WorkTracer.Reporting.Office
             Excel wb = new Excel();
             try
             {
-                Type objClassType   = Type.GetTypeFromProgID("Excel.Application");
+                Type objClassType;
+                try { objClassType = Type.GetTypeFromProgID("Excel.Application"); }
+                catch (NotImplementedException) { objClassType = null; }
+                // where the ProgID can't be resolved (no Office, or no COM as under Mono): the stand-in of that name (stubs/Office)
+                if (objClassType == null)
+                    objClassType = Type.GetType("Office.Excel.Application", true);
                 wb.m_objApp         = Activator.CreateInstance(objClassType);
                 wb.SetProperty(wb.m_objApp, "Visible", false);
             }

@@ -273,8 +273,11 @@ public class Word
         var word = new Word();
         try
         {
-            var type = Type.GetTypeFromProgID("Word.Application");
-            word.application = Activator.CreateInstance(type!);
+            Type? type;
+            try { type = Type.GetTypeFromProgID("Word.Application"); }
+            catch (NotImplementedException) { type = null; }
+            // where the ProgID can't be resolved (no Office, or no COM as under Mono): the stand-in of that name (stubs/Office)
+            word.application = Activator.CreateInstance(type ?? Type.GetType("Office.Word.Application", true)!);
             word.SetProperty(word.application!, "Visible", false);
         }
         catch (Exception ex) { throw ex; }
