@@ -481,25 +481,25 @@ namespace WorkTracer.Windows.Forms
 				String strSavedName = saveDlg.FileName;
 				bool bSaved = false;
 
-				if(0 < strSavedName.ToLower().IndexOf(""))
+				if(0 < strSavedName.ToLower().IndexOf(".xml"))
 				{
 					bSaved = WorkTracer.Reporting.Report.SaveReportAsXmlFile(report, strSavedName);
 				}
-				else if(0 < strSavedName.ToLower().IndexOf("") ||
-						0 < strSavedName.ToLower().IndexOf(""))
+				else if(0 < strSavedName.ToLower().IndexOf(".html") ||
+						0 < strSavedName.ToLower().IndexOf(".htm"))
 				{
 					bSaved = WorkTracer.Reporting.Report.SaveReportAsHtmlFile(report, strSavedName);
 				}
-				else if(0 < strSavedName.ToLower().IndexOf("") ||
-						0 < strSavedName.ToLower().IndexOf(""))
+				else if(0 < strSavedName.ToLower().IndexOf(".mht") ||
+						0 < strSavedName.ToLower().IndexOf(".mhtml"))
 				{
 					bSaved = WorkTracer.Reporting.Report.SaveReportAsMHtmlFile(report, strSavedName);
 				}
-				else if(0 < strSavedName.ToLower().IndexOf(""))
+				else if(0 < strSavedName.ToLower().IndexOf(".doc"))
 				{
 					bSaved = WorkTracer.Reporting.Report.SaveReportAsDocFile(report, strSavedName);
 				}
-				else if(0 < strSavedName.ToLower().IndexOf(""))
+				else if(0 < strSavedName.ToLower().IndexOf(".xls"))
 				{
 					bSaved = WorkTracer.Reporting.Report.SaveReportAsExcelFile(report, strSavedName);
 				}

@@ -554,23 +554,23 @@ namespace WorkTracer.Windows.Forms
 					return;
 				string path = dlg.FileName;
 				bool isOk = false;
-				if( path.ToLower().IndexOf( Resources.GetString("") )>0 )
+				if( path.ToLower().IndexOf( Resources.GetString("FileExtensionXml") )>0 )
 				{
 					isOk = Report.SaveReportAsXmlFile( xmlDoc, path );
 				}
-				else if( path.ToLower().IndexOf( Resources.GetString("") )>0 || path.ToLower().IndexOf( Resources.GetString("") )>0  )
+				else if( path.ToLower().IndexOf( Resources.GetString("FileExtensionHtml") )>0 || path.ToLower().IndexOf( Resources.GetString("FileExtensionHtm") )>0  )
 				{
 					isOk = Report.SaveReportAsHtmlFile( xmlDoc, path );
 				}
-				else if( path.ToLower().IndexOf( Resources.GetString("") )>0 || path.ToLower().IndexOf( Resources.GetString("") )>0  )
+				else if( path.ToLower().IndexOf( Resources.GetString("FileExtensionMhtml") )>0 || path.ToLower().IndexOf( Resources.GetString("FileExtensionMht") )>0  )
 				{
 					isOk = Report.SaveReportAsMHtmlFile( xmlDoc, path );
 				}
-				else if( path.ToLower().IndexOf( Resources.GetString("") )>0  )
+				else if( path.ToLower().IndexOf( Resources.GetString("FileExtensionDoc") )>0  )
 				{
 					isOk = Report.SaveReportAsDocFile( xmlDoc, path );
 				}
-				else if( path.ToLower().IndexOf( Resources.GetString(""))>0 )
+				else if( path.ToLower().IndexOf( Resources.GetString("FileExtensionXls"))>0 )
 				{
 					isOk = Report.SaveReportAsExcelFile( xmlDoc, path );
 				}
