@@ -39,10 +39,14 @@ namespace WorkTracer.Reporting
 			o = o.Replace("&quot;", "\"");
 			o = o.Replace("\x5c26\x6c74\x5c59", "<");
 			o = o.Replace("&lt;", "<");
-			o = o.Replace("\x5c26\x5c645", "&");
+			o = o.Replace("&\x5c26\x5c645", "&");
 			o = o.Replace("&amp;", "&");
 			o = o.Replace("\x5555\xED03\xED1E", "\t");
 			o = o.Replace("\x5555\xED03\xED1B", "\t");
+			// the tabs and line breaks as HtmlEncode writes them
+			o = o.Replace("\x5c26\x2333\x5c39\x2759", "\t");
+			o = o.Replace("\x5c26\x2333\x5c3a\x2759", "\n");
+			o = o.Replace("\x5c26\x2333\x5c3d\x2759", "\r");
 			return o;
 		}
 		public static string HtmlEncodeStringList(string[] o)
@@ -60,7 +64,8 @@ namespace WorkTracer.Reporting
 				return null;
 			if(s.Length == 0)
 				return new string[]{""};
-			string[] o = s.Replace("\x5555\xED03\xED1E", "\t").Split(new char[]{'\n'});
+			// the items as HtmlEncodeStringList joins them, each on its own line
+			string[] o = s.Replace("\x5555\xED03\xED1E", "\n").Split(new char[]{'\n'});
 			for(int i = 0;i < o.Length;i++)
 				o[i] = Report.HtmlDecode(o[i]).ToString();
 			return o;
