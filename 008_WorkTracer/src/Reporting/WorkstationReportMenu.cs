@@ -398,14 +398,6 @@ namespace WorkTracer.Reporting
                     dlg.SetWorkstationState(null, 1, Tools.Translate(L.R.Get("ReportProgressGenerate")), ProgressState.Excite);
                 }
 
-                // открытие отчета для просмотра
-            
-                if (isReportExisting)
-                {
-                    // отобразить отчет на экране
-                    System.Diagnostics.Process.Start( _repPath );
-                }
-
                 try
                 {
                     if (dlg != null)
@@ -414,6 +406,14 @@ namespace WorkTracer.Reporting
                     }
                 }
                 catch{}
+
+                // открытие отчета для просмотра
+            
+                if (isReportExisting)
+                {
+                    // отобразить отчет на экране
+                    System.Diagnostics.Process.Start( _repPath );
+                }
                 
                              
             }
