@@ -198,12 +198,84 @@ namespace WorkTracer
 		}
 		[DllImport("user32.dll")]
 		public static extern IntPtr GetForegroundWindow();
-		[DllImport("user32.dll")]
-		public static extern bool SetForegroundWindow(IntPtr hWnd);
-		[DllImport("user32.dll")]
-		public static extern IntPtr SetFocus(IntPtr hWnd);
-		[DllImport("user32.dll", CharSet = CharSet.Auto)]
-		public static extern IntPtr FindWindow(string className, string windowName);
+		[DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
+		static extern bool SetForegroundWindowNative(IntPtr hWnd);
+
+		/// <summary>
+		/// Brings the window to the front; where user32 has no such entry (outside Windows) the program's own form
+		/// that holds the handle is activated.
+		/// </summary>
+		public static bool SetForegroundWindow(IntPtr hWnd)
+		{
+			try
+			{
+				return SetForegroundWindowNative(hWnd);
+			}
+			catch (EntryPointNotFoundException)
+			{
+			}
+			catch (DllNotFoundException)
+			{
+			}
+			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(hWnd);
+			System.Windows.Forms.Form form = control == null ? null : control.FindForm();
+			if (form == null)
+				return false;
+			form.Activate();
+			return true;
+		}
+		[DllImport("user32.dll", EntryPoint = "SetFocus")]
+		static extern IntPtr SetFocusNative(IntPtr hWnd);
+
+		/// <summary>
+		/// Gives the window the keyboard focus and answers the one that had it; where user32 has no such entry
+		/// (outside Windows) the program's own control of that handle is focused.
+		/// </summary>
+		public static IntPtr SetFocus(IntPtr hWnd)
+		{
+			try
+			{
+				return SetFocusNative(hWnd);
+			}
+			catch (EntryPointNotFoundException)
+			{
+			}
+			catch (DllNotFoundException)
+			{
+			}
+			System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(hWnd);
+			System.Windows.Forms.Form form = control == null ? null : control.FindForm();
+			System.Windows.Forms.Control before = form == null ? null : form.ActiveControl;
+			if (control != null)
+				control.Focus();
+			return before == null ? IntPtr.Zero : before.Handle;
+		}
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "FindWindow")]
+		static extern IntPtr FindWindowNative(string className, string windowName);
+
+		/// <summary>
+		/// The window of that class and title (null matches any); where user32 has no such entry (outside Windows)
+		/// only the program's own open forms are searched, the class being the type name of the form.
+		/// </summary>
+		public static IntPtr FindWindow(string className, string windowName)
+		{
+			try
+			{
+				return FindWindowNative(className, windowName);
+			}
+			catch (EntryPointNotFoundException)
+			{
+			}
+			catch (DllNotFoundException)
+			{
+			}
+			foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+			{
+				if ((className == null || form.GetType().Name == className) && (windowName == null || form.Text == windowName))
+					return form.Handle;
+			}
+			return IntPtr.Zero;
+		}
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, int lParam);
 	}
