@@ -113,10 +113,15 @@ namespace WorkTracer
 			appCulture = culture;
 		}
 
-		/// <summary>The program's one translation front-end: a text with no translation is its key.</summary>
+		private static readonly System.Resources.ResourceManager texts = new System.Resources.ResourceManager("WorkTracer.Texts", typeof(Tools).Assembly);
+
+		/// <summary>
+		/// The program's one translation front-end: the text table (Texts.resx) first, else the key itself.
+		/// </summary>
 		public static string Translate(string key)
 		{
-			return key;
+			string text = key == null ? null : texts.GetString(key);
+			return text ?? key;
 		}
 
 		public static string LoadString(string key)

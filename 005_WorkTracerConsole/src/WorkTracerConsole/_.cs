@@ -305,14 +305,14 @@ namespace WorkTracerConsole
         if (resourceManager == null)
         {
           LogMissingTranslation(s);
-          return s;
+          return WorkTracer.Tools.Translate(s);
         }
 
         String ls = resourceManager.GetString(s);
         if (ls == null)
         {
           LogMissingTranslation(s);
-          return s;
+          return WorkTracer.Tools.Translate(s);
         }
         translations.Add(hash, ls);
         return ls;
