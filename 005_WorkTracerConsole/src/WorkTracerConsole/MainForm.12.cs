@@ -584,7 +584,8 @@ namespace WorkTracerConsole
 			catch{}
 			try
 			{
-				this.戗 = (int)hashtable["92"];
+				this.戗 = (int)hashtable["30"];
+				this.splitter1.SplitPosition = this.戗;
 			}
 			catch{}
 			try
@@ -601,6 +602,7 @@ namespace WorkTracerConsole
 				this.fio_suffix = (string)hashtable["81"];
 			}
 			catch{}
+			_RestoreNodeExpands(hashtable);
 			try
 			{
 				this.menuItem13.Checked = (bool)hashtable["83"];
