@@ -311,7 +311,7 @@ namespace WorkTracerConsole.SNMP
             this.mBtn_OK.Size = new System.Drawing.Size(95, 22);
             this.mBtn_OK.TabIndex = 12;
             this.mBtn_OK.Text = "Обновить";
-            this.mBtn_OK.Click += new System.EventHandler(this.mBtn_AddToCalc_Click);
+            this.mBtn_OK.Click += new System.EventHandler(this.mBtn_OK_Click);
             // 
             // mLbl_Name
             // 
@@ -591,6 +591,7 @@ namespace WorkTracerConsole.SNMP
             this.mContextMenu_Copy.Text = "Копировать";
             this.mContextMenu_Copy.Value = null;
             this.mContextMenu_Copy.Visible = false;
+            this.mContextMenu_Copy.Click += new System.EventHandler(this.mCnmi_CopyAll_Click);
             // 
             // mContextMenu_SelectAll
             // 
