@@ -744,7 +744,7 @@ namespace WorkTracerConsole
                 return;
             }
             WorkTracer.Windows.Forms.ListView.Item item = listView_EmployeeGroups.Items[listView_EmployeeGroups.Selection.ItemIndex];
-            about_delete_select(item.Text, item.Type, item.Value);
+            EditItem(item.Text, item.Type, item.Value);
             ReRefreshTree();
         }
         #endregion
