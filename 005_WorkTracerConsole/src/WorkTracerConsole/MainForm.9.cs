@@ -32,6 +32,14 @@ namespace WorkTracerConsole
             }
             监视员时间限制 = item.Checked;
             notifyIcon.Visible = 监视员时间限制;
+            // the online-state loops: ping and the WMI state of the stored workstations, while monitoring is on
+            isWorkPing = isWorkUsers = 监视员时间限制;
+            if (threadMainLinks == null)
+            {
+                threadMainLinks = new System.Threading.Thread(PingWorkstations) { IsBackground = true };
+                threadMainLinks.Start();
+                new System.Threading.Thread(BackWork) { IsBackground = true }.Start();
+            }
         }
         private void 选设监视员包含网页(object sender, EventArgs e)
         {

@@ -237,6 +237,9 @@ namespace WorkTracerConsole
             imageNodeUnknown               = treeView.Images.Add(AssemblyResources.GetBitmap("UNKNOWN16.BMP"));
             imageNodeFolder                = treeView.Images.Add(AssemblyResources.GetBitmap("FOLDER16.BMP"));
             imageNodeFolderOpen            = treeView.Images.Add(AssemblyResources.GetBitmap("FOLDEROPEN16.BMP"));
+            // a workstation's node and its image while it does not answer (SetTXOnlineStateImages)
+            imageIndex_Device              = imageNodeComputer;
+            imageIndex_Synch               = imageNodeComputerOffline;
 
             treeView.ItemHeight = 18;
             treeView.Nodes.Clear();
@@ -430,6 +433,10 @@ namespace WorkTracerConsole
             // Настройки по умолчанию
             pageConfigure = new MainControl();
             pageConfigure.Visible = false;
+            // the help texts page, under the settings node, titled by its node type
+            pageAbout = new CultureTextControl();
+            TreeNodeEx nodeAbout = treeNodeEx10.AddToNodes(AssemblyResources.GetTitle(TreeNodeType.About.ToString()), (int)TreeNodeType.About);
+            nodeAbout.ImageIndex = nodeAbout.SelectedImageIndex = imageNodeAbout;
 
             TreePlugins = WorkTracer.Kernel.GetTreePlugins();
             if (TreePlugins != null)

@@ -226,6 +226,9 @@ namespace WorkTracerConsole
             toolStripMenuItem1.Text = AssemblyResources.GetTitle("MENU.GROUP_ADD"); toolStripMenuItem1.Click += new EventHandler(menuItem_AddWorkstationGroup_Click);
             toolStripMenuItem5.Text = AssemblyResources.GetTitle("MENU.DELETE");    toolStripMenuItem5.Click += new EventHandler(menuItem_Delete_Click);
             toolStripMenuItem4.Text = AssemblyResources.GetTitle("MENU.RENAME");    toolStripMenuItem4.Click += new EventHandler(menuItem_Rename_Click);
+            // the employees' view-all check (as menuItem13 for the workstations); an AD container's new computer account
+            menuItem19.Click += delegate { menuItem19.Checked = !menuItem19.Checked; RefreshEmployeeListView(); };
+            menuItem7.Click  += new EventHandler(copy);
 
             // Menus that the designer fills
             menuTools.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemFile_ExpandAll, menuItemFile_RefreshTreeNodes,
@@ -240,6 +243,16 @@ namespace WorkTracerConsole
                 menuItemView_Group, menuItemView_NTGroup, menuItem_ShowHideGroupPanel });
             menuItem_ShowHideGroupPanel.Checked = true;
             menuItem_ShowHideGroupPanel.Click  += new EventHandler(menuItem_ShowHideGroupPanel_Click);
+            menuItemFile_RefreshTreeNodes.Click += new EventHandler(menuItem_MF_Refresh_Click);
+            menuItemFile_Preferences.Click      += new EventHandler(menuItem_ShowConfigure_Click);
+            // jump to station: an item per node at the top of the workstations tree, made as the Actions menu opens
+            menuTools.MenuItems.Add(menuItem29 = new WorkTracer.Windows.Forms.MenuItem());
+            menuTools.Popup += delegate
+            {
+                menuItem29.MenuItems.Clear();
+                foreach (TreeNode node in treeNodeExWorkstations.Nodes)
+                    menuItem29.MenuItems.Add(new WorkTracer.Windows.Forms.MenuItem(node.Text, null, new EventHandler(menuItem_JumpToStation_Click)));
+            };
 
             // Menu bar: tree filter categories and the view options
             категорииToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { показатьПоНастроенномуФильтруToolStripMenuItem, toolStripSeparator2, всеToolStripMenuItem,
@@ -252,6 +265,39 @@ namespace WorkTracerConsole
             toolStripMenuItem17.Click          += new EventHandler(选设预览工作站);
             toolStripMenuItem18.Click          += new EventHandler(选设预览人员);
             toolStripMenuItem12.Click          += new EventHandler(选设监视员包含网页);
+            // The view menu's further items: the handlers that cast their sender to a menu bar item or have no other
+            // caller, on the items MainForm declares, taken in its order (README, "Database": the menu table)
+            toolStripMenuItem6.DropDownItems.AddRange(new ToolStripItem[] {
+                toolStripSeparator4 = new ToolStripSeparator(),
+                toolStripMenuItem7  = new ToolStripMenuItem("", null, new EventHandler(menuItem_Back_Click)),
+                toolStripMenuItem8  = new ToolStripMenuItem("", null, new EventHandler(menuItem_Forward_Click)),
+                toolStripMenuItem9  = new ToolStripMenuItem("", null, new EventHandler(menuItem_Refresh_Click)),
+                toolStripSeparator5 = new ToolStripSeparator(),
+                toolStripMenuItem10 = new ToolStripMenuItem("", null, new EventHandler(menuItem_GP_Refresh_Click)),
+                toolStripSeparator6 = new ToolStripSeparator(),
+                toolStripMenuItem11 = new ToolStripMenuItem("", null, new EventHandler(选设监视员时间限制)),
+                toolStripSeparator8 = new ToolStripSeparator(),
+                toolStripMenuItem14 = new ToolStripMenuItem("", null, new EventHandler(menuExportPC_Click)),
+                toolStripMenuItem15 = new ToolStripMenuItem("", null, new EventHandler(menuImportPC_Click)),
+                toolStripMenuItem16 = new ToolStripMenuItem("", null, new EventHandler(选设执行)),
+                toolStripSeparator10 = new ToolStripSeparator(),
+                toolStripMenuItem19 = new ToolStripMenuItem("", null, new EventHandler(选择工作站组)),
+                toolStripMenuItem20 = new ToolStripMenuItem("", null, new EventHandler(选择人员组)),
+                toolStripSeparator11 = new ToolStripSeparator(),
+                toolStripMenuItem21 = new ToolStripMenuItem("", null, new EventHandler(预览工作站)),
+                toolStripMenuItem22 = new ToolStripMenuItem("", null, new EventHandler(menuItem_NetworkConfigure_Click)),
+                toolStripSeparator12 = new ToolStripSeparator(),
+                toolStripMenuItem23 = new ToolStripMenuItem("", null, new EventHandler(选设启动使用帮助)),
+                toolStripSeparator13 = new ToolStripSeparator(),
+                toolStripMenuItem24 = new ToolStripMenuItem("", null, new EventHandler(选设发送错误)),
+                toolStripSeparator14 = new ToolStripSeparator(),
+                toolStripMenuItem25 = new ToolStripMenuItem("", null, new EventHandler(选设帮助关于)),
+                toolStripSeparator15 = new ToolStripSeparator(),
+                toolStripMenuItem26 = new ToolStripMenuItem("", null, new EventHandler(TreeView_NewWorkstation)),
+                toolStripMenuItem27 = new ToolStripMenuItem("", null, new EventHandler(TreeView_NewEmployee)),
+                toolStripMenuItem28 = new ToolStripMenuItem("", null, new EventHandler(TreeView_ForceEvChange)),
+                toolStripMenuItem32 = new ToolStripMenuItem("", null, new EventHandler(选设启动时显示对话框)),
+                toolStripMenuItem33 = new ToolStripMenuItem("", null, new EventHandler(menuItem_Exit_Click)) });
             menuStrip1.Items.AddRange(new ToolStripItem[] { категорииToolStripMenuItem, toolStripMenuItem6 });
             toolStrip.Items.AddRange(new ToolStripItem[] { toolBarButton_Language, toolBarButton_ADApplication });
 
