@@ -113,10 +113,13 @@ namespace WorkTracer
 			appCulture = culture;
 		}
 
-		/// <summary>The program's one translation front-end: a text with no translation is its key.</summary>
+		/// <summary>The program's text table (Texts.resx): the texts the code needs in a given form.</summary>
+		private static readonly System.Resources.ResourceManager texts = new System.Resources.ResourceManager("WorkTracer.Texts", typeof(Tools).Assembly);
+
+		/// <summary>The program's one translation front-end: the text table's text, else the key.</summary>
 		public static string Translate(string key)
 		{
-			return key;
+			return (key == null ? null : texts.GetString(key, CultureInfo.InvariantCulture)) ?? key;
 		}
 
 		public static string LoadString(string key)
