@@ -173,10 +173,7 @@ namespace WorkTracer.Windows.Forms.AD
 		private int AddDirectoryEntries(int dl, System.DirectoryServices.DirectoryEntry candidate, TreeNode parent)
 		{
 			Workstation ws;
-			if(candidate.SchemaClassName.ToLower() == "organizationalunit")
-			{
-				return 0;
-			}else if(candidate.SchemaClassName.ToLower() == "computer")// Заполняем имя компьютера
+			if(candidate.SchemaClassName.ToLower() == "computer")// Заполняем имя компьютера
 			{
 				TreeNode child = parent.Nodes.Add(Shorted_L2(candidate.Name));
 				if(child!=null)
@@ -215,7 +212,7 @@ namespace WorkTracer.Windows.Forms.AD
 							{
 								if(s!=null && s.Length>0)
 								{
-									if(s.Substring(0,3).ToUpper()=="CN=" || s.Substring(0,3).ToUpper()=="OU=" && i>0)
+									if(s.Substring(0,3).ToUpper()=="OU=" || s.Substring(0,3).ToUpper()=="CN=" && i>0)
 									{
 										if(tmp!=null)
 										{
