@@ -486,8 +486,8 @@ internal partial class MainForm:Form
 						Query WstQuery=new Query(Workstation.TypeObject);
 
 						WstQuery.Condition=CriteriaCollection.OR;
-						WstQuery.Condition.Add(Criteria.Operator(儻.凓.曓(""), CriterionOperator.Equal,new ParameterValue(ws_list[i].DnsName)));
-						WstQuery.Condition.Add(Criteria.Operator(儻.凓.曓(""), CriterionOperator.Equal,new ParameterValue(ws_list[i].Name)));
+						WstQuery.Condition.Add(Criteria.Operator(Workstation.aDnsName, CriterionOperator.Equal,new ParameterValue(ws_list[i].DnsName)));
+						WstQuery.Condition.Add(Criteria.Operator(Workstation.aDisplayName, CriterionOperator.Equal,new ParameterValue(ws_list[i].Name)));
 
 						if(WstQuery.QueryRowsCount()>0)				
 						{

@@ -87,7 +87,7 @@ namespace WorkTracerConsole
 					// Проверим нет ли такого пользователя
 					Query query = new Query(Employee.TypeObject);
 					query.Condition = CriteriaCollection.OR;
-					query.Condition.Add(Criteria.Operator(((byte)3).ASCIIString(),CriterionOperator.Like,new ParameterValue("%"+((byte)8).ASCIIString()+users[xi].PrincipalName+"%")));
+					query.Condition.Add(Criteria.Operator(Employee.aAccounts,CriterionOperator.Like,new ParameterValue("%"+((byte)8).ASCIIString()+users[xi].PrincipalName+"%")));
 					if(query.QueryRowsCount()<=0)
 					{
 						Employee em = Employee.CreateInstance();

@@ -135,6 +135,7 @@ namespace WorkTracerConsole
             toolBarButton8 = new System.Windows.Forms.ToolBarButton();
             toolBarButton9 = new System.Windows.Forms.ToolBarButton();
             toolBarButtonWorkstations = new System.Windows.Forms.ToolBarButton();
+            toolBarButton10 = new System.Windows.Forms.ToolBarButton();
             contextMenu2 = new WorkTracer.Windows.Forms.ContextMenu();
             contextMenuWorkstationInGroup = new WorkTracer.Windows.Forms.ContextMenu();
             contextMenuSnmpDeviceInGroup = new WorkTracer.Windows.Forms.ContextMenu();
@@ -257,6 +258,9 @@ namespace WorkTracerConsole
             astpCommonMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemTools_AdConnectToDomain,
                 menuItemTools_AdConnectToOrganizationalUnit, menuItemUserAction, menuItemTools_AdConnectClear,
                 menuItemTools_AdConnectAgentClear, menuItemTools_SendReport, menuItemTools_SendNetMessage });
+            // the AD imports: the users as employees; the computers, whose insert is named after the AD organizations
+            menuItemTools_AdConnectToDomain.Text = AssemblyResources.GetTitle("MENU.AD_IMPORT_USERS");             menuItemTools_AdConnectToDomain.Click += delegate { _Import(null); };
+            menuItemTools_AdConnectToOrganizationalUnit.Text = AssemblyResources.GetTitle("MENU.AD_IMPORT_COMPUTERS"); menuItemTools_AdConnectToOrganizationalUnit.Click += delegate { TVSearchADWorkstations(null); };
             menuSnmpDevice.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuSnmpDeviceFile, menuItemSnmpDeviceOpenIni,
                 menuItemSnmpDeviceSaveIni, menuItemSnmpDeviceSaveIniAs, menuItemSnmpDeviceIniToXml });
             menuView.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] { menuItemView_Marks, menuItemView_Markers, menuItemView_Log,
@@ -280,7 +284,7 @@ namespace WorkTracerConsole
 
             // Toolbar: back, forward, the tree roots, the menus, refresh, about
             toolBarButton2.Style = toolBarButton3.Style = toolBarButton6.Style = toolBarButton8.Style
-                = toolBarButton9.Style = toolBarButton_Reports.Style = toolBarButton_Actions.Style = ToolBarButtonStyle.DropDownButton;
+                = toolBarButton9.Style = toolBarButton_Reports.Style = toolBarButton_Actions.Style = toolBarButton10.Style = ToolBarButtonStyle.DropDownButton;
             toolBarButton2.DropDownMenu        = contextMenuSnmpDeviceInGroup;
             toolBarButton3.DropDownMenu        = contextMenuEmployeeInGroup;
             toolBarButton6.DropDownMenu        = contextMenu2;
@@ -288,10 +292,11 @@ namespace WorkTracerConsole
             toolBarButton9.DropDownMenu        = menuView;
             toolBarButton_Reports.DropDownMenu = menuPlugine;
             toolBarButton_Actions.DropDownMenu = menuTools;
+            toolBarButton10.DropDownMenu       = astpCommonMenu;   // the employee menu, built as the Actions menu is
             toolBarButton2.ImageIndex = 0; toolBarButton8.ImageIndex = 1; toolBarButton6.ImageIndex = 2; toolBarButton9.ImageIndex = 3;
             toolBarButton_Reports.ImageIndex = 4; toolBarButton_Actions.ImageIndex = 5; toolBarButton1.ImageIndex = 6;
             toolBar1.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] { toolBarButton2, toolBarButton3, toolBarButton8, toolBarButton6,
-                toolBarButton9, toolBarButton_Reports, toolBarButton_Actions, toolBarButton1, toolBarButtonWorkstations });
+                toolBarButton9, toolBarButton_Reports, toolBarButton_Actions, toolBarButton10, toolBarButton1, toolBarButtonWorkstations });
             toolBar1.DropDownArrows = true;
             toolBar1.ButtonClick    += new ToolBarButtonClickEventHandler(OnToolBarButtonClick);
             toolBar1.ButtonDropDown += new ToolBarButtonClickEventHandler(OnToolBarButtonDropDown);
