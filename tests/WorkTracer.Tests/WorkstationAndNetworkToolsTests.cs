@@ -144,14 +144,15 @@ namespace WorkTracer.Tests
 			{
 				WorkTracer.Plugin.WorkstationControlPlugin page = Kernel.CreateWorkstationPlugin(names.Single(n => n.StartsWith("TERMINAL_SERVICES_PLUGIN_TITLE")));
 				host.Controls.Add(page);
-				// the table of sessions is keyed by the DNS name, the control connects to the address
-				page.WorkstationInfo = PluginReportsTests.StoredWorkstation.Create("localhost");
+				// the table of sessions is keyed by the DNS name, the control connects to the address (a name no other test
+				// pings, so the check of the host is not answered from its cache with the name itself)
+				page.WorkstationInfo = PluginReportsTests.StoredWorkstation.Create("LOCALHOST");
 				host.Show();
 				Button console = (Button)Field(page, "consoleButton");
 				Control panel = (Control)Field(page, "panel1");
 				console.PerformClick();
 				AxMSTSCLib.AxMsRdpClient2 rdp = panel.Controls.OfType<AxMSTSCLib.AxMsRdpClient2>().Single();
-				Assert.NotEqual("localhost", rdp.Server);
+				Assert.NotEqual("LOCALHOST", rdp.Server);
 
 				rdp.Disconnect();
 				Assert.DoesNotContain(rdp, panel.Controls.OfType<Control>());
