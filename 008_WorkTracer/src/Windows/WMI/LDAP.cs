@@ -853,9 +853,9 @@ namespace WorkTracer.Windows.WMI
 					(isUser ? userList : groupList).Add(record);
 					if (progress != null)
 					{
-						bool next = true;
-						progress(scope, -1.0f, out next, obj);
-						if (!next)
+						bool cancel = false;
+						progress(scope, -1.0f, out cancel, obj);
+						if (cancel)
 						{
 							break;
 						}

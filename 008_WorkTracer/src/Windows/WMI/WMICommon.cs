@@ -408,9 +408,9 @@ namespace WorkTracer.Windows.WMI
 						records.Add(record);
 						index++;
 						if (progress != null) {
-							bool next = true;
-							progress(scope, (float)index / Math.Max(count, 1), out next, obj);
-							if (!next) {
+							bool cancel = false;
+							progress(scope, (float)index / Math.Max(count, 1), out cancel, obj);
+							if (cancel) {
 								break;
 							}
 						}

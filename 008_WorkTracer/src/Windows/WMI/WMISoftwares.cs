@@ -58,9 +58,9 @@ namespace WorkTracer.Windows.WMI
                     }
                     if (progress != null)
                     {
-                        bool next = true;
-                        progress(registry.Scope, (float)(i + 1) / keys.Length, out next, obj);
-                        if (!next)
+                        bool cancel = false;
+                        progress(registry.Scope, (float)(i + 1) / keys.Length, out cancel, obj);
+                        if (cancel)
                         {
                             break;
                         }
