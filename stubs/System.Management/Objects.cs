@@ -229,7 +229,8 @@ namespace System.Management
 
         /// <summary>
         /// Connects where needed and gives the instances that the query selects, with the selected
-        /// properties (all for *).
+        /// properties (all for *). The class has the properties of all its instances; those an
+        /// instance lacks are null.
         /// </summary>
         public ManagementObjectCollection Get()
         {
@@ -238,11 +239,21 @@ namespace System.Management
             List<ManagementObject> found = new List<ManagementObject>();
             lock (host)
             {
-                foreach (Instance instance in host.Instances(scope.Namespace, wql.ClassName, false))
+                List<Instance> instances = host.Instances(scope.Namespace, wql.ClassName, false);
+                List<PropertyData> schema = new List<PropertyData>();
+                foreach (Instance instance in instances)
+                {
+                    schema.AddRange(instance.Properties.FindAll(p => !schema.Exists(d => string.Equals(d.Name, p.Name, StringComparison.OrdinalIgnoreCase))));
+                }
+                foreach (Instance instance in instances)
                 {
                     if (wql.Matches(instance))
                     {
                         ManagementObject mo = new ManagementObject(scope, instance.ClassName, instance);
+                        foreach (PropertyData p in schema.FindAll(d => instance.Find(d.Name) == null))
+                        {
+                            mo.properties.list.Add(new PropertyData(p.Name, null, p.CimType));
+                        }
                         if (wql.Names != null)
                         {
                             mo.properties.list.RemoveAll(p => !wql.Names.Exists(n => string.Equals(n, p.Name, StringComparison.OrdinalIgnoreCase)));

@@ -85,13 +85,14 @@ namespace WorkTracer.Windows.WMI
 		}
 	//------------------------------------------------------------------------
 
-		private static string s_VALUE                = "Value";
+		private static string s_VALUE                = "sValue";
+		private static string s_uVALUE               = "uValue";
 		private static string s_GetStringValue       = "GetStringValue";
 		private static string s_GetExpandedStringValue = "GetExpandedStringValue";
 		private static string s_GetDWORDValue        = "GetDWORDValue";
 		private static string s_GetBinaryValue       = "GetBinaryValue";
 		private static string s_GetMultiStringValue  = "GetMultiStringValue";
-		private static string s_GetStringValueNames  = "GetStringValueNames";
+		private static string s_GetStringValueNames  = "EnumValues";
 		private static string s_SetStringValue       = "SetStringValue";
 		private static string s_SetExpandedStringValue = "SetExpandedStringValue";
 		private static string s_SetMultiStringValue  = "SetMultiStringValue";
@@ -111,7 +112,7 @@ namespace WorkTracer.Windows.WMI
 		private static string s_hDefKey                         = "hDefKey";
 		private static string s_sSubKeyName                     = "sSubKeyName";
 		private static string s_sValueName                      = "sValueName";
-		private static string s_Methoc                          = "Methoc";
+		private static string s_Methoc                          = "Types";
 		private static string s_sNames                          = "sNames";
 
 		private static ManagementBaseObject MANAG_CLASS__GetStringValue         = null;
@@ -348,8 +349,8 @@ namespace WorkTracer.Windows.WMI
 					ObjReg.TypeConnection = ManagementClassEx.TypeConnect.Local;
 				}
 				else {
-					Microsoft.Win32.RegistryKey.OpenRemoteBaseKey( Microsoft.Win32.RegistryHive.CurrentUser,
-						hostname_adress);
+					try { Microsoft.Win32.RegistryKey.OpenRemoteBaseKey( Microsoft.Win32.RegistryHive.CurrentUser,
+						hostname_adress); } catch( NotImplementedException ) { } // Mono has no remote registry: StdRegProv serves
 					ObjReg.TypeConnection = ManagementClassEx.TypeConnect.RemoteWMI;
 				}
 
@@ -1009,9 +1010,9 @@ namespace WorkTracer.Windows.WMI
 							MANAG_CLASS__GetDWORDValue.SetPropertyValue(s_sSubKeyName, key_path  );
 							MANAG_CLASS__GetDWORDValue.SetPropertyValue(s_sValueName, nms[i] );
 							outParams = provider.InvokeMethod(WMIRegistry.s_GetDWORDValue,MANAG_CLASS__GetDWORDValue,new InvokeMethodOptions() );
-							if( outParams[WMIRegistry.s_VALUE] != null ) {
-								values[i] = (uint)outParams[WMIRegistry.s_VALUE];
-								values_s[i] = WMIRegistry.UInt32ToHexDecString( (uint)outParams[WMIRegistry.s_VALUE] );
+							if( outParams[WMIRegistry.s_uVALUE] != null ) {
+								values[i] = (uint)outParams[WMIRegistry.s_uVALUE];
+								values_s[i] = WMIRegistry.UInt32ToHexDecString( (uint)outParams[WMIRegistry.s_uVALUE] );
 							}
 							break;
 					case REG_BINARY:
@@ -1019,9 +1020,9 @@ namespace WorkTracer.Windows.WMI
 							MANAG_CLASS__GetBinaryValue.SetPropertyValue(s_sSubKeyName, key_path  );
 							MANAG_CLASS__GetBinaryValue.SetPropertyValue(s_sValueName, nms[i] );
 							outParams = provider.InvokeMethod(WMIRegistry.s_GetBinaryValue,MANAG_CLASS__GetBinaryValue,new InvokeMethodOptions() );
-							if( outParams[WMIRegistry.s_VALUE] != null ) {
-								values[i] = outParams[WMIRegistry.s_VALUE] as byte[];
-								values_s[i] = WMIRegistry.BytesToHexString( outParams[WMIRegistry.s_VALUE] as byte[] );
+							if( outParams[WMIRegistry.s_uVALUE] != null ) {
+								values[i] = outParams[WMIRegistry.s_uVALUE] as byte[];
+								values_s[i] = WMIRegistry.BytesToHexString( outParams[WMIRegistry.s_uVALUE] as byte[] );
 							}
 							break;
 					}
@@ -1444,9 +1445,9 @@ namespace WorkTracer.Windows.WMI
 							MANAG_CLASS__GetDWORDValue.SetPropertyValue(s_sSubKeyName, key_path  );
 							MANAG_CLASS__GetDWORDValue.SetPropertyValue(s_sValueName, nms[i] );
 							outParams = provider.InvokeMethod(s_GetDWORDValue,MANAG_CLASS__GetDWORDValue,new InvokeMethodOptions() );
-							if( outParams[s_VALUE] != null ) {
-								val = (uint)outParams[s_VALUE];
-								val_s = WMIRegistry.UInt32ToHexDecString( (uint)outParams[s_VALUE] );
+							if( outParams[s_uVALUE] != null ) {
+								val = (uint)outParams[s_uVALUE];
+								val_s = WMIRegistry.UInt32ToHexDecString( (uint)outParams[s_uVALUE] );
 							}
 							break;
 					case REG_BINARY:
@@ -1454,9 +1455,9 @@ namespace WorkTracer.Windows.WMI
 							MANAG_CLASS__GetBinaryValue.SetPropertyValue(s_sSubKeyName, key_path  );
 							MANAG_CLASS__GetBinaryValue.SetPropertyValue(s_sValueName, nms[i] );
 							outParams = provider.InvokeMethod(s_GetBinaryValue,MANAG_CLASS__GetBinaryValue,new InvokeMethodOptions() );
-							if( outParams[s_VALUE] != null ) {
-								val = outParams[s_VALUE] as byte[];
-								val_s = WMIRegistry.BytesToHexString( outParams[s_VALUE] as byte[] );
+							if( outParams[s_uVALUE] != null ) {
+								val = outParams[s_uVALUE] as byte[];
+								val_s = WMIRegistry.BytesToHexString( outParams[s_uVALUE] as byte[] );
 							}
 							break;
 					}
