@@ -194,7 +194,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 				else
 				{
 					rdoUserAccount.Checked	= true;
-					txtAccount.Text = strServiceType;
+					txtAccount.Text = strAccount;
 					txtPassword.Text = "";
 					txtConfirmPassword.Text = "";
 				}
@@ -884,7 +884,7 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 					break;
 			}
 			
-			object[]	aPara = {strName, strDisplayName, uSpils, uErrorControl, strStartMode, 
+			object[]	aPara = {strDisplayName, null, uSpils, uErrorControl, strStartMode, 
 								InteractWithDesktop, strAccountName, strPassword, strLoadOrderGroup, 
 								strLoadOrderGroupDependencies, strServiceDependencies};
 			CommandToService(WMIService.ServiceCommands.Change, aPara);
