@@ -316,10 +316,10 @@ namespace WorkTracerPlugins.Workstation
             b_Filter.Text = Loc.Get(b_Filter.Text);
 
             this.listView1.Text=Loc.Get ("Соберу информацию...");
+            this.listView1.Columns.Add (Loc.Get("Источник"),150);
             this.listView1.Columns.Add (Loc.Get("Дата"),120);
             this.listView1.Columns.Add (Loc.Get("Время"),70);
             this.listView1.Columns.Add (Loc.Get("Тип"),70);
-            this.listView1.Columns.Add (Loc.Get("Источник"),150);
             this.listView1.Columns.Add (Loc.Get("Категория"),180);
             this.listView1.Columns.Add (Loc.Get("Код"),70);
             this.listView1.Columns.Add (Loc.Get("Пользователь"),160);
@@ -632,7 +632,7 @@ namespace WorkTracerPlugins.Workstation
 
                     int rowid = listView1.Items.Add (strInfo);
 
-                    wmiObject = member[bufN_TypeFieldName];
+                    wmiObject = member[bufN_EventTypeFieldName];
                     if (rowid>=0 && wmiObject!=null)
                     {
                         listView1.Items[rowid].ImageIndex = int.Parse (wmiObject.ToString());
