@@ -264,7 +264,7 @@ namespace WorkTracerPlugins.Workstation
 				if (Index>=0)
 				{
 					m_ListView.Items[Index].ImageIndex=m_MulStringImageIndex;
-					m_ListView.Items[Index,1].Value=":r"+"REG_SZ";
+					m_ListView.Items[Index,1].Value=":"+"REG_SZ";
 					m_ListView.BeginItemEdit(Index,0);
 				}
 			}
@@ -284,7 +284,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_MulStringImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_MULTI_SZ";
+				m_ListView.Items[Index,1].Value=":"+"REG_MULTI_SZ";
 				m_ListView.BeginItemEdit(Index,0);
 				m_ListView.Items[Index,2].ValueType=ListView.Item.ValueTypeEnum.VT_STRING_LIST;
 			}
@@ -301,7 +301,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_QwordImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_BINARY";
+				m_ListView.Items[Index,1].Value=":"+"REG_BINARY";
 				m_ListView.BeginItemEdit(Index,0);
 				m_ListView.Items[Index,2].ValueType=ListView.Item.ValueTypeEnum.VT_BYTEARRAY;
 			}
@@ -318,7 +318,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_DwordImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_DWORD";
+				m_ListView.Items[Index,1].Value=":"+"REG_DWORD";
 				m_ListView.BeginItemEdit(Index,0);
 				m_ListView.Items[Index,2].ValueType=ListView.Item.ValueTypeEnum.VT_DWORD;
 			}
@@ -335,7 +335,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_DisableImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_QWORD";
+				m_ListView.Items[Index,1].Value=":"+"REG_QWORD";
 				m_ListView.BeginItemEdit(Index,0);
 				m_ListView.Items[Index,2].ValueType=ListView.Item.ValueTypeEnum.VT_BOOL;
 			}
@@ -352,7 +352,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_NoneImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_IMAGE";
+				m_ListView.Items[Index,1].Value=":"+"REG_IMAGE";
 				m_ListView.BeginItemEdit(Index,0);
 				m_ListView.Items[Index,2].ValueType=ListView.Item.ValueTypeEnum.VT_IMAGE;
 			}
@@ -369,7 +369,7 @@ namespace WorkTracerPlugins.Workstation
 			if (Index>=0)
 			{
 				m_ListView.Items[Index].ImageIndex=m_BinImageIndex;
-				m_ListView.Items[Index,1].Value=":r"+"REG_NONE";
+				m_ListView.Items[Index,1].Value=":"+"REG_NONE";
 				m_ListView.BeginItemEdit(Index,0);
 			}
 			m_ListView.Invalidate();
