@@ -87,9 +87,16 @@ namespace System.Management
             get { return properties; }
         }
 
+        /// <summary>
+        /// A property's value; a property that the data file gives to no instance of the class reads as null.
+        /// </summary>
         public object this[string name]
         {
-            get { return properties[name].Value; }
+            get
+            {
+                PropertyData p = properties.list.Find(d => string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+                return p == null ? null : p.Value;
+            }
             set { properties[name].Value = value; }
         }
 
