@@ -23,9 +23,13 @@ namespace WorkTracer.Tests
 		readonly string folder = Path.Combine(Path.GetTempPath(), "wmi-" + Guid.NewGuid().ToString("N"));
 		readonly CyraTia.DataBase.Workstation ws;
 		readonly Form form = new Form();
+		// main windows of other tests listen to the log that the lists' merge writes to from the pages' threads
+		static readonly FieldInfo logListeners = typeof(MessagesStream).GetField("LogMessageProvider", BindingFlags.Static | BindingFlags.NonPublic);
+		readonly object listeners = logListeners.GetValue(null);
 
 		public WmiPagesTests()
 		{
+			logListeners.SetValue(null, null);
 			Directory.CreateDirectory(folder);
 			Environment.SetEnvironmentVariable("WORKTRACER_WMI", folder);
 			Torbetra.Configuration.FreeAllConnections();
@@ -42,7 +46,10 @@ namespace WorkTracer.Tests
 
 		public void Dispose()
 		{
+			// the pages store what they read on a thread of their own: let it end before the database goes
+			WaitFor(() => !(bool)Field(ws, "_SaveExRequired") && !(bool)Field(ws, "_SaveThreadRunning"));
 			form.Dispose();
+			logListeners.SetValue(null, listeners);
 			Environment.SetEnvironmentVariable("WORKTRACER_WMI", null);
 			Torbetra.Configuration.FreeAllConnections();
 			System.Data.SQLite.SQLiteConnection.ClearAllPools();
@@ -270,6 +277,14 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void DriversPageStoresTheHostsDriversForTheWorkstation()
+		{
+			Data("<class name='Win32_SystemDriver'>" + Instance("Name=disk", "State=Running", "StartMode=Boot") + "</class>");
+			Update(Page<WorkstationDriversPage>());
+			Assert.Contains("State=Running", Assert.Single(ws.Drivers));
+		}
+
+		[Fact]
 		public void HardwarePageListsTheDevices()
 		{
 			Data("<class name='Win32_PnPEntity'>" + Instance("Name=Intel Core i5", "Description=Processor", "PNPClass=Processor", "DeviceID=ACPI\\CPU0") + "</class>");
@@ -317,6 +332,8 @@ namespace WorkTracer.Tests
 			anna.DisplayName = "Anna";
 			anna.Accounts = new[] { "anna" };
 			anna.Save();
+			var loaded = WorkTracer.Data.WorkTracerDataBaseTools.Workstations.ToArray();
+			WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Clear();
 			WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Add(ws);
 			try
 			{
@@ -333,7 +350,8 @@ namespace WorkTracer.Tests
 			}
 			finally
 			{
-				WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Remove(ws);
+				WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Clear();
+				WorkTracer.Data.WorkTracerDataBaseTools.Workstations.AddRange(loaded);
 			}
 		}
 
