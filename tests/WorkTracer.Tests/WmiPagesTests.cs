@@ -368,5 +368,39 @@ namespace WorkTracer.Tests
 			WaitFor(() => stored.Run().Cast<CyraTia.DataBase.WorkstationValue>().Select(v => v.Name).Intersect(new[] { "Drivers", "Disks" }).Count() == 2);
 			Assert.Contains("Caption=Windows 10 Pro", ws.SystemInfo);
 		}
+
+		[Fact]
+		public void TheShutdownMenuRestartsAndShutsDownTheStationOnlyAfterTheYesNoBoxSaysYes()
+		{
+			Data("<class name='Win32_OperatingSystem'>" + Instance("Caption=Windows 10 Pro") + "</class>");
+			// the workstation action as the main window loads it, on the station selected there
+			WorkstationShutdownMenu plugin = Kernel.GetWorkstationActionPlugins().OfType<WorkstationShutdownMenu>().Single();
+			plugin.Parent = form;
+			plugin.WorkstationList.Add(ws);
+			string log = Path.Combine(folder, Host + ".log");
+			Func<DialogResult, int, string> click = (answer, item) =>
+			{
+				using (Timer timer = new Timer { Interval = 100 })
+				{
+					timer.Tick += delegate { foreach (WorkTracer.Windows.Forms.DlgYesNo box in Application.OpenForms.OfType<WorkTracer.Windows.Forms.DlgYesNo>().ToList()) box.DialogResult = answer; };
+					timer.Start();
+					plugin.MenuItem.MenuItems[item].PerformClick();
+				}
+				if (answer != DialogResult.Yes)
+					return null;
+				using (WorkTracer.Windows.Forms.DlgWorkstationProgress progress = Application.OpenForms.OfType<WorkTracer.Windows.Forms.DlgWorkstationProgress>().Single())
+				{
+					WaitFor(() => progress.IsCompleted);
+					return ((ListView)Field(progress, "listView")).Items[0, 1].Text;
+				}
+			};
+
+			Assert.Null(click(DialogResult.No, 0));
+			Assert.Empty(Application.OpenForms.OfType<WorkTracer.Windows.Forms.DlgWorkstationProgress>());
+			Assert.False(File.Exists(log));
+			Assert.Equal("Workstation.Reboot.Complete", click(DialogResult.Yes, 1));
+			Assert.Equal("Workstation.Shutdown.Complete", click(DialogResult.Yes, 0));
+			Assert.Equal(2, File.ReadAllLines(log).Count(l => l.EndsWith(" Win32Shutdown Flags= Reserved=")));
+		}
 	}
 }

@@ -47,8 +47,6 @@ namespace WorkTracer.Windows.Forms
 		Started,
 		Starting,
 		Succeeded,
-		Success,
-		Success2,
 		Successfully,
 		SuccessfullyRefreshed,
 		Warning,
@@ -56,6 +54,9 @@ namespace WorkTracer.Windows.Forms
 		beginning,
 		finished,
 		ok,
-		progressEx
+		progressEx,
+		// the shutdown menu's states of a station being shut down and restarted: the progress dialogs' Shutdown and Reboot
+		Success = Shutdown,
+		Success2 = Reboot
 	}
 }
