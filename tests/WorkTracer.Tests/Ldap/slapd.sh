@@ -4,16 +4,19 @@
 #     slapd.sh FOLDER [LDIF]        (LDIF: directory.ldif beside this script)
 # The directory's root is the empty DN, so LDAP://<host> lists its entries from the top. slapd runs in the
 # background with its pid in FOLDER/slapd.pid; stop it with  kill "$(cat FOLDER/slapd.pid)".
+# Debian's msuser.schema gives sAMAccountName no matching rule, so no filter could find an account by its name as AD
+# does: the folder gets a copy that compares it ignoring case, as AD does.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 dir=$(mkdir -p "$1/db" && cd "$1" && pwd)
 ldif=${2:-$here/directory.ldif}
+sed "/NAME 'sAMAccountName'/a\\	EQUALITY caseIgnoreMatch" /etc/ldap/schema/msuser.schema > "$dir/msuser.schema"
 cat > "$dir/slapd.conf" <<CONF
 include /etc/ldap/schema/core.schema
 include /etc/ldap/schema/cosine.schema
 include /etc/ldap/schema/inetorgperson.schema
 include /etc/ldap/schema/nis.schema
-include /etc/ldap/schema/msuser.schema
+include $dir/msuser.schema
 include $here/ad.schema
 pidfile $dir/slapd.pid
 modulepath /usr/lib/ldap
