@@ -181,6 +181,16 @@ namespace WorkTracerPlugins.Employee
 				return;
 			}
 
+      // the new password is asked on the window's thread, as the confirmation is
+      WorkTracerPlugins.Workstation.Dialogs.
+          DlgNewPassword new_password_dlg = 
+          new WorkTracerPlugins.Workstation.
+          Dialogs.DlgNewPassword();
+      if(new_password_dlg.ShowDialog(this.Parent) != 
+          DialogResult.OK)
+        return;
+      NewPassword = new_password_dlg.ed_Password.Text;
+
 			ProcessEmployee(
         EmployeeList,
 				"SET_ACCOUNT_PASSWORD",
@@ -208,6 +218,7 @@ namespace WorkTracerPlugins.Employee
       ArrayList EmployeeList, string packet_name, DlgEmployeeProgress dlg);
 
     private AsyncDlgDelegateType AsyncDlgDelegate;
+    private string NewPassword;
     private void AsyncDlgProcedure(
       ArrayList EmployeeList,
       string packet_name, DlgEmployeeProgress progress_dlg)
@@ -217,16 +228,7 @@ namespace WorkTracerPlugins.Employee
 
       string new_password = null;
       if(packet_name == "SET_ACCOUNT_PASSWORD")
-      {
-        WorkTracerPlugins.Workstation.Dialogs.
-            DlgNewPassword new_password_dlg = 
-            new WorkTracerPlugins.Workstation.
-            Dialogs.DlgNewPassword();
-        if(new_password_dlg.ShowDialog() != 
-            DialogResult.OK)
-          return;
-        new_password = new_password_dlg.ed_Password.Text;
-      }
+        new_password = NewPassword;
 
 			for(int i=0;i<EmployeeList.Count;i++)
 			{
@@ -348,7 +350,7 @@ namespace WorkTracerPlugins.Employee
             if(de != null)
             { 
               WorkTracer.Windows.WMI.LDAPDomain.SetUserProperties(de, 
-                  account_name, "USERFLAGS_SET", (int)flags, out err);
+                  account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -371,7 +373,7 @@ namespace WorkTracerPlugins.Employee
 						if(scope != null)
 						{
               WorkTracer.Windows.WMI.LDAP.SetPropertiesLocalUser(
-                  scope, account_name, "USERFLAGS_SET", (int)flags, out err);
+                  scope, account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -491,7 +493,7 @@ namespace WorkTracerPlugins.Employee
             if(de != null)
             { 
               WorkTracer.Windows.WMI.LDAPDomain.SetUserProperties(de, 
-                  account_name, "USERFLAGS_SET", (int)flags, out err);
+                  account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -514,7 +516,7 @@ namespace WorkTracerPlugins.Employee
 						if(scope != null)
 						{
               WorkTracer.Windows.WMI.LDAP.SetPropertiesLocalUser(
-                  scope, account_name, "USERFLAGS_SET", (int)flags, out err);
+                  scope, account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -631,7 +633,7 @@ namespace WorkTracerPlugins.Employee
             if(de != null)
             { 
               WorkTracer.Windows.WMI.LDAPDomain.SetUserProperties(de, 
-                  account_name, "USERFLAGS_SET", (int)flags, out err);
+                  account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -654,7 +656,7 @@ namespace WorkTracerPlugins.Employee
 						if(scope != null)
 						{
               WorkTracer.Windows.WMI.LDAP.SetPropertiesLocalUser(
-                  scope, account_name, "USERFLAGS_SET", (int)flags, out err);
+                  scope, account_name, "userAccountControl", (int)flags, out err);
               if(err != null)
               {
                 error = true;
@@ -880,7 +882,11 @@ namespace WorkTracerPlugins.Employee
         { 
           res += WorkTracer.Windows.WMI.LDAPDomain.GetUserInfo(de, 
               account_name, out err);
-          res += "DOMAIN_CONTROLLER\t" + domain + "\n";
+          // the controller on a line of its own after the user info ("name: value; " entries), and the account flags
+          // under the key of the side that answered, as the unlock, disable and enable read them (attribute names in
+          // lower case: Mono's DirectoryEntry hands them out so)
+          res += "\nDOMAIN_CONTROLLER\t" + domain + "\n";
+          res += "DOMAIN\t" + Tools.GetValueFromSprList(res.ToLower(), "useraccountcontrol: ", "; ") + "\n";
           if(err != null)
             return null;
         }
@@ -893,6 +899,7 @@ namespace WorkTracerPlugins.Employee
             res += WorkTracer.Windows.WMI.LDAP.GetUserInfo(scope, 
                 account_name, out err);
             res += "COMPUTER_CONTROLLER\t" + domain + "\n";
+            res += "COMPUTER\t" + Tools.GetValueFromSprList(res.ToLower(), "useraccountcontrol = ", '\n') + "\n";
             if(err != null)
               return null;
 					}
@@ -913,6 +920,7 @@ namespace WorkTracerPlugins.Employee
           res += WorkTracer.Windows.WMI.LDAP.GetUserInfo(scope, 
               account_name, out err);
           res += "COMPUTER_CONTROLLER\t" + domain + "\n";
+          res += "COMPUTER\t" + Tools.GetValueFromSprList(res.ToLower(), "useraccountcontrol = ", '\n') + "\n";
           if(err != null)
             return null;
 				}
@@ -924,7 +932,8 @@ namespace WorkTracerPlugins.Employee
           { 
             res += WorkTracer.Windows.WMI.LDAPDomain.GetUserInfo(de, 
                 account_name, out err);
-            res += "DOMAIN_CONTROLLER\t" + domain + "\n";
+            res += "\nDOMAIN_CONTROLLER\t" + domain + "\n";
+            res += "DOMAIN\t" + Tools.GetValueFromSprList(res.ToLower(), "useraccountcontrol: ", "; ") + "\n";
             if(err != null)
               return null;
           }

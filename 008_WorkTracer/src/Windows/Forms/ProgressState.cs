@@ -31,7 +31,6 @@ namespace WorkTracer.Windows.Forms
 		PROGRESS_STATE_ERROR,
 		PROGRESS_STATE_STARTED,
 		PROGRESS_STATE_SUCCESS,
-		Partially,
 		Processing,
 		Progress,
 		Reboot,
@@ -49,13 +48,15 @@ namespace WorkTracer.Windows.Forms
 		Succeeded,
 		Success,
 		Success2,
-		Successfully,
 		SuccessfullyRefreshed,
 		Warning,
 		WasUpdated,
 		beginning,
 		finished,
 		ok,
-		progressEx
+		progressEx,
+		// the progress windows' completed and error states under the names the employee accounts menu gives them
+		Successfully = Completed,
+		Partially = Error
 	}
 }

@@ -513,12 +513,16 @@ namespace WorkTracer.Windows.WMI
                 string filter = "(" + "sAMAccountName" + "=" + EscapeFilterValue(accountName) + ")";
                 DirectorySearcher srch = new DirectorySearcher(parent, filter);
                 SearchResult result = srch.FindOne();
+                // an account given as name@domain is found by its name, as GetUserInfo finds it
+                if (result == null && accountName.IndexOf('@') > 0)
+                    result = new DirectorySearcher(parent, "(" + "sAMAccountName" + "=" + EscapeFilterValue(accountName.Substring(0, accountName.IndexOf('@'))) + ")").FindOne();
                 if (result != null)
                     entry = result.GetDirectoryEntry();
 
                 if (entry != null)
                 {
-                    entry.Properties[propertyName].Value = propertyValue;
+                    // as text: Mono's DirectoryEntry writes string values only
+                    entry.Properties[propertyName].Value = Convert.ToString(propertyValue);
                     entry.CommitChanges();
                 }
 
@@ -556,6 +560,9 @@ namespace WorkTracer.Windows.WMI
                 string filter = "(" + "sAMAccountName" + "=" + EscapeFilterValue(accountName) + ")";
                 DirectorySearcher srch = new DirectorySearcher(parent, filter);
                 SearchResult result = srch.FindOne();
+                // an account given as name@domain is found by its name, as GetUserInfo finds it
+                if (result == null && accountName.IndexOf('@') > 0)
+                    result = new DirectorySearcher(parent, "(" + "sAMAccountName" + "=" + EscapeFilterValue(accountName.Substring(0, accountName.IndexOf('@'))) + ")").FindOne();
                 if (result != null)
                     entry = result.GetDirectoryEntry();
 
