@@ -94,8 +94,13 @@ namespace WorkTracer
 			return hWnd != IntPtr.Zero && System.Windows.Forms.Control.FromHandle(hWnd) != null;
 		}
 
-		[DllImport("user32.dll")]
-		public static extern bool IsWindowVisible(IntPtr hWnd);
+		/// <summary>Whether the handle is a window of this program that is shown.</summary>
+		public static bool IsWindowVisible(IntPtr hWnd)
+		{
+			System.Windows.Forms.Control control = hWnd == IntPtr.Zero ? null : System.Windows.Forms.Control.FromHandle(hWnd);
+			return control != null && control.Visible;
+		}
+
 		[DllImport("user32.dll", EntryPoint = "GetAsyncKeyState")]
 		static extern short GetAsyncKeyStateNative(int vKey);
 
