@@ -83,7 +83,7 @@ namespace WorkTracerPlugins.Employee
 		private void miMsg_Click (object sender, EventArgs e)
 		{
 			if (EmployeeList.Count == 0) return;
-			SendMessages(EmployeeList);
+			BeginSendMessages(EmployeeList);
 		}
 		
 		#region open client
