@@ -1,0 +1,184 @@
+using System;
+using System.Data.SQLite;
+using System.DirectoryServices;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CyraTia.DataBase;
+using WorkTracer.Windows.Forms;
+using WorkTracerPlugins.Workstation.Dialogs;
+using Xunit;
+using MenuItem = System.Windows.Forms.MenuItem;
+using Timer = System.Windows.Forms.Timer;
+
+namespace WorkTracer.Tests
+{
+	/// <summary>
+	/// The employees' action menu (the drop-down of the toolbar button after Actions) on the group Staff of two employees
+	/// whose accounts (name@domain) are users of the directory of <see cref="LdapServer"/>, reached as the domain
+	/// "localhost" with the credentials that the AD dialogs' password prompt stores; the employees are in the local
+	/// database in a temp folder.
+	/// </summary>
+	public class EmployeeMenuTests : IClassFixture<LdapServer>, IDisposable
+	{
+		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		readonly string folder = Path.Combine(Path.GetTempPath(), "employee-menu-" + Guid.NewGuid().ToString("N"));
+		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		readonly string oldPath = Environment.GetEnvironmentVariable("PATH");
+		readonly Form form;
+
+		public EmployeeMenuTests()
+		{
+			Directory.CreateDirectory(folder);
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
+			Kernel.SetUserPassword("localhost", "cn=admin", "secret");
+			form = (Form)Activator.CreateInstance(type, true);
+			form.Show();
+			EmployeeGroup staff = EmployeeGroup.CreateInstance();
+			staff.Name = "Staff";
+			foreach (string account in new[] { "jsmith", "alee" })
+			{
+				Employee employee = Employee.CreateInstance();
+				employee.DisplayName = account;
+				employee.Accounts = new[] { account + "@localhost.local" };
+				employee.Mail = account + "@corp.local";
+				staff.Employees.Add(employee);
+			}
+			staff.Save();
+		}
+
+		public void Dispose()
+		{
+			foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+				open.Dispose();
+			form.Dispose();
+			Kernel.SetUserPassword("localhost", "cn=admin", null);
+			typeof(Kernel).GetField("userName", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			Processor.Default = Processor.Base;
+			Torbetra.Configuration.FreeAllConnections();
+			SQLiteConnection.ClearAllPools();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+			Environment.SetEnvironmentVariable("PATH", oldPath);
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>
+		/// Gives the employee menus the employees as a right click on their node does (Mono shows that node's own menu
+		/// modally, so it is left out), then clicks the item of the employee menu's employee actions found by the path.
+		/// </summary>
+		void Click(string node, string[] path, Action<Form> answer)
+		{
+			EmployeeGroup staff = EmployeeGroup.FetchByName("Staff", 0);
+			if (node == "Staff")
+				type.GetMethod("SetEmployeeListsFromGroup", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { staff });
+			else
+				type.GetMethod("SetEmployeeListsFromEmployee", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form,
+					new object[] { staff.Employees.Cast<Employee>().Single(e => e.DisplayName == node) });
+			Menu menu = ((ToolBarButton)type.GetField("toolBarButton10", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).DropDownMenu;
+			MenuItem item = menu.MenuItems[2];   // the employee actions, after the two AD items
+			foreach (string text in path)
+				item = item.MenuItems.Cast<MenuItem>().Single(m => m.Text == text);
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				timer.Tick += delegate
+				{
+					foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+						answer(dialog);
+				};
+				timer.Start();
+				item.PerformClick();
+			}
+		}
+
+		/// <summary>The rows of the progress window once it has completed: each employee's state.</summary>
+		static string[] States()
+		{
+			DlgEmployeeProgress progress = null;
+			for (DateTime end = DateTime.Now.AddSeconds(20); (progress == null || !progress.IsCompleted) && DateTime.Now < end; Thread.Sleep(50))
+			{
+				Application.DoEvents();
+				progress = Application.OpenForms.OfType<DlgEmployeeProgress>().LastOrDefault();
+			}
+			Assert.True(progress.IsCompleted);
+			WorkTracer.Windows.Forms.ListView rows = (WorkTracer.Windows.Forms.ListView)typeof(DlgEmployeeProgress)
+				.GetField("m_lvMain", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(progress);
+			string[] states = Enumerable.Range(0, rows.Items.Count).Select(i => rows.Items[i].Text + " " + rows.Items[i, 1].Text).ToArray();
+			progress.Dispose();
+			return states;
+		}
+
+		static string Flags(string account)
+		{
+			using (DirectorySearcher search = new DirectorySearcher(new DirectoryEntry("LDAP://localhost"), "(sAMAccountName=" + account + ")"))
+				return search.FindOne().GetDirectoryEntry().Properties["userAccountControl"].Value.ToString();
+		}
+
+		static void Yes(Form dialog)
+		{
+			if (dialog is DlgYesNo)
+				dialog.DialogResult = DialogResult.Yes;
+		}
+
+		[Fact]
+		public void DisablingOneAccountAndEnablingTheGroupChangesTheDirectoryAndShowsEachAccountsState()
+		{
+			Click("jsmith", new[] { "IDS_UNLOCK_ACCOUNTS", "IDS_DISABLE_ACCOUNT" }, Yes);
+			Assert.Equal(new[] { "jsmith IDS_ACCOUNT_DISABLED_ON_DOMAIN\n" }, States());
+			Assert.Equal(new[] { "514", "512" }, new[] { Flags("jsmith"), Flags("alee") });
+
+			Click("Staff", new[] { "IDS_UNLOCK_ACCOUNTS", "IDS_ENABLE_ACCOUNT" }, Yes);
+			Assert.Equal(new[] { "jsmith IDS_ACCOUNT_ENABLED_ON_DOMAIN\n", "alee IDS_ACCOUNT_ENABLED\n" }, States());
+			Assert.Equal(new[] { "512", "512" }, new[] { Flags("jsmith"), Flags("alee") });
+		}
+
+		[Fact]
+		public void TheNewPasswordIsAskedOnTheWindowsThreadAndTwoDifferentEntriesAreRefused()
+		{
+			bool asked = false, refused = false;
+			Click("Staff", new[] { "IDS_UNLOCK_ACCOUNTS", "IDS_SET_ACCOUNT_PASSWORD" }, dialog =>
+			{
+				Yes(dialog);
+				DlgNewPassword password = dialog as DlgNewPassword;
+				if (password != null && !asked)
+				{
+					asked = !password.InvokeRequired;
+					password.ed_Password.Text = "one";
+					password.ed_PasswordConfirm.Text = "two";
+					Control ok = (Control)typeof(DlgNewPassword).GetField("button_ok", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(password);
+					password.BeginInvoke((Action)(() => ((IButtonControl)ok).PerformClick()));
+				}
+				if (dialog is DlgMessage)
+				{
+					refused = true;
+					dialog.DialogResult = DialogResult.OK;
+				}
+			});
+			Assert.True(asked);
+			Assert.True(refused);
+			// the job stops there
+			Application.DoEvents();
+			Assert.Empty(Application.OpenForms.OfType<DlgEmployeeProgress>());
+		}
+
+		[Fact]
+		public void TheMessagesItemOpensTheMailLinkOfBothEmployees()
+		{
+			// Mono opens no link through the desktop, but starts a program of the link's name found on the PATH: a mail
+			// handler that notes the link it was started as
+			string bin = Path.Combine(folder, "bin"), opened = Path.Combine(folder, "opened");
+			Directory.CreateDirectory(bin);
+			string handler = Path.Combine(bin, "mailto:jsmith@corp.local;alee@corp.local");
+			File.WriteAllText(handler, "#!/bin/sh\nbasename \"$0\" > " + opened + "\n");
+			System.Diagnostics.Process.Start("chmod", "+x \"" + handler + "\"").WaitForExit();
+			Environment.SetEnvironmentVariable("PATH", bin + ":" + oldPath);
+
+			Click("Staff", new[] { "EMPLOYEE_MESSAGES_MENU_SEND_UP", "EMPLOYEE_MESSAGES_MENU" }, dialog => { });
+			for (DateTime end = DateTime.Now.AddSeconds(20); !File.Exists(opened) && DateTime.Now < end; Thread.Sleep(50)) { }
+			Thread.Sleep(200);
+			Assert.Equal("mailto:jsmith@corp.local;alee@corp.local\n", File.ReadAllText(opened));
+		}
+	}
+}
