@@ -31,7 +31,6 @@ namespace WorkTracer.Windows.Forms
 		PROGRESS_STATE_ERROR,
 		PROGRESS_STATE_STARTED,
 		PROGRESS_STATE_SUCCESS,
-		Partially,
 		Processing,
 		Progress,
 		Reboot,
@@ -47,7 +46,6 @@ namespace WorkTracer.Windows.Forms
 		Started,
 		Starting,
 		Succeeded,
-		Successfully,
 		SuccessfullyRefreshed,
 		Warning,
 		WasUpdated,
@@ -57,6 +55,9 @@ namespace WorkTracer.Windows.Forms
 		progressEx,
 		// the shutdown menu's states of a station being shut down and restarted: the progress dialogs' Shutdown and Reboot
 		Success = Shutdown,
-		Success2 = Reboot
+		Success2 = Reboot,
+		// the progress windows' completed and error states under the names the employee accounts menu gives them
+		Successfully = Completed,
+		Partially = Error
 	}
 }
