@@ -6,8 +6,8 @@
  * from a worker thread, as WinSNMP's callback mode does (wParam: 0 or the transport error, lParam: the request id).
  * Handles are small numbers. Entities are taken as addresses (there is no friendly-name database here); one made in
  * the UNTRANSLATED_V1 mode speaks SNMPv1, any other SNMPv2c. Contexts are community strings. The source entity is
- * not used: net-snmp picks the local end. Timeout and retries are net-snmp's defaults (no retries when the retransmit
- * mode is off).
+ * not used: net-snmp picks the local end. A request waits one second for its answer and is sent once more (not
+ * again when the retransmit mode is off).
  */
 #include <net-snmp/net-snmp-config.h>
 #include <net-snmp/net-snmp-includes.h>
@@ -253,7 +253,9 @@ int SnmpSendMsg(intptr_t session, intptr_t src, intptr_t dst, intptr_t context, 
 	x->settings.version = e->version;
 	x->settings.community = (u_char *)strdup(c->text);
 	x->settings.community_len = c->len;
-	if (!retransmit_mode) x->settings.retries = 0;
+	/* an agent that doesn't answer is told to the callback within the five seconds its caller waits */
+	x->settings.timeout = 1000000;
+	x->settings.retries = retransmit_mode ? 1 : 0;
 	x->request = snmp_pdu_create(p->type);
 	x->request->variables = snmp_clone_varbind(p->vars);
 	if (pthread_create(&thread, NULL, run, x)) {

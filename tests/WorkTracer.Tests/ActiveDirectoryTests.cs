@@ -23,11 +23,11 @@ namespace WorkTracer.Tests
 		readonly string dir = Path.Combine(Path.GetTempPath(), "slapd-" + Guid.NewGuid().ToString("N"));
 		readonly int pid;
 
-		public LdapServer() : this(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ldap", "directory.ldif")) { }
+		public LdapServer() : this(Path.Combine(Path.GetDirectoryName(typeof(LdapServer).Assembly.Location), "Ldap", "directory.ldif")) { }
 
 		protected LdapServer(string ldif)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("/bin/sh", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Ldap", "slapd.sh") + " " + dir + " " + ldif);
+			ProcessStartInfo start = new ProcessStartInfo("/bin/sh", Path.Combine(Path.GetDirectoryName(typeof(LdapServer).Assembly.Location), "Ldap", "slapd.sh") + " " + dir + " " + ldif);
 			start.UseShellExecute = false;
 			using (System.Diagnostics.Process script = System.Diagnostics.Process.Start(start))
 				script.WaitForExit();

@@ -173,13 +173,14 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
-		public void ADeviceThatDoesNotAnswerIsNotUpdated()
+		public void ADeviceThatDoesNotAnswerGetsTheErrorInsteadOfItsName()
 		{
 			SnmpDevice device = new SnmpDevice();
 			device.IP = "127.0.0.1";
 			device.Community = "not-this-one";
-			Assert.False(device.UpdateInfo2());
-			Assert.Null(device.XmlContent);
+			// the agent's silence (the stand-in's timeout) reaches the callback while UpdateInfo2 waits: an error, no name
+			Assert.True(device.UpdateInfo2());
+			Assert.StartsWith("<SNMPInfo sysName=\"Error: ", device.XmlContent);
 
 			device.Community = "public";
 			Assert.True(device.UpdateInfo2());
