@@ -137,9 +137,13 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheComputersImportListsTheDomainsComputersAndStoresThemInTheGroupsOfTheirUnits()
 		{
+			int updates = 0;
+			EventHandler updated = delegate { updates++; };
 			using (Form form = (Form)Activator.CreateInstance(type, true))
 			{
 				form.Show();
+				// after the window's own refresh: the import on its pool thread tells each stored computer and its end
+				WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated += updated;
 				string listed = ChooseAll<ADComputersImport>((System.Windows.Forms.MenuItem)Field(form, "menuItemTools_AdConnectToOrganizationalUnit"),
 					"comboBoxDomains", "listView1", "buttonExplore", "big_buttonOk", out _);
 				// the computer in the organizational unit is listed in it
@@ -150,6 +154,8 @@ namespace WorkTracer.Tests
 				Assert.Equal("Windows Server 2019 Standard", server.OS);
 				// the computer outside any unit goes to the group whose name is hidden (empty): none
 				Assert.Equal(0, Workstation.FetchByDnsName("ws1.corp.local").WorkstationGroupID);
+				Assert.True(WaitFor(() => updates == 3));
+				WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated -= updated;
 			}
 		}
 

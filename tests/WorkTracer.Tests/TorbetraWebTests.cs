@@ -72,7 +72,7 @@ namespace WorkTracer.Tests
 		public void HandlerDrawsTheCodeTheGeneratorStoredInTheRequestedHeight()
 		{
 			int code = 0, none = 0;
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 10; i++)
 			{
 				string text;
 				string query = Generate(out text);
@@ -89,7 +89,7 @@ namespace WorkTracer.Tests
 		public void WrongCodeIsRefused()
 		{
 			int code = 0, wrong = 0;
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 10; i++)
 			{
 				string text;
 				string query = Generate(out text);
