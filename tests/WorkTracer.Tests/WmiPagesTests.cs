@@ -332,6 +332,9 @@ namespace WorkTracer.Tests
 			anna.DisplayName = "Anna";
 			anna.Accounts = new[] { "anna" };
 			anna.Save();
+			// a main window of an earlier test may have queued its tree's reload, which refills this list: Mono runs it even after the window is disposed
+			for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end; System.Threading.Thread.Sleep(50))
+				Application.DoEvents();
 			var loaded = WorkTracer.Data.WorkTracerDataBaseTools.Workstations.ToArray();
 			WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Clear();
 			WorkTracer.Data.WorkTracerDataBaseTools.Workstations.Add(ws);
