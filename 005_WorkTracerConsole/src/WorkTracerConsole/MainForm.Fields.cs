@@ -403,28 +403,38 @@ namespace WorkTracerConsole
                 em.EmployeeGroupID = this._employeeGroup.ID;
             em.DisplayName = 凃.Translate("添加");
             em.Save();
+            EditNewObject(inTree ? treeNode : null, TreeNodeType.Employee, em, em.DisplayName, this.imageNodeEmployee,
+                this.listView_EmployeeGroups, RefreshEmployeeListView);
+        }
 
-            if (inTree)
+        /// <summary>
+        /// Shows a saved new object for naming: as a node under the parent node where the tree had the focus (parent
+        /// given), else, once the tree and the list are reloaded, as its row of the list.
+        /// </summary>
+        private void EditNewObject(TreeNodeEx parent, TreeNodeType type, object value, string name, int image,
+            WorkTracer.Windows.Forms.ListView list, Action reloadList)
+        {
+            if (parent != null)
             {
-                TreeNodeEx newTreeNode = treeNode.AddToNodes(em.DisplayName);
-                newTreeNode.Type = (int)TreeNodeType.Employee;
-                newTreeNode.Value = em;
-                newTreeNode.ImageIndex = newTreeNode.SelectedImageIndex = this.imageNodeEmployee;
+                TreeNodeEx newTreeNode = parent.AddToNodes(name);
+                newTreeNode.Type = (int)type;
+                newTreeNode.Value = value;
+                newTreeNode.ImageIndex = newTreeNode.SelectedImageIndex = image;
                 this.treeView.SelectedNode = newTreeNode;
                 newTreeNode.EnsureVisible();
                 newTreeNode.BeginEdit();
                 return;
             }
             ReRefreshTree();
-            this.listView_EmployeeGroups.Focus();
-            RefreshEmployeeListView();
-            for (int i = 0; i < this.listView_EmployeeGroups.Items.Count; i++)
+            list.Focus();
+            reloadList();
+            for (int i = 0; i < list.Items.Count; i++)
             {
-                if (this.listView_EmployeeGroups.Items[i].Text == em.DisplayName)
+                if (list.Items[i].Text == name)
                 {
-                    this.listView_EmployeeGroups.Selection.ColumnIndex = 0;
-                    this.listView_EmployeeGroups.Selection.ItemIndex = i;
-                    this.listView_EmployeeGroups.BeginItemEdit(this.listView_EmployeeGroups.Items[i], i, 0);
+                    list.Selection.ColumnIndex = 0;
+                    list.Selection.ItemIndex = i;
+                    list.BeginItemEdit(list.Items[i], i, 0);
                 }
             }
         }
@@ -486,30 +496,8 @@ namespace WorkTracerConsole
             }
             device.DisplayName = 凃.Translate("添加");
             device.Save();
-
-            if (inTree)
-            {
-                TreeNodeEx newTreeNode = treeNode.AddToNodes(device.DisplayName);
-                newTreeNode.Type = (int)TreeNodeType.SnmpDevice;
-                newTreeNode.Value = device;
-                newTreeNode.ImageIndex = newTreeNode.SelectedImageIndex = this.imageIndex_NetCard;
-                this.treeView.SelectedNode = newTreeNode;
-                newTreeNode.EnsureVisible();
-                newTreeNode.BeginEdit();
-                return;
-            }
-            ReRefreshTree();
-            this.listView_WorkstationGroups.Focus();
-            ReloadListViews();
-            for (int i = 0; i < this.listView_WorkstationGroups.Items.Count; i++)
-            {
-                if (this.listView_WorkstationGroups.Items[i].Text == device.DisplayName)
-                {
-                    this.listView_WorkstationGroups.Selection.ColumnIndex = 0;
-                    this.listView_WorkstationGroups.Selection.ItemIndex = i;
-                    this.listView_WorkstationGroups.BeginItemEdit(this.listView_WorkstationGroups.Items[i], i, 0);
-                }
-            }
+            EditNewObject(inTree ? treeNode : null, TreeNodeType.SnmpDevice, device, device.DisplayName, this.imageIndex_NetCard,
+                this.listView_WorkstationGroups, ReloadListViews);
         }
         #endregion
 
