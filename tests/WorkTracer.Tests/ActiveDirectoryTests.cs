@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,6 +10,7 @@ using WorkTracer.Windows.Forms.AD;
 using Timer = System.Windows.Forms.Timer;
 using TreeView = WorkTracer.Windows.Forms.TreeView;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
@@ -50,47 +50,21 @@ namespace WorkTracer.Tests
 	/// The AD import dialogs on the directory of <see cref="LdapServer"/>, reached as the domain "localhost" of the
 	/// Windows network stand-in's data file; the main window's imports store into the local database in a temp folder.
 	/// </summary>
-	public class ActiveDirectoryTests : IClassFixture<LdapServer>, IDisposable
+	public class ActiveDirectoryTests : LocalDatabaseTest, IClassFixture<LdapServer>
 	{
-		readonly string folder = Path.Combine(Path.GetTempPath(), "ad-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
-
-		public ActiveDirectoryTests()
+		public ActiveDirectoryTests() : base(TempFolder("ad"))
 		{
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "network.txt"), "localhost localhost\n");
 			Environment.SetEnvironmentVariable("WORKTRACER_NETWORK", Path.Combine(folder, "network.txt"));
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
 			// the domain list of an earlier window of this process is cached
 			typeof(WorkTracer.Network.BaseNetwork).GetField("_networkDomains", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
 			Environment.SetEnvironmentVariable("WORKTRACER_NETWORK", null);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			Directory.Delete(folder, true);
-		}
-
-		static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-		}
-
-		static bool WaitFor(Func<bool> condition)
-		{
-			DateTime end = DateTime.Now.AddSeconds(20);
-			while (!condition() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
-			return condition();
+			base.Dispose();
 		}
 
 		static string Names(TreeNodeCollection nodes)

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -14,19 +13,16 @@ namespace WorkTracer.Tests
 	/// (Mono's LocalApplicationData, from XDG_DATA_HOME) pointed at a temp folder. One folder for the class: Mono
 	/// keeps the settings file where it first saved it.
 	/// </summary>
-	public class ConsoleDatabaseTests : IDisposable
+	public class ConsoleDatabaseTests : LocalDatabaseTest
 	{
-		static readonly string dataHome = Path.Combine(Path.GetTempPath(), "console-db-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+		static readonly string dataHome = TempFolder("console-db");
 		readonly WorkTracerConsole.Settings settings = WorkTracerConsole.Configuration.Settings;
 		readonly Form form = new Form();
 		readonly Control page;
 		string opened, failed;
 
-		public ConsoleDatabaseTests()
+		public ConsoleDatabaseTests() : base(dataHome)
 		{
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-			settings.UseLocalDateBaseConnection = true;
 			settings.DateBaseServer = "";
 			settings.DateBaseName = "";
 			page = (Control)Activator.CreateInstance(typeof(License).Assembly.GetType("WorkTracerConsole.DatabaseSettingsControl", true), true);
@@ -47,7 +43,7 @@ namespace WorkTracer.Tests
 			failed = message;
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			WorkTracerDataBaseTools.DBOpened -= Opened;
 			WorkTracerDataBaseTools.DBOpenError -= Failed;
@@ -56,12 +52,7 @@ namespace WorkTracer.Tests
 			settings.DateBaseServer = "";
 			settings.DateBaseName = "";
 			settings.Save();
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			if (Directory.Exists(dataHome))
-				Directory.Delete(dataHome, true);
+			base.Dispose();
 		}
 
 		T Field<T>(string name)

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
@@ -21,19 +20,14 @@ namespace WorkTracer.Tests
 	/// "localhost" with the credentials that the AD dialogs' password prompt stores; the employees are in the local
 	/// database in a temp folder.
 	/// </summary>
-	public class EmployeeMenuTests : IClassFixture<LdapServer>, IDisposable
+	public class EmployeeMenuTests : LocalDatabaseTest, IClassFixture<LdapServer>
 	{
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
-		readonly string folder = Path.Combine(Path.GetTempPath(), "employee-menu-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 		readonly string oldPath = Environment.GetEnvironmentVariable("PATH");
 		readonly Form form;
 
-		public EmployeeMenuTests()
+		public EmployeeMenuTests() : base(TempFolder("employee-menu"))
 		{
 			Directory.CreateDirectory(folder);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
 			Kernel.SetUserPassword("localhost", "cn=admin", "secret");
 			form = (Form)Activator.CreateInstance(type, true);
 			form.Show();
@@ -50,19 +44,15 @@ namespace WorkTracer.Tests
 			staff.Save();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
 				open.Dispose();
 			form.Dispose();
 			Kernel.SetUserPassword("localhost", "cn=admin", null);
 			typeof(Kernel).GetField("userName", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
 			Environment.SetEnvironmentVariable("PATH", oldPath);
-			Directory.Delete(folder, true);
+			base.Dispose();
 		}
 
 		/// <summary>

@@ -10,6 +10,7 @@ using Timer = System.Windows.Forms.Timer;
 using ListView = WorkTracer.Windows.Forms.ListView;
 using TreeView = WorkTracer.Windows.Forms.TreeView;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
@@ -17,36 +18,17 @@ namespace WorkTracer.Tests
 	/// The main window's add, rename and delete handlers on the local SQLite database (XDG_DATA_HOME in a temp folder),
 	/// then a second main window on the same file.
 	/// </summary>
-	public class MainWindowDatabaseTests : IDisposable
+	public class MainWindowDatabaseTests : LocalDatabaseTest
 	{
-		static readonly string dataHome = Path.Combine(Path.GetTempPath(), "main-db-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		static readonly string dataHome = TempFolder("main-db");
 
-		public MainWindowDatabaseTests()
+		public MainWindowDatabaseTests() : base(dataHome)
 		{
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
-		}
-
-		public void Dispose()
-		{
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			if (Directory.Exists(dataHome))
-				Directory.Delete(dataHome, true);
 		}
 
 		static object Call(Form form, string name, params object[] args)
 		{
 			return type.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
-		}
-
-		static T Field<T>(Form form, string name)
-		{
-			return (T)type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 		}
 
 		static TreeNodeEx Node(Form form, string root, params string[] path)

@@ -16,6 +16,7 @@ using ListView = WorkTracer.Windows.Forms.ListView;
 using Splitter = System.Windows.Forms.Splitter;
 using TreeView = WorkTracer.Windows.Forms.TreeView;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
@@ -77,11 +78,6 @@ namespace WorkTracer.Tests
 			return form;
 		}
 
-		static T Field<T>(object form, string name)
-		{
-			return (T)form.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-		}
-
 		static TreeNodeEx Node(Form form, string root, params string[] path)
 		{
 			TreeNode node = Field<TreeView>(form, "treeView").Nodes.Cast<TreeNode>().Single(n => n.Text == root);
@@ -117,16 +113,6 @@ namespace WorkTracer.Tests
 			dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
 		}
 
-		static void WaitFor(Func<bool> done, int seconds = 20)
-		{
-			for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; )
-			{
-				Application.DoEvents();
-				Thread.Sleep(50);
-			}
-			Assert.True(done());
-		}
-
 		static bool Written(string file)
 		{
 			try
@@ -152,7 +138,7 @@ namespace WorkTracer.Tests
 				desk.Save();
 				Click(form, "toolStripMenuItem14", dialog => ChooseFile(dialog, file));
 				// the export writes in the background: until the file is written whole
-				WaitFor(() => Written(file));
+				Assert.True(WaitFor(() => Written(file)));
 			}
 
 			UseDatabase("import");
@@ -161,7 +147,7 @@ namespace WorkTracer.Tests
 				Assert.Null(Workstation.FetchByDnsName("desk.example"));
 				Click(form, "toolStripMenuItem15", dialog => ChooseFile(dialog, file));
 				// the import reopens the database: the tree shows the station
-				WaitFor(() => Node(form, "WORKSTATIONS", "12").Nodes.Cast<TreeNode>().Any(n => n.Text == "Desk"));
+				Assert.True(WaitFor(() => Node(form, "WORKSTATIONS", "12").Nodes.Cast<TreeNode>().Any(n => n.Text == "Desk")));
 				Assert.Equal("desk.example", ((Workstation)Node(form, "WORKSTATIONS", "12", "Desk").Value).DnsName);
 			}
 			Assert.Empty(errors);
@@ -189,7 +175,7 @@ namespace WorkTracer.Tests
 				Assert.True(Field<ToolStripMenuItem>(form, "toolStripMenuItem11").Checked);
 				// the ping loop gives the station that answers the computer image, the other keeps the offline one
 				Hashtable power = Field<Hashtable>(form, "戫");
-				WaitFor(() => up.ImageIndex == Field<int>(form, "imageNodeComputer") && power.Count == 3);
+				Assert.True(WaitFor(() => up.ImageIndex == Field<int>(form, "imageNodeComputer") && power.Count == 3));
 				Assert.Equal(Field<int>(form, "imageNodeComputerOffline"), down.ImageIndex);
 				Assert.Equal((int)WorkTracer.Data.WorkstationPowerStateEnum.Shutdown, power[((Workstation)down.Value).ID]);
 

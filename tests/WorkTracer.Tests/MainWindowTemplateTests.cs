@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,21 +18,16 @@ namespace WorkTracer.Tests
 	/// The main window's report and find template menus (REPORTS, SEARCHING), their editors and the search run, on the
 	/// local SQLite database and the template folders in a temp folder.
 	/// </summary>
-	public class MainWindowTemplateTests : IDisposable
+	public class MainWindowTemplateTests : LocalDatabaseTest
 	{
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
-		readonly string dir = Path.Combine(Path.GetTempPath(), "main-templates-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 		readonly string oldAppData = Kernel.LocalAppDataDir;
 		readonly Form form;
 		readonly TreeView tree;
 
-		public MainWindowTemplateTests()
+		public MainWindowTemplateTests() : base(TempFolder("main-templates"))
 		{
-			Directory.CreateDirectory(dir);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dir);
-			Kernel.LocalAppDataDir = Path.Combine(dir, "app");
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
+			Directory.CreateDirectory(folder);
+			Kernel.LocalAppDataDir = Path.Combine(folder, "app");
 			form = (Form)Activator.CreateInstance(type, true);
 			form.Show();
 			Application.DoEvents();
@@ -41,17 +35,13 @@ namespace WorkTracer.Tests
 			tree.Focus();
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			foreach (Form other in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
 				other.Dispose();
 			form.Dispose();
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
 			Kernel.LocalAppDataDir = oldAppData;
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			Directory.Delete(dir, true);
+			base.Dispose();
 		}
 
 		T Field<T>(string name)
@@ -127,7 +117,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void AReportTemplateIsAddedRenamedShownEditedExportedDeletedAndImported()
 		{
-			string file = Path.Combine(dir, "Stations.xml");
+			string file = Path.Combine(folder, "Stations.xml");
 			// the first add item makes a table report, its fields show on the report page
 			Click(Node("REPORTS"), Field<System.Windows.Forms.MenuItem>("menuItemMSWord").MenuItems[0]);
 			Rename(tree.SelectedNode, "Stations");
@@ -158,7 +148,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void AFindTemplateIsAddedRenamedExportedDeletedImportedAndOfferedToTheWorkstations()
 		{
-			string file = Path.Combine(dir, "Servers.find");
+			string file = Path.Combine(folder, "Servers.find");
 			System.Windows.Forms.MenuItem find = Field<System.Windows.Forms.MenuItem>("menuItem40");
 			Click(Node("SEARCHING"), "menuItem22");
 			Rename(tree.SelectedNode, "Servers");

@@ -5,16 +5,12 @@ using System.Windows.Forms;
 using WorkTracerPlugins.Workstation;
 using WorkTracerPlugins.Workstation.Dialogs;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
 	public class PluginsTests
 	{
-		static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-		}
-
 		/// <summary>Shows the tree page in a window, as the main window does on its selection, and hands back the dialog it hosts.</summary>
 		static TDialog ShowPage<TDialog>(Control page, Form host) where TDialog : Form
 		{
@@ -23,17 +19,6 @@ namespace WorkTracer.Tests
 			host.Show();
 			page.Visible = true;
 			return page.Controls.OfType<TDialog>().Single();
-		}
-
-		static bool WaitFor(Func<bool> condition, int milliseconds)
-		{
-			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-			while (!condition() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
-			return condition();
 		}
 
 		[Fact]

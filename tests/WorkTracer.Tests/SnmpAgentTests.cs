@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -10,6 +9,7 @@ using WorkTracer.Windows.Forms;
 using ListView = WorkTracer.Windows.Forms.ListView;
 using TreeView = WorkTracer.Windows.Forms.TreeView;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
@@ -45,31 +45,10 @@ namespace WorkTracer.Tests
 	/// SNMP devices read through the wsnmp32 stand-in (stubs/native) from the real agent: the device page's update
 	/// button, the group's refresh item, and a device that does not answer; on the local database in a temp folder.
 	/// </summary>
-	public class SnmpAgentTests : IClassFixture<SnmpAgent>, IDisposable
+	public class SnmpAgentTests : LocalDatabaseTest, IClassFixture<SnmpAgent>
 	{
-		readonly string dataHome = Path.Combine(Path.GetTempPath(), "snmp-db-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
-
-		public SnmpAgentTests()
+		public SnmpAgentTests() : base(TempFolder("snmp-db"))
 		{
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
-		}
-
-		public void Dispose()
-		{
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			if (Directory.Exists(dataHome))
-				Directory.Delete(dataHome, true);
-		}
-
-		static T Field<T>(object owner, string name)
-		{
-			return (T)owner.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}
 
 		static TreeNodeEx Node(Form form, params string[] path)

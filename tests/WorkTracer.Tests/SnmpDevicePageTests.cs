@@ -1,17 +1,13 @@
 using System.Reflection;
 using CyraTia.DataBase;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 using ListView = WorkTracer.Windows.Forms.ListView;
 
 namespace WorkTracer.Tests
 {
 	public class SnmpDevicePageTests
 	{
-		private static T Field<T>(object page, string name)
-		{
-			return (T)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(page);
-		}
-
 		[Fact]
 		public void ThePageShowsTheDevicesStoredValuesInterfacesAndLinks()
 		{

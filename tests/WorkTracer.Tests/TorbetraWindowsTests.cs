@@ -6,16 +6,12 @@ using System.Windows.Forms;
 using CyraTia.DataBase;
 using Torbetra.Windows.Forms;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
 	public class TorbetraWindowsTests
 	{
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
-		}
-
 		[Fact]
 		public void RuleReadsFrequenceIntervalAndIcalUntilDate()
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +8,7 @@ using WorkTracer.Windows.Forms;
 using WorkTracerPlugins.Workstation;
 using WorkTracerPlugins.Workstation.Dialogs;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 
 namespace WorkTracer.Tests
 {
@@ -16,45 +16,20 @@ namespace WorkTracer.Tests
 	/// The Windows network of the netapi32/mpr stand-ins (stubs/native) from a data file in a temp folder: the main
 	/// window's network tree and the net send of a workstation's message action.
 	/// </summary>
-	public class WindowsNetworkTests : IDisposable
+	public class WindowsNetworkTests : LocalDatabaseTest
 	{
-		readonly string folder = Path.Combine(Path.GetTempPath(), "network-" + Guid.NewGuid().ToString("N"));
-		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-
-		public WindowsNetworkTests()
+		public WindowsNetworkTests() : base(TempFolder("network"))
 		{
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "network.txt"),
 				"# domain, then its servers\nCORP " + System.Net.Dns.GetHostName() + " 127.0.0.2 fileserver\nLAB lab1 lab2\n");
 			Environment.SetEnvironmentVariable("WORKTRACER_NETWORK", Path.Combine(folder, "network.txt"));
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			Processor.Default = Processor.Base;
-			Torbetra.Configuration.FreeAllConnections();
-			SQLiteConnection.ClearAllPools();
 			Environment.SetEnvironmentVariable("WORKTRACER_NETWORK", null);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
-			Directory.Delete(folder, true);
-		}
-
-		static bool WaitFor(Func<bool> condition)
-		{
-			DateTime end = DateTime.Now.AddSeconds(20);
-			while (!condition() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
-			return condition();
-		}
-
-		static object Field(object owner, string name)
-		{
-			return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+			base.Dispose();
 		}
 
 		[Fact]
@@ -62,7 +37,6 @@ namespace WorkTracer.Tests
 		{
 			// a main window started earlier in this process without a network left its empty domain list in the cache
 			typeof(WorkTracer.Network.BaseNetwork).GetField("_networkDomains", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
 			using (Form form = (Form)Activator.CreateInstance(type, true))
 			{
 				form.Show();

@@ -8,6 +8,7 @@ using WorkTracerPlugins.Employee;
 using WorkTracerPlugins.Workstation;
 using WorkTracerPlugins.Workstation.Dialogs;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 using ListView = WorkTracer.Windows.Forms.ListView;
 
 namespace WorkTracer.Tests
@@ -47,7 +48,7 @@ namespace WorkTracer.Tests
 		public void Dispose()
 		{
 			// the pages store what they read on a thread of their own: let it end before the database goes
-			WaitFor(() => !(bool)Field(ws, "_SaveExRequired") && !(bool)Field(ws, "_SaveThreadRunning"));
+			Assert.True(WaitFor(() => !(bool)Field(ws, "_SaveExRequired") && !(bool)Field(ws, "_SaveThreadRunning"), 15000));
 			form.Dispose();
 			logListeners.SetValue(null, listeners);
 			Environment.SetEnvironmentVariable("WORKTRACER_WMI", null);
@@ -68,11 +69,6 @@ namespace WorkTracer.Tests
 			return "<instance>" + string.Concat(properties.Select(p => p.StartsWith("<") ? p : "<p name='" + p.Substring(0, p.IndexOf('=')) + "'>" + p.Substring(p.IndexOf('=') + 1) + "</p>")) + "</instance>";
 		}
 
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-		}
-
 		static object Call(object o, string name, params object[] args)
 		{
 			return o.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
@@ -82,17 +78,6 @@ namespace WorkTracer.Tests
 		static string[] Column(ListView list, int column)
 		{
 			return Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i, column].Text).ToArray();
-		}
-
-		static void WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(15);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(50);
-			}
-			Assert.True(done());
 		}
 
 		T Page<T>() where T : Control, new()
@@ -250,7 +235,7 @@ namespace WorkTracer.Tests
 			};
 			ok.Start();
 			Call(page, "b_Filter_Click", page, EventArgs.Empty);
-			WaitFor(() => Field(page, "readThread") == null);
+			Assert.True(WaitFor(() => Field(page, "readThread") == null, 15000));
 			Assert.Equal(new[] { "Disk" }, Column(list, 0));
 		}
 
@@ -264,16 +249,16 @@ namespace WorkTracer.Tests
 			Assert.Equal(new[] { "HP LaserJet OK" }, Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i, 0].Text + " " + list.Items[i, 1].Text));
 
 			Call(page, "UpdatePrinterProperties", ws, "HP LaserJet", "Pause");
-			WaitFor(() => Column(list, 1).SequenceEqual(new[] { "Degraded" }));
+			Assert.True(WaitFor(() => Column(list, 1).SequenceEqual(new[] { "Degraded" }), 15000));
 
 			Call(page, "AddPrinter", ws, "\\\\printsrv\\floor2");
-			WaitFor(() => Column(list, 0).Contains("\\\\printsrv\\floor2"));
+			Assert.True(WaitFor(() => Column(list, 0).Contains("\\\\printsrv\\floor2"), 15000));
 			Assert.Equal("floor2", list.Items[Array.IndexOf(Column(list, 0), "\\\\printsrv\\floor2"), 3].Text);
 
 			Call(page, "UpdatePrinterProperties", ws, "\\\\printsrv\\floor2", "DeletePrinterConnection");
 			string[] left;
 			string error;
-			WaitFor(() => WMIPrinter.GetPrinters(WMICommon.ConnectToWMI(null, Host, out error), out left, out error, null, null, null) && left.Length == 1);
+			Assert.True(WaitFor(() => WMIPrinter.GetPrinters(WMICommon.ConnectToWMI(null, Host, out error), out left, out error, null, null, null) && left.Length == 1, 15000));
 		}
 
 		[Fact]
@@ -342,7 +327,7 @@ namespace WorkTracer.Tests
 			{
 				EmployeeLogonSessionsPage page = Page<EmployeeLogonSessionsPage>();
 				page.EmployeeInfo = anna; // starts the page's own update from the stored sessions: let it end first
-				WaitFor(() => !AsyncCallsCache.Check(page.GetType().Name, anna.ID + anna.DisplayName) && !((ProgressBar)Field(page, "progressBar")).Visible);
+				Assert.True(WaitFor(() => !AsyncCallsCache.Check(page.GetType().Name, anna.ID + anna.DisplayName) && !((ProgressBar)Field(page, "progressBar")).Visible, 15000));
 				Call(page, "UpdateList", anna, false, true);
 				page.EmployeeInfo = anna;
 
@@ -368,7 +353,7 @@ namespace WorkTracer.Tests
 
 			CyraTia.DataBase.Query stored = new CyraTia.DataBase.Query(CyraTia.DataBase.WorkstationValue.TypeObject);
 			stored.Attributes.Add(CyraTia.DataBase.WorkstationValue._NameAttributes);
-			WaitFor(() => stored.Run().Cast<CyraTia.DataBase.WorkstationValue>().Select(v => v.Name).Intersect(new[] { "Drivers", "Disks" }).Count() == 2);
+			Assert.True(WaitFor(() => stored.Run().Cast<CyraTia.DataBase.WorkstationValue>().Select(v => v.Name).Intersect(new[] { "Drivers", "Disks" }).Count() == 2, 15000));
 			Assert.Contains("Caption=Windows 10 Pro", ws.SystemInfo);
 		}
 
@@ -393,7 +378,7 @@ namespace WorkTracer.Tests
 					return null;
 				using (WorkTracer.Windows.Forms.DlgWorkstationProgress progress = Application.OpenForms.OfType<WorkTracer.Windows.Forms.DlgWorkstationProgress>().Single())
 				{
-					WaitFor(() => progress.IsCompleted);
+					Assert.True(WaitFor(() => progress.IsCompleted, 15000));
 					return ((ListView)Field(progress, "listView")).Items[0, 1].Text;
 				}
 			};

@@ -9,6 +9,7 @@ using WorkTracer.Windows.Forms;
 using WorkTracerPlugins.Workstation;
 using WorkTracerPlugins.Workstation.Dialogs;
 using Xunit;
+using static WorkTracer.Tests.WindowTestTools;
 using Button = System.Windows.Forms.Button;
 using ListView = WorkTracer.Windows.Forms.ListView;
 using Timer = System.Windows.Forms.Timer;
@@ -20,28 +21,6 @@ namespace WorkTracer.Tests
 	public class WorkstationAndNetworkToolsTests
 	{
 		static readonly Type mainForm = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
-
-		static object Field(object owner, string name)
-		{
-			for (Type type = owner.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				if (field != null)
-					return field.GetValue(owner);
-			}
-			throw new MissingFieldException(name);
-		}
-
-		static bool WaitFor(Func<bool> condition, int milliseconds)
-		{
-			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-			while (!condition() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			return condition();
-		}
 
 		/// <summary>Runs the action (which opens a modal window) and hands the first open form of type T to inspect, then closes it.</summary>
 		static void WhileModal<T>(Action open, Action<T> inspect) where T : Form

@@ -1,0 +1,80 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using CyraTia.DataBase;
+using WorkTracer.Windows.Forms;
+
+namespace WorkTracer.Tests
+{
+	/// <summary>
+	/// What the window tests share: a field of a form or control that the code keeps to itself, and waiting for the
+	/// window's work while its thread handles the messages.
+	/// </summary>
+	static class WindowTestTools
+	{
+		/// <summary>The field of that name of the owner's class or of one of its bases.</summary>
+		public static object Field(object owner, string name)
+		{
+			for (Type type = owner.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (field != null)
+					return field.GetValue(owner);
+			}
+			throw new MissingFieldException(name);
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)Field(owner, name);
+		}
+
+		/// <summary>Handles the window messages until the condition holds or the time is up; tells whether it holds.</summary>
+		public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+			while (!condition() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			return condition();
+		}
+	}
+
+	/// <summary>
+	/// A test on the main window's local SQLite database, kept in the folder given (XDG_DATA_HOME, where the program
+	/// creates it); the test's end closes the connections, restores the variable and deletes the folder.
+	/// </summary>
+	public abstract class LocalDatabaseTest : IDisposable
+	{
+		protected static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		protected readonly string folder;
+		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+
+		protected LocalDatabaseTest(string folder)
+		{
+			this.folder = folder;
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+			WorkTracerConsole.Configuration.Settings.UseLocalDateBaseConnection = true;
+		}
+
+		/// <summary>A new folder's path in the temp folder, named for the test.</summary>
+		protected static string TempFolder(string name)
+		{
+			return Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+		}
+
+		public virtual void Dispose()
+		{
+			Processor.Default = Processor.Base;
+			Torbetra.Configuration.FreeAllConnections();
+			SQLiteConnection.ClearAllPools();
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldDataHome);
+			if (Directory.Exists(folder))
+				Directory.Delete(folder, true);
+		}
+	}
+}
