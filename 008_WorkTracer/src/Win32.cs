@@ -105,7 +105,8 @@ namespace WorkTracer
 		static extern short GetAsyncKeyStateNative(int vKey);
 
 		/// <summary>
-		/// Whether a key is down; where the system has none to tell (no user32 outside Windows) it answers 0, "up".
+		/// Whether a key is down; where the system has none to tell (no user32 outside Windows) WinForms answers for
+		/// the mouse buttons, Shift, Ctrl and Alt, and every other key is "up" (0).
 		/// </summary>
 		public static short GetAsyncKeyState(int vKey)
 		{
@@ -115,12 +116,30 @@ namespace WorkTracer
 			}
 			catch (EntryPointNotFoundException)
 			{
-				return 0;
+				return KeyStateFromWinForms(vKey);
 			}
 			catch (DllNotFoundException)
 			{
-				return 0;
+				return KeyStateFromWinForms(vKey);
 			}
+		}
+
+		static short KeyStateFromWinForms(int vKey)
+		{
+			System.Windows.Forms.Keys modifiers = System.Windows.Forms.Control.ModifierKeys;
+			System.Windows.Forms.MouseButtons buttons = System.Windows.Forms.Control.MouseButtons;
+			bool down;
+			switch (vKey)
+			{
+				case 0x01: down = (buttons & System.Windows.Forms.MouseButtons.Left) != 0; break;
+				case 0x02: down = (buttons & System.Windows.Forms.MouseButtons.Right) != 0; break;
+				case 0x04: down = (buttons & System.Windows.Forms.MouseButtons.Middle) != 0; break;
+				case 0x10: case 0xA0: case 0xA1: down = (modifiers & System.Windows.Forms.Keys.Shift) != 0; break;
+				case 0x11: case 0xA2: case 0xA3: down = (modifiers & System.Windows.Forms.Keys.Control) != 0; break;
+				case 0x12: case 0xA4: case 0xA5: down = (modifiers & System.Windows.Forms.Keys.Alt) != 0; break;
+				default: down = false; break;
+			}
+			return down ? unchecked((short)0x8000) : (short)0;
 		}
 		[DllImport("user32.dll")]
 		public static extern IntPtr BeginPaint(IntPtr hWnd, ref PAINTSTRUCT ps);

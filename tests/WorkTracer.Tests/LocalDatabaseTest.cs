@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CyraTia.DataBase;
@@ -14,6 +15,24 @@ namespace WorkTracer.Tests
 	/// </summary>
 	static class WindowTestTools
 	{
+		/// <summary>The program's main window.</summary>
+		public static readonly Type MainWindow = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+
+		/// <summary>
+		/// What the tests do with the about box that the main window shows as it starts while the box's "show at start"
+		/// setting is on (as it is in a new state): close it, as a user does.
+		/// </summary>
+		public static Action<Form> AboutBoxAtStart = about => about.Close();
+
+		static WindowTestTools()
+		{
+			Application.Idle += delegate
+			{
+				foreach (Form about in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "AboutDialog2" && f.Visible && !f.InvokeRequired).ToList())
+					AboutBoxAtStart(about);
+			};
+		}
+
 		/// <summary>The field of that name of the owner's class or of one of its bases.</summary>
 		public static object Field(object owner, string name)
 		{
@@ -50,7 +69,7 @@ namespace WorkTracer.Tests
 	/// </summary>
 	public abstract class LocalDatabaseTest : IDisposable
 	{
-		protected static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		protected static readonly Type type = WindowTestTools.MainWindow;
 		protected readonly string folder;
 		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 

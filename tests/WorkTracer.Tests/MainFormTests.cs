@@ -10,7 +10,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheMainWindowShowsTheTreeRootsOfItsDesignerAndThePluginItems()
 		{
-			Type type = typeof(WorkTracer.Windows.Forms.TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+			Type type = WindowTestTools.MainWindow;
 			using (Form form = (Form)Activator.CreateInstance(type, true))
 			{
 				form.Show();

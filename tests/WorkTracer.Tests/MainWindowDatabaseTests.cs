@@ -3,6 +3,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using CyraTia.DataBase;
 using WorkTracer.Windows.Forms;
@@ -62,6 +63,75 @@ namespace WorkTracer.Tests
 		{
 			Call(form, "TreeView1_AfterLabelEdit", null, new NodeLabelEditEventArgs(node, name));
 			node.Text = name;
+		}
+
+		/// <summary>Right-clicks the node: the window fills its lists and shows the node's menu, which is closed at once.</summary>
+		static void RightClick(Form form, TreeNode node)
+		{
+			node.EnsureVisible();
+			EventHandler close = delegate
+			{
+				// Mono shows a menu until its window hides
+				foreach (string menu in new[] { "contextMenu2", "contextMenuWorkstationInGroup" })
+					((Control)typeof(Menu).GetField("Wnd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field(form, menu)))?.Hide();
+			};
+			Application.Idle += close;
+			try
+			{
+				Call(form, "treeView_MouseUp", Field(form, "treeView"), new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+			}
+			finally
+			{
+				Application.Idle -= close;
+			}
+		}
+
+		/// <summary>Drags the node onto the target with the left button: the tree starts the move, follows the pointer and drops.</summary>
+		static void Drag(Form form, TreeNode node, TreeNode target)
+		{
+			TreeView tree = Field<TreeView>(form, "treeView");
+			target.EnsureVisible();
+			node.EnsureVisible();
+			Raise(tree, "OnItemDrag", new ItemDragEventArgs(MouseButtons.Left, node));
+			Raise(tree, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, target.Bounds.X + 2, target.Bounds.Y + 2, 0));
+			Raise(tree, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, target.Bounds.X + 2, target.Bounds.Y + 2, 0));
+		}
+
+		static void Raise(Control control, string name, EventArgs e)
+		{
+			control.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		struct XKeyEvent
+		{
+			public int type;
+			public IntPtr serial;
+			public bool send_event;
+			public IntPtr display, window, root, subwindow, time;
+			public int x, y, x_root, y_root;
+			public uint state, keycode;
+			public bool same_screen;
+		}
+
+		[DllImport("libX11.so.6")]
+		static extern IntPtr XOpenDisplay(IntPtr name);
+		[DllImport("libX11.so.6")]
+		static extern int XCloseDisplay(IntPtr display);
+		[DllImport("libX11.so.6")]
+		static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+		[DllImport("libX11.so.6")]
+		static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
+
+		/// <summary>Presses (or lets go) the left Ctrl key of the X server's keyboard in the window.</summary>
+		static void Ctrl(Control window, bool down)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			XKeyEvent key = new XKeyEvent { type = down ? 2 : 3, display = display, window = window.Handle, same_screen = true };
+			key.keycode = XKeysymToKeycode(display, (IntPtr)0xffe3);
+			XSendEvent(display, window.Handle, false, IntPtr.Zero, ref key);
+			XCloseDisplay(display);
+			Assert.True(WaitFor(() => ((Control.ModifierKeys & Keys.Control) != 0) == down, 5000));
 		}
 
 		static string Names(TreeNode node)
@@ -129,6 +199,102 @@ namespace WorkTracer.Tests
 				Assert.True(Field<ListView>(form, "listView_EmployeeGroups").Visible);
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "SNMP_DEVICES");
 				Assert.False(Field<ListView>(form, "listView_EmployeeGroups").Visible);
+			}
+		}
+
+		[Fact]
+		public void WhatIsAddedAtARootStaysThereAfterARestart()
+		{
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Sales");
+				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
+				// a group's menu, then the root's: the new group's parent is the root, not the group
+				RightClick(form, Node(form, "WORKSTATIONS", "Sales"));
+				RightClick(form, Node(form, "WORKSTATIONS"));
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Top");
+				RightClick(form, Node(form, "EMPLOYEES", "Staff"));
+				RightClick(form, Node(form, "EMPLOYEES"));
+				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Team");
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem3", "PC1");
+				Add(form, Node(form, "EMPLOYEES"), "menuItem10", "Ann");
+			}
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Assert.Equal("12{" + Environment.MachineName + "};Sales;Top;PC1", Names(Node(form, "WORKSTATIONS")));
+				Assert.Equal("12{" + Environment.UserName + "};Staff;Team;Ann", Names(Node(form, "EMPLOYEES")));
+			}
+		}
+
+		[Fact]
+		public void CtrlClickChoosesEmployeesOfTwoGroupsForTheEmployeeMenu()
+		{
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
+				Add(form, Node(form, "EMPLOYEES", "Staff"), "menuItem10", "Ann");
+				TreeView tree = Field<TreeView>(form, "treeView");
+				tree.SelectedNode = Node(form, "EMPLOYEES", "12", Environment.UserName);
+				// the tree's own selection, as a click with Ctrl down makes it
+				Ctrl(tree, true);
+				typeof(System.Windows.Forms.TreeView).GetProperty("SelectedNode").SetValue(tree, Node(form, "EMPLOYEES", "Staff", "Ann"));
+				Ctrl(tree, false);
+				RightClick(form, Node(form, "EMPLOYEES", "Staff", "Ann"));
+				Assert.Equal(new[] { "Ann", Environment.UserName },
+					Field<WorkTracer.Reporting.EmployeeReportMenu>(form, "EmployeeReportMenuPlugin").EmployeeList.Cast<Employee>().Select(e => e.DisplayName).OrderBy(n => n));
+			}
+		}
+
+		[Fact]
+		public void TheAboutBoxShowsAtTheStartUntilItsBoxIsUnchecked()
+		{
+			int shown = 0;
+			Action<Form> close = AboutBoxAtStart;
+			AboutBoxAtStart = about =>
+			{
+				shown++;
+				Field<CheckBox>(about, "ch_ShowAtStartup").Checked = false;
+				about.Close();
+			};
+			try
+			{
+				for (int start = 0; start < 2; start++)
+					using (Form form = (Form)Activator.CreateInstance(type, true))
+					{
+						form.Show();
+						form.Close();
+					}
+			}
+			finally
+			{
+				AboutBoxAtStart = close;
+			}
+			Assert.Equal(1, shown);
+		}
+
+		[Fact]
+		public void AStationOrEmployeeDraggedOntoAnotherGroupIsStoredThere()
+		{
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Sales");
+				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Office");
+				Add(form, Node(form, "WORKSTATIONS", "Sales"), "menuItem3", "PC1");
+				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
+				Add(form, Node(form, "EMPLOYEES", "Staff"), "menuItem10", "Ann");
+				Drag(form, Node(form, "WORKSTATIONS", "Sales", "PC1"), Node(form, "WORKSTATIONS", "Office"));
+				Drag(form, Node(form, "EMPLOYEES", "Staff", "Ann"), Node(form, "EMPLOYEES", "12"));
+				Assert.Equal("12{" + Environment.MachineName + "};Sales;Office{PC1}", Names(Node(form, "WORKSTATIONS")));
+			}
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				Assert.Equal("12{" + Environment.MachineName + "};Office{PC1};Sales", Names(Node(form, "WORKSTATIONS")));
+				Assert.Equal("12{" + Environment.UserName + ";Ann};Staff", Names(Node(form, "EMPLOYEES")));
 			}
 		}
 	}

@@ -26,7 +26,7 @@ namespace WorkTracer.Tests
 	/// </summary>
 	public class MainWindowMenuTests : IDisposable
 	{
-		static readonly Type type = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		static readonly Type type = MainWindow;
 		readonly string oldDataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
 		readonly List<string> homes = new List<string>();
 		readonly List<Exception> errors = new List<Exception>();

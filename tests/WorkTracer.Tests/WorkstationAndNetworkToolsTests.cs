@@ -20,7 +20,7 @@ namespace WorkTracer.Tests
 	/// <summary>The main window's way to the IP scan and the plugin pages, the plugins' menus and the RDP page's disconnect.</summary>
 	public class WorkstationAndNetworkToolsTests
 	{
-		static readonly Type mainForm = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
+		static readonly Type mainForm = MainWindow;
 
 		/// <summary>Runs the action (which opens a modal window) and hands the first open form of type T to inspect, then closes it.</summary>
 		static void WhileModal<T>(Action open, Action<T> inspect) where T : Form

@@ -30,6 +30,7 @@ namespace WorkTracerConsole
             switch ((TreeNodeType)node.Type)
             {
                 case TreeNodeType.WorkstationRoot:
+                    RootWorkstationGroup = null;
                     for (int i = 0; i < contextMenu2.MenuItems.Count; i++)
                         contextMenu2.MenuItems[i].Visible = false;
 
@@ -123,6 +124,7 @@ namespace WorkTracerConsole
                     contextMenu2.Show(this, this.PointToClient(treeView.PointToScreen(new Point(node.Bounds.Left, node.Bounds.Bottom - 2))));
                     break;
                 case TreeNodeType.EmployeeRoot:
+                    RootEmployeeGroup = null;
                     for (int i = 0; i < contextMenuWorkstationInGroup.MenuItems.Count; i++)
                         contextMenuWorkstationInGroup.MenuItems[i].Visible = false;
 

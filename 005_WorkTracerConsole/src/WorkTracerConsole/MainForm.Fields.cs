@@ -355,6 +355,7 @@ namespace WorkTracerConsole
             treeView.Width             = 260;
             treeView.LabelEdit         = true;
             treeView.EnableMultiSelect = true;
+            treeView.EnableNodeMoving  = true;
             treeView.HideSelection     = false;
             treeView.MouseUp          += new MouseEventHandler(treeView_MouseUp);
             treeView.BeforeLabelEdit  += new NodeLabelEditEventHandler(treeView_BeforeLabelEdit);

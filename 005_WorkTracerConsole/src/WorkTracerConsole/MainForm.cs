@@ -390,6 +390,11 @@ namespace WorkTracerConsole
                 Programm.startSplashFrom.Close();
                 Programm.startSplashFrom = null;
             }
+
+            if(懅)
+            {
+                选设启动时显示对话框(this, System.EventArgs.Empty);
+            }
         }
 
         protected override void OnClosed(System.EventArgs e)

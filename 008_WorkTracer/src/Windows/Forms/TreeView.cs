@@ -767,7 +767,11 @@ namespace WorkTracer.Windows.Forms
         protected override void OnMouseMove(MouseEventArgs e)
         {
             pressedButton = MouseButtons.None;
-            base.OnMouseMove(e);
+            // while nodes move, the control follows the pointer itself
+            if (!isMoving)
+            {
+                base.OnMouseMove(e);
+            }
             Point p = this.PointToClient(Cursor.Position);
 
             if (isMoving)
@@ -821,6 +825,38 @@ namespace WorkTracer.Windows.Forms
                 this.SelectedNode = GetNodeAt(e.X, e.Y);
                 this.Refresh();
             }
+        }
+
+        protected override void OnItemDrag(ItemDragEventArgs e)
+        {
+            base.OnItemDrag(e);
+            TreeNode node = e.Item as TreeNode;
+            if (!enableNodeMoving || e.Button != MouseButtons.Left || node == null)
+            {
+                return;
+            }
+            MovingNodes().Clear();
+            if (SelectedNodes.Contains(node))
+            {
+                MovingNodes().AddRange(SelectedNodes);
+            }
+            else
+            {
+                MovingNodes().Add(node);
+            }
+            for (int i = 0; i < MovingNodes().Count; i++)
+            {
+                bool bCancel;
+                RaiseNodeMoveBegin(MovingNodes()[i], out bCancel);
+                if (bCancel)
+                {
+                    MovingNodes().Clear();
+                    return;
+                }
+            }
+            Point p = this.PointToClient(Cursor.Position);
+            moveOffset = new Point(node.Bounds.X - p.X, node.Bounds.Y - p.Y);
+            isMoving = true;
         }
 
         private TreeNodeList MovingNodes()
