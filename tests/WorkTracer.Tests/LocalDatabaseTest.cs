@@ -28,8 +28,10 @@ namespace WorkTracer.Tests
 		{
 			Application.Idle += delegate
 			{
+				// the box of the window's start (shown from its OnShown), not one a test opens from the menu
 				foreach (Form about in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "AboutDialog2" && f.Visible && !f.InvokeRequired).ToList())
-					AboutBoxAtStart(about);
+					if (new System.Diagnostics.StackTrace().GetFrames().Any(frame => frame.GetMethod().Name == "OnShown" && frame.GetMethod().DeclaringType == MainWindow))
+						AboutBoxAtStart(about);
 			};
 		}
 
