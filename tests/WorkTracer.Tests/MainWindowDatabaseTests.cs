@@ -249,6 +249,36 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void TheIpScansSnmpDeviceIsStoredOnce()
+		{
+			using (Form form = (Form)Activator.CreateInstance(type, true))
+			{
+				form.Show();
+				int imports = 0;
+				EventHandler imported = delegate { imports++; };
+				Data.WorkTracerDataBaseTools.DBUpdated += imported;
+				try
+				{
+					// the IP scan's "add to SNMP devices", twice: the second import finds the device stored by the first
+					for (int scan = 1; scan <= 2; scan++)
+					{
+						SnmpDevice found = SnmpDevice.CreateInstance();
+						found.IP = "127.0.0.1";
+						found.DisplayName = "localhost";
+						Data.WorkTracerDataBaseTools.OnSnmpDevicesImport(new System.Collections.Generic.List<Data.ISnmpDevice> { found }, "Scan");
+						Assert.True(WaitFor(() => imports == scan));
+					}
+				}
+				finally
+				{
+					Data.WorkTracerDataBaseTools.DBUpdated -= imported;
+				}
+				Assert.Equal(1, new Query(SnmpDevice.TypeObject).QueryRowsCount());
+				Assert.Single(SnmpDeviceGroup.FetchByName("Scan", 0).SnmpDevices);
+			}
+		}
+
+		[Fact]
 		public void TheAboutBoxShowsAtTheStartUntilItsBoxIsUnchecked()
 		{
 			int shown = 0;

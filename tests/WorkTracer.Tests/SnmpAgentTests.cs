@@ -137,12 +137,16 @@ namespace WorkTracer.Tests
 				SnmpDevice second = AddDevice(form, group, "second", "");   // no community: "public"
 				SnmpDevice other = AddDevice(form, Add(form, Node(form), "toolStripMenuItem1", "Printers"), "other", "public");
 
-				MenuClick(form, group, "toolStripMenuItem30");
-				for (int i = 0; i < 400 && (Field<System.Threading.Thread>(form, "threadSnmpDevices").IsAlive
-					|| AsyncCallsCache.Check(type.ToString(), StringDecoder.Decode(""))); i++)
+				// a group with no device first: its refresh ends, so the next one runs
+				foreach (TreeNode refreshed in new[] { Add(form, Node(form), "toolStripMenuItem1", "Empty"), group })
 				{
-					Application.DoEvents();
-					System.Threading.Thread.Sleep(50);
+					MenuClick(form, refreshed, "toolStripMenuItem30");
+					for (int i = 0; i < 400 && (Field<System.Threading.Thread>(form, "threadSnmpDevices").IsAlive
+						|| AsyncCallsCache.Check(type.ToString(), StringDecoder.Decode(""))); i++)
+					{
+						Application.DoEvents();
+						System.Threading.Thread.Sleep(50);
+					}
 				}
 				BaseObject.FetchCacheClear();
 				Assert.Contains("sysName=\"" + SnmpAgent.SystemName + "\"", SnmpDevice.Fetch(first.ID).XmlContent);

@@ -625,7 +625,7 @@ internal partial class MainForm:Form
 						Query WstQuery=new Query(SnmpDevice.TypeObject);
 
 						WstQuery.Condition=CriteriaCollection.OR;
-						WstQuery.Condition.Add(Criteria.Operator(儻.凓.曓(""), CriterionOperator.Equal,new ParameterValue(dev_list[i].IP)));
+						WstQuery.Condition.Add(Criteria.Operator(SnmpDevice.aIP, CriterionOperator.Equal,new ParameterValue(dev_list[i].IP)));
 
 						if(WstQuery.QueryRowsCount()>0)				
 						{

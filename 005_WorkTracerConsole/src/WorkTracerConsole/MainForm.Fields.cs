@@ -683,6 +683,7 @@ namespace WorkTracerConsole
         private void UpdateSnmpDevicesWorker(object ws_list)
         {
             UpdateSnmpDevices((ArrayList)ws_list);
+            AsyncCallsCache.Remove(GetType().ToString(), StringDecoder.Decode(""));
         }
 
         private void UpdateFinished()
