@@ -29,7 +29,7 @@ namespace WorkTracer
 		}
 
 		/// <summary>
-		/// Finds the entry that starts with name and returns the rest of it, up to the separator.
+		/// Finds the entry that starts with name (in any case, as WMI names are) and returns the rest of it, up to the separator.
 		/// A '=', tab, ':' or space between name and value is skipped; a name that ends in its own delimiter
 		/// (such as "Id0=" or " SID: ") is taken as it is.
 		/// </summary>
@@ -41,7 +41,7 @@ namespace WorkTracer
 				separator = SprListSeparator;
 			bool nameHasDelimiter = IsSprDelimiter(name[name.Length - 1]) || name.StartsWith(separator);
 			int index = -1;
-			while ((index = list.IndexOf(name, index + 1, StringComparison.Ordinal)) >= 0)
+			while ((index = list.IndexOf(name, index + 1, StringComparison.OrdinalIgnoreCase)) >= 0)
 			{
 				if (index > 0 && !nameHasDelimiter && (index < separator.Length || string.CompareOrdinal(list, index - separator.Length, separator, 0, separator.Length) != 0))
 					continue;

@@ -45,7 +45,7 @@ namespace WorkTracer.Tests
 			}
 		}
 
-		static string MakeReport<T>(params IWorkstation[] workstations) where T : WSReportPlugin
+		internal static string MakeReport<T>(params IWorkstation[] workstations) where T : WSReportPlugin
 		{
 			T plugin = Kernel.GetWSReportPlugins().OfType<T>().Single();
 			return plugin.MakeReport(new ArrayList(workstations), false, false, null, null);

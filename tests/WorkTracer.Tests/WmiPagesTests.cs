@@ -22,7 +22,7 @@ namespace WorkTracer.Tests
 	{
 		const string Host = "127.0.0.2";
 		readonly string folder = Path.Combine(Path.GetTempPath(), "wmi-" + Guid.NewGuid().ToString("N"));
-		readonly CyraTia.DataBase.Workstation ws;
+		internal readonly CyraTia.DataBase.Workstation ws;
 		readonly Form form = new Form();
 		// main windows of other tests listen to the log that the lists' merge writes to from the pages' threads
 		static readonly FieldInfo logListeners = typeof(MessagesStream).GetField("LogMessageProvider", BindingFlags.Static | BindingFlags.NonPublic);
@@ -58,7 +58,7 @@ namespace WorkTracer.Tests
 		}
 
 		/// <summary>Writes the host's data file: the classes of root\cimv2 and the registry keys given.</summary>
-		void Data(string classes, string registry = "")
+		internal void Data(string classes, string registry = "")
 		{
 			File.WriteAllText(Path.Combine(folder, Host + ".xml"), "<host user='admin' password='secret'><namespace name='root\\cimv2'>"
 				+ classes + "</namespace><registry>" + registry + "</registry></host>");
@@ -80,7 +80,7 @@ namespace WorkTracer.Tests
 			return Enumerable.Range(0, list.Items.Count).Select(i => list.Items[i, column].Text).ToArray();
 		}
 
-		T Page<T>() where T : Control, new()
+		internal T Page<T>() where T : Control, new()
 		{
 			T page = new T();
 			form.Controls.Add(page);
@@ -305,14 +305,16 @@ namespace WorkTracer.Tests
 			Assert.Equal("ledger01", list.Items[0, 2].Text);
 		}
 
+		static readonly string Sessions = "<class name='Win32_LogonSession'>"
+			+ Instance("LogonId=41", "<p name='LogonType' type='uint32'>2</p>", "<p name='StartTime' type='datetime'>20240307081500.000000+060</p>")
+			+ Instance("LogonId=42", "<p name='LogonType' type='uint32'>10</p>") + "</class><class name='Win32_LoggedOnUser'>"
+			+ Instance("Antecedent=\\\\PC\\root\\cimv2:Win32_Account.Domain=\"PC-ACCOUNTING\",Name=\"anna\"", "Dependent=\\\\PC\\root\\cimv2:Win32_LogonSession.LogonId=\"41\"")
+			+ Instance("Antecedent=\\\\PC\\root\\cimv2:Win32_Account.Domain=\"PC-ACCOUNTING\",Name=\"boris\"", "Dependent=\\\\PC\\root\\cimv2:Win32_LogonSession.LogonId=\"42\"") + "</class>";
+
 		[Fact]
 		public void LogonSessionsPageShowsTheSessionsOfTheEmployeesAccount()
 		{
-			Data("<class name='Win32_LogonSession'>"
-				+ Instance("LogonId=41", "<p name='LogonType' type='uint32'>2</p>", "<p name='StartTime' type='datetime'>20240307081500.000000+060</p>")
-				+ Instance("LogonId=42", "<p name='LogonType' type='uint32'>10</p>") + "</class><class name='Win32_LoggedOnUser'>"
-				+ Instance("Antecedent=\\\\PC\\root\\cimv2:Win32_Account.Domain=\"PC-ACCOUNTING\",Name=\"anna\"", "Dependent=\\\\PC\\root\\cimv2:Win32_LogonSession.LogonId=\"41\"")
-				+ Instance("Antecedent=\\\\PC\\root\\cimv2:Win32_Account.Domain=\"PC-ACCOUNTING\",Name=\"boris\"", "Dependent=\\\\PC\\root\\cimv2:Win32_LogonSession.LogonId=\"42\"") + "</class>");
+			Data(Sessions);
 			CyraTia.DataBase.Employee anna = CyraTia.DataBase.Employee.CreateInstance();
 			anna.DisplayName = "Anna";
 			anna.Accounts = new[] { "anna" };
@@ -333,7 +335,7 @@ namespace WorkTracer.Tests
 
 				ListView list = (ListView)Field(page, "listView");
 				Assert.Equal(1, list.Items.Count);
-				Assert.Contains("LogonId=41", (string)list.Items[0, 0].Value);
+				Assert.Equal("41", list.Items[0, 0].Text);
 				Assert.Contains("User=PC-ACCOUNTING\\anna", (string)list.Items[0, 0].Value);
 			}
 			finally
@@ -346,8 +348,9 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheWorkstationsRefreshStoresWhatTheHostReports()
 		{
-			Data("<class name='Win32_OperatingSystem'>" + Instance("Caption=Windows 10 Pro") + "</class><class name='Win32_SystemDriver'>" + Instance("Name=disk", "State=Running") + "</class>"
-				+ "<class name='Win32_LogicalDisk'>" + Instance("DeviceID=C:") + "</class>");
+			Data("<class name='Win32_OperatingSystem'>" + Instance("Caption=Windows 10 Pro", "Version=10.0.19045", "SerialNumber=00330-80000-00000-AA123", "CSName=PC-ACCOUNTING") + "</class>"
+				+ "<class name='Win32_SystemDriver'>" + Instance("Name=disk", "State=Running") + "</class><class name='Win32_LogicalDisk'>" + Instance("DeviceID=C:") + "</class>"
+				+ "<class name='Win32_NetworkAdapterConfiguration'>" + Instance("<p name='IPAddress' type='string[]'><v>192.168.10.23</v><v>fe80::1</v></p>") + "</class>");
 			string error;
 			Assert.True(ws.Update(WMICommon.ConnectToWMI(null, Host, out error), null, null, null));
 
@@ -355,6 +358,21 @@ namespace WorkTracer.Tests
 			stored.Attributes.Add(CyraTia.DataBase.WorkstationValue._NameAttributes);
 			Assert.True(WaitFor(() => stored.Run().Cast<CyraTia.DataBase.WorkstationValue>().Select(v => v.Name).Intersect(new[] { "Drivers", "Disks" }).Count() == 2, 15000));
 			Assert.Contains("Caption=Windows 10 Pro", ws.SystemInfo);
+
+			// the workstations info report reads the system under the workstation's own names
+			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+			xml.LoadXml(PluginReportsTests.MakeReport<WorkstationsInfoReport>(ws));
+			Assert.Equal(new[] { "DnsNameProperty " + Host, "ProductIDProperty 00330-80000-00000-AA123", "OSProperty Windows 10 Pro", "OSVersionProperty 10.0.19045",
+				"IPAddProperty 192.168.10.23,fe80::1," }, xml.SelectNodes("//Prop").Cast<System.Xml.XmlNode>().Select(p => p["Key"].InnerText + " " + p["Value"].InnerText));
+		}
+
+		[Fact]
+		public void SessionsReportListsTheStationsSessionsWithTheirUser()
+		{
+			Data(Sessions);
+			string html = PluginReportsTests.MakeReport<WorkstationSessionsReport>(ws);
+			Assert.Contains("<td align=\"center\">41</td><td align=\"center\"></td><td align=\"center\">PC-ACCOUNTING\\anna</td>", html);
+			Assert.Contains("<td align=\"center\">42</td><td align=\"center\"></td><td align=\"center\">PC-ACCOUNTING\\boris</td>", html);
 		}
 
 		[Fact]

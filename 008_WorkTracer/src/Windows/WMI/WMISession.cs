@@ -5,8 +5,8 @@ namespace WorkTracer.Windows.WMI
     using WorkTracer.Data;
 
     /// <summary>
-    /// The logon sessions of a host (Win32_LogonSession), one record each, with the account that
-    /// logged on (Win32_LoggedOnUser) as "User=domain\name".
+    /// The logon sessions of a host (Win32_LogonSession), one record each, named by its logon ID where WMI
+    /// gives it no name, with the account that logged on (Win32_LoggedOnUser) as "User=domain\name".
     /// </summary>
     public class WMISession
     {
@@ -23,6 +23,10 @@ namespace WorkTracer.Windows.WMI
                 for (int i = 0; i < list.Length; i++)
                 {
                     string id = Tools.GetValueFromSprList(list[i], "LogonId", '\n');
+                    if (Tools.GetValueFromSprList(list[i], "Name", '\n') == null)
+                    {
+                        list[i] += "Name=" + id + "\n";
+                    }
                     foreach (string link in links)
                     {
                         string account = Tools.GetValueFromSprList(link, "Antecedent", '\n');
