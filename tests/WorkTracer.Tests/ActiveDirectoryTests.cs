@@ -9,6 +9,7 @@ using WorkTracer.Windows.Forms;
 using WorkTracer.Windows.Forms.AD;
 using Timer = System.Windows.Forms.Timer;
 using TreeView = WorkTracer.Windows.Forms.TreeView;
+using ListView = WorkTracer.Windows.Forms.ListView;
 using Xunit;
 using static WorkTracer.Tests.WindowTestTools;
 
@@ -151,18 +152,21 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
-		public void ThePrintersImportOfThePrintersPageListsTheDomainsPrinters()
+		public void ThePrintersImportOfThePrintersPageAddsTheDomainsPrinterToTheWorkstation()
 		{
-			using (WorkTracerPlugins.Workstation.WorkstationPrintersPage page = new WorkTracerPlugins.Workstation.WorkstationPrintersPage())
+			// the page of a workstation on the WMI stand-in
+			using (WmiPagesTests wmi = new WmiPagesTests())
 			{
+				wmi.Data("<class name='Win32_Printer'/>");
+				WorkTracerPlugins.Workstation.WorkstationPrintersPage page = wmi.Page<WorkTracerPlugins.Workstation.WorkstationPrintersPage>();
+				page.WorkstationInfo = wmi.ws;
 				// its constructor sets the load dialog's filter from the text table
 				string listed = ChooseAll<ADPrintersImport>((System.Windows.Forms.MenuItem)Field(page, "menuItemImport"),
-					"cmbDomain", "tvPrinters", "btnRemove", "btnOk", out ADPrintersImport dialog);
+					"cmbDomain", "tvPrinters", "btnRemove", "btnOk", out _);
 				Assert.Equal("localhost:389{dc=local{dc=corp{ou=Servers{cn=Printer1}}}}", listed);
-				// the page adds only the chosen names that are no UNC path, so the directory's printer stops here
-				ADPrintersImport.Printer printer = Assert.Single(dialog.GetSelectedPrinters());
-				Assert.Equal(@"\\srv1.corp.local\Printer1", printer.uNCName);
-				Assert.Equal("Printer1", printer.Name);
+				// the directory's UNC name is added as the station's printer connection, which the page then lists
+				ListView list = (ListView)Field(page, "listView");
+				Assert.True(WaitFor(() => list.Items.Count == 1 && list.Items[0, 0].Text == @"\\srv1.corp.local\Printer1", 15000));
 			}
 		}
 	}

@@ -818,7 +818,7 @@ namespace WorkTracerPlugins.Workstation
 
             foreach (ADPrintersImport.Printer printer in printers)
             {
-                if (printer != null && printer.uNCName != null && printer.uNCName.Length > 0 && printer.uNCName.Substring(0, 1) != @"\")
+                if (printer != null && printer.uNCName != null && printer.uNCName.Length > 0 && printer.uNCName.Substring(0, 1) == @"\")
                     AddPrinter(WorkstationInfo, printer.uNCName);
             }
         }
