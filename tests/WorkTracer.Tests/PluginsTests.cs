@@ -69,6 +69,19 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void ThePagesKeepTheirFieldsAndButtonsOutOfTheirResultList()
+		{
+			foreach (Func<Control> create in new Func<Control>[] { () => new PingPage(), () => new IpScanPage(), () => new TraceRoutePage() })
+				using (Form host = new Form { ClientSize = new System.Drawing.Size(976, 602) })
+				{
+					Form dlg = ShowPage<Form>(create(), host);
+					Control list = dlg.Controls.Cast<Control>().Single(c => c.Dock == DockStyle.Fill);
+					Assert.All(dlg.Controls.Cast<Control>().Where(c => c.Visible && c.Dock == DockStyle.None),
+						c => Assert.True(dlg.ClientRectangle.Contains(c.Bounds) && !list.Bounds.IntersectsWith(c.Bounds), dlg.Name + " " + c.Bounds));
+				}
+		}
+
+		[Fact]
 		public void DnsLookupPageAnswersLocalhostWithLoopback()
 		{
 			using (Form host = new Form())

@@ -88,13 +88,13 @@ namespace WorkTracerPlugins.Workstation
                     dlgIpScan1 = new WorkTracerPlugins.Workstation.Dialogs.DlgIpScan();
                     dlgIpScan1.ShowInTaskbar = false;
                     dlgIpScan1.FormBorderStyle = FormBorderStyle.None;
-                    dlgIpScan1.Dock = DockStyle.Fill;
                     dlgIpScan1.set_SettingsVisible(true);
 
                     dlgIpScan1.TopLevel = false;
                     this.Controls.Add(dlgIpScan1);
 
                     dlgIpScan1.Show();
+                    dlgIpScan1.Dock = DockStyle.Fill;
                 }
             }
         }

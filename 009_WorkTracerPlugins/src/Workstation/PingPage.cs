@@ -91,7 +91,6 @@ namespace WorkTracerPlugins.Workstation
                     dlgPing1 = new WorkTracerPlugins.Workstation.Dialogs.DlgPing();
                     dlgPing1.ShowInTaskbar = false;
                     dlgPing1.FormBorderStyle = FormBorderStyle.None;
-                    dlgPing1.Dock = DockStyle.Fill;
                     dlgPing1.bt_Close.Visible = false;
                     dlgPing1.SettingsVisible = true;
 
@@ -99,6 +98,7 @@ namespace WorkTracerPlugins.Workstation
                     this.Controls.Add(dlgPing1);
 
                     dlgPing1.Show();
+                    dlgPing1.Dock = DockStyle.Fill;
                 }
             }
         }

@@ -26,13 +26,13 @@ namespace WorkTracerPlugins.Workstation
 				
 				this.dlgTraceRoute.ShowInTaskbar = false;
 				this.dlgTraceRoute.FormBorderStyle = FormBorderStyle.None;
-				this.dlgTraceRoute.Dock = DockStyle.Fill;
 				this.dlgTraceRoute.bt_Close.Visible = false;
 				this.dlgTraceRoute.SettingsVisible = true;
 				this.dlgTraceRoute.TopLevel = false;
 	
 				this.Controls.Add(this.dlgTraceRoute);
 				this.dlgTraceRoute.Show();
+				this.dlgTraceRoute.Dock = DockStyle.Fill;
 			}
 		}
 	}
