@@ -39,5 +39,20 @@ namespace WorkTracer.Tests
 				Assert.Equal("127.0.0.3", links.Items[0, 2].Text);
 			}
 		}
+
+		[Fact]
+		public void TheUpdateAndOkButtonsLieWithinTheirTabPages()
+		{
+			using (var host = new System.Windows.Forms.Form { ClientSize = new System.Drawing.Size(1017, 875) })
+			{
+				host.Controls.Add(new WorkTracerConsole.SNMP.SnmpDevicePage());
+				host.Show();
+				foreach (string name in new[] { "mBtn_AddToCalc", "mBtn_Refresh", "mBtn_OK", "mGbx_Parameters" })
+				{
+					var control = Field<System.Windows.Forms.Control>(host.Controls[0], name);
+					Assert.True(control.Parent.DisplayRectangle.Contains(control.Bounds), name + " " + control.Bounds);
+				}
+			}
+		}
 	}
 }

@@ -690,15 +690,12 @@ namespace WorkTracerConsole.SNMP
             this.Size = new System.Drawing.Size(833, 608);
             ((System.ComponentModel.ISupportInitialize)(this.mPbx_Employee)).EndInit();
             this.tabControl.ResumeLayout(false);
-            this.mTbpg_Primary.ResumeLayout(false);
             this.mGbx_Parameters.ResumeLayout(false);
             this.mGbx_Parameters.PerformLayout();
             this.mGbx_Employee.ResumeLayout(false);
             this.mGbx_SnmpDeviceType.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.mPbx_SnmpDeviceImage)).EndInit();
             this.mPanel_ToolBar.ResumeLayout(false);
-            this.mTbpg_Info.ResumeLayout(false);
-            this.mTbpg_Link.ResumeLayout(false);
             this.mTbpg_Debug.ResumeLayout(false);
             this.mTbpg_Debug.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.mPbx_Spare1)).EndInit();
@@ -706,6 +703,9 @@ namespace WorkTracerConsole.SNMP
             this.mCnm_Interface.ResumeLayout(false);
             this.mCnm_Link.ResumeLayout(false);
             this.ResumeLayout(false);
+            this.mTbpg_Primary.ResumeLayout(false);
+            this.mTbpg_Info.ResumeLayout(false);
+            this.mTbpg_Link.ResumeLayout(false);
         }
     }
 }
