@@ -31,5 +31,21 @@ namespace WorkTracer.Tests
 			setState.Invoke(page, new object[] { shown[0], true });
 			Assert.Contains(shown[0], tabs.TabPages.Cast<TabPage>().Select(t => t.Text));
 		}
+
+		[Fact]
+		public void TheSettingsPagesLieBesideTheSettingsToolBar()
+		{
+			using (Form host = new Form { ClientSize = new System.Drawing.Size(1017, 875) })
+			{
+				// as the main window: added hidden, shown when its node is selected
+				Control settings = (Control)CreateConsoleObject("WorkTracerConsole.MainControl");
+				settings.Visible = false;
+				host.Controls.Add(settings);
+				host.Show();
+				settings.Show();
+				Control toolBar = WindowTestTools.Field<Control>(settings, "toolBar"), pages = WindowTestTools.Field<Control>(settings, "activePanel");
+				Assert.False(toolBar.Bounds.IntersectsWith(pages.Bounds), toolBar.Bounds + " " + pages.Bounds);
+			}
+		}
 	}
 }

@@ -123,9 +123,7 @@ namespace WorkTracerConsole
             // 
             // activePanel
             // 
-            this.activePanel.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
-            | System.Windows.Forms.AnchorStyles.Left) 
-            | System.Windows.Forms.AnchorStyles.Right)));
+            this.activePanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.activePanel.BackColor = System.Drawing.SystemColors.ActiveBorder;
             this.activePanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.activePanel.FirstColor = System.Drawing.Color.White;
@@ -277,9 +275,9 @@ namespace WorkTracerConsole
             // centerPanel
             // 
             this.BackColor = System.Drawing.SystemColors.Control;
+            this.Controls.Add(this.activePanel);
             this.Controls.Add(this.toolBar);
             this.Controls.Add(this.configLeftPanel);
-            this.Controls.Add(this.activePanel);
             this.ForeColor = System.Drawing.SystemColors.WindowText;
             this.Name = "centerPanel";
             this.Size = new System.Drawing.Size(576, 448);
