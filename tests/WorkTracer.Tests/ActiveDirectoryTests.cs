@@ -124,10 +124,10 @@ namespace WorkTracer.Tests
 				// the computer in the organizational unit is listed in it
 				Assert.Equal("localhost:389{dc=local{dc=corp{cn=WS1;ou=Servers{cn=SRV1}}}}", listed);
 				TreeNode root = ((TreeView)Field(form, "treeView")).Nodes.Cast<TreeNode>().Single(n => n.Text == "WORKSTATIONS");
-				Assert.True(WaitFor(() => Names(root.Nodes) == "12{" + Environment.MachineName + "};Servers{cn=SRV1}"), Names(root.Nodes));
+				Assert.True(WaitFor(() => Names(root.Nodes) == "12{" + Environment.MachineName + "};Servers{cn=SRV1};cn=WS1"), Names(root.Nodes));
 				Workstation server = Workstation.Fetch(Workstation.FetchByDnsName("srv1.corp.local").ID);
 				Assert.Equal("Windows Server 2019 Standard", server.OS);
-				// the computer outside any unit goes to the group whose name is hidden (empty): none
+				// the computer outside any unit goes to the group whose name is hidden (empty): none, so the root
 				Assert.Equal(0, Workstation.FetchByDnsName("ws1.corp.local").WorkstationGroupID);
 				Assert.True(WaitFor(() => updates == 3));
 				WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated -= updated;
