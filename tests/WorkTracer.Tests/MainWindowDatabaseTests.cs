@@ -16,8 +16,9 @@ using static WorkTracer.Tests.WindowTestTools;
 namespace WorkTracer.Tests
 {
 	/// <summary>
-	/// The main window's add, rename and delete handlers on the local SQLite database (XDG_DATA_HOME in a temp folder),
-	/// then a second main window on the same file.
+	/// The main window's add, rename, delete and move (drag) handlers, its tree's choice of several nodes, the IP scan's
+	/// SNMP import and the about box at the start, on the local SQLite database (XDG_DATA_HOME in a temp folder), then a
+	/// second main window on the same file.
 	/// </summary>
 	public class MainWindowDatabaseTests : LocalDatabaseTest
 	{
