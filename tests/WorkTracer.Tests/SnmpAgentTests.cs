@@ -44,6 +44,7 @@ namespace WorkTracer.Tests
 	/// <summary>
 	/// SNMP devices read through the wsnmp32 stand-in (stubs/native) from the real agent: the device page's update
 	/// button, the group's refresh item, and a device that does not answer; on the local database in a temp folder.
+	/// The IP scan's SNMP column, read through the network component's stand-in (stubs/RenneVan).
 	/// </summary>
 	public class SnmpAgentTests : LocalDatabaseTest, IClassFixture<SnmpAgent>
 	{
@@ -152,6 +153,26 @@ namespace WorkTracer.Tests
 				Assert.Contains("sysName=\"" + SnmpAgent.SystemName + "\"", SnmpDevice.Fetch(first.ID).XmlContent);
 				Assert.Contains("sysName=\"" + SnmpAgent.SystemName + "\"", SnmpDevice.Fetch(second.ID).XmlContent);
 				Assert.Null(SnmpDevice.Fetch(other.ID).XmlContent);
+			}
+		}
+
+		[Fact]
+		public void TheIpScansSnmpColumnShowsTheAgentsSystemNameAndZeroWhereNoAgentAnswers()
+		{
+			// as the SNMP menu's IP scan opens it (ShowWorkstationNetDlg), over the agent's address and one without an agent
+			using (WorkTracerPlugins.Workstation.Dialogs.DlgIpScan dlg = new WorkTracerPlugins.Workstation.Dialogs.DlgIpScan { checkBoxResolveSnmp = { Checked = true } })
+			{
+				dlg.Show();
+				Field<WorkTracer.Windows.Forms.Controls.IPEditBox>(dlg, "maskedTextBoxIPStart").IP = (uint)System.Net.IPAddress.Parse("127.0.0.1").Address;
+				Field<WorkTracer.Windows.Forms.Controls.IPEditBox>(dlg, "maskedTextBoxIPEnd").IP = (uint)System.Net.IPAddress.Parse("127.0.0.2").Address;
+				Field<System.Windows.Forms.Button>(dlg, "buttonStart").PerformClick();
+
+				ListView list = Field<ListView>(dlg, "listViewResult");
+				Func<int, string> row = i => list.Items[i, 0].Text + " " + list.Items[i, 2].Text;
+				Assert.True(WaitFor(() => list.Items.Count == 2 && row(0) == "127.0.0.1 " + SnmpAgent.SystemName && row(1) == "127.0.0.2 0", 15000),
+					string.Join(", ", Enumerable.Range(0, list.Items.Count).Select(row)));
+				Assert.Equal(Field<int>(dlg, "imageSnmp"), list.Items[0, 0].ImageIndex);
+				Assert.NotEqual(Field<int>(dlg, "imageSnmp"), list.Items[1, 0].ImageIndex);
 			}
 		}
 

@@ -2,8 +2,8 @@ namespace WorkTracerPlugins.Employee
 {
 	/// <summary>
 	/// The keys and text pieces of the logon sessions page: text and image keys (a text with no
-	/// translation is its key), the keys of the session records (the names WMISession writes, and
-	/// State and User, which only terminal session records hold), the session states as the sessions
+	/// translation is its key), the keys of the session records (the names WMISession writes, User
+	/// among them, and State, which only terminal session records hold), the session states as the sessions
 	/// report names them, and the report file extensions.
 	/// </summary>
 	public class Tokens

@@ -15,14 +15,15 @@ namespace WorkTracerPlugins.Workstation.Dialogs
 		private sealed partial class SnmpThread
 		{
 			/// <summary>
-			/// Keeps an SNMP information object of the network component for the host, its answer handed to
-			/// UpdateInfoFinished, which drops it again.
+			/// Asks an SNMP information object of the network component for the host's information and keeps it
+			/// until its answer, handed to UpdateInfoFinished, drops it again.
 			/// </summary>
 			public void InfoThread(object state)
 			{
 				RenneVan.SNMPXMLInfoClass info = new RenneVan.SNMPXMLInfoClass();
 				info.SNMPXMLInfoGetResult += new RenneVan._ISNMPXMLInfoEvents_SNMPXMLInfoGetResultEventHandler(dlg.UpdateInfoFinished);
 				dlg.SnmpInfos[IP.ToLower()] = info;
+				info.GetInfo(IP);
 			}
 		}
 	}
