@@ -100,7 +100,7 @@ namespace RenneVan
             }
         }
 
-        /// <summary>A BER element of the tag holding the contents (each under 128 bytes, as this request's are).</summary>
+        /// <summary>A BER element of the tag holding the contents (under 128 bytes in all, as this request's parts are).</summary>
         static byte[] Tlv(byte tag, params byte[][] contents)
         {
             byte[] content = contents.SelectMany(c => c).ToArray();
