@@ -260,6 +260,22 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void FastBitmapWritesAndReadsThePixelsOfA24BitLock()
+		{
+			using (Bitmap bitmap = new Bitmap(5, 3, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+			{
+				WorkTracer.Drawing.FastBitmap fast = new WorkTracer.Drawing.FastBitmap(bitmap, 3);
+				fast.LockBits();
+				fast.SetPixel(1, 1, Color.Red);
+				Color read = fast.GetPixel(1, 1);
+				fast.Release();
+				Assert.Equal(Color.Red.ToArgb(), read.ToArgb());
+				Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
+				Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(2, 1).ToArgb());
+			}
+		}
+
+		[Fact]
 		public void IPEditBoxParsesAndFormatsAnAddress()
 		{
 			IPEditBox box = new IPEditBox();

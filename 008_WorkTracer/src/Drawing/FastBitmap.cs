@@ -70,7 +70,8 @@ namespace WorkTracer.Drawing
 				( *data ).red = color.R;
 				( *data ).green = color.G;
 				( *data ).blue = color.B;
-				( *data ).alpha = color.A;
+				if ( stride != 3 )
+					( *data ).alpha = color.A;
 			}
 			catch ( Exception ex )
 			{
@@ -84,7 +85,9 @@ namespace WorkTracer.Drawing
 			{
 				PixelData* data = PixelAt( x, y );
 
-				return Color.FromArgb( (int)( *data ).alpha, (int)( *data ).red, (int)( *data ).green, (int)( *data ).blue);
+				int alpha = stride == 3 ? 255 : (int)( *data ).alpha;
+
+				return Color.FromArgb( alpha, (int)( *data ).red, (int)( *data ).green, (int)( *data ).blue);
 			}
 			catch ( Exception ex )
 			{
@@ -156,6 +159,7 @@ namespace WorkTracer.Drawing
 				}
 
 				scan0 = (byte*)bmpData.Scan0.ToPointer();
+				rawLength = bmpData.Stride;
 			}
 			finally
 			{
@@ -165,7 +169,7 @@ namespace WorkTracer.Drawing
 
 		private unsafe PixelData* PixelAt( int x, int y )
 		{
-			return (PixelData*)( scan0 + (int)y * rawLength + x * sizeof( PixelData ) );
+			return (PixelData*)( scan0 + (int)y * rawLength + x * ( stride == 3 ? 3 : sizeof( PixelData ) ) );
 		}
 
 		private unsafe void UnlockBits()
