@@ -260,6 +260,33 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void PictureBoxRainWavesTakesClicksBesideItsImageAndANewImageAfterItsWavesStop()
+		{
+			using (Form form = new Form())
+			{
+				PictureBoxRainWaves box = new PictureBoxRainWaves();
+				box.EnableAutoRain = false;
+				box.WavesRadius = 4;
+				box.Image = new Bitmap(40, 40);
+				box.Size = new Size(200, 200);
+				int created = 0;
+				box.HandleCreated += (s, e) => created++;
+				form.Controls.Add(box);
+				form.Show();
+				Assert.Equal(1, created);
+
+				// the first click starts the waves; one right of and below the picture leaves them out
+				Cursor.Position = box.PointToScreen(new Point(150, 150));
+				Raise(box, "OnClick", EventArgs.Empty);
+				box.EnableWaves = false;
+				box.SizeMode = PictureBoxSizeMode.CenterImage;
+				Raise(box, "OnClick", EventArgs.Empty);
+				box.Image = new Bitmap(20, 20);
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void FastBitmapWritesAndReadsThePixelsOfA24BitLock()
 		{
 			using (Bitmap bitmap = new Bitmap(5, 3, System.Drawing.Imaging.PixelFormat.Format24bppRgb))

@@ -102,8 +102,8 @@ namespace WorkTracer.Windows.Forms
 			set
 			{
 				// If the control is running, it is torn down and rebuilt for the new image,
-				// including timers and height buffers. Otherwise only the pixel buffers are
-				// rebuilt.
+				// including timers and height buffers. Otherwise the size, the height buffers
+				// and the pixel buffers are rebuilt, and no timer starts.
 				if ( this.isControlReady )
 				{
 					freezeControl();
@@ -113,6 +113,13 @@ namespace WorkTracer.Windows.Forms
 				else
 				{
 					freezeControl();
+
+					if ( value != null )
+					{
+						width = value.Width;
+						height = value.Height;
+						heightBuffers = new int[width, height, 2];
+					}
 
 					initializeBuffers( value );
 				}
@@ -238,7 +245,7 @@ namespace WorkTracer.Windows.Forms
 
 				if ( value )
 				{
-					if ( isControlReady )
+					if ( !isControlReady && IsHandleCreated )
 					{
 						unFreezeControl( Image );
 					}
@@ -401,7 +408,7 @@ namespace WorkTracer.Windows.Forms
 
 			// With CenterImage the bitmap is drawn shifted. Removing the same offset turns client
 			// coordinates into bitmap coordinates.
-			if ( SizeMode == PictureBoxSizeMode.CenterImage )
+			if ( SizeMode == PictureBoxSizeMode.CenterImage && bitmap != null )
 			{
 				offsetX = this.Width / 2 - bitmap.Bitmap.Width / 2;
 				offsetY = this.Height / 2 - bitmap.Bitmap.Height / 2;
@@ -668,7 +675,7 @@ namespace WorkTracer.Windows.Forms
 						x = xPos + xx;
 						y = yPos + yy;
 
-						if ( x <= wW && y <= wH )
+						if ( x >= 0 && x <= wW && y >= 0 && y <= wH )
 						{
 							heightBuffers[x, y, _currentHeightBuffer] = calcedHeight;
 						}
@@ -676,7 +683,7 @@ namespace WorkTracer.Windows.Forms
 						//handle corner 2
 						x = xPos - xx;
 
-						if ( x >= 0 && y <= wH )
+						if ( x >= 0 && x <= wW && y >= 0 && y <= wH )
 						{
 							heightBuffers[x, y, _currentHeightBuffer] = calcedHeight;
 						}
@@ -684,7 +691,7 @@ namespace WorkTracer.Windows.Forms
 						//handle corner 3
 						y = yPos - yy;
 
-						if ( x >= 0 && y >= 0 )
+						if ( x >= 0 && x <= wW && y >= 0 && y <= wH )
 						{
 							heightBuffers[x, y, _currentHeightBuffer] = calcedHeight;
 						}
@@ -692,7 +699,7 @@ namespace WorkTracer.Windows.Forms
 						//handle corner 4
 						x = xPos + xx;
 
-						if ( x <= wW && y >= 0 )
+						if ( x >= 0 && x <= wW && y >= 0 && y <= wH )
 						{
 							heightBuffers[x, y, _currentHeightBuffer] = calcedHeight;
 						}
@@ -1045,18 +1052,18 @@ namespace WorkTracer.Windows.Forms
 						if ( EnableAutoRain )
 						{
 							unFreezeControl( Image );
-							return;
+							break;
 						}
 
 						initializeBuffers( Image );
 					}
 
-					return;
+					break;
 				}
 				case WM_DESTROY :
 				{
 					freezeControl();
-					return;
+					break;
 				}
 				case WM_CLOSE :
 				{
@@ -1096,8 +1103,8 @@ namespace WorkTracer.Windows.Forms
 
 							if ( SizeMode == PictureBoxSizeMode.CenterImage )
 							{
-								offsetX = this.Width / 2 - bitmap.Bitmap.Width / 2;
-								offsetY = this.Height / 2 - bitmap.Bitmap.Height / 2;
+								offsetX = this.Width / 2 - ( bitmap == null ? Image : bitmap.Bitmap ).Width / 2;
+								offsetY = this.Height / 2 - ( bitmap == null ? Image : bitmap.Bitmap ).Height / 2;
 							}
 
 							if ( offsetX > 0 || offsetY > 0 )
