@@ -88,5 +88,28 @@ namespace WorkTracer.Tests
 			Assert.Equal(new[] { 1, 37 }, blocks["backup"]); // the week starts on Sunday 31 December
 			Assert.Equal(new[] { 3, 58 }, blocks["audit"]);
 		}
+
+		[Fact]
+		public void FireBoxTakesADropBesideItsImage()
+		{
+			using (Form form = new Form())
+			{
+				FireBox box = new FireBox();
+				box.Image = new System.Drawing.Bitmap(42, 42);
+				box.Size = new System.Drawing.Size(200, 200);
+				int created = 0;
+				box.HandleCreated += (s, e) => created++;
+				form.Controls.Add(box);
+				form.Show();
+				Assert.Equal(1, created);
+
+				box.SetDrop(new System.Drawing.Point(150, 150));
+				box.EnableWaves = false;
+				box.SizeMode = PictureBoxSizeMode.CenterImage;
+				box.SetDrop(new System.Drawing.Point(150, 150));
+				box.Image = new System.Drawing.Bitmap(22, 22);
+				form.Close();
+			}
+		}
 	}
 }

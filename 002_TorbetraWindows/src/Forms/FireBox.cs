@@ -59,6 +59,12 @@ namespace Torbetra.Windows.Forms
                 else
                 {
                     this.CloseEngineData();
+                    if (value != null)
+                    {
+                        this._imageWidth = value.Width;
+                        this._imageHeight = value.Height;
+                        this._heightBufferArray = new int[this._imageWidth, this._imageHeight, 2];
+                    }
                     this.OpenEngineData(value);
                 }
                 base.Image = value;
@@ -175,7 +181,7 @@ namespace Torbetra.Windows.Forms
                 this._enableWaves = value;
                 if (value)
                 {
-                    if (this._enablePercussion)
+                    if (!this._enablePercussion && this.IsHandleCreated)
                     {
                         this.InitEngine(this.Image);
                     }
@@ -276,7 +282,7 @@ namespace Torbetra.Windows.Forms
             this._rippleObjects[i].y = e.Y;
             int dx = 0;
             int dy = 0;
-            if (SizeMode == PictureBoxSizeMode.CenterImage)
+            if (SizeMode == PictureBoxSizeMode.CenterImage && this._fb != null)
             {
                 dx = (this.Width / 2) - (this._fb.Bitmap.Width / 2);
                 dy = (this.Height / 2) - (this._fb.Bitmap.Height / 2);
@@ -311,7 +317,7 @@ namespace Torbetra.Windows.Forms
             int height, center_x, center_y, dx = 0, dy = 0;
             this._rippleObjects[i].x = p.X;
             this._rippleObjects[i].y = p.Y;
-            if (SizeMode == PictureBoxSizeMode.CenterImage)
+            if (SizeMode == PictureBoxSizeMode.CenterImage && this._fb != null)
             {
                 center_x = this.Width / 2;
                 Bitmap bitmap = this._fb.Bitmap;
@@ -510,25 +516,25 @@ namespace Torbetra.Windows.Forms
                         // b1
                         bx = x + xr;
                         by = y + yr;
-                        if (bx <= maxWidth && by <= maxHeight)
+                        if (bx >= 0 && bx <= maxWidth && by >= 0 && by <= maxHeight)
                         {
                             _heightBufferArray[bx, by, this._currentHeightBuffer] = (int)h;
                         }
                         // b2
                         bx = x - xr;
-                        if ((bx) >= 0 && (by) <= maxHeight)
+                        if (bx >= 0 && bx <= maxWidth && by >= 0 && by <= maxHeight)
                         {
                             _heightBufferArray[bx, by, this._currentHeightBuffer] = (int)h;
                         }
                         // b3
                         by = y - yr;
-                        if ((bx) >= 0 && (by) >= 0)
+                        if (bx >= 0 && bx <= maxWidth && by >= 0 && by <= maxHeight)
                         {
                             _heightBufferArray[bx, by, this._currentHeightBuffer] = (int)h;
                         }
                         // b4
                         bx = x + xr;
-                        if ((bx) <= maxWidth && (by) >= 0)
+                        if (bx >= 0 && bx <= maxWidth && by >= 0 && by <= maxHeight)
                         {
                             _heightBufferArray[bx, by, this._currentHeightBuffer] = (int)h;
                         }
@@ -698,13 +704,13 @@ namespace Torbetra.Windows.Forms
                             this.OpenEngineData(Image);
                         }
                     }
-                    return;
+                    break;
                 case WM_CLOSE:
                     this.CloseEngineData();
                     return;
                 case WM_DESTROY:
                     this.CloseEngineData();
-                    return;
+                    break;
                 case WM_PAINT:
                     if (this.Image == null)
                     {
@@ -732,8 +738,8 @@ namespace Torbetra.Windows.Forms
                             
                             if (this.SizeMode == PictureBoxSizeMode.CenterImage)
                             {
-                                dx = (this.Width / 2) - (this._fb.Bitmap.Width / 2);
-                                dy = (this.Height / 2) - (this._fb.Bitmap.Height / 2);
+                                dx = (this.Width / 2) - (((this._fb == null) ? Image : this._fb.Bitmap).Width / 2);
+                                dy = (this.Height / 2) - (((this._fb == null) ? Image : this._fb.Bitmap).Height / 2);
                             }
                             if (dx > 0 || dy > 0)
                             {

@@ -101,7 +101,7 @@ namespace Torbetra.Windows.Forms
                 _EnableWaves = value;
                 if (value)
                 {
-                    if (_isStarted)
+                    if (!_isStarted && IsHandleCreated)
                         StartAsync(Image);
                 }
                 else
@@ -150,6 +150,12 @@ namespace Torbetra.Windows.Forms
                 else
                 {
                     FreeResources();
+                    if (value != null)
+                    {
+                        _imageWidth = value.Width;
+                        _imageHeight = value.Height;
+                        _currentWaveMap = new int[_imageWidth, _imageHeight, 2];
+                    }
                     ReleaseImageData(value);
                 }
                 base.Image = value;
@@ -226,7 +232,7 @@ namespace Torbetra.Windows.Forms
 
             int left = 0;
             int top = 0;
-            if (SizeMode == PictureBoxSizeMode.CenterImage)
+            if (SizeMode == PictureBoxSizeMode.CenterImage && _image != null)
             {
                 left = this.Width / 2 - _image.Bitmap.Width / 2;
                 top = this.Height / 2 - _image.Bitmap.Height / 2;
@@ -254,7 +260,7 @@ namespace Torbetra.Windows.Forms
 
             int left = 0;
             int top = 0;
-            if (SizeMode == PictureBoxSizeMode.CenterImage)
+            if (SizeMode == PictureBoxSizeMode.CenterImage && _image != null)
             {
                 left = this.Width / 2 - _image.Bitmap.Width / 2;
                 top = this.Height / 2 - _image.Bitmap.Height / 2;
@@ -526,13 +532,13 @@ namespace Torbetra.Windows.Forms
                             StartAsync(Image);
                         else ReleaseImageData(Image);
                     }
-                    return;
+                    break;
                 case Win32.WM_CLOSE:
                     FreeResources();
                     return;
                 case Win32.WM_DESTROY:
                     FreeResources();
-                    return;
+                    break;
                 case Win32.WM_PAINT:
                     if (Image != null)
                     {
@@ -553,8 +559,8 @@ namespace Torbetra.Windows.Forms
                                 int top = 0;
                                 if (SizeMode == PictureBoxSizeMode.CenterImage)
                                 {
-                                    left = this.Width / 2 - _image.Bitmap.Width / 2;
-                                    top = this.Height / 2 - _image.Bitmap.Height / 2;
+                                    left = this.Width / 2 - (_image != null ? _image.Bitmap : Image).Width / 2;
+                                    top = this.Height / 2 - (_image != null ? _image.Bitmap : Image).Height / 2;
                                 }
                                 if (left > 0 || top > 0)
                                 {

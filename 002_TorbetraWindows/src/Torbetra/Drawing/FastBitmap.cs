@@ -75,7 +75,8 @@ namespace Torbetra.Drawing
                 PixelPointer->red = Colour.R;
                 PixelPointer->green = Colour.G;
                 PixelPointer->blue = Colour.B;
-                PixelPointer->alpha = Colour.A;
+                if (nBits != 3)
+                    PixelPointer->alpha = Colour.A;
             }
             catch (Exception e)
             {
@@ -89,7 +90,7 @@ namespace Torbetra.Drawing
             {
                 var PixelPointer = PixelAt(X, Y);
                 return Color.FromArgb(
-                    PixelPointer->alpha,
+                    nBits == 3 ? 255 : PixelPointer->alpha,
                     PixelPointer->red,
                     PixelPointer->green,
                     PixelPointer->blue);
@@ -149,6 +150,7 @@ namespace Torbetra.Drawing
                         ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                 }
                 Pixels = (byte*) SubjectBitmapData.Scan0.ToPointer();
+                pixelIncrement = SubjectBitmapData.Stride;
             }
             finally
             {
@@ -158,7 +160,7 @@ namespace Torbetra.Drawing
 
         private unsafe PixelData* PixelAt(int x, int y)
         {
-            return (PixelData*) (Pixels + y*pixelIncrement + x*sizeof (PixelData));
+            return (PixelData*) (Pixels + y*pixelIncrement + x*(nBits == 3 ? 3 : sizeof (PixelData)));
         }
 
         private unsafe void UnlockBits()
