@@ -12,10 +12,10 @@ namespace WorkTracer.Drawing
 	public class FastBitmap
 	{
 		private System.Drawing.Bitmap bitmap;
-		private int rawLength;
+		private int rowLength;
 		private BitmapData bmpData = null;
 		private bool isLocked = false;
-		private int stride;
+		private int bytesPerPixel;
 		private unsafe byte* scan0 = null;
 
 		/// <summary>
@@ -32,13 +32,12 @@ namespace WorkTracer.Drawing
 		}
 
 		/// <summary>
-		/// The stride argument is bytes per pixel. 3 selects a 24bpp lock, and any other value
-		/// selects 32bpp.
+		/// 3 bytes per pixel selects a 24bpp lock, and any other value selects 32bpp.
 		/// </summary>
-		public unsafe FastBitmap( Bitmap bitmap, int stride )
+		public unsafe FastBitmap( Bitmap bitmap, int bytesPerPixel )
 		{
 			this.bitmap = bitmap;
-			this.stride = stride;
+			this.bytesPerPixel = bytesPerPixel;
 		}
 
 		public void Release()
@@ -70,7 +69,7 @@ namespace WorkTracer.Drawing
 				( *data ).red = color.R;
 				( *data ).green = color.G;
 				( *data ).blue = color.B;
-				if ( stride != 3 )
+				if ( bytesPerPixel != 3 )
 					( *data ).alpha = color.A;
 			}
 			catch ( Exception ex )
@@ -85,9 +84,9 @@ namespace WorkTracer.Drawing
 			{
 				PixelData* data = PixelAt( x, y );
 
-				int alpha = stride == 3 ? 255 : (int)( *data ).alpha;
+				int alpha = bytesPerPixel == 3 ? 255 : ( *data ).alpha;
 
-				return Color.FromArgb( alpha, (int)( *data ).red, (int)( *data ).green, (int)( *data ).blue);
+				return Color.FromArgb( alpha, ( *data ).red, ( *data ).green, ( *data ).blue);
 			}
 			catch ( Exception ex )
 			{
@@ -137,13 +136,7 @@ namespace WorkTracer.Drawing
 
 				//Locking
 
-				rawLength = (int)lockRect.Width * sizeof( PixelData );
-
-				if ( rawLength % stride != 0 )
-					rawLength = stride * ( rawLength / stride + 1 );
-
-
-				if ( stride == 3 )
+				if ( bytesPerPixel == 3 )
 				{
 					bmpData = bitmap.LockBits(
 						newLockRect,
@@ -159,7 +152,7 @@ namespace WorkTracer.Drawing
 				}
 
 				scan0 = (byte*)bmpData.Scan0.ToPointer();
-				rawLength = bmpData.Stride;
+				rowLength = bmpData.Stride;
 			}
 			finally
 			{
@@ -169,7 +162,7 @@ namespace WorkTracer.Drawing
 
 		private unsafe PixelData* PixelAt( int x, int y )
 		{
-			return (PixelData*)( scan0 + (int)y * rawLength + x * ( stride == 3 ? 3 : sizeof( PixelData ) ) );
+			return (PixelData*)( scan0 + y * rowLength + x * ( bytesPerPixel == 3 ? bytesPerPixel : sizeof( PixelData ) ) );
 		}
 
 		private unsafe void UnlockBits()

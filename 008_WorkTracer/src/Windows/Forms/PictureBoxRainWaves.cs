@@ -303,7 +303,7 @@ namespace WorkTracer.Windows.Forms
 		/// Bytes per pixel passed to FastBitmap. 4 gives a 32bpp lock, so one int in the pixel
 		/// streams is one pixel.
 		/// </summary>
-		private int bitPerPixel = 4;
+		private int bytesPerPixel = 4;
 
 		private struct wDrop
 		{
@@ -542,7 +542,7 @@ namespace WorkTracer.Windows.Forms
 
 			// The 32bpp lock keeps each row exactly width * 4 bytes, so one flat copy of width *
 			// height ints covers the whole image with no row padding.
-			bitmap = new WorkTracer.Drawing.FastBitmap( (Bitmap)ImageTools.GetImageWithOutAplha( img, this.BackColor ), bitPerPixel );
+			bitmap = new WorkTracer.Drawing.FastBitmap( (Bitmap)ImageTools.GetImageWithOutAplha( img, this.BackColor ), bytesPerPixel );
 
 			pixelStreamIn = new int[bitmap.Width() * bitmap.Height()];
 			pixelStreamOut = new int[bitmap.Width() * bitmap.Height()];
