@@ -37,7 +37,7 @@ namespace Torbetra.Windows.Forms
         private float _rainIntensity = 0.25f;
         private bool _enableWaves = true;
         private bool _enableColorWaveEffect = true;
-        private int heightCorrectCoefficient = 4;
+        private int bytesPerPixel = 4;
         private Random rnd = new Random();
         private Random rnd2 = new Random();
         private Rectangle _paintRect;
@@ -440,7 +440,7 @@ namespace Torbetra.Windows.Forms
             {
                 return;
             }
-            this._fb = new FastBitmap((Bitmap)WorkTracer.ImageTools.GetImageWithOutAplha(image, this.BackColor), this.heightCorrectCoefficient);
+            this._fb = new FastBitmap((Bitmap)WorkTracer.ImageTools.GetImageWithOutAplha(image, this.BackColor), this.bytesPerPixel);
             this._pixels = new int[this._fb.Width() * this._fb.Height()];
             this._pixelsBuffer = new int[this._fb.Width() * this._fb.Height()];
             this._fb.LockBits();

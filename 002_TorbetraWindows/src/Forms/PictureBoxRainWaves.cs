@@ -169,7 +169,7 @@ namespace Torbetra.Windows.Forms
         private bool _EnableWaves = true;
         private bool _EnableColorWaveEffect = true;
 
-        private int nBits = 4;
+        private int bytesPerPixel = 4;
 
 
         struct DropPosition
@@ -325,7 +325,7 @@ namespace Torbetra.Windows.Forms
             catch { }
             if (image == null)
                 return;
-            _image = new FastBitmap((Bitmap)ImageTools.GetImageWithOutAplha(image, BackColor), nBits);
+            _image = new FastBitmap((Bitmap)ImageTools.GetImageWithOutAplha(image, BackColor), bytesPerPixel);
             _shadedPositions = new int[_image.Width() * _image.Height()];
             _shadedPositionsDefault = new int[_image.Width() * _image.Height()];
             _image.LockBits();

@@ -25,19 +25,19 @@ namespace Torbetra.Drawing
         #region Copy/Past methods from Bitmap Class
 
         private Bitmap SubjectBitmap;
-        private int pixelIncrement;
+        private int rowLength;
         private BitmapData SubjectBitmapData;
         private bool SubjectBitmapLocked;
-        private int nBits;
+        private int bytesPerPixel;
 
         #endregion
 
         #region Changeable Properties
 
-        public unsafe FastBitmap(Bitmap SubjectBitmap, int bits)
+        public unsafe FastBitmap(Bitmap SubjectBitmap, int bytesPerPixel)
         {
             this.SubjectBitmap = SubjectBitmap;
-            nBits = bits;
+            this.bytesPerPixel = bytesPerPixel;
         }
 
         public void Release()
@@ -75,7 +75,7 @@ namespace Torbetra.Drawing
                 PixelPointer->red = Colour.R;
                 PixelPointer->green = Colour.G;
                 PixelPointer->blue = Colour.B;
-                if (nBits != 3)
+                if (bytesPerPixel != 3)
                     PixelPointer->alpha = Colour.A;
             }
             catch (Exception e)
@@ -90,7 +90,7 @@ namespace Torbetra.Drawing
             {
                 var PixelPointer = PixelAt(X, Y);
                 return Color.FromArgb(
-                    nBits == 3 ? 255 : PixelPointer->alpha,
+                    bytesPerPixel == 3 ? 255 : PixelPointer->alpha,
                     PixelPointer->red,
                     PixelPointer->green,
                     PixelPointer->blue);
@@ -131,15 +131,7 @@ namespace Torbetra.Drawing
                 var _Bounds = SubjectBitmap.GetBounds(ref _UnitOfMeasure);
                 var _Rectangle = new Rectangle((int) _Bounds.X, (int) _Bounds.Y, (int) _Bounds.Width, (int) _Bounds.Height);
 
-                // Figure out the number of bytes in a row,
-                // rounded up to a multiple of nBits.
-                pixelIncrement = (int) _Bounds.Width*sizeof (PixelData);
-                if (pixelIncrement%nBits != 0)
-                {
-                    pixelIncrement = nBits*(pixelIncrement/nBits + 1);
-                }
-
-                if (nBits == 3)
+                if (bytesPerPixel == 3)
                 {
                     SubjectBitmapData = SubjectBitmap.LockBits(_Rectangle,
                         ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
@@ -150,7 +142,7 @@ namespace Torbetra.Drawing
                         ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                 }
                 Pixels = (byte*) SubjectBitmapData.Scan0.ToPointer();
-                pixelIncrement = SubjectBitmapData.Stride;
+                rowLength = SubjectBitmapData.Stride;
             }
             finally
             {
@@ -160,7 +152,7 @@ namespace Torbetra.Drawing
 
         private unsafe PixelData* PixelAt(int x, int y)
         {
-            return (PixelData*) (Pixels + y*pixelIncrement + x*(nBits == 3 ? 3 : sizeof (PixelData)));
+            return (PixelData*) (Pixels + y*rowLength + x*(bytesPerPixel == 3 ? bytesPerPixel : sizeof (PixelData)));
         }
 
         private unsafe void UnlockBits()
