@@ -735,65 +735,65 @@ namespace WorkTracer.Windows.Forms
 			}
 
 			//X, Y == смещения для каждого пикселя
-			int i1, i2;
+			int sourceX, sourceY;
  
 			if ( EnableColorWaveEffect )
 			{
-				int offset1 = 1;
-				int top = 0;
-				int bottom = 2;
+				int x = 1;
+				int left = 0;
+				int right = 2;
 
-				// offset1 is x, with top = x - 1 and bottom = x + 1. offset2 is y, and offset3 = y
-				// * width is the row start in the pixel streams.
-				while ( offset1 < width1 )
+				// left and right are the columns beside x, and rowStart = y * width is the row's start
+				// in the pixel streams.
+				while ( x < width1 )
 				{
-					int offset2 = 1;
-					int offset3 = width;
+					int y = 1;
+					int rowStart = width;
 
-					while ( offset2 < height1 )
+					while ( y < height1 )
 					{
 						//This expression calculates average value of neighbours and subtracts
 						//old (_new)height buffer value from it
 						result = (
 							( 
-								heightBuffers[top, offset2, _currentHeightBuffer] + 
-								heightBuffers[top, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[offset1, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2 + 1, _currentHeightBuffer] + 
-								heightBuffers[offset1, offset2 + 1, _currentHeightBuffer] + 
-								heightBuffers[top, offset2 + 1, _currentHeightBuffer] 
+								heightBuffers[left, y, _currentHeightBuffer] + 
+								heightBuffers[left, y - 1, _currentHeightBuffer] + 
+								heightBuffers[x, y - 1, _currentHeightBuffer] + 
+								heightBuffers[right, y - 1, _currentHeightBuffer] + 
+								heightBuffers[right, y, _currentHeightBuffer] + 
+								heightBuffers[right, y + 1, _currentHeightBuffer] + 
+								heightBuffers[x, y + 1, _currentHeightBuffer] + 
+								heightBuffers[left, y + 1, _currentHeightBuffer] 
 							) >> 2 
 						) -
-							heightBuffers[offset1, offset2, _newHeightBuffer];
+							heightBuffers[x, y, _newHeightBuffer];
 			
 						//Делаем фильтрацию чтобы выровнять нерегулярности в обработке 
 						//в результате получаем максимальную дифракцию у самого гребня  
-						heightBuffers[offset1, offset2, _newHeightBuffer] = result - (result >> 5);
+						heightBuffers[x, y, _newHeightBuffer] = result - (result >> 5);
 
 						//Смещения для точек
-						i1 = heightBuffers[top, offset2, _newHeightBuffer] - heightBuffers[bottom, offset2, _newHeightBuffer];
-						i2 = heightBuffers[offset1, offset2 - 1, _newHeightBuffer] - heightBuffers[offset1, offset2 + 1, _newHeightBuffer];
+						sourceX = heightBuffers[left, y, _newHeightBuffer] - heightBuffers[right, y, _newHeightBuffer];
+						sourceY = heightBuffers[x, y - 1, _newHeightBuffer] - heightBuffers[x, y + 1, _newHeightBuffer];
 
-						i1 >>= 4;
-						i2 >>= 4;
+						sourceX >>= 4;
+						sourceY >>= 4;
 
-						i1 += offset1;
-						i2 += offset2;
+						sourceX += x;
+						sourceY += y;
 
 						//x и y больше ширины и высоты картинки?
-						if ( i1 > 0 )
+						if ( sourceX > 0 )
 						{
-							if ( i1 < width1 )
+							if ( sourceX < width1 )
 							{
-								if ( i2 > 0 )
+								if ( sourceY > 0 )
 								{
-									if ( i2 < height1 )
+									if ( sourceY < height1 )
 									{
 										//To Raster image array
 
-										int color = pixelStreamIn[i1 + i2 * width];
+										int color = pixelStreamIn[sourceX + sourceY * width];
 
 										// doFreeze stays true while any sampled pixel is still
 										// moving. Once everything is flat, recalculation stops
@@ -815,18 +815,18 @@ namespace WorkTracer.Windows.Forms
 											}
 										}
 
-										pixelStreamOut[offset1 + offset3] = color;
+										pixelStreamOut[x + rowStart] = color;
 									}
 								}
 							}
 						}
 						
-						offset2++;
-						offset3 += width;
+						y++;
+						rowStart += width;
 					}
-					offset1++;
-					top++;
-					bottom++;
+					x++;
+					left++;
+					right++;
 				}
 			}
 			else
@@ -835,72 +835,72 @@ namespace WorkTracer.Windows.Forms
 				//Рендеринг без дополнительных цветов
 				//**************************************************
 
-				int offset1 = 1;
-				int top = 0;
-				int bottom = 2;
+				int x = 1;
+				int left = 0;
+				int right = 2;
 
-				while ( offset1 < width1 )
+				while ( x < width1 )
 				{
-					int offset2 = 1;
-					int offset3 = width;
+					int y = 1;
+					int rowStart = width;
 
-					while ( offset2 < height1 )
+					while ( y < height1 )
 					{
 						//This expression calculates average value of neighbours and subtracts
 						//old (_new)height buffer value from it
 						result = (
 							( 
-								//top
-								heightBuffers[top, offset2, _currentHeightBuffer] + 
-								heightBuffers[top, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[offset1, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2 - 1, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2, _currentHeightBuffer] + 
-								heightBuffers[bottom, offset2 + 1, _currentHeightBuffer] + 
-								heightBuffers[offset1, offset2 + 1, _currentHeightBuffer] + 
-								heightBuffers[top, offset2 + 1, _currentHeightBuffer] 
+								//left
+								heightBuffers[left, y, _currentHeightBuffer] + 
+								heightBuffers[left, y - 1, _currentHeightBuffer] + 
+								heightBuffers[x, y - 1, _currentHeightBuffer] + 
+								heightBuffers[right, y - 1, _currentHeightBuffer] + 
+								heightBuffers[right, y, _currentHeightBuffer] + 
+								heightBuffers[right, y + 1, _currentHeightBuffer] + 
+								heightBuffers[x, y + 1, _currentHeightBuffer] + 
+								heightBuffers[left, y + 1, _currentHeightBuffer] 
 							) >> 2 
 							) -
 							//new
-							heightBuffers[offset1, offset2, _newHeightBuffer];
+							heightBuffers[x, y, _newHeightBuffer];
 			
 						if ( result != 0 )
 						{
 							doFreeze = true;
 						}
-						heightBuffers[offset1, offset2, _newHeightBuffer] = result - (result >> 5);
+						heightBuffers[x, y, _newHeightBuffer] = result - (result >> 5);
 
-						i1 = heightBuffers[top, offset2, _newHeightBuffer] - heightBuffers[bottom, offset2, _newHeightBuffer];
-						i2 = heightBuffers[offset1, offset2 - 1, _newHeightBuffer] - heightBuffers[offset1, offset2 + 1, _newHeightBuffer];
+						sourceX = heightBuffers[left, y, _newHeightBuffer] - heightBuffers[right, y, _newHeightBuffer];
+						sourceY = heightBuffers[x, y - 1, _newHeightBuffer] - heightBuffers[x, y + 1, _newHeightBuffer];
 
-						i1 >>= 4;
-						i2 >>= 4;
+						sourceX >>= 4;
+						sourceY >>= 4;
 
-						i1 += offset1;
-						i2 += offset2;
+						sourceX += x;
+						sourceY += y;
 
 						//x и y больше ширины и высоты картинки?
-						if ( i1 > 0 )
+						if ( sourceX > 0 )
 						{
-							if ( i1 < width1 )
+							if ( sourceX < width1 )
 							{
-								if ( i2 > 0 )
+								if ( sourceY > 0 )
 								{
-									if ( i2 < height1 )
+									if ( sourceY < height1 )
 									{
 										//To Raster image array
-										pixelStreamOut[offset1 + offset3] = pixelStreamIn[i1 + i2 * width];
+										pixelStreamOut[x + rowStart] = pixelStreamIn[sourceX + sourceY * width];
 									}
 								}
 							}
 						}
 						
-						offset2++;
-						offset3 += width;
+						y++;
+						rowStart += width;
 					}
-					offset1++;
-					top++;
-					bottom++;
+					x++;
+					left++;
+					right++;
 				}
 			}
 
