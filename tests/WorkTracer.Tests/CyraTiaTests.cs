@@ -92,6 +92,44 @@ namespace WorkTracer.Tests
 			Assert.Equal(new[] { "English", "German" }, new[] { ((Language)q.Run(0, 2)[0]).Name, ((Language)q.Run(0, 2)[1]).Name });
 		}
 
+		[Fact]
+		public void ClonedAttributesAndReadQueriesKeepTheirTableAliasAndPrefix()
+		{
+			CyraTia.DataBase.Attribute name = new CyraTia.DataBase.Attribute(Language.aName);
+			name.QueryAlias = "l";
+			Assert.Equal("[l].[Name]", name.ToString());
+			Assert.Equal("[l].[Name]", name.Clone().ToString());
+
+			Query q = new Query(Language.TypeObject);
+			q.SQLBefore = "SET NOCOUNT ON";
+			MemoryStream stream = new MemoryStream();
+			q.Write(new BinaryWriter(stream));
+			stream.Position = 0;
+			Query read = new Query();
+			read.Read(new BinaryReader(stream));
+			Assert.Equal(q.SQLBefore, read.SQLBefore);
+		}
+
+		[Fact]
+		public void SqlTextQualifiesColumnsNegatesExistsAndResolvesTheAliasOfASingleCriterion()
+		{
+			Assert.Equal("[l].[Name]", new Column("l.Name").NameForSql);
+
+			QueryValue sub = new QueryValue("", "Languages");
+			Assert.Equal(1, sub.RunToSqlCommandText().Split(new[] { " FROM " }, StringSplitOptions.None).Length - 1);
+			Add("German", "de");
+			Assert.Equal(1, new QueryValue(Language.TypeObject, "Languages").QueryRowsCount());
+			Assert.StartsWith("EXISTS (", Criteria.Exist(sub).ToString());
+			Assert.StartsWith("NOT EXISTS (", Criteria.NotExist(sub).ToString());
+
+			Query q = new Query(Language.TypeObject);
+			q.TableAlias = "l";
+			q.Condition.Add(new Criteria("{0}.ID = 1"));
+			Assert.Equal("l.ID = 1", q.Condition.ToString(q));
+			q.TableAlias = "";
+			Assert.Contains("Languages", q.ToString());
+		}
+
 		[Theory]
 		[InlineData(CriterionOperator.Equal, "de", "German")]
 		[InlineData(CriterionOperator.NotEqual, "de", "English,Russian")]

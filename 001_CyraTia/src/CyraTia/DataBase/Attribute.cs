@@ -314,6 +314,7 @@ using WorkTracer;
             attribute._Attribute = this._Attribute;
             attribute._AttributeAlias = this._AttributeAlias;
             attribute._TypeObject = this._TypeObject;
+            attribute._QueryAlias = this._QueryAlias;
             if (this._AttributesCollection != null)
             {
                 attribute._AttributesCollection = this._AttributesCollection.Clone();
@@ -323,6 +324,7 @@ using WorkTracer;
                 attribute._Column = new Column();
                 attribute._Column.ParentQuery = this._Column.ParentQuery;
                 attribute._Column.Name = this._Column.Name;
+                attribute._Column.QueryAlias = this._Column.QueryAlias;
             }
             return attribute;
         }

@@ -684,7 +684,7 @@ namespace CyraTia.DataBase
 			}
 			this.Distinct = reader.ReadBoolean();
 
-			this.SQLBefore = reader.ReadString();
+			this.sqlBefore = reader.ReadString();
 
 			this.Attributes.QueryAlias = TableAlias;
 			this.OrderBy.QueryAlias = TableAlias;

@@ -69,7 +69,7 @@ namespace CyraTia.DataBase
 
 				if (!Name.Contains("[") && !Name.Contains("("))
 				{
-					sql += "[" + Name + "]";
+					sql += "[" + Name.Replace(".", "].[") + "]";
 				}
 				else
 				{

@@ -397,7 +397,7 @@ namespace CyraTia.DataBase
         public static Criteria Exist(QueryValue query)
         {
             Criteria criterion = new Criteria();
-            criterion._SubCriteria = "(" + query.RunToSqlCommandText() + ")";
+            criterion._SubCriteria = "EXISTS (" + query.RunToSqlCommandText() + ")";
             return criterion;
         }
 
@@ -409,7 +409,7 @@ namespace CyraTia.DataBase
         public static Criteria NotExist(QueryValue query)
         {
             Criteria criterion = new Criteria();
-            criterion._SubCriteria = "(" + query.RunToSqlCommandText() + ")";
+            criterion._SubCriteria = "NOT EXISTS (" + query.RunToSqlCommandText() + ")";
             return criterion;
         }
 

@@ -144,7 +144,7 @@ namespace CyraTia.DataBase
             String mode = (Mode == CriterionMode.AND ? "AND" : "OR");
             if (this.Count == 1)
             {
-                return this[0].ToString();
+                return query == null ? this[0].ToString() : this[0].ToString().Replace("{0}", query.TableAlias);
             }
             for (int i = 0; i < this.Count; i++)
             {
@@ -175,7 +175,7 @@ namespace CyraTia.DataBase
             string text = "";
             if (this.Count == 1)
             {
-                return this[0].ToStringJoin(query);
+                return this[0].ToStringJoin(query).Replace("{0}", query.TableAlias);
             }
             for (int i = 0; i < this.Count; i++)
             {

@@ -171,7 +171,6 @@ using Torbetra;
                 returnValue += "SELECT " + (this.Distinct ? "DISTINCT " : "") + top + " " + attr;
                 if (!String.IsNullOrEmpty(this.FromSQLText))// if the FromSQLText contain the FROM clause
                 {
-                    returnValue += " FROM ";
                     if (this.FromSQLText.StartsWith(" FROM "))
                     {
                         returnValue += this.FromSQLText + " ";
@@ -279,11 +278,10 @@ using Torbetra;
                 string groupby = GroupByCollection.ToString(this.GroupBy);
                 string where = (_Condition != null && _Condition.Count > 0) ? _Condition.ToString(this) : this.Criterion;
                 sql = this.SQLBefore;
-                sql += "SELECT COUNT(*) FROM ";
+                sql += "SELECT COUNT(*) ";
 
                 if (!String.IsNullOrEmpty(this.FromSQLText))// if the FromSQLText contain the FROM clause
                 {
-                    sql += " FROM ";
                     if (this.FromSQLText.StartsWith(" FROM "))
                     {
                         sql += this.FromSQLText + " ";

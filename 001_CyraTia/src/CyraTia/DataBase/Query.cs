@@ -1091,7 +1091,7 @@ namespace CyraTia.DataBase
         public override string ToString()
         {
             string str = this.RunToSqlCommandText();
-            return str.Replace(this.TableAlias, "");
+            return string.IsNullOrEmpty(this.TableAlias) ? str : str.Replace(this.TableAlias, "");
         }
 
         private enum Command
