@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Security.Authentication;
+using System.Web;
+using System.Web.Hosting;
 using CyraTia.DataBase;
 using Xunit;
 
@@ -105,7 +108,7 @@ namespace WorkTracer.Tests
 			group.Name = name;
 			group.Parent = 0;
 			foreach (string ws in workstations)
-				group.AddByDnsName(ws);
+				Assert.Equal(group.Workstations.Count, group.AddByDnsName(ws));
 			group.Save();
 			return group;
 		}
@@ -135,7 +138,7 @@ namespace WorkTracer.Tests
 			routers.Name = "Routers";
 			routers.Parent = 0;
 			routers.AddByDnsName("Gate");
-			routers.AddByDnsName("Core");
+			Assert.Equal(1, routers.AddByDnsName("Core"));
 			routers.Save();
 			SnmpDeviceGroup printers = SnmpDeviceGroup.CreateInstance();
 			printers.Name = "Printers";
@@ -169,6 +172,9 @@ namespace WorkTracer.Tests
 			Event read = (Event)Assert.Single(q.Run());
 			Assert.Equal("started", read.Message);
 			Assert.Equal("PC1", read.Workstation.DisplayName);
+			Workstation unsaved = Workstation.CreateInstance();
+			read.Workstation = unsaved;
+			Assert.Same(unsaved, read.Workstation);
 		}
 
 		[Fact]
@@ -189,6 +195,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void LogonChecksTheUsersPassword()
 		{
+			Assert.ThrowsAny<Exception>(() => Processor.Default.Logon("anna", "secret", ""));
 			BaseObject.CreateAllObjects();
 			AddUser("anna", "secret");
 			AddUser("bob", "other");
@@ -226,6 +233,39 @@ namespace WorkTracer.Tests
 			Assert.False(user.IsInRole(guest.ID));
 			User other = Processor.Default.Logon("bob", "other", "");
 			Assert.False(other.IsAdmin || other.IsInRole(admin.ID));
+			UserRole link = UserRole.CreateInstance();
+			Role unsaved = Role.CreateInstance();
+			link.Role = unsaved;
+			Assert.Same(unsaved, link.Role);
+		}
+
+		[Fact]
+		public void TheQueryServerLeavesDeletesToAdministrators()
+		{
+			BaseObject.CreateAllObjects();
+			AddUser("bob", "other");
+			User anna = AddUser("anna", "secret");
+			anna.IsAdmin = true;
+			anna.Save();
+			Workstation ws = Workstation.CreateInstance();
+			ws.DisplayName = "PC1";
+			ws.Save();
+			HttpContext.Current = new HttpContext(new SimpleWorkerRequest("/", Path.GetTempPath(), "", "", TextWriter.Null));
+			try
+			{
+				string bob = Processor.Default.Logon("bob", "other", "").AuthenticatedID;
+				string admin = Processor.Default.Logon("anna", "secret", "").AuthenticatedID;
+				Processor.Default = new QueryServerProcessor();
+				DeleteQuery delete = new DeleteQuery(Workstation.TypeObject);
+				delete.UserAuthenticatedID = bob;
+				Assert.Throws<AuthenticationException>(() => delete.Delete());
+				delete.UserAuthenticatedID = admin;
+				Assert.Equal(1, delete.Delete());
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
 		}
 	}
 }

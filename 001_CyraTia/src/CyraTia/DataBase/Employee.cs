@@ -836,7 +836,7 @@ namespace CyraTia.DataBase
 
 			if (isRootCall)
 			{
-				SaveQuery query = new SaveQuery(WorkstationValue.TypeObject);
+				SaveQuery query = new SaveQuery(EmployeeValue.TypeObject);
 				query.SaveRows(save_list);
 				save_list.Clear();
 			}

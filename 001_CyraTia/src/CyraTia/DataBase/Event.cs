@@ -211,11 +211,11 @@ namespace CyraTia.DataBase
 			}
 			set
 			{ 
-				_workstation = value;
 				if(value == null)
 					WorkstationID = 0;
 				else
 					WorkstationID = value.ID;
+				_workstation = value;
 			}
 		}
 	#endregion

@@ -153,6 +153,10 @@ namespace CyraTia.DataBase
 						user.IsAuthenticated = true;
 						user.AuthenticatedID = Guid.NewGuid().ToString();
 					}
+					else
+					{
+						throw e;
+					}
 				}
 				catch
 				{

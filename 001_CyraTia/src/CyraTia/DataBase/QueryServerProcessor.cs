@@ -88,7 +88,6 @@ namespace CyraTia.DataBase
 				{	
 					can_delete = true;
 				}
-				can_delete = true;
 
 
 				if (!can_delete)

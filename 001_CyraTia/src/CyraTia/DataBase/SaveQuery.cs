@@ -126,8 +126,8 @@ namespace CyraTia.DataBase
             BaseObjectList hangup_list = new BaseObjectList();
             foreach (BaseObject obj in list)
             {
-                if (!obj.IsNew)
-                    is_any_new_in_list = false;
+                if (obj.IsNew)
+                    is_any_new_in_list = true;
                 obj.BeforeSave(hangup_list);
             }
             if (hangup_list.Count > 0)

@@ -267,7 +267,7 @@ namespace CyraTia.DataBase
             if (Contains(ws.ToString())) return -1;
             SnmpDevices.Add(ws);
             WasModified = true;
-            return -1;
+            return SnmpDevices.IndexOf(ws);
         }
         /// <summary>
         /// Добавить SnmpDevice по IP.

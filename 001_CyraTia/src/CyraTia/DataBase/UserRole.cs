@@ -154,12 +154,12 @@ namespace CyraTia.DataBase
 		{
 			set
 			{
-				_Udmin = value;
-
 			    if (value != null)
 			        RoleID = value.ID;
 			    else
 			        RoleID = 0;
+
+				_Udmin = value;
 			}
 
 			get

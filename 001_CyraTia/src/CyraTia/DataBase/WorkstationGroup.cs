@@ -443,7 +443,7 @@ namespace CyraTia.DataBase
                     }
                 }
             }
-            return -1;
+            return Workstations.IndexOf(ws);
         }
 
         public int AddByIP(string ip)
