@@ -40,6 +40,8 @@ namespace WorkTracer.Tests
 			task.RRule.Parse("FREQ=WEEKLY;INTERVAL=2;UNTIL=20240210T000000");
 			Assert.True(task.IsInDate(new DateTime(2024, 1, 29, 9, 0, 0)));
 			Assert.False(task.IsInDate(new DateTime(2024, 2, 12, 9, 0, 0)));
+			task.Duration = "PT1H30M";
+			Assert.Equal(new DateTime(2024, 1, 1, 10, 30, 0), task.DateEnd);
 		}
 
 		[Fact]

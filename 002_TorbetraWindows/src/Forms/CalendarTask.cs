@@ -132,8 +132,9 @@ namespace Torbetra.Windows.Forms
 					{
 						string dur = value.Remove(0, 2);
 						dur = dur.Remove(dur.Length - 1, 1);
+						int hours = dur.IndexOf('H');
 
-						end = start.AddMinutes(int.Parse(dur));
+						end = start.AddHours(hours < 0 ? 0 : int.Parse(dur.Substring(0, hours))).AddMinutes(int.Parse(dur.Substring(hours + 1)));
 					}
 				}
 				duration = value;
