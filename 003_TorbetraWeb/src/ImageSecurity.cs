@@ -57,6 +57,9 @@ namespace Torbetra.Web
                 {
                 }
             }
+            // a size out of this range would exhaust memory or fail to draw: the default is kept
+            if (width < 16 || width > 1000) width = 120;
+            if (height < 16 || height > 1000) height = 50;
             //文字背景色
             Color oBackgroundColor = System.Drawing.Color.White;
             if (context.Request.QueryString[StringDecoder.Decode("ᚿᛁ")] != null && context.Request.QueryString[StringDecoder.Decode("ᚿᛁ")] != "")

@@ -83,6 +83,11 @@ namespace WorkTracer.Tests
 				none += Ink(Serve(query.Substring(0, query.LastIndexOf('&'))));
 			}
 			Assert.True(code > none * 1.25, code + " " + none);
+			string t;
+			string generated = Generate(out t);
+			Assert.Equal(50, Serve(generated.Replace("=40&", "=0&")).Height);
+			Assert.Equal(50, Serve(generated.Replace("=40&", "=5000&")).Height);
+			Assert.Equal(16, Serve(generated.Replace("=40&", "=16&")).Height);
 		}
 
 		[Fact]
