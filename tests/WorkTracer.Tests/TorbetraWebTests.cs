@@ -157,6 +157,23 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void ATokenRemovedFromTheCacheBeforeItExpiresIsAddedBack()
+		{
+			HttpContext.Current = Context(null, false);
+			try
+			{
+				object value = new object();
+				CacheEx.AddHigh(CyraTia.WebDefine.CookieName.Token + "1", value, 30);
+				HttpContext.Current.Cache.Remove(CyraTia.WebDefine.CookieName.Token + "1");
+				Assert.Same(value, CacheEx.Get(CyraTia.WebDefine.CookieName.Token + "1"));
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
+		}
+
+		[Fact]
 		public void ChartItemsAreAddedFoundAndRemoved()
 		{
 			WebChart chart = new WebChart();

@@ -66,7 +66,7 @@ namespace Torbetra.Web
             return null;
         }
 
-        private static CacheItemRemovedCallback onCacheItemRemovedCallback;
+        private static CacheItemRemovedCallback onCacheItemRemovedCallback = OnCacheItemRemovedCallback;
         /// <summary>
         /// 缓存移除回调函数
         /// </summary>
