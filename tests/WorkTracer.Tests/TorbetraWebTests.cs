@@ -174,6 +174,18 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void TheServersManifestTurnsOnTheDeployFileExtension()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "<assembly><application mapFileExtensions=\"on\" /></assembly>");
+			object[] args = { file, null, null, null, false, null };
+			Assert.True((bool)typeof(AppDownloader).GetMethod("ParseManifestFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(new AppDownloader("http://localhost", "app.application", Path.GetTempPath()), args));
+			File.Delete(file);
+			Assert.True((bool)args[4]);
+		}
+
+		[Fact]
 		public void ChartItemsAreAddedFoundAndRemoved()
 		{
 			WebChart chart = new WebChart();

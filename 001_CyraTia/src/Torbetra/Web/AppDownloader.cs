@@ -259,8 +259,8 @@ namespace Torbetra.Web
                 {
                     if (mapfile_list[0].Attributes["minimumRequiredVersion"] != null)
                         minimumRequiredVersion = mapfile_list[0].Attributes["minimumRequiredVersion"].InnerText;  // 不带.0似乎也可
-                    if (mapfile_list[0].Attributes["appplication"] != null
-                       && mapfile_list[0].Attributes["appplication"].InnerText.ToLower() == "on")
+                    if (mapfile_list[0].Attributes["mapFileExtensions"] != null
+                       && mapfile_list[0].Attributes["mapFileExtensions"].InnerText.ToLower() == "on")
                         mapFileExtensions = true;
                 }
 
