@@ -67,6 +67,41 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void NumberBoxesReadADecimalPointAsTheCulturesSeparator()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture, ui = System.Threading.Thread.CurrentThread.CurrentUICulture;
+			try
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+				Assert.Equal(1.5m, new NumTextBox { AllowFractions = true, Text = "1.5" }.DecimalValue);
+				Assert.Equal(1.5m, new DbTextBox { Text = "1.5" }.DecimalValue);
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+				System.Threading.Thread.CurrentThread.CurrentUICulture = ui;
+			}
+		}
+
+		[Fact]
+		public void AnOutlockContainerUpdatedTwiceKeepsOneCollapseButtonAndEachItemOnce()
+		{
+			using (OutlockContainer container = new OutlockContainer())
+			{
+				Control layout = (Control)Field(container, "layoutContainer");
+				container.BeginUpdate();
+				container.AddItem("a", "Network", null, null, null);
+				container.AddItem("b", "Printers", null, null, null);
+				container.EndUpdate();
+				int count = layout.Controls.Count;
+				container.BeginUpdate();
+				container.EndUpdate();
+				Assert.Equal(count, layout.Controls.Count);
+				Assert.Equal(3, layout.Controls.OfType<CheckBox>().Count());
+			}
+		}
+
+		[Fact]
 		public void PlannerLaysOutTwoTasksOnTheirDays()
 		{
 			var work = new CalendarData();
@@ -89,6 +124,15 @@ namespace WorkTracer.Tests
 			Assert.Equal(2, blocks.Count);
 			Assert.Equal(new[] { 1, 37 }, blocks["backup"]); // the week starts on Sunday 31 December
 			Assert.Equal(new[] { 3, 58 }, blocks["audit"]);
+
+			// the menu of an important task ticks Important, not Executed
+			monday.Important = true;
+			object block = ((IEnumerable)Field(panel, "isc")).Cast<object>().Single(b => Field(Field(b, "et"), "calTask") == monday);
+			panel.GetType().GetField("Selected").SetValue(panel, Field(block, "et"));
+			panel.GetType().GetMethod("calContextMenu_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { null, null });
+			var items = panel.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().ToDictionary(i => i.Text, i => i.Checked);
+			Assert.True(items["Importante"]);
+			Assert.False(items["Ejecutado"]);
 		}
 
 		[Fact]
@@ -110,6 +154,8 @@ namespace WorkTracer.Tests
 				box.SizeMode = PictureBoxSizeMode.CenterImage;
 				box.SetDrop(new System.Drawing.Point(150, 150));
 				box.Image = new System.Drawing.Bitmap(22, 22);
+				// the fire's bottom rows are drawn four pixels at a time, up to the last column of a width such as 100
+				box.Image = new System.Drawing.Bitmap(100, 100);
 				form.Close();
 			}
 		}

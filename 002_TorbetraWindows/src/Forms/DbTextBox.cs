@@ -208,7 +208,7 @@ namespace Torbetra.Windows.Forms
             {
                 try
                 {
-                    string text = Text.Replace('.', ',').Replace("p", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator);
+                    string text = Text.Replace(".", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator).Replace("p", CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator);
                     return (Decimal)Convert.ChangeType(text, typeof(Decimal));
                 }
                 catch

@@ -585,7 +585,7 @@ namespace Torbetra.Windows.Forms
             int bodyRedColor = rnd2.Next(100);
             int bodyGreenColor = rnd2.Next(100);
             rnd2.Next(100);
-            for (y2 = 0; y2 < _imageWidth - 2; y2 += 4)
+            for (y2 = 0; y2 < _imageWidth - 4; y2 += 4)
             {
                 int add1, add2;
                 add1 = _imageHeight - 4;

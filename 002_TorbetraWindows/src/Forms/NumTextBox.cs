@@ -52,7 +52,7 @@ namespace Torbetra.Windows.Forms
         {
             get
             {
-                string Value = Text.Replace('.', ',').Replace("٫", System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator);
+                string Value = Text.Replace(".", System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator).Replace("٫", System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator);
                 return (decimal)Convert.ChangeType(Value, typeof(decimal));
             }
             set { this.Text = value.ToString(); }

@@ -50,11 +50,15 @@ namespace Torbetra.Windows.Forms
         public void EndUpdate()
         {
             this.layoutContainer.Controls.Clear();
-            this.InserItemCollaps("", Resources.ExpandLeft16, new EventHandler(this.TransButtonContainer_CheckMoreChanged));
+            if (!this._list_controls.Contains(this._collapseButton))
+            {
+                this.InserItemCollaps("", Resources.ExpandLeft16, new EventHandler(this.TransButtonContainer_CheckMoreChanged));
+            }
             for (int i = 0; i < this._list_controls.Count; i++)
             {
                 this.layoutContainer.Controls.Add(this._list_controls[i], 0, i + 1);
             }
+            this._list_controls.Clear();
             this._isUpdating = false;
         }
 

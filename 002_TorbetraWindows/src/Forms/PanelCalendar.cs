@@ -116,7 +116,7 @@ namespace Torbetra.Windows.Forms
 		{
 			if (Selected == null)
 			{
-				((ToolStripMenuItem)ContextMenuStrip.Items["图层0"]).Checked = false;
+				((ToolStripMenuItem)ContextMenuStrip.Items["画板"]).Checked = false;
 				ContextMenuStrip.Items["图层0"].Enabled = false;
 				ContextMenuStrip.Items["属性"].Enabled = false;
 				ContextMenuStrip.Items["画板"].Enabled = false;
@@ -131,7 +131,7 @@ namespace Torbetra.Windows.Forms
 			ContextMenuStrip.Items["画板"].Enabled = true;
 			ContextMenuStrip.Items["新建"].Enabled = true;
 						
-			((ToolStripMenuItem)ContextMenuStrip.Items["图层0"]).Checked = Selected.calTask.Important;
+			((ToolStripMenuItem)ContextMenuStrip.Items["画板"]).Checked = Selected.calTask.Important;
 		}
 
 		void cal_al(object sender, EventArgs e)

@@ -690,8 +690,8 @@ namespace Torbetra.Windows.Forms
 		#region индикаторы
 		private string[] monthNamesRu=new string[]{"Январь","Февраль","Март","Апрель","Май","Июнь","Июль","Август","Сентябрь","Октябрь","Ноябрь","Декабрь"};
 		private string[] monthNamesEn=new string[]{"January","February","March","April","May","June","July","August","September","October","November","December"};
-		private string[] columnNamesRu=new string[]{"Янв","Фев","Мар","Апр","Май","Июн","Июл","Авг"};
-		private string[] columnNamesEn=new string[]{"Jan","Feb","Mar","Apr","May","Jun","Jul","Aug"};
+		private string[] columnNamesRu=new string[]{"Пн","Вт","Ср","Чт","Пт","Сб","Вс","Неделя"};
+		private string[] columnNamesEn=new string[]{"Mon","Tue","Wed","Thu","Fri","Sat","Sun","Week"};
 		#endregion
 		
 		private void MonthMenuItem_Click(object sender,System.EventArgs e)
