@@ -168,7 +168,9 @@ namespace Torbetra.Web
             }
             if (Response != null)
             {
-                Response.Cookies.Remove(COOKIE_SAVECULTURECODE);
+                HttpCookie cookie = new HttpCookie(COOKIE_SAVECULTURECODE);
+                cookie.Expires = System.DateTime.Now.AddDays(-1);
+                Response.Cookies.Set(cookie);
             }
         }
         #endregion

@@ -7,7 +7,6 @@ namespace Torbetra.Web
     /// </summary>
     internal static class TrueRandom
     {
-        static byte[] randb = new byte[4];
         static RNGCryptoServiceProvider rand = new RNGCryptoServiceProvider();
         /// <summary>
         /// Return a true random integer
@@ -15,6 +14,7 @@ namespace Torbetra.Web
         /// <returns>Random integer</returns>
         public static int Next()
         {
+            byte[] randb = new byte[4];
             rand.GetBytes(randb);
             int value = BitConverter.ToInt32(randb, 0);
             if (value < 0)
@@ -30,6 +30,7 @@ namespace Torbetra.Web
         /// <returns>Random integer</returns>
         public static int Next(int max)
         {
+            byte[] randb = new byte[4];
             rand.GetBytes(randb);
             int value = BitConverter.ToInt32(randb, 0);
             value = value % (max + 1);

@@ -144,7 +144,10 @@ namespace WorkTracer.Tests
 			Assert.Equal("9", cookie.Value);
 			Assert.True(cookie.Expires > DateTime.Now.AddDays(6));
 			WebTools.ClearCurrentCultureFromSession();
-			Assert.Equal(0, HttpContext.Current.Response.Cookies.Count);
+			// the browser is told to drop its cookie: it comes back expired
+			HttpCookie expired = HttpContext.Current.Response.Cookies[0];
+			Assert.Equal(cookie.Name, expired.Name);
+			Assert.True(expired.Expires < DateTime.Now);
 			Assert.Equal(25, WebTools.GetCurrentCultureFromSession());
 			HttpContext.Current = Context(cookie.Name + "=" + cookie.Value, false);
 			Assert.Equal(9, WebTools.GetCurrentCultureFromSession());
