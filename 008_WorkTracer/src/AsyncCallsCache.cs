@@ -18,6 +18,7 @@ namespace WorkTracer
 				do
 				{
 					completedKey=null;
+					COUNT=0;
 					foreach (string key in objAsyncCallsCache.Keys)
 					{
 						try

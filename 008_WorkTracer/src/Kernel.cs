@@ -959,6 +959,10 @@ namespace WorkTracer
                 if (userPwds.Contains(oldKeyHashCode)) { userPwds.Remove(oldKeyHashCode); }
                 if (user != null && pwd != null) { userNames.Add(oldKeyHashCode, user.ToString()); userPwds.Add(oldKeyHashCode, pwd.ToString()); }
 
+                if (user == null)
+                {
+                    return true;
+                }
                 userName = user;
                 indexOf = userName.IndexOf('@');
                 if (indexOf >= 0)

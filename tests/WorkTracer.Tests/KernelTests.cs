@@ -78,6 +78,31 @@ namespace WorkTracer.Tests
 			Assert.True(Kernel.GetUserPassword(@"CORP\alice", out user, out pwd));
 			Assert.Equal(@"CORP\alice", user);
 			Assert.Equal("pa55-word", pwd);
+
+			// no user: the host's credentials are forgotten
+			Assert.True(Kernel.SetUserPassword("ws1.corp.local", null, null));
+			Assert.False(Kernel.GetUserPassword("ws1.corp.local", out user, out pwd));
+		}
+
+		[Fact]
+		public void RunningCallsAreCountedOnceWhenCompletedOnesAreDropped()
+		{
+			// an empty cache of its own, so that the calls are scanned in the order they are added
+			FieldInfo cache = typeof(AsyncCallsCache).GetField("objAsyncCallsCache", BindingFlags.NonPublic | BindingFlags.Static);
+			object calls = cache.GetValue(null);
+			cache.SetValue(null, new System.Collections.Generic.Dictionary<string, object>());
+			try
+			{
+				IAsyncResult running = new System.Threading.Tasks.TaskCompletionSource<bool>().Task;
+				AsyncCallsCache.Add("scan", "a", running);
+				AsyncCallsCache.Add("scan", "b", running);
+				AsyncCallsCache.Add("scan", "done", System.Threading.Tasks.Task.FromResult(true));
+				Assert.Equal(2, AsyncCallsCache.GetExecThreadsCount());
+			}
+			finally
+			{
+				cache.SetValue(null, calls);
+			}
 		}
 	}
 }

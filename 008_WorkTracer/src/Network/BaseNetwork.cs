@@ -356,6 +356,7 @@ namespace WorkTracer.Network
 					return true;
 				}
 
+				lock(IsHostOnline_Lock)
 				if (useCache)
 				{
 					if (PREV_hostname != null && PREV_hostname == pHostname)

@@ -294,7 +294,7 @@ namespace WorkTracer.Network
         public static extern int SnmpStartup(ref int nMajorVersion, ref int nMinorVersion, ref int nLevel, ref int nTranslateMode, ref int nRetransmitMode);
 
         [DllImport("wsnmp32.dll")]
-        public static extern int SnmpStartupEx(int nMajorVersion, int nMinorVersion, int nLevel, int nTranslateMode, int nRetransmitMode);
+        public static extern int SnmpStartupEx(ref int nMajorVersion, ref int nMinorVersion, ref int nLevel, ref int nTranslateMode, ref int nRetransmitMode);
 
         [DllImport("wsnmp32.dll")]
         public static extern IntPtr SnmpStrToContext(IntPtr session, ref smiOCTETS lString);
