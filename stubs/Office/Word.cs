@@ -1,7 +1,7 @@
 // STAND-IN for the Word application ("Word.Application") that WorkTracer.Reporting.Office.Word drives by late-bound
 // calls. Office is not on this machine and Mono cannot create objects by ProgID, so Word.CreateApplication falls back
-// to this type where the ProgID can't be resolved. It serves only the members that Word.cs invokes by name, under
-// the names and in the object chain that Word.cs walks; it keeps the document's paragraphs, tables and the text typed
+// to this type where the ProgID can't be resolved. It serves only the members that Word.cs invokes by name, in Word's
+// object chain (application, active window, active pane, its selection and view); it keeps the document's paragraphs, tables and the text typed
 // into the page header and footer, and SaveAs writes them to the file as plain text (UTF-8): the header lines, then
 // each paragraph as a line and each table row as a line of cells separated by tabs, then the footer lines.
 // Fonts, borders, fields and alignment are accepted and not kept.
@@ -18,7 +18,7 @@ namespace Office.Word
 
         public object Visible { get; set; }
         public Documents Documents { get { return documents; } }
-        public Selection Selection { get { return documents.Active == null ? null : documents.Active.Selection; } }
+        public Window ActiveWindow { get { return documents.Active == null ? null : new Window(documents.Active.Selection); } }
 
         public void Quit(object saveChanges = null, object originalFormat = null, object routeDocument = null)
         {
@@ -156,11 +156,9 @@ namespace Office.Word
             this.document = document;
         }
 
-        public Selection Fields { get { return this; } }
-        public Selection Find { get { return this; } }
-        public View v { get { return view; } }
-        public Fields Execute { get { return new Fields(); } }
-        public object Replacement { get { return null; } }
+        internal View View { get { return view; } }
+        public Fields Fields { get { return new Fields(); } }
+        public object Range { get { return null; } }
         public Font Font { get { return font; } }
         public Borders Borders { get { return new Borders(); } }
 
@@ -182,6 +180,32 @@ namespace Office.Word
         public void MoveDown(object unit = null, object count = null, object extend = null)
         {
         }
+    }
+
+    public class Window
+    {
+        readonly Pane pane;
+
+        internal Window(Selection selection)
+        {
+            pane = new Pane(selection);
+        }
+
+        public Pane ActivePane { get { return pane; } }
+    }
+
+    /// <summary>The window's pane: the document's selection, and the view whose SeekView that selection types into.</summary>
+    public class Pane
+    {
+        readonly Selection selection;
+
+        internal Pane(Selection selection)
+        {
+            this.selection = selection;
+        }
+
+        public Selection Selection { get { return selection; } }
+        public View View { get { return selection.View; } }
     }
 
     public class View

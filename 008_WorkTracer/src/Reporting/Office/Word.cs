@@ -318,7 +318,7 @@ public class Word
         }
         if (this.application != null)
         {
-            this.activeWindow = this.GetProperty(this.application, "Selection");
+            this.activeWindow = this.GetProperty(this.application, "ActiveWindow");
         }
         if (this.document != null)
         {
@@ -326,27 +326,27 @@ public class Word
         }
         if (this.activeWindow != null)
         {
-            this.activePane = this.GetProperty(this.activeWindow, "Fields");
+            this.activePane = this.GetProperty(this.activeWindow, "ActivePane");
         }
         if (this.activePane != null)
         {
-            this.selection = this.GetProperty(this.activePane, "Find");
+            this.selection = this.GetProperty(this.activePane, "Selection");
         }
         if (this.activePane != null)
         {
-            this.view = this.GetProperty(this.activePane, "v");
+            this.view = this.GetProperty(this.activePane, "View");
         }
         if (this.activePane != null)
         {
-            this.selection = this.GetProperty(this.activePane, "Find");
+            this.selection = this.GetProperty(this.activePane, "Selection");
         }
         if (this.selection != null)
         {
-            this.fields = this.GetProperty(this.selection, "Execute");
+            this.fields = this.GetProperty(this.selection, "Fields");
         }
         if (this.selection != null)
         {
-            this.selectionRange = this.GetProperty(this.selection, "Replacement");
+            this.selectionRange = this.GetProperty(this.selection, "Range");
         }
         return true;
     }
