@@ -1,10 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CyraTia.DataBase;
 using WorkTracer.Data;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace WorkTracer.Tests
 {
@@ -84,6 +86,30 @@ namespace WorkTracer.Tests
 			Assert.Equal(settings.DateBaseName, opened);
 			Assert.True(User.CreateInstance().IsTableExist);
 			Assert.Equal(Environment.MachineName, Assert.Single(WorkstationGroup.Fetch(1).Workstations).DnsName, true);
+		}
+
+		[Fact]
+		public void ACreationThatFailsSavesNoDefaultGroupsAndTellsNoUpdate()
+		{
+			int updates = 0;
+			EventHandler updated = delegate { updates++; };
+			WorkTracerDataBaseTools.DBUpdated += updated;
+			Field<RadioButton>("remoteConnectionRadioButton").Checked = true;
+			Field<Control>("serverComboBox").Text = "127.0.0.1";   // no database server answers here
+			Field<Control>("databaseNameComboBox").Text = "WorkTracer";
+			using (Timer close = new Timer { Interval = 100 })
+			{
+				close.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+						box.Close();
+				};
+				close.Start();
+				Click("CreateDatabaseButtonClick");
+			}
+			WorkTracerDataBaseTools.DBUpdated -= updated;
+			Assert.Equal(0, updates);
+			Assert.Equal("WorkTracer", settings.DateBaseName);
 		}
 
 		[Fact]

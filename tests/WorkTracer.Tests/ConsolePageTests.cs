@@ -33,6 +33,18 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void TheUpdateListsLatestVersionIsReadFromItsRoot()
+		{
+			// the names are those the page asks for (the hidden strings, which this build hands back as they are)
+			System.Xml.XmlDocument list = new System.Xml.XmlDocument();
+			list.AppendChild(list.CreateElement("Ӫ"));
+			list.DocumentElement.SetAttribute("ӫ", "99.0");
+			Control page = (Control)CreateConsoleObject("WorkTracerConsole.UpdatePage");
+			page.GetType().GetMethod("UpdateXMLDocument", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { list });
+			Assert.True(WindowTestTools.Field<bool>(page, "new_version_present"));
+		}
+
+		[Fact]
 		public void TheSettingsPagesLieBesideTheSettingsToolBar()
 		{
 			using (Form host = new Form { ClientSize = new System.Drawing.Size(1017, 875) })

@@ -154,6 +154,19 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void AUnitsNodeGivesTheMenusItsEmployeesAlone()
+		{
+			// an organizational unit of the directory tree: its node and its subunit hold no employee
+			Employee ann = Employee.CreateInstance();
+			ann.DisplayName = "Ann";
+			TreeNodeEx unit = new TreeNodeEx("ou=Sales");
+			unit.AddToNodes("ou=East").AddToNodes("Ann", ann);
+			type.GetMethod("SetEmployeeListsFromNode", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { unit });
+			var reports = (WorkTracer.Reporting.EmployeeReportMenu)type.GetField("EmployeeReportMenuPlugin", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+			Assert.Same(ann, Assert.Single(reports.EmployeeList.Cast<object>()));
+		}
+
+		[Fact]
 		public void TheMessagesItemOpensTheMailLinkOfBothEmployees()
 		{
 			// Mono opens no link through the desktop, but starts a program of the link's name found on the PATH: a mail

@@ -200,6 +200,13 @@ namespace WorkTracer.Tests
 				Assert.True(Field<ListView>(form, "listView_EmployeeGroups").Visible);
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "SNMP_DEVICES");
 				Assert.False(Field<ListView>(form, "listView_EmployeeGroups").Visible);
+				// an SNMP group renamed in the list keeps its new name
+				ListView rows = Field<ListView>(form, "listView_WorkstationGroups");
+				int row = Enumerable.Range(0, rows.Items.Count).Single(i => rows.Items[i].Text == "Routers");
+				SnmpDeviceGroup routers = (SnmpDeviceGroup)rows.Items[row].Value;
+				rows.Items[row].Text = "Printers";
+				Call(form, "listView_WorkstationGroups_ItemLabelEdit", "Routers", rows.Items[row], row, 0);
+				Assert.Equal("Printers", SnmpDeviceGroup.Fetch(routers.ID).Name);
 			}
 		}
 

@@ -188,6 +188,14 @@ namespace WorkTracer.Tests
 				fields.Nodes[0].Nodes[0].Checked = true;
 				editor.AcceptButton.PerformClick();
 			});
+			// opened again, it ticks the saved field in its tree
+			bool ticked = false;
+			Click(Node("SEARCHING", "Servers"), "menuItem23", editor =>
+			{
+				ticked = editor.Controls.OfType<TreeView>().Single().Nodes[0].Nodes[0].Checked;
+				editor.Close();
+			});
+			Assert.True(ticked);
 
 			// a right click on the group takes its workstations, the find submenu runs the template on them
 			type.GetMethod("SetWorkstationListsFromNode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { Node("WORKSTATIONS", "Office") });

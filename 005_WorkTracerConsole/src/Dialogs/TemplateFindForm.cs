@@ -1303,37 +1303,24 @@ namespace Dialogs
 		/// <returns></returns>
 		private TreeNode FindNode(string Value)
 		{
-			if (Value==null) 
-				return null;
-			string[] Parents = Value.Split(new char[] {'.'});
-			if (Parents==null || Parents.Length<=1) 
-				return null;
+			return Value == null ? null : FindNode(reportsTreeView.Nodes, Value);
+		}
 
-			for(int i=0;i<reportsTreeView.Nodes.Count;i++)
+		/// <summary>
+		/// The node among these and their children whose values (or texts), joined by '.' as TreeView_AfterCheck joins
+		/// them, give the path; a value may hold dots itself.
+		/// </summary>
+		private TreeNode FindNode(TreeNodeCollection nodes, string path)
+		{
+			foreach (TreeNode node in nodes)
 			{
-				if( (((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i]).Value!=null && 
-					(string)((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i]).Value==Parents[0]) ||
-					reportsTreeView.Nodes[i].Text == Parents[0])
-				{
-					for(int j=0;j<reportsTreeView.Nodes[i].Nodes.Count;j++)
-					{
-						if(( ((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i].Nodes[j]).Value!=null && 
-							(string)((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i].Nodes[j]).Value==Parents[1]) ||
-							reportsTreeView.Nodes[i].Nodes[j].Text == Parents[1])
-						{
-							if(Parents.Length<3) return reportsTreeView.Nodes[i].Nodes[j];
-							for(int k=0;k<reportsTreeView.Nodes[i].Nodes[j].Nodes.Count;k++)
-							{
-								if( (((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i].Nodes[j].Nodes[k]).Value!=null &&
-									(string)((WorkTracer.Windows.Forms.TreeNodeEx)reportsTreeView.Nodes[i].Nodes[j].Nodes[k]).Value==Parents[2]) ||
-									reportsTreeView.Nodes[i].Nodes[j].Nodes[k].Text == Parents[2])
-								{
-									if(Parents.Length<4) return reportsTreeView.Nodes[i].Nodes[j].Nodes[k];
-								}
-							}
-						}
-					}
-				}
+				WorkTracer.Windows.Forms.TreeNodeEx ex = node as WorkTracer.Windows.Forms.TreeNodeEx;
+				string part = (ex == null || ex.Value == null) ? node.Text : (string)ex.Value;
+				if (path == part)
+					return node;
+				TreeNode found = path.StartsWith(part + ".") ? FindNode(node.Nodes, path.Substring(part.Length + 1)) : null;
+				if (found != null)
+					return found;
 			}
 			return null;
 		}

@@ -626,6 +626,7 @@ namespace WorkTracerConsole
 					WorkTracer.MessagesStream.MessageError("创建数据库失败。");
 
 					Torbetra.Windows.Forms.ExceptionsHandler.Exception(this,error);
+					return;
 				}
 
 				CyraTia.DataBase.WorkstationGroup workstation_group=CyraTia.DataBase.WorkstationGroup.CreateInstance();

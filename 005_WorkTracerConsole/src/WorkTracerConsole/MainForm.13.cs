@@ -466,7 +466,7 @@ namespace WorkTracerConsole
 							RefreshExpandDomainTree(domainNode_to, null);
 							domainNode.ImageIndex = imageIndex_DatesRange;
 							domainNode.SelectedImageIndex = imageIndex_DatesRange;
-							treeView.SelectedNode = domainNode;
+							Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate { treeView.SelectedNode = domainNode; }));
 
 							MessagesStream.ShowMessageError(this, err.Message,
 								TranslateText(儻.凓.曓("衴褆衽褚袦袕褑蜾纴䔬䎸润㑎")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);
@@ -477,7 +477,7 @@ namespace WorkTracerConsole
 					DlgUserPassword dlg = new DlgUserPassword();
 					dlg.StartPosition = FormStartPosition.CenterParent;
 
-					if (dlg.ShowDialog() != DialogResult.OK) return false;
+					if ((DialogResult)Invoke(new Func<DialogResult>(dlg.ShowDialog)) != DialogResult.OK) return false;
 
 					try
 					{
@@ -496,7 +496,7 @@ namespace WorkTracerConsole
 						RefreshExpandDomainTree(domainNode_to, null);
 						domainNode.ImageIndex = imageIndex_DatesRange;
 						domainNode.SelectedImageIndex = imageIndex_DatesRange;
-						treeView.SelectedNode = domainNode;
+						Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate { treeView.SelectedNode = domainNode; }));
 
 						MessagesStream.ShowMessageError(this, err.Message,
 							TranslateText(儻.凓.曓("褯袞褱袮蝶䖬上菀㡔絨䕘㌮✺")) + 儻.凓.曓("ᙽᚋᙿ") + domain, true);

@@ -518,7 +518,9 @@ namespace WorkTracerConsole {
 		
 		private void CollectEmployees(ArrayList list, WorkTracer.Windows.Forms.TreeNodeEx node) {
 			try {
-				list.Add((node.Value as Employee));
+				if (node.Value is Employee) {
+					list.Add((node.Value as Employee));
+				}
 			} catch {
 			}
 			if (node.Nodes == null) { return; }

@@ -59,7 +59,27 @@ namespace WorkTracerConsole {
             }
 
             try {
-                if (imageIndex == imageIndex_39) {
+                if (item.Value is SnmpDeviceGroup) {
+                    SnmpDeviceGroup printers = (SnmpDeviceGroup)item.Value;
+                    if (ColumnIndex == 0) {
+                        printers.Name = item.Text;
+                    }
+                    if (ColumnIndex == 1) {
+                        printers.Description = item.Text;
+                    }
+                    printers.Save();
+                }
+                else if (item.Value is SnmpDevice) {
+                    SnmpDevice printer = (SnmpDevice)item.Value;
+                    if (ColumnIndex == 0) {
+                        printer.DisplayName = item.Text;
+                    }
+                    if (ColumnIndex == 1) {
+                        printer.Description = item.Text;
+                    }
+                    printer.Save();
+                }
+                else if (imageIndex == imageIndex_39) {
                     WorkstationGroup group = item.Value as WorkstationGroup;
                     if (ColumnIndex == 0) {
                         group.Name = item.Text;

@@ -550,7 +550,7 @@ namespace WorkTracerConsole
                                 RefreshExpandDomainTree(domainNode_to, null);
                                 domainNode.ImageIndex = imageIndex_DatesRange;
                                 domainNode.SelectedImageIndex = imageIndex_DatesRange;
-                                treeView.SelectedNode = domainNode;
+                                Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate { treeView.SelectedNode = domainNode; }));
 
                                 MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                                 return false;
@@ -559,7 +559,7 @@ namespace WorkTracerConsole
 
                         DlgUserPassword dlgUP = new DlgUserPassword();
                         dlgUP.StartPosition = FormStartPosition.CenterParent;
-                        if (dlgUP.ShowDialog() != DialogResult.OK)
+                        if ((DialogResult)Invoke(new Func<DialogResult>(dlgUP.ShowDialog)) != DialogResult.OK)
                             return false;
 
                         try
@@ -578,7 +578,7 @@ namespace WorkTracerConsole
                             RefreshExpandDomainTree(domainNode_to, null);
                             domainNode.ImageIndex = imageIndex_DatesRange;
                             domainNode.SelectedImageIndex = imageIndex_DatesRange;
-                            treeView.SelectedNode = domainNode;
+                            Invoke(new Torbetra.Windows.Forms.VoidDelegate(delegate { treeView.SelectedNode = domainNode; }));
 
                             MessagesStream.ShowMessageError(this, er.Message, 凃.Translate(LangTextID.ERROR_COMMON_.ToString()) + "->" + domainName, true);
                             return false;

@@ -390,7 +390,7 @@ namespace WorkTracerConsole
 			}
             if (updateNode.Attributes[e_string.Strings.Decode("ӫ")] != null)
             {
-                latest_version = updateNode.Attributes[e_string.Strings.Decode("Ӫ")].Value;
+                latest_version = updateNode.Attributes[e_string.Strings.Decode("ӫ")].Value;
 
                 if (latest_version != null && latest_version.CompareTo(v_current) > 0)
                 {
@@ -691,7 +691,7 @@ namespace WorkTracerConsole
 			}
             if (updateNode.Attributes[e_string.Strings.Decode("ӫ")] != null)
 			{
-                latest_version = updateNode.Attributes[e_string.Strings.Decode("Ӫ")].Value;
+                latest_version = updateNode.Attributes[e_string.Strings.Decode("ӫ")].Value;
 			}
             System.Xml.XmlNode productsNode = null;
 
