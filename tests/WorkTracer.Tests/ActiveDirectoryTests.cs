@@ -114,9 +114,8 @@ namespace WorkTracer.Tests
 		{
 			int updates = 0;
 			EventHandler updated = delegate { updates++; };
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				// after the window's own refresh: the import on its pool thread tells each stored computer and its end
 				WorkTracer.Data.WorkTracerDataBaseTools.DBUpdated += updated;
 				string listed = ChooseAll<ADComputersImport>((System.Windows.Forms.MenuItem)Field(form, "menuItemTools_AdConnectToOrganizationalUnit"),
@@ -137,9 +136,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheUsersImportListsTheDomainsUsersAndStoresThemAsEmployees()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				string listed = ChooseAll<ADUsersImport>((System.Windows.Forms.MenuItem)Field(form, "menuItemTools_AdConnectToDomain"),
 					"ComboLoadADDomains", "TreeADDomains", "ButtonCheckForSelectAll", "ButtonOK", out _);
 				Assert.Equal("localhost:389{dc=local{dc=corp{ou=Staff{cn=John Smith};cn=Anna Lee}}}", listed);

@@ -29,8 +29,7 @@ namespace WorkTracer.Tests
 		{
 			Directory.CreateDirectory(folder);
 			Kernel.SetUserPassword("localhost", "cn=admin", "secret");
-			form = (Form)Activator.CreateInstance(type, true);
-			form.Show();
+			form = WindowTestTools.ShowMainWindow();
 			EmployeeGroup staff = EmployeeGroup.CreateInstance();
 			staff.Name = "Staff";
 			foreach (string account in new[] { "jsmith", "alee" })

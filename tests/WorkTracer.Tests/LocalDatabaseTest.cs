@@ -19,6 +19,30 @@ namespace WorkTracer.Tests
 		public static readonly Type MainWindow = typeof(TreeNodeEx).Assembly.GetType("WorkTracerConsole.MainForm", true);
 
 		/// <summary>
+		/// Creates and shows the main window, then handles its messages until the network's domains, which its constructor
+		/// reads on a pool thread, are in its tree: that fill opens the database again, and the tree is built anew.
+		/// </summary>
+		public static Form ShowMainWindow()
+		{
+			int opened = 0;
+			WorkTracer.Data.WorkTracerDataBaseTools.DataBaseHandler count = delegate { opened++; };
+			WorkTracer.Data.WorkTracerDataBaseTools.DBOpened += count;
+			WorkTracer.Data.WorkTracerDataBaseTools.DBOpenError += count;
+			try
+			{
+				Form form = (Form)Activator.CreateInstance(MainWindow, true);
+				form.Show();
+				WaitFor(() => opened >= 2);
+				return form;
+			}
+			finally
+			{
+				WorkTracer.Data.WorkTracerDataBaseTools.DBOpened -= count;
+				WorkTracer.Data.WorkTracerDataBaseTools.DBOpenError -= count;
+			}
+		}
+
+		/// <summary>
 		/// What the tests do with the about box that the main window shows as it starts while the box's "show at start"
 		/// setting is on (as it is in a new state): close it, as a user does.
 		/// </summary>

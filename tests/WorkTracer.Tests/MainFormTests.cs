@@ -11,10 +11,8 @@ namespace WorkTracer.Tests
 		public void TheMainWindowShowsTheTreeRootsOfItsDesignerAndThePluginItems()
 		{
 			Type type = WindowTestTools.MainWindow;
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = WindowTestTools.ShowMainWindow())
 			{
-				form.Show();
-				Application.DoEvents();
 
 				WorkTracer.Windows.Forms.TreeView tree = form.Controls.OfType<WorkTracer.Windows.Forms.TreeView>().Single();
 				Assert.True(tree.Visible);

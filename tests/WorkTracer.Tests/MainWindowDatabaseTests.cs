@@ -143,10 +143,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void WhatTheMenusAddRenameAndDeleteIsShownAfterARestart()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
-				Application.DoEvents();
 				TreeView tree = Field<TreeView>(form, "treeView");
 				tree.Focus();
 
@@ -185,9 +183,8 @@ namespace WorkTracer.Tests
 				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann;Bob}", Names(Node(form, "EMPLOYEES")));
 				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
 			}
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Assert.Equal("12{" + Environment.MachineName + "};Office{Desk}", Names(Node(form, "WORKSTATIONS")));
 				Assert.Equal("12{" + Environment.UserName + "};Staff{Ann;Bob}", Names(Node(form, "EMPLOYEES")));
 				Assert.Equal("12;Routers", Names(Node(form, "SNMP_DEVICES")));
@@ -213,9 +210,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void WhatIsAddedAtARootStaysThereAfterARestart()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Sales");
 				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
 				// a group's menu, then the root's: the new group's parent is the root, not the group
@@ -228,9 +224,8 @@ namespace WorkTracer.Tests
 				Add(form, Node(form, "WORKSTATIONS"), "menuItem3", "PC1");
 				Add(form, Node(form, "EMPLOYEES"), "menuItem10", "Ann");
 			}
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Assert.Equal("12{" + Environment.MachineName + "};Sales;Top;PC1", Names(Node(form, "WORKSTATIONS")));
 				Assert.Equal("12{" + Environment.UserName + "};Staff;Team;Ann", Names(Node(form, "EMPLOYEES")));
 			}
@@ -239,9 +234,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void CtrlClickChoosesEmployeesOfTwoGroupsForTheEmployeeMenu()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Add(form, Node(form, "EMPLOYEES"), "menuItem11", "Staff");
 				Add(form, Node(form, "EMPLOYEES", "Staff"), "menuItem10", "Ann");
 				TreeView tree = Field<TreeView>(form, "treeView");
@@ -259,9 +253,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheIpScansSnmpDeviceIsStoredOnce()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				int imports = 0;
 				EventHandler imported = delegate { imports++; };
 				Data.WorkTracerDataBaseTools.DBUpdated += imported;
@@ -300,9 +293,8 @@ namespace WorkTracer.Tests
 			try
 			{
 				for (int start = 0; start < 2; start++)
-					using (Form form = (Form)Activator.CreateInstance(type, true))
+					using (Form form = ShowMainWindow())
 					{
-						form.Show();
 						form.Close();
 					}
 			}
@@ -316,9 +308,8 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void AStationOrEmployeeDraggedOntoAnotherGroupIsStoredThere()
 		{
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Sales");
 				Add(form, Node(form, "WORKSTATIONS"), "menuItem6", "Office");
 				Add(form, Node(form, "WORKSTATIONS", "Sales"), "menuItem3", "PC1");
@@ -328,9 +319,8 @@ namespace WorkTracer.Tests
 				Drag(form, Node(form, "EMPLOYEES", "Staff", "Ann"), Node(form, "EMPLOYEES", "12"));
 				Assert.Equal("12{" + Environment.MachineName + "};Sales;Office{PC1}", Names(Node(form, "WORKSTATIONS")));
 			}
-			using (Form form = (Form)Activator.CreateInstance(type, true))
+			using (Form form = ShowMainWindow())
 			{
-				form.Show();
 				Assert.Equal("12{" + Environment.MachineName + "};Office{PC1};Sales", Names(Node(form, "WORKSTATIONS")));
 				Assert.Equal("12{" + Environment.UserName + ";Ann};Staff", Names(Node(form, "EMPLOYEES")));
 			}

@@ -72,9 +72,7 @@ namespace WorkTracer.Tests
 
 		static Form Window()
 		{
-			Form form = (Form)Activator.CreateInstance(type, true);
-			form.Show();
-			Application.DoEvents();
+			Form form = ShowMainWindow();
 			return form;
 		}
 

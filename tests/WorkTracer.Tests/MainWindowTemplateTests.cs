@@ -28,9 +28,7 @@ namespace WorkTracer.Tests
 		{
 			Directory.CreateDirectory(folder);
 			Kernel.LocalAppDataDir = Path.Combine(folder, "app");
-			form = (Form)Activator.CreateInstance(type, true);
-			form.Show();
-			Application.DoEvents();
+			form = WindowTestTools.ShowMainWindow();
 			tree = Field<TreeView>("treeView");
 			tree.Focus();
 		}
@@ -161,9 +159,8 @@ namespace WorkTracer.Tests
 			Assert.Equal("Servers", Names("SEARCHING"));
 			Assert.Equal("Servers", find.MenuItems.Cast<System.Windows.Forms.MenuItem>().Single().Text);
 			// a window opened later lists it from the start
-			using (Form second = (Form)Activator.CreateInstance(type, true))
+			using (Form second = WindowTestTools.ShowMainWindow())
 			{
-				second.Show();
 				TreeView secondTree = (TreeView)type.GetField("treeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(second);
 				Assert.Equal("Servers", secondTree.Nodes.Cast<TreeNode>().Single(n => n.Text == "SEARCHING").Nodes.Cast<TreeNode>().Single().Text);
 			}

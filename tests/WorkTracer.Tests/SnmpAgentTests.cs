@@ -99,9 +99,7 @@ namespace WorkTracer.Tests
 
 		static Form Start()
 		{
-			Form form = (Form)Activator.CreateInstance(type, true);
-			form.Show();
-			Application.DoEvents();
+			Form form = ShowMainWindow();
 			return form;
 		}
 

@@ -450,7 +450,7 @@ namespace WorkTracerConsole
             while ((!this.Created) || (!treeView.Created))
                 Thread.Sleep(10);
 
-            CreateMicrosoftWindowsNetworkTree();
+            Invoke(new Torbetra.Windows.Forms.VoidDelegate(CreateMicrosoftWindowsNetworkTree));
         }
 
         public void RefreshExpandDomainTree(TreeNodeEx node_root, TreeNodeEx node_add)
