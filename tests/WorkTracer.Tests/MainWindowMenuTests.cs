@@ -70,12 +70,6 @@ namespace WorkTracer.Tests
 			SQLiteConnection.ClearAllPools();
 		}
 
-		static Form Window()
-		{
-			Form form = ShowMainWindow();
-			return form;
-		}
-
 		static TreeNodeEx Node(Form form, string root, params string[] path)
 		{
 			TreeNode node = Field<TreeView>(form, "treeView").Nodes.Cast<TreeNode>().Single(n => n.Text == root);
@@ -127,7 +121,7 @@ namespace WorkTracer.Tests
 		public void ThePcListExportedFromOneDatabaseIsImportedIntoAnother()
 		{
 			string file = Path.Combine(UseDatabase("export"), "pc-list");
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				Workstation desk = Workstation.CreateInstance();
 				desk.DisplayName = "Desk";
@@ -140,7 +134,7 @@ namespace WorkTracer.Tests
 			}
 
 			UseDatabase("import");
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				Assert.Null(Workstation.FetchByDnsName("desk.example"));
 				Click(form, "toolStripMenuItem15", dialog => ChooseFile(dialog, file));
@@ -154,7 +148,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void MonitoringShowsWhichWorkstationsAnswerPing()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				WorkstationGroup group = (WorkstationGroup)Node(form, "WORKSTATIONS", "12").Value;
 				foreach (string host in new[] { "127.0.0.2", "10.255.255.1" })
@@ -186,7 +180,7 @@ namespace WorkTracer.Tests
 		public void PageSelectionAndAConsoleUserAddedWhoIsListedAfterARestart()
 		{
 			int workstationPages = 0, employeePages = 0;
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				Click(form, "toolStripMenuItem19", dialog => { workstationPages = Field<ListView>(dialog, "listView").Items.Count; dialog.Close(); });
 				Click(form, "toolStripMenuItem20", dialog => { employeePages = Field<ListView>(dialog, "listView").Items.Count; dialog.Close(); });
@@ -214,7 +208,7 @@ namespace WorkTracer.Tests
 			Assert.NotEqual(0, employeePages);
 			Kernel.SetUserPassword("operator", "operator", null);
 
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				string[] users = null;
 				Click(form, "toolStripMenuItem21", dialog =>
@@ -232,7 +226,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void AboutAndTheEntryDialogOpenWithoutAnErrorAndTheHelpTextsPageShowsUnderSettings()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				string about = null;
 				Click(form, "toolStripMenuItem25", dialog => { about = dialog.Text; dialog.Close(); });
@@ -260,7 +254,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void ARestartRestoresTheExpandedNodesAndTheSplitter()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				Node(form, "WORKSTATIONS").Expand();
 				Node(form, "WORKSTATIONS", "12").Expand();
@@ -269,7 +263,7 @@ namespace WorkTracer.Tests
 				Field<Splitter>(form, "splitter1").SplitPosition = 321;
 				form.Close();
 			}
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				Assert.True(Node(form, "WORKSTATIONS").IsExpanded);
 				Assert.True(Node(form, "WORKSTATIONS", "12").IsExpanded);
@@ -282,7 +276,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheSnmpDevicePageSavesTheDevice()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				SnmpDevice device = SnmpDevice.CreateInstance();
 				device.DisplayName = "router";
@@ -305,7 +299,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheEmployeeListShowsAllAndDeletesAnEmployee()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				TreeView tree = Field<TreeView>(form, "treeView");
 				ListView list = Field<ListView>(form, "listView_EmployeeGroups");
@@ -326,7 +320,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheViewMenuNavigatesAndTheActionsMenuJumpsToAStationAndOpensTheLicencePage()
 		{
-			using (Form form = Window())
+			using (Form form = ShowMainWindow())
 			{
 				TreeView tree = Field<TreeView>(form, "treeView");
 				tree.SelectedNode = Node(form, "EMPLOYEES");

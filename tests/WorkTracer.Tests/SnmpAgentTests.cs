@@ -97,16 +97,10 @@ namespace WorkTracer.Tests
 			return Enumerable.Range(0, info.Items.Count).Where(i => info.Items[i, 0].Text == "sysName").Select(i => info.Items[i, 1].Text).SingleOrDefault();
 		}
 
-		static Form Start()
-		{
-			Form form = ShowMainWindow();
-			return form;
-		}
-
 		[Fact]
 		public void TheDevicePagesUpdateButtonShowsTheAgentsSystemNameAndARestartShowsItAgain()
 		{
-			using (Form form = Start())
+			using (Form form = ShowMainWindow())
 			{
 				AddDevice(form, Add(form, Node(form), "toolStripMenuItem1", "Routers"), "core", "public");
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "Routers", "core");
@@ -119,7 +113,7 @@ namespace WorkTracer.Tests
 				Assert.Equal(SnmpAgent.SystemName, ShownSystemName(form));
 				Assert.True(Field<System.Windows.Forms.Button>(page, "mBtn_AddToCalc").Enabled);
 			}
-			using (Form form = Start())
+			using (Form form = ShowMainWindow())
 			{
 				Field<TreeView>(form, "treeView").SelectedNode = Node(form, "Routers", "core");
 				Assert.Equal(SnmpAgent.SystemName, ShownSystemName(form));
@@ -129,7 +123,7 @@ namespace WorkTracer.Tests
 		[Fact]
 		public void TheGroupsRefreshReadsAndStoresEveryDeviceOfTheGroup()
 		{
-			using (Form form = Start())
+			using (Form form = ShowMainWindow())
 			{
 				TreeNode group = Add(form, Node(form), "toolStripMenuItem1", "Switches");
 				SnmpDevice first = AddDevice(form, group, "first", "public");
