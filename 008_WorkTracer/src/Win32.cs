@@ -91,7 +91,7 @@ namespace WorkTracer
 		/// <summary>Whether the handle is a window of this program that still exists.</summary>
 		public static bool IsWindow(IntPtr hWnd)
 		{
-			return hWnd != IntPtr.Zero && System.Windows.Forms.Control.FromHandle(hWnd) != null;
+			return hWnd != IntPtr.Zero && System.Windows.Forms.NativeWindow.FromHandle(hWnd) != null;
 		}
 
 		/// <summary>Whether the handle is a window of this program that is shown.</summary>

@@ -161,10 +161,11 @@ namespace WorkTracer.Tests
 				// its constructor sets the load dialog's filter from the text table
 				string listed = ChooseAll<ADPrintersImport>((System.Windows.Forms.MenuItem)Field(page, "menuItemImport"),
 					"cmbDomain", "tvPrinters", "btnRemove", "btnOk", out _);
-				Assert.Equal("localhost:389{dc=local{dc=corp{ou=Servers{cn=Printer1}}}}", listed);
-				// the directory's UNC name is added as the station's printer connection, which the page then lists
+				Assert.Equal("localhost:389{dc=local{dc=corp{ou=Servers{cn=Printer1;cn=Printer2}}}}", listed);
+				// the directory's UNC names are added as the station's printer connections, which the page then lists
 				ListView list = (ListView)Field(page, "listView");
-				Assert.True(WaitFor(() => list.Items.Count == 1 && list.Items[0, 0].Text == @"\\srv1.corp.local\Printer1", 15000));
+				Assert.True(WaitFor(() => list.Items.Count == 2, 15000));
+				Assert.Equal(new[] { @"\\srv1.corp.local\Printer1", @"\\srv1.corp.local\Printer2" }, new[] { list.Items[0, 0].Text, list.Items[1, 0].Text }.OrderBy(s => s));
 			}
 		}
 	}

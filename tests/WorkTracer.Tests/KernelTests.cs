@@ -82,6 +82,20 @@ namespace WorkTracer.Tests
 			// no user: the host's credentials are forgotten
 			Assert.True(Kernel.SetUserPassword("ws1.corp.local", null, null));
 			Assert.False(Kernel.GetUserPassword("ws1.corp.local", out user, out pwd));
+
+			// the password dialog lists the stored users by name; the one chosen brings its own password, also after an entry without a name
+			foreach (string field in new[] { "userNames", "userPwds" })
+				((Hashtable)typeof(Kernel).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			Kernel.SetUserPassword("nobody", "", "none");
+			Kernel.SetUserPassword("bobs-pc", "bob", "bobs-word");
+			using (WorkTracer.Windows.Forms.DlgUserPassword dialog = new WorkTracer.Windows.Forms.DlgUserPassword())
+			{
+				Type type = dialog.GetType();
+				type.GetMethod("DlgUserPassword_Load", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+				((System.Windows.Forms.ComboBox)type.GetField("mCmbUser", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).SelectedItem = "bob";
+				type.GetMethod("mCmbUser_SelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+				Assert.Equal("bobs-word", dialog.Password);
+			}
 		}
 
 		[Fact]

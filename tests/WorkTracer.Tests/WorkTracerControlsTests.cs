@@ -319,6 +319,41 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void AMenuItemsTextAfterATabIsDrawnOnTheRightApartFromItsLabel()
+		{
+			MethodInfo drawItem = typeof(WorkDayDiagram).Assembly.GetType("WorkTracer.Windows.Forms.MenuItemPainter").GetMethod("DrawItem");
+			Func<string, Bitmap> draw = text =>
+			{
+				Bitmap bitmap = new Bitmap(200, 20);
+				using (Graphics g = Graphics.FromImage(bitmap))
+					drawItem.Invoke(null, new object[] { new DrawItemEventArgs(g, SystemFonts.MenuFont, new Rectangle(0, 0, 200, 20), 0, DrawItemState.None), new WorkTracer.Windows.Forms.MenuItem(text) });
+				return bitmap;
+			};
+			Func<Bitmap, int, int, string> pixels = (bitmap, from, to) =>
+				string.Join(",", Enumerable.Range(from, to - from).SelectMany(x => Enumerable.Range(0, 20).Select(y => bitmap.GetPixel(x, y).ToArgb())));
+			using (Bitmap label = draw("Open"), both = draw("Open\tF3"))
+			{
+				Assert.Equal(pixels(label, 0, 100), pixels(both, 0, 100));
+				Assert.NotEqual(pixels(label, 100, 200), pixels(both, 100, 200));
+			}
+		}
+
+		[Fact]
+		public void AStandardThemeTabControlWithoutPagesIsPainted()
+		{
+			using (Form form = new Form())
+			{
+				WorkTracer.Windows.Forms.TabControl tabs = new WorkTracer.Windows.Forms.TabControl();
+				tabs.Theme = ControlThemes.Standart;
+				form.Controls.Add(tabs);
+				form.Show();
+				using (Bitmap bitmap = new Bitmap(tabs.Width, tabs.Height))
+				using (Graphics g = Graphics.FromImage(bitmap))
+					typeof(WorkTracer.Windows.Forms.TabControl).GetMethod("DrawTabControl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tabs, new object[] { g });
+			}
+		}
+
+		[Fact]
 		public void NumericCalculatorComputesAnExpression()
 		{
 			Type type = typeof(CalculatorBox).Assembly.GetType("WorkTracer.Windows.Forms.Controls.NumericCalculator");
@@ -348,6 +383,13 @@ namespace WorkTracer.Tests
 				press("EqualsButton_Click");
 				Assert.Equal(0.0, value.GetValue(calculator));
 				Assert.Equal(new[] { "Attempted to divide by zero;Division by zero" }, errors);
+				// a second operator before a new number takes the first one's place: 5 + * 2 = is 10
+				value.SetValue(calculator, 5.0);
+				press("AddButton_Click");
+				press("MultiplyButton_Click");
+				press("TwoButton_Click");
+				press("EqualsButton_Click");
+				Assert.Equal(10.0, value.GetValue(calculator));
 			}
 			finally
 			{

@@ -245,7 +245,7 @@ namespace WorkTracer.Windows.Forms
     {
       if (mPasswords != null && mCmbUser.SelectedIndex >= 0 && mCmbUser.SelectedIndex < mPasswords.Length)
       {
-        Password = mPasswords[mCmbUser.SelectedIndex];
+        Password = mPasswords[Array.IndexOf(mUserNames, mCmbUser.SelectedItem)];
         mTxtPassword.Text = 儼.刉.漢("");
       }
       else

@@ -50,10 +50,13 @@ namespace WorkTracer.Windows.Forms
                 sFormat.LineAlignment = StringAlignment.Center;
                 RectangleF rectStr = new Rectangle(Torbetra.Windows.ColorHelper.GradientAreaWidth + 2, o.Bounds.Y, o.Bounds.Width, o.Bounds.Height);
 
-                string normalText = k.Text.Replace("\t", "");
+                string normalText = k.Text.Split('\t')[0];
                 o.Graphics.DrawString(normalText, Torbetra.Windows.ColorHelper.menuFont, textBrush, rectStr,sFormat);
                 if (k.Text.IndexOf("\t") >= 0) {
-                    string todrawt=k.Text.Substring(0,k.Text.IndexOf("\t"))+"9";
+                    // the text after the tab (the shortcut's) ends at the right edge, where DrawShortcut puts a shortcut
+                    string todrawt=k.Text.Substring(k.Text.IndexOf("\t")+1);
+                    sFormat.Alignment = StringAlignment.Far;
+                    rectStr.Width = o.Bounds.Width - 2 * Torbetra.Windows.ColorHelper.GradientAreaWidth;
                     o.Graphics.DrawString(todrawt,Torbetra.Windows.ColorHelper.menuFont,textBrush,rectStr,sFormat);
                 }
                 DrawShortcut(o, k);

@@ -344,7 +344,7 @@ namespace WorkTracer.Windows.Forms
 						g.DrawRectangle(pen, rcTabPage);
 					break;
 				case ControlThemes.Standart:	// スタンダード
-					Rectangle tab = this.GetTabRect(0);
+					Rectangle tab = this.TabCount > 0 ? this.GetTabRect(0) : Rectangle.Empty;
 					rcTabControl.X += 2;
 					rcTabControl.Width -= 2;
 					rcTabControl.Y += tab.Height;

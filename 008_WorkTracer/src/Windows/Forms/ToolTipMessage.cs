@@ -164,7 +164,7 @@ namespace WorkTracer.Windows.Forms
             {
                 //Create dummy windows form class to show tool tip
                 CreateParams initParams = new CreateParams();
-                initParams.ClassName = String.Empty;
+                initParams.ClassName = WC_TOOLTIP;
                 initParams.Style = unchecked( ( int ) 0xC00000C3 );
                 //Pass HWND to tool tip class every time because it is able to display in thread no equal owner's thread
                 if( m_Parent != null ) initParams.Parent = m_Parent.Handle;
@@ -229,7 +229,7 @@ namespace WorkTracer.Windows.Forms
             {
                 //Create dummy windows form class to show tool tip
                 CreateParams initParams = new CreateParams();
-                initParams.ClassName = String.Empty;
+                initParams.ClassName = WC_TOOLTIP;
                 initParams.Style = unchecked((int)0xC00000C3);
                 //Pass HWND to tool tip class every time because it is able to display in thread no equal owner's thread
                 if (m_Parent != null) initParams.Parent = m_Parent.Handle;

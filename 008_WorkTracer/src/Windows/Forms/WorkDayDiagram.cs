@@ -381,6 +381,7 @@ namespace WorkTracer.Windows.Forms
 		/// <summary>
 		/// Background pre-render.
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		private void PreRender()
 		{
 			if(pre == null)
@@ -402,7 +403,7 @@ namespace WorkTracer.Windows.Forms
 			finally
 			{
 				isChanged = false;
-				Refresh();
+				BeginInvoke(new RefreshHandle(Refresh));
 			}
 		} //  PreRender
 

@@ -375,9 +375,9 @@ namespace WorkTracer.Windows.Forms.AD
 			strTemp = strTemp.Replace( "\r", " " );
 			strTemp = strTemp.Replace( "\n", " " );
 			strTemp = strTemp.Replace( "\t", " " );
-			strTemp = strTemp.Replace( ";", "" );
-			while( strTemp.IndexOf( "; ")>=0 ) strTemp = strTemp.Replace( "; ", " " );
-			while( strTemp.IndexOf( " ;")>=0 ) strTemp = strTemp.Replace( " ;", " " );
+			strTemp = strTemp.Replace( ";;", ";" );
+			while( strTemp.IndexOf( "; ")>=0 ) strTemp = strTemp.Replace( "; ", ";" );
+			while( strTemp.IndexOf( " ;")>=0 ) strTemp = strTemp.Replace( " ;", ";" );
 			while( strTemp.IndexOf( "  ")>=0 ) strTemp = strTemp.Replace( "  ", " " );
 			while( strTemp.Length>0 && ( strTemp.LastIndexOf( ";")==strTemp.Length-1 ||
 				strTemp.LastIndexOf( " ")==strTemp.Length-1 ) ) strTemp = strTemp.Substring( 0, strTemp.Length-1 );

@@ -670,7 +670,7 @@ namespace WorkTracer.Windows.Forms.Controls
 
 		private void SetOperator(string op)
 		{
-			if (newEntry) pendingOperator = op;
+			if (newEntry) { pendingOperator = op; return; }
 			Calculate();
 			pendingOperator = op;
 		}
