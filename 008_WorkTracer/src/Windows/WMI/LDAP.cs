@@ -709,7 +709,7 @@ namespace WorkTracer.Windows.WMI
 							return false;
 						}
 
-						user.Invoke("Add", new object[] { group.Path.ToString() });
+						group.Invoke("Add", new object[] { user.Path.ToString() });
 
 						return true;
 					}
@@ -781,7 +781,7 @@ namespace WorkTracer.Windows.WMI
 							return false;
 						}
 
-						user.Invoke("Remove", new object[] { group.Path.ToString() });
+						group.Invoke("Remove", new object[] { user.Path.ToString() });
 
 						return true;
 					}

@@ -198,8 +198,8 @@ namespace WorkTracer.Windows.WMI
 		    			WMIConnectionTimer = Win32.GetTickCount();
 		    			WMIConnectionErrorDetail = erroder;
 		    			if (erroder.IndexOf(MessagesResource.WMIdoesnotexist) >= 0) {
-		    				IsNotExistWMI = false;
-		    				WMIConnectionIsNotExistWMI = false;
+		    				IsNotExistWMI = true;
+		    				WMIConnectionIsNotExistWMI = true;
 		    				lastIp = MessagesResource.CheckterFailedByWMI;
 		    				return null;
 		    			}

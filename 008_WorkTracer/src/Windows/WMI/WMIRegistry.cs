@@ -307,6 +307,9 @@ namespace WorkTracer.Windows.WMI
 						Kernel.SetUserPassword(hostname,u,p);
 				}
 	
+				// no attempt connected: no provider of another host's registry is made or cached for this one
+				if( scope == null )
+					return null;
 	
 				try {
 					if( scope == null ) {
