@@ -72,6 +72,21 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void PrintersReportListsTheStoredPrintersInAWellFormedDocument()
+		{
+			IWorkstation ws = StoredWorkstation.Create("pc-05");
+			ws.Printers = new string[] { "localname=HP LaserJet\ndriver=HP PCL 6\nport=LPT1:\nconnector=1\nsharename=\nattributes=4\n" };
+
+			string xml = MakeReport<WorkstationPrintersReport>(ws);
+
+			XmlDocument document = new XmlDocument();
+			document.LoadXml(xml);
+			XmlElement printer = (XmlElement)document.SelectSingleNode("/root/workstations/workstation[@name='pc-05']/printer");
+			Assert.Equal("HP LaserJet", printer.GetAttribute("name"));
+			Assert.Equal("PARALLEL", printer.GetAttribute("con"));
+		}
+
+		[Fact]
 		public void NetworkReportListsTheStoredAdapters()
 		{
 			IWorkstation ws = StoredWorkstation.Create("pc-02");
@@ -148,9 +163,14 @@ namespace WorkTracer.Tests
 			emp.FirstName = "Ann";
 			emp.Post = "Admin <IT>";
 			emp.SetTempSettings(AD.t1, new string[] { "name ann|pwdmod 2024-01-01|" });
+			emp.Photo = new byte[] { 1, 2, 3 };
 			EmployeesInfoReport plugin = Kernel.GetEmpReportPlugins().OfType<EmployeesInfoReport>().Single();
 
 			string html = plugin.MakeReport(new ArrayList { emp }, false, false, null, null);
+
+			// the photo's block holds its bytes, and no other block takes its id
+			Assert.Contains("<DIV ID=\"photo0\" STYLE=\"display:none\">AQID</DIV>", html);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(html, "ID=\"photo0\"").Cast<object>());
 
 			Assert.Contains("Ann", html);
 			Assert.Contains("Admin &lt;IT&gt;", html);

@@ -199,6 +199,10 @@ namespace WorkTracer.Tests
 			Call(page, "ReadKeyValues", ws, key);
 			Assert.Equal("ledger02", values.Items[1, 2].Text);
 
+			// a new search while one still runs: the first ends (showing its progress through the window's thread), the second runs
+			Call(page, "FindRegistryKey", ws, "HKEY_LOCAL_MACHINE", "", "Ledger", true, true, true, false, false);
+			Call(page, "FindRegistryKey", ws, "HKEY_LOCAL_MACHINE", "", "Ledger", true, true, true, false, false);
+			Assert.True(WaitFor(() => ((IAsyncResult)Field(page, "delegateFindAR")).IsCompleted, 15000));
 			Call(page, "DoFindRegistryKey", ws, "HKEY_LOCAL_MACHINE", "", "Ledger", true, true, true, false, false);
 			Assert.Equal(key, ws.Registry);
 		}
@@ -265,8 +269,12 @@ namespace WorkTracer.Tests
 		public void DriversPageStoresTheHostsDriversForTheWorkstation()
 		{
 			Data("<class name='Win32_SystemDriver'>" + Instance("Name=disk", "State=Running", "StartMode=Boot") + "</class>");
-			Update(Page<WorkstationDriversPage>());
+			WorkstationDriversPage page = Page<WorkstationDriversPage>();
+			Update(page);
 			Assert.Contains("State=Running", Assert.Single(ws.Drivers));
+			// a menu command with no row selected does nothing
+			((ListView)Field(page, "listView")).Selection.ItemIndex = -1;
+			Call(page, "menuItemStart_Click", page, EventArgs.Empty);
 		}
 
 		[Fact]
@@ -337,6 +345,9 @@ namespace WorkTracer.Tests
 				Assert.Equal(1, list.Items.Count);
 				Assert.Equal("41", list.Items[0, 0].Text);
 				Assert.Contains("User=PC-ACCOUNTING\\anna", (string)list.Items[0, 0].Value);
+				// the logon type stands under its own header
+				Assert.Equal(WorkTracerPlugins.LanguageManager.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_TYPE), list.Columns[2].Text);
+				Assert.Equal("2", list.Items[0, 2].Text);
 			}
 			finally
 			{

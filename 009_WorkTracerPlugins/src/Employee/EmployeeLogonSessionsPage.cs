@@ -250,8 +250,8 @@ namespace WorkTracerPlugins.Employee
             this.menuItemDuplicate.Text = lt.TranslateString(this.menuItemDuplicate.Text);
 
             listView.Columns.Add(lt.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_WORKSTATION), 150);
-            listView.Columns.Add(lt.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_TYPE), 120);
             listView.Columns.Add(lt.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_STATE), 120);
+            listView.Columns.Add(lt.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_TYPE), 120);
             listView.Columns.Add(lt.TranslateString(Tokens.PLUGIN_LOGON_SESSIONS_LOGIN_TIME), 200);
 
             imageUserLocalOk = listView.Images.Add(lt.GetImageFromResources(Tokens.IMAGE_EMPLOYEE_LOGON_SESSION_LOCAL_ACTIVE));

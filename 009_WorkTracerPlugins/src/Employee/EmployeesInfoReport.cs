@@ -245,7 +245,7 @@ namespace WorkTracerPlugins.Employee
 			{
 				if (photos[i] != null)
 				{
-					report += "<DIV ID=\"photo" + i + "\" STYLE=\"display:none\">" + ((string)photos[i]) + "</DIV>";
+					report += "<DIV ID=\"photo" + i + "\" STYLE=\"display:none\">" + System.Convert.ToBase64String((byte[])photos[i]) + "</DIV>";
 				}
 			}
 			string iconBase64 = null;
@@ -260,7 +260,7 @@ namespace WorkTracerPlugins.Employee
 			catch { }
 			if (iconBase64 != null)
 			{
-				report += "<DIV ID=\"photo0\" STYLE=\"display:none\">" + iconBase64 + "</DIV>";
+				report += "<DIV ID=\"photo" + photos.Count + "\" STYLE=\"display:none\">" + iconBase64 + "</DIV>";
 			}
 			report += "</HTML>";
 			return report;

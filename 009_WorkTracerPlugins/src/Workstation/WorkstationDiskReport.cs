@@ -239,7 +239,7 @@ namespace WorkTracerPlugins.Workstation {
             try {
                 byte[] buf = L.GetFile("viewer.css");
                 if (buf != null) {
-                    b2 = System.Convert.ToBase64String(buf);
+                    b2 = System.Text.Encoding.UTF8.GetString(buf);
                 }
             } catch {}
 
@@ -255,7 +255,7 @@ namespace WorkTracerPlugins.Workstation {
             try {
                 byte[] buf = L.GetScript("script.js");
                 if (buf != null) {
-                    b3 = System.Convert.ToBase64String(buf);
+                    b3 = System.Text.Encoding.UTF8.GetString(buf);
                 }
             } catch {}
 

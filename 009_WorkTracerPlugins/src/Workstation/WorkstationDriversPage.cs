@@ -817,7 +817,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemStart_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -827,7 +827,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemStop_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -837,7 +837,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemPause_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -847,7 +847,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemResume_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -857,7 +857,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemRestart_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -867,7 +867,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemCommand_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             string value = Tools.GetValueFromSprList(this.listView.Items[this.listView.Selection.ItemIndex].Value as string, 冾.循("ᙩᙨᚕᚗᚅᚄᚒ"), 冾.循("ᙧ"));
@@ -877,7 +877,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemBoot_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             if (this.menuItemBoot.Checked)
@@ -890,7 +890,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemSystem_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             if (this.menuItemSystem.Checked)
@@ -903,7 +903,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemAutomatic_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             if (this.menuItemAutomatic.Checked)
@@ -916,7 +916,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemManual_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             if (this.menuItemManual.Checked)
@@ -929,7 +929,7 @@ namespace WorkTracerPlugins.Workstation
 
         private void menuItemDisabled_Click(object sender, EventArgs e)
         {
-            if (this.listView.Selection.Item == null && this.listView.Selection.ItemIndex >= 0)
+            if (this.listView.Selection.Item == null || this.listView.Selection.ItemIndex < 0)
                 return;
 
             if (this.menuItemDisabled.Checked)

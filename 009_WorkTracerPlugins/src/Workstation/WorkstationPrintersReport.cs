@@ -81,7 +81,7 @@ namespace WorkTracerPlugins.Workstation
         public override string MakeReport(ArrayList workstations, bool forceUpdate, bool dontMerge, ProgressHandle progressHandle, Control parentControl)
 		{
 			bool abort = false;
-			string reportString = "";
+			string reportString = "<root>\r\n\t<workstations>\r\n";
 
 			int iItem;
             IWorkstation workstation;
@@ -125,7 +125,7 @@ namespace WorkTracerPlugins.Workstation
 							+ " owner=\"" + PluginResources.Instance.GetString("owner") + "\" "
 							+ " model=\"" + PluginResources.Instance.GetString("model") + "\" "
 							+ " system=\"" + PluginResources.Instance.GetString("system") + "\" "
-							+ " memory=\"" + PluginResources.Instance.GetString("memory") + "\">\r\n"; 
+							+ " memory=\"" + PluginResources.Instance.GetString("memory") + "\">\r\n<professional_printers_>\t\t</workstation>\r\n"; 
 
 						string printersString = "";
 						if ((workstation.Printers == null) || (workstation.Printers.Length == 0))

@@ -1541,7 +1541,8 @@ namespace WorkTracerPlugins.Workstation
 			if(this.delegateFindAR != null)
 			{
 				this.bStopReading = true;
-				this.delegateFindAR.AsyncWaitHandle.WaitOne();
+				// the search may still show its progress through the window's thread while it ends
+				while(!this.delegateFindAR.AsyncWaitHandle.WaitOne(100)) Application.DoEvents();
 				this.delegateFindAR = null;
 			}
 			this.bStopReading = false;

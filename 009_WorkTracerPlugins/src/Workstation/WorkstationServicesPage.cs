@@ -754,7 +754,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_start_Click
 		private void menuItem_start_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			string service = Tools.GetValueFromSprList( listView_services.Items[listView_services.Selection.ItemIndex].Value as string , "Name" , "\n" );
@@ -764,7 +764,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_stop_Click
 		private void menuItem_stop_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			string service = Tools.GetValueFromSprList( listView_services.Items[listView_services.Selection.ItemIndex].Value as string , "Name" , "\n" );
@@ -774,7 +774,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_pause_Click
 		private void menuItem_pause_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			string service = Tools.GetValueFromSprList( listView_services.Items[listView_services.Selection.ItemIndex].Value as string , "Name" , "\n" );
@@ -784,7 +784,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_continue_Click
 		private void menuItem_continue_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			string service = Tools.GetValueFromSprList( listView_services.Items[listView_services.Selection.ItemIndex].Value as string , "Name" , "\n" );
@@ -794,7 +794,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_restart_Click
 		private void menuItem_restart_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			string service = Tools.GetValueFromSprList( listView_services.Items[listView_services.Selection.ItemIndex].Value as string , "Name" , "\n" );
@@ -804,7 +804,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_auto_Click
 		private void menuItem_auto_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			if( menuItem_auto.Checked == true ) {
@@ -817,7 +817,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_manual_Click
 		private void menuItem_manual_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			if( menuItem_manual.Checked == true ) {
@@ -830,7 +830,7 @@ namespace WorkTracerPlugins.Workstation {
 
 		#region menuItem_disabled_Click
 		private void menuItem_disabled_Click(object sender, System.EventArgs e) {
-			if( listView_services.Selection.Item == null && listView_services.Selection.ItemIndex >= 0 ) {
+			if( listView_services.Selection.Item == null || listView_services.Selection.ItemIndex < 0 ) {
 				return;
 			}
 			if( menuItem_disabled.Checked == true ) {
