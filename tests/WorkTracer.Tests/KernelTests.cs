@@ -59,6 +59,13 @@ namespace WorkTracer.Tests
 				Assert.Equal(name, Kernel.CreateEmployeePlugin(name).DisplayName);
 		}
 
+		// Empties the kernel's stored user names and passwords, as a new run starts.
+		private static void ForgetAllCredentials()
+		{
+			foreach (string field in new[] { "userNames", "userPwds" })
+				((Hashtable)typeof(Kernel).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		}
+
 		[Fact]
 		public void CredentialsSurviveSerializationEncrypted()
 		{
@@ -70,8 +77,7 @@ namespace WorkTracer.Tests
 			Assert.DoesNotContain("alice", plain);
 
 			// A new run starts with an empty cache and reads the saved one.
-			foreach (string field in new[] { "userNames", "userPwds" })
-				((Hashtable)typeof(Kernel).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			ForgetAllCredentials();
 			Kernel.UsersDeSerialize(serialized);
 
 			string user, pwd;
@@ -84,8 +90,7 @@ namespace WorkTracer.Tests
 			Assert.False(Kernel.GetUserPassword("ws1.corp.local", out user, out pwd));
 
 			// the password dialog lists the stored users by name; the one chosen brings its own password, also after an entry without a name
-			foreach (string field in new[] { "userNames", "userPwds" })
-				((Hashtable)typeof(Kernel).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+			ForgetAllCredentials();
 			Kernel.SetUserPassword("nobody", "", "none");
 			Kernel.SetUserPassword("bobs-pc", "bob", "bobs-word");
 			using (WorkTracer.Windows.Forms.DlgUserPassword dialog = new WorkTracer.Windows.Forms.DlgUserPassword())
