@@ -100,6 +100,12 @@ namespace WorkTracer.Tests
 			Employee read = Assert.Single(child.Employees);
 			Assert.Equal("Anna", read.DisplayName);
 			Assert.Equal(child.ID, read.EmployeeGroupID);
+
+			// an employee removed by name leaves the group for good
+			child.Remove("Anna");
+			child.Save();
+			Reopen();
+			Assert.Empty(EmployeeGroup.FetchByName("Back office", staff.ID).Employees);
 		}
 
 		static WorkstationGroup AddWorkstationGroup(string name, params string[] workstations)

@@ -108,6 +108,14 @@ namespace WorkTracer.Tests
 			Query read = new Query();
 			read.Read(new BinaryReader(stream));
 			Assert.Equal(q.SQLBefore, read.SQLBefore);
+
+			// a type of another assembly is kept by an attribute and by a query read back
+			Assert.Equal(typeof(CyraTiaTests), new CyraTia.DataBase.Attribute("Name", typeof(CyraTiaTests)).TypeObject);
+			stream = new MemoryStream();
+			new Query(typeof(CyraTiaTests)).Write(new BinaryWriter(stream));
+			stream.Position = 0;
+			read.Read(new BinaryReader(stream));
+			Assert.Equal(typeof(CyraTiaTests), read.ObjectType);
 		}
 
 		[Fact]
@@ -128,6 +136,30 @@ namespace WorkTracer.Tests
 			Assert.Equal("l.ID = 1", q.Condition.ToString(q));
 			q.TableAlias = "";
 			Assert.Contains("Languages", q.ToString());
+
+			// two joins follow each other
+			Add("English", "en");
+			Query joined = new Query(Language.TypeObject);
+			joined.TableAlias = "a";
+			joined.Condition.Add(Criteria.InnerJoin(new Query(Language.TypeObject) { TableAlias = "b" }, new Column("a.ShortName"), CriterionOperator.Equal, new Column("b.ShortName")));
+			joined.Condition.Add(Criteria.InnerJoin(new Query(Language.TypeObject) { TableAlias = "c" }, new Column("b.ID"), CriterionOperator.Equal, new Column("c.ID")));
+			Assert.Equal(2, joined.QueryRowsCount());
+		}
+
+		[Fact]
+		public void ASaveWhoseCommitFailsThrows()
+		{
+			Language l = Add("German", "de");
+			Torbetra.Configuration.ConnectionString += "Default Timeout=1;";
+			// another connection reads in a transaction: the save's commit can't take the file
+			using (SQLiteConnection reader = new SQLiteConnection("Data Source=" + file))
+			{
+				reader.Open();
+				new SQLiteCommand("BEGIN", reader).ExecuteNonQuery();
+				new SQLiteCommand("SELECT COUNT(*) FROM Languages", reader).ExecuteScalar();
+				l.Name = "Deutsch";
+				Assert.ThrowsAny<Exception>(() => l.Save());
+			}
 		}
 
 		[Theory]

@@ -167,7 +167,11 @@ namespace WorkTracer.Tests
 			{
 				object value = new object();
 				CacheEx.AddHigh(CyraTia.WebDefine.CookieName.Token + "1", value, 30);
-				HttpContext.Current.Cache.Remove(CyraTia.WebDefine.CookieName.Token + "1");
+				// evicted where no request runs
+				HttpContext request = HttpContext.Current;
+				HttpContext.Current = null;
+				request.Cache.Remove(CyraTia.WebDefine.CookieName.Token + "1");
+				HttpContext.Current = request;
 				Assert.Same(value, CacheEx.Get(CyraTia.WebDefine.CookieName.Token + "1"));
 			}
 			finally
@@ -186,6 +190,18 @@ namespace WorkTracer.Tests
 				.Invoke(new AppDownloader("http://localhost", "app.application", Path.GetTempPath()), args));
 			File.Delete(file);
 			Assert.True((bool)args[4]);
+
+			// a file the server keeps as name.deploy is saved under its own name
+			string server = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+			string local = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+			File.WriteAllText(Path.Combine(server, "app.exe.deploy"), "program");
+			AppDownloader downloader = new AppDownloader(new Uri(server).AbsoluteUri, "app.application", local);
+			((System.Collections.Generic.List<string>)typeof(AppDownloader).GetField("m_fileList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(downloader)).Add("app.exe");
+			args = new object[] { true, new System.Net.WebClient(), "" };
+			Assert.True((bool)typeof(AppDownloader).GetMethod("DownloadFiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(downloader, args));
+			Assert.Equal("program", File.ReadAllText(Path.Combine(local, "app.exe")));
+			Directory.Delete(server, true);
+			Directory.Delete(local, true);
 		}
 
 		[Fact]

@@ -431,6 +431,7 @@ namespace Torbetra
                     threadConnections.Remove(CurrentID);
                     threadLockCounts.Remove(CurrentID);
                     DbTransaction transactionForConnection = GetTransactionForConnection(conn);
+                    Exception commitError = null;
                     if (transactionForConnection != null)
                     {
                         try
@@ -440,6 +441,7 @@ namespace Torbetra
                         catch (Exception exception)
                         {
                             Log.LogException(exception);
+                            commitError = exception;
                         }
                         try
                         {
@@ -451,6 +453,10 @@ namespace Torbetra
                         SetTransactionForConnection(conn, null);
                     }
                     DestroyConnection(conn);
+                    if (commitError != null)
+                    {
+                        throw commitError;
+                    }
                     return true;
                 }
             }

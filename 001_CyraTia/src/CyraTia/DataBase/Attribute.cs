@@ -139,7 +139,7 @@ using WorkTracer;
                 }
                 if (type_object != null)
                 {
-                    this._TypeObject = type_object.FullName;
+                    this._TypeObject = type_object.AssemblyQualifiedName;
                 }
             }
         }
@@ -154,7 +154,7 @@ using WorkTracer;
                 this._AttributeAlias = collumn.Name;
                 if (type_object != null)
                 {
-                    this._TypeObject = type_object.FullName;
+                    this._TypeObject = type_object.AssemblyQualifiedName;
                 }
             }
         }
@@ -177,7 +177,7 @@ using WorkTracer;
                 }
                 if (type_object != null)
                 {
-                    this._TypeObject = type_object.FullName;
+                    this._TypeObject = type_object.AssemblyQualifiedName;
                 }
                 this._AttributesCollection = attr_coll;
             }
@@ -193,7 +193,7 @@ using WorkTracer;
                 this._AttributeAlias = collumn.Name;
                 if (type_object != null)
                 {
-                    this._TypeObject = type_object.FullName;
+                    this._TypeObject = type_object.AssemblyQualifiedName;
                 }
                 this._AttributesCollection = attr_coll;
             }

@@ -21,7 +21,7 @@ namespace CyraTia.DataBase
 			_AttributeAlias = alias;
 
 			if( type_object != null )
-				_TypeObject = type_object.FullName;
+				_TypeObject = type_object.AssemblyQualifiedName;
 		}
 
 
@@ -33,7 +33,7 @@ namespace CyraTia.DataBase
 			_AttributeAlias = alias;
 
 			if( type_object != null )
-				_TypeObject = type_object.FullName;
+				_TypeObject = type_object.AssemblyQualifiedName;
 
 			_AttributesCollection =  attr_coll;
 		}

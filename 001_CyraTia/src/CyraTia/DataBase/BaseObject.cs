@@ -1089,7 +1089,7 @@ namespace CyraTia.DataBase
                             newid = Int32.Parse(command.ExecuteScalar().ToString());
                             this.SetField(this.PrimaryKeyName, newid);
                         }
-                        else if (Configuration.IsOleDb)
+                        else if (Configuration.IsOleDb || Configuration.IsODBC)
                         {
                             command.ExecuteNonQuery();
 

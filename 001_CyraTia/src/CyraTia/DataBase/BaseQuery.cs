@@ -612,7 +612,7 @@ namespace CyraTia.DataBase
 			}
 
 			writer.Write(this.UserAuthenticatedID != null ? this.UserAuthenticatedID : "");
-            writer.Write(this.ObjectType != null ? this.ObjectType.FullName : "");
+            writer.Write(this.ObjectType != null ? this.ObjectType.AssemblyQualifiedName : "");
 			writer.Write(this.TableAlias != null ? this.TableAlias : "");
 			writer.Write(this.Criterion != null ? this.Criterion : "");
 			this.Attributes.Write(writer);

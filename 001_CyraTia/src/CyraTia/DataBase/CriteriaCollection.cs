@@ -183,7 +183,7 @@ namespace CyraTia.DataBase
                 if (!String.IsNullOrEmpty(condition))
                 {
                     condition = condition.Replace("{0}", query.TableAlias);
-                    text += " AND " + condition;
+                    text += " " + condition;
                 }
             }
             return text;

@@ -678,7 +678,10 @@ namespace CyraTia.DataBase
 					if (Photo != null)
 					{
 						MemoryStream ms = new MemoryStream(this.Photo);
-						System.Drawing.Image i = System.Drawing.Image.FromStream(ms);
+						System.Drawing.Image read = System.Drawing.Image.FromStream(ms);
+						// a copy that no longer reads from the stream
+						System.Drawing.Image i = new System.Drawing.Bitmap(read);
+						read.Dispose();
 						ms.Close();
 
 						return i;

@@ -310,6 +310,11 @@ namespace CyraTia.DataBase
                 return;
 
             this.Employees.Remove(emp);
+            if (!emp.IsNew)
+            {
+                emp.EmployeeGroupID = 0;
+                emp.Save();
+            }
         }
 
         public Employee GetEmployeeByName(string name)

@@ -397,7 +397,7 @@ namespace Torbetra.Web
                     string strServerFileName = m_basePath + "/" + strFileName;
                     strServerFileName = strServerFileName.Replace("\\", "/");
 
-                    string strLocalTargetPath = fileDirectory + "/" + System.IO.Path.GetFileName(strFileName);
+                    string strLocalTargetPath = fileDirectory + "/" + System.IO.Path.GetFileName(fileName);
 
                     wc.DownloadFile(strServerFileName,
                         strLocalTargetPath);

@@ -76,7 +76,8 @@ namespace Torbetra.Web
             if (key == null) return;
             if (key.StartsWith(CyraTia.WebDefine.CookieName.Token) && reason != CacheItemRemovedReason.Expired)
             {
-                AddHigh(key, value, 30);
+                // no request runs on the thread that evicts it: the token goes back into the application's cache
+                HttpRuntime.Cache.Add(key, value, null, System.DateTime.MaxValue, System.TimeSpan.FromMinutes(30), CacheItemPriority.High, onCacheItemRemovedCallback);
             }
         }
         
