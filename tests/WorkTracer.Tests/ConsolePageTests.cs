@@ -14,6 +14,21 @@ namespace WorkTracer.Tests
 		}
 
 		[Fact]
+		public void TheFieldPickerClosesOnOkAndStaysOpenWhenItsTemplateCannotBeSaved()
+		{
+			foreach (string report in new[] { null, "Missing" + Guid.NewGuid().ToString("N") })
+			{
+				using (Form picker = (Form)CreateConsoleObject("Dialogs.ReportSelectionForm"))
+				{
+					picker.GetType().GetMethod("LoadReport").Invoke(picker, new object[] { report });
+					picker.Show();
+					((Button)picker.GetType().GetField("ButtonOK", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(picker)).PerformClick();
+					Assert.Equal(report == null ? DialogResult.OK : DialogResult.None, picker.DialogResult);
+				}
+			}
+		}
+
+		[Fact]
 		public void TheWorkstationPageShowsATabForEachPluginPageKernelOffers()
 		{
 			string[] names;

@@ -219,6 +219,10 @@ namespace WorkTracer.Tests
 				Assert.Contains("pc-02\tsaved", lines);
 				Assert.Contains(lines, l => l.StartsWith("pc-01\t"));
 			}
+			// a font set where no range is chosen fails, and says so
+			WorkTracer.Reporting.Office.Excel excel = WorkTracer.Reporting.Office.Excel.CreateApplication();
+			Assert.True(excel.CreateWorkbook());
+			Assert.False(excel.Font("Bold", true));
 		}
 	}
 }

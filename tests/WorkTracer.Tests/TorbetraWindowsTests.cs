@@ -75,6 +75,9 @@ namespace WorkTracer.Tests
 				System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
 				Assert.Equal(1.5m, new NumTextBox { AllowFractions = true, Text = "1.5" }.DecimalValue);
 				Assert.Equal(1.5m, new DbTextBox { Text = "1.5" }.DecimalValue);
+				// where the separator is a comma, a second one is refused
+				System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("de-DE");
+				Assert.Equal("1,53", new NumTextBox { AllowFractions = true, Text = "1,5,3" }.Text);
 			}
 			finally
 			{
@@ -98,6 +101,14 @@ namespace WorkTracer.Tests
 				container.EndUpdate();
 				Assert.Equal(count, layout.Controls.Count);
 				Assert.Equal(3, layout.Controls.OfType<CheckBox>().Count());
+
+				// the collapse button leaves the open item open
+				container.SelectByKey("b");
+				int selected = container.SelectedIndex;
+				CheckBox collapse = (CheckBox)Field(container, "_collapseButton");
+				typeof(CheckBox).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(collapse, new object[] { EventArgs.Empty });
+				Assert.Equal(selected, container.SelectedIndex);
+				Assert.True(layout.Controls.OfType<CheckBox>().Single(c => c != collapse && c.Text == "Printers").Checked);
 			}
 		}
 

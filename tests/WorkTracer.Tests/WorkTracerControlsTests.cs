@@ -395,6 +395,11 @@ namespace WorkTracer.Tests
 			{
 				calculator.Dispose();
 			}
+			// the calculator box's own popup goes with the box
+			CalculatorBox box = new CalculatorBox();
+			Form popup = (Form)typeof(CalculatorBox).GetField("mControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
+			box.Dispose();
+			Assert.True(popup.IsDisposed);
 		}
 
 		private static void Record(List<string> errors, object sender, string message)

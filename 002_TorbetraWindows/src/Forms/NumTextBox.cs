@@ -99,7 +99,7 @@ namespace Torbetra.Windows.Forms
             {
                 if (c == '.' || c == ',')
                 {
-                    if (position > 0 && !value.Contains(".") && !value.Contains("٫"))
+                    if (position > 0 && !value.Contains(".") && !value.Contains("٫") && !value.Contains(System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
                     {
                         c = System.Globalization.CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator[0];
                         return true;

@@ -784,7 +784,12 @@ namespace Torbetra.Windows.Forms
             using (ControlUpdate.Lock(this))
             {
                 CheckBox ex = sender as CheckBox;
-                if (ex == null)
+                if (ex != null && ex == this._collapseButton)
+                {
+                    // the collapse button changes the width alone; the open item stays open
+                    ex.Checked = true;
+                }
+                else if (ex == null)
                 {
                     this._SelectedIndex = -1;
                     foreach (Control control in this.layoutContainer.Controls)

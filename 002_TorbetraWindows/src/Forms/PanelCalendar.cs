@@ -1069,7 +1069,7 @@ namespace Torbetra.Windows.Forms
 
 			for (i = 0; i <= 6; i++)
 			{
-				g.DrawString(d.ToString(CultureInfo.CurrentCulture.DateTimeFormat.AbbreviatedDayNames[d.DayOfWeek.GetHashCode()]), SmallFont, brush, (posxdias[i] + posxdias[i + 1]) / 2, posydias[0] - SmallFont.Height - 4 - 4, drawFormatHover);
+				g.DrawString(CultureInfo.CurrentCulture.DateTimeFormat.AbbreviatedDayNames[d.DayOfWeek.GetHashCode()], SmallFont, brush, (posxdias[i] + posxdias[i + 1]) / 2, posydias[0] - SmallFont.Height - 4 - 4, drawFormatHover);
 				d = d.AddDays(1);
 			}
 

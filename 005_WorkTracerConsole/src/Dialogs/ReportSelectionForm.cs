@@ -669,7 +669,11 @@ namespace Dialogs
 
 		private void ButtonOK_Click(object sender, System.EventArgs e)
 		{
-			SaveReport();
+			if (!SaveReport() && !WorkTracer.FastString.IsEmpty(Report))
+			{
+				// the template could not be saved: the dialog stays open
+				DialogResult = System.Windows.Forms.DialogResult.None;
+			}
 		}
 
 		private void buttonX3_Click(object sender, System.EventArgs e)

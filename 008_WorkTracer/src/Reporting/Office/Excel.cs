@@ -593,6 +593,7 @@ namespace WorkTracer.Reporting.Office
             {
                 m_strLastError = e.Message;
                 Info(e);
+                throw;
             }
         }       
  

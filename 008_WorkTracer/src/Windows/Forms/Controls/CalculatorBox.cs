@@ -145,6 +145,7 @@ namespace WorkTracer.Windows.Forms.Controls
         {
           components.Dispose();
         }
+        mControl.Dispose();
       }
       base.Dispose(disposing);
     }
