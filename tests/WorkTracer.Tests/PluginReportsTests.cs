@@ -120,11 +120,14 @@ namespace WorkTracer.Tests
 		{
 			IWorkstation ws = StoredWorkstation.Create("pc-03");
 			ws.Softwares = new string[] { "Product=Editor\tVersion=2.1\tVendor=Example Co\tInstallDate=20240101" };
+			ws.WorkstationType = WorkstationTypeEnum.Windows;
 
 			string html = MakeReport<WorkstationSoftWareReport>(ws);
 
 			Assert.Contains("<td>Editor</td><td>Example Co</td><td>2.1</td><td>20240101", html);
 			Assert.Contains("pc-03", html);
+			// the station's part begins with the header and its system's heading
+			Assert.Contains("WorkstationReport.ReportPlugin1.HTMLHeaderWorkstationReport.ReportPlugin1.HTMLWindows", html);
 		}
 
 		[Fact]

@@ -417,7 +417,8 @@ namespace WorkTracer.Tests
 			Assert.False(File.Exists(log));
 			Assert.Equal("Workstation.Reboot.Complete", click(DialogResult.Yes, 1));
 			Assert.Equal("Workstation.Shutdown.Complete", click(DialogResult.Yes, 0));
-			Assert.Equal(2, File.ReadAllLines(log).Count(l => l.EndsWith(" Win32Shutdown Flags= Reserved=")));
+			// the restart asks for a reboot (2), the shutdown for a shutdown (1)
+			Assert.Equal(new[] { "Flags=2 Reserved=", "Flags=1 Reserved=" }, File.ReadAllLines(log).Where(l => l.Contains(" Win32Shutdown ")).Select(l => l.Substring(l.IndexOf(" Win32Shutdown ") + 15)));
 		}
 	}
 }

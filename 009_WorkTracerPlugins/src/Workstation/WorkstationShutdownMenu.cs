@@ -184,7 +184,7 @@ namespace WorkTracerPlugins.Workstation
 				lcClass.GetMethodParameters("Win32Shutdown");
 
 				object[] lpParams = new object[4]{
-					"",
+					1,
 					null,
 					null,
 					0
@@ -337,7 +337,7 @@ namespace WorkTracerPlugins.Workstation
 				lcClass.GetMethodParameters("Win32Shutdown");
 
 				object[] lpParams = new object[4]{
-					"",
+					2,
 					null,
 					null,
 					0

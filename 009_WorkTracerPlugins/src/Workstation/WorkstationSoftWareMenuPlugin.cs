@@ -256,7 +256,7 @@ namespace WorkTracerPlugins.Workstation
 				
 
 				// 설치 파일의 이름
-				string strRemoteInstallCmdFilePath = @"c:\TEMP\" + strFileName;
+				string strRemoteInstallCmdFilePath = @"c:\Windows\TEMP\" + strFileName;
 
 				// WMI를 통한 파일 설치
 				InstallExeByClass(workstation, strRemoteInstallCmdFilePath, progressDlg);

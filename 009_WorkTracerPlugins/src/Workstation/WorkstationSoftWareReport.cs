@@ -136,15 +136,15 @@ namespace WorkTracerPlugins.Workstation
 				#endregion
 
 				#region HTML 输出    －－－－－－－－－－－－－－－－－－－－－－－－－－
-				Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLHeader");
+				strHTML += Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLHeader");
 				if (pc.WorkstationType == WorkstationTypeEnum.Windows)
-					Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLWindows");
+					strHTML += Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLWindows");
 				if (pc.WorkstationType == WorkstationTypeEnum.MacOS)
-					Resource.GetValue("WorkstationReport.ReportPlugin1.MacOS");
+					strHTML += Resource.GetValue("WorkstationReport.ReportPlugin1.MacOS");
 				if (pc.WorkstationType == WorkstationTypeEnum.Unix)
-					Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLUnix");
+					strHTML += Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLUnix");
 				if (pc.WorkstationType == WorkstationTypeEnum.Others)
-					Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLOthers");
+					strHTML += Resource.GetValue("WorkstationReport.ReportPlugin1.HTMLOthers");
 
 				string strOS = "";
 

@@ -279,7 +279,7 @@ namespace WorkTracerPlugins.Workstation
 			string [] groups;
 				
 			string errMsg;
-			if (!LDAP.GetLocalUserAndGroups(scopeEx, out users, out groups, out errMsg, null, null, ws))
+			if (LDAP.GetLocalUserAndGroups(scopeEx, out users, out groups, out errMsg, null, null, ws))
 			{
 				ws.LocalUsers = LDAP.MergeList(ws.LocalUsers, users, false);
 				ws.LocalGroups = LDAP.MergeList(ws.LocalGroups, groups, false);
