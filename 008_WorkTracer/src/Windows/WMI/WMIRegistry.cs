@@ -307,13 +307,11 @@ namespace WorkTracer.Windows.WMI
 						Kernel.SetUserPassword(hostname,u,p);
 				}
 	
-				// no attempt connected: no provider of another host's registry is made or cached for this one
-				if( scope == null )
-					return null;
 	
 				try {
 					if( scope == null ) {
-						ObjReg = new ManagementClassEx( new ManagementPath("StdRegProv") );
+						// no attempt connected: no provider of another host's registry is made or cached for this one
+						return null;
 					} else {
 						ObjReg = new ManagementClassEx( scope, new ManagementPath("StdRegProv"), new ObjectGetOptions() );
 					}
