@@ -60,24 +60,24 @@ namespace WorkTracerConsole {
 
             try {
                 if (item.Value is SnmpDeviceGroup) {
-                    SnmpDeviceGroup printers = (SnmpDeviceGroup)item.Value;
+                    SnmpDeviceGroup deviceGroup = (SnmpDeviceGroup)item.Value;
                     if (ColumnIndex == 0) {
-                        printers.Name = item.Text;
+                        deviceGroup.Name = item.Text;
                     }
                     if (ColumnIndex == 1) {
-                        printers.Description = item.Text;
+                        deviceGroup.Description = item.Text;
                     }
-                    printers.Save();
+                    deviceGroup.Save();
                 }
                 else if (item.Value is SnmpDevice) {
-                    SnmpDevice printer = (SnmpDevice)item.Value;
+                    SnmpDevice device = (SnmpDevice)item.Value;
                     if (ColumnIndex == 0) {
-                        printer.DisplayName = item.Text;
+                        device.DisplayName = item.Text;
                     }
                     if (ColumnIndex == 1) {
-                        printer.Description = item.Text;
+                        device.Description = item.Text;
                     }
-                    printer.Save();
+                    device.Save();
                 }
                 else if (imageIndex == imageIndex_39) {
                     WorkstationGroup group = item.Value as WorkstationGroup;
